@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class FPSDisplay : MonoBehaviour
+{
+	float deltaTime;
+	float lastRefreshTime;
+
+	void Update()
+	{
+		// Smooths frame time as a running average that moves 10% toward each new frame.
+		deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+	}
+
+	void OnGUI()
+	{
+		// Draws at most every 0.5 seconds.
+		if (Time.time - lastRefreshTime < 0.5f)
+		{
+			return;
+		}
+
+		int w = Screen.width, h = Screen.height;
+
+		GUIStyle style = new GUIStyle();
+
+		Rect rect = new Rect(0, 0, w, h * 2 / 100);
+		style.alignment = TextAnchor.UpperLeft;
+		// The font is 2% of screen height in integer math. A height of 1080 gives 21.
+		style.fontSize = h * 2 / 100;
+		style.normal.textColor = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+		float msec = deltaTime * 1000.0f;
+		float fps = 1.0f / deltaTime;
+		string text = string.Format("{0:0.0} ms ({1:0.} fps). Ping {2}", msec, fps, PhotonNetwork.networkingPeer.RoundTripTime);
+		GUI.Label(rect, text, style);
+		lastRefreshTime = Time.time;
+	}
+}

@@ -1,0 +1,35 @@
+using WarWings.Mediators;
+using WarWings.Context;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LoadingPanelScript : MonoBehaviour
+{
+    public Text GameModeText;
+
+    /// <summary>
+    /// Team modes and free-for-all modes each share one label. Any other mode hides the text.
+    /// </summary>
+    public void UpdatePanel(LobbyScreenMediator mediator)
+    {
+        switch (GameContext.Instance.GameMode)
+        {
+            case MS.Data.Entity.GameMode.TwoTeams:
+            case MS.Data.Entity.GameMode.TwoTeamsProBattle:
+            case MS.Data.Entity.GameMode.TwoTeamsPrivate:
+                GameModeText.text = mediator.Localize("team_deathmatch");
+                break;
+
+            case MS.Data.Entity.GameMode.DmFreeForAll:
+            case MS.Data.Entity.GameMode.DmProBattle:
+            case MS.Data.Entity.GameMode.DmPrivate:
+                GameModeText.text = mediator.Localize("deathmatch");
+                break;
+
+            default:
+                // This method never sets enabled back to true.
+                GameModeText.enabled = false;
+                break;
+        }
+    }
+}

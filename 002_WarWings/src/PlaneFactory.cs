@@ -1,0 +1,314 @@
+using System;
+using UnityEngine;
+using MS.Data.Entity;
+using WarWings.Extensions;
+using System.Linq;
+using UnityEngine.Analytics;
+using WarWings.Context;
+using WarWings.Helpers;
+using WarWings.Mediators;
+using WarWings.PlaneControllers;
+using WarWings.Weapons;
+using Team = MS.Data.Entity.Team;
+// ReSharper disable PossibleNullReferenceException
+
+public class PlaneFactory : MonoBehaviour
+{
+    public MediatorBase Mediator;
+
+    /// <summary>
+    /// Missing Id is logged, then reading ModelId on null throws NullReferenceException.
+    /// </summary>
+    private GameObject GetPlanePrefabFromResource(int PlaneId)
+    {
+        var plane = Mediator.NetworkManager.Storage.Planes.FirstOrDefault(p => p.Id == PlaneId);
+
+        if (plane == null)
+        {
+            MyLogger.LogError($"Plane was not found in storage ID = {PlaneId}");
+        }
+
+        // ReSharper disable once PossibleNullReferenceException
+        return (GameObject) Resources.Load($"planes/{plane.ModelId}/planePrefab", typeof(GameObject));
+    }
+
+    /// <summary>
+    /// Builds a fully equipped plane. isMyPlane adds local input and GUI, isReflection adds network
+    /// input, and isBot adds the bot controller. Bots and reflections also get labels.
+    /// </summary>
+    public GameObject InstantiatePlane(PlayerPlane plane, Transform spawnTransform, byte playerUniqueIndex, GameObject parent, Team team, bool isBot = false, bool isReflection = false, int botId = 0, bool isMyPlane = false, bool enableBoosters = false)
+    {
+        PoolUnit polledPlanePart = TryGetPlaneFromPool(plane, spawnTransform);
+
+        GameObject gameObjectPlane = polledPlanePart == null ? GetPlanePrefabFromResource(plane.PlaneId) : polledPlanePart.gameObject;
+
+        gameObjectPlane.transform.position = spawnTransform.position;
+        gameObjectPlane.transform.rotation = spawnTransform.rotation;
+
+        // The layer is chosen by team name; any other Team value keeps the prefab's layer.
+        switch (team)
+        {
+            case Team.NONE:
+                gameObjectPlane.SetLayer(LayerMask.NameToLayer("TeamNone"));
+                break;
+
+            case Team.A:
+                gameObjectPlane.SetLayer(LayerMask.NameToLayer("TeamA"));
+                break;
+
+            case Team.B:
+                gameObjectPlane.SetLayer(LayerMask.NameToLayer("TeamB"));
+                break;
+        }
+
+        // Every controller below takes its references from PlaneSetupController, so the prefab
+        // must carry one.
+        var _setupController = gameObjectPlane.GetComponent<PlaneSetupController>();
+
+        if (_setupController == null)
+        {
+            throw new Exception("Setup controller is not set");
+        }
+
+
+        // Flash, sound and gun controllers are created first because PlaneController is handed
+        // them below.
+        var flashController = gameObjectPlane.AddComponent<NewFlashController>();
+        flashController.SetupController = _setupController;
+        var soundController = gameObjectPlane.AddComponent<sound.NewPlaneSoundController>();
+        soundController.SetupController = _setupController;
+        var gunController = gameObjectPlane.AddComponent<NewGunController>();
+        gunController.GunsTransform = _setupController.Gun.transform;
+        // Runs before the ability switch and before gunController.Init.
+        plane.LoadGun();
+        plane.LoadAbility();
+
+        // ReSharper disable once InconsistentNaming
+        var animation = _setupController.AnimatedPart.AddComponent<PlaneAnimationTweens>();
+
+        animation._swayMaxAngle = _setupController.SwayMaxAngle;
+        animation._fullSwaySpeed = _setupController.FullSwaySpeed;
+        animation._oscillateAmplitude = _setupController.OscillateAmplitude;
+        animation._fullOscillateSpeed = _setupController.FullOscillateSpeed;
+
+        var flameController = gameObjectPlane.AddComponent<planeControllers.FlameController>();
+
+        var trailController = gameObjectPlane.AddComponent<TrailController>();
+        trailController.NormalTrail = _setupController.NormalTrail;
+        trailController.SpeedTrail = _setupController.SpeedTrail;
+        trailController.SmokeTrail = _setupController.SmokeTrail;
+
+        ShieldController shieldController = gameObjectPlane.AddComponent<ShieldController>();
+        shieldController.Shield = _setupController.Shield;
+
+        // PoolUnit is the type TryGetPlaneFromPool hands back.
+        gameObjectPlane.AddComponent<PoolUnit>();
+
+        var controller = gameObjectPlane.AddComponent<PlaneController>();
+        // Init runs before any field below is assigned.
+        controller.Init();
+        controller.PlaneParameters = plane;
+        controller.PlayerUniqueIndex = playerUniqueIndex;
+        controller.IsReflection = isReflection;
+        controller.IsBot = isBot;
+        controller.Team = team;
+        controller.IsMine = isMyPlane;
+        // Starts at full health from the plane parameters.
+        controller.CurrentHealth = plane.Health;
+        controller.FlashController = flashController;
+        controller.PlaneSoundController = soundController;
+        controller.NewGunController = gunController;
+        controller.AreBoostersEnabled = enableBoosters;
+
+        if (enableBoosters)
+        {
+            // TrailController was added above, before PlaneController.Init.
+            controller.TrailController.EnableSpeedTrail();
+        }
+
+        gameObjectPlane.AddComponent<CollisionController>();
+        gameObjectPlane.GetComponent<CollisionController>().Init();
+
+        var movementController = gameObjectPlane.AddComponent<PlaneMovementController>();
+        movementController.Init();
+
+        // The trail is parented to the point so it follows the plane. Without a point,
+        // SpeedTrailRenderer stays unset.
+        if (_setupController.SpeedTrailPoint != null)
+        {
+            var trail = Instantiate(
+                (GameObject) Resources.Load("PlaneComponents/SpeedTrail", typeof(GameObject)),
+                _setupController.SpeedTrailPoint.transform
+            );
+            controller.SpeedTrailRenderer = trail.GetComponent<TrailRenderer>();
+        }
+
+        // One ability controller per plane. An unknown AbilityType throws after all the components
+        // above are already attached.
+        switch (plane.AbilityType)
+        {
+            case AbilityType.RAM:
+                gameObjectPlane.AddComponent<NewRamAbilityController>().Init();
+                break;
+            case AbilityType.CLOUD:
+                gameObjectPlane.AddComponent<NewCloudController>().Init();
+                break;
+            case AbilityType.BOMB:
+                var bombController = gameObjectPlane.AddComponent<NewBombController>();
+                bombController.BombDropperTransform = _setupController.BombDropper.transform;
+                bombController.Init();
+                break;
+            case AbilityType.ROCKET:
+                var rocketController = gameObjectPlane.AddComponent<NewRocketController>();
+                rocketController.Gun = _setupController.Gun.transform;
+                rocketController.Init();
+                break;
+            case AbilityType.BARREL_ROLL:
+                var abilityController = gameObjectPlane.AddComponent<BarrelRollAbilityController>();
+                abilityController.AnimatedPart = _setupController.AnimatedPart.transform;
+                abilityController.Animation = animation;
+                abilityController.Init();
+                break;
+            case AbilityType.FLAMETHROWER:
+                var flameThrowerController = gameObjectPlane.AddComponent<NewFlameThrowerController>();
+                // Fires from every container the setup lists.
+                flameThrowerController.GunTransforms.AddRange(_setupController.FlameContainers.Select(l => l.transform).ToList());
+                flameThrowerController.Init();
+                break;
+            case AbilityType.LASER:
+                var laserController = gameObjectPlane.AddComponent<NewLaserController>();
+                laserController.GunTransforms.AddRange(_setupController.LaserContainers.Select(l => l.transform).ToList());
+                laserController.Init();
+                break;
+            case AbilityType.KEROSENE_BLOW:
+                var keroseneController = gameObjectPlane.AddComponent<NewKeroseneBlowController>();
+                keroseneController.BombTransform = _setupController.BombDropper.transform;
+                keroseneController.Init();
+                break;
+            case AbilityType.AERO_GRENADE:
+                var aeroGrenadeController = gameObjectPlane.AddComponent<NewAeroGrenadeController>();
+                aeroGrenadeController.BombDropperTransform = _setupController.BombDropper.transform;
+                aeroGrenadeController.Init();
+                break;
+            case AbilityType.FIRE_BUFF:
+                var fireBuffAbilityController = gameObjectPlane.AddComponent<NewFireBuffAbilityController>();
+                fireBuffAbilityController.speedTrail = _setupController.WalrusSpeedTrail.GetComponent<TrailRenderer>();
+                fireBuffAbilityController.tubeFlames = _setupController.WalrusTubeFlames;
+                fireBuffAbilityController.tubeSmoke = _setupController.WalrusTubeSmoke;
+                fireBuffAbilityController.Init();
+                break;
+            case AbilityType.GUIDED_ROCKET:
+                var rocketControllerTwo = gameObjectPlane.AddComponent<NewGuidedRocketController>();
+                rocketControllerTwo.Gun = _setupController.Gun.transform;
+                rocketControllerTwo.Init();
+                break;
+            case AbilityType.MINE:
+                var bombMineController = gameObjectPlane.AddComponent<NewMineController>();
+                bombMineController.BombTransform = _setupController.BombDropper.transform;
+                bombMineController.Init();
+                break;
+            case AbilityType.STUN_CLOUD:
+                gameObjectPlane.AddComponent<NewStunCloudController>().Init();
+                break;
+            default:
+                throw new ArgumentOutOfRangeException("AbilityType", plane.AbilityType, null);
+        }
+
+        // Runs after the ability controller is attached.
+        gunController.Init();
+
+        // The local plane alone gets the audio listener, manual input, and a GUI seeded with gun
+        // and ability clip sizes.
+        if (isMyPlane)
+        {
+            SoundManager.Instance.SetPlayerPlaneAudioListener(
+                gameObjectPlane.AddComponent<AudioListener>(),
+                gameObjectPlane.AddComponent<AudioSource>()
+            );
+            gameObjectPlane.AddComponent<ManualInputController>().Init();
+            var panelController = gameObjectPlane.AddComponent<PlaneGuiController>();
+            panelController.Init();
+            panelController.SetInitialValues(plane.GunClipSize, plane.AbilityClipSize);
+            // Local planes and bots both get NetworkSender and StallingController; reflections get
+            // NetworkInputController instead.
+            gameObjectPlane.AddComponent<NetworkSender>().Init();
+            gameObjectPlane.AddComponent<StallingController>().Init();
+        }
+
+        if (isReflection)
+        {
+            gameObjectPlane.AddComponent<NetworkInputController>().Init();
+        }
+
+        if (isBot)
+        {
+            // A bot must have a config for botId; a missing one throws.
+            BotConfig botConfig = Mediator.NetworkManager.Storage.BotsConfigs.FirstOrDefault(b => b.Id == botId);
+
+            if (botConfig == null)
+            {
+                throw new Exception($"Bot config for bot {botId} was not found");
+            }
+
+            var botController = gameObjectPlane.AddComponent<planeControllers.BotControllers.BotController>();
+            botController.Init();
+            botController.SetBotConfig(botConfig);
+            gameObjectPlane.AddComponent<NetworkSender>().Init();
+            gameObjectPlane.AddComponent<StallingController>().Init();
+        }
+
+        // Labels are made only under GamePlayScreenMediator. They are created even without player
+        // data, but then left uninitialized.
+        if (isBot || isReflection)
+        {
+            var tempMediator = Mediator as GamePlayScreenMediator;
+
+            if (tempMediator != null)
+            {
+                GameObject playerLabel = Instantiate(tempMediator.PlayerLabelPrefab, tempMediator.CanvasTransform, false);
+                GameObject planeTarget = Instantiate(tempMediator.PlaneTargetPrefab, tempMediator.CanvasTransform, false);
+
+                gameObjectPlane.GetPlaneController().PlayerLabel = playerLabel.GetComponent<PlayerLabel>();
+                gameObjectPlane.GetPlaneController().Marker = planeTarget.GetComponent<MarkerController>();
+
+                PlayerGameData playerGameData =
+                    GameContext.Instance.MatchContext.GameParameters.Players.FirstOrDefault(p => p.PlayerUniqueIndex == playerUniqueIndex);
+
+                if (playerGameData != null)
+                {
+                    bool isEnemy = GameContext.Instance.MatchContext.IsEnemy(playerGameData.Team);
+
+                    // The label starts at full health, with current and maximum both plane.Health.
+                    gameObjectPlane.GetPlaneController().PlayerLabel.Init(
+                        tempMediator,
+                        gameObjectPlane.GetPlaneController().NameTextPointer,
+                        playerGameData.NickName,
+                        plane.Health,
+                        plane.Health,
+                        isEnemy
+                    );
+                    gameObjectPlane.GetPlaneController().Marker.Init(
+                        tempMediator,
+                        gameObjectPlane.GetPlaneController().NameTextPointer,
+                        "",
+                        isEnemy
+                    );
+                }
+            }
+        }
+
+        // Runs last, after the movement controller is initialized, facing along the spawn's right
+        // axis.
+        controller.MovementController.ForceDirection(spawnTransform.right);
+
+        return gameObjectPlane;
+    }
+
+    /// <summary>
+    /// The pool is keyed by the ModelId string, so planes sharing a model share entries.
+    /// </summary>
+    private static PoolUnit TryGetPlaneFromPool(PlayerPlane plane, Transform spawnTransform)
+    {
+        return PoolManager.Get(plane.ModelId.ToString(), spawnTransform.position);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base for response types; it declares no members.
+/// </summary>
+public class ResponseBase
+{
+}

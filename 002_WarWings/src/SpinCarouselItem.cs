@@ -1,0 +1,23 @@
+using System;
+using MS.Data.Entity.Boxes;
+using UnityEngine;
+using UnityEngine.UI;
+using WarWings.Extensions;
+using WarWings.Mediators;
+
+/// <summary>
+/// Carousel entry carrying a box item, an Id and a callback.
+/// </summary>
+public class SpinCarouselItem : MonoBehaviour
+{
+    private Toggle toggle;
+
+    public BoxItem shopItem;
+
+    public int Id;
+    public Action<BoxItem> OnSpinFinished;
+
+    public void Init()
+    {
+    }
+}

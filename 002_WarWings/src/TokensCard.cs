@@ -1,0 +1,18 @@
+using basicTools.UI2D;
+using UnityEngine;
+using UnityEngine.UI;
+using WarWings;
+using WarWings.Mediators;
+
+public class TokensCard : CardBase
+{
+    /// <summary>
+    /// Sets only sprite, name and quantity. Nothing is tinted.
+    /// </summary>
+    public void Init(string name, int quantity, Sprite sprite)
+    {
+        ItemImage.sprite = sprite;
+        NameText.text = name;
+        QuantityText.text = quantity.ToString();
+    }
+}

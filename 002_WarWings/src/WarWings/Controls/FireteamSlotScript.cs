@@ -1,0 +1,64 @@
+using MS.Data.Entity;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace WarWings.Controls
+{
+    public class FireteamSlotScript: MonoBehaviour
+    {        
+        public GameObject PlayerPanel;
+        public Image AvatarImage;
+        public Text NicknameText;
+        public Text LevelText;
+        public Image ReadyImage;
+        public Sprite NotReadySprite;
+        public Sprite ReadySprite;
+
+        public Text AddText;
+
+        private FireteamMember Member;
+
+        /// <summary>
+        /// Clear hides the panel but keeps Member, so a slot counts as empty only if SetMember was
+        /// never called.
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return Member == null;
+        }
+
+        public void Clear()
+        {
+            PlayerPanel.SetActive(false);
+        }
+
+        public void SetMember(FireteamMember player)
+        {
+            Member = player;
+
+            AddText.enabled = false;
+            // The add button is disabled while the slot is occupied, and Clear does not re-enable
+            // it.
+            AddText.gameObject.GetComponent<Button>().interactable = false;
+
+
+            NicknameText.text = player.NickName;
+            LevelText.text = player.Level.ToString();
+            if (player.IsLeader)
+            {
+                NicknameText.text += " (L)";
+            }
+            if (player.IsReady)
+            {
+                ReadyImage.sprite = ReadySprite;
+            }
+            else
+            {
+                ReadyImage.sprite = NotReadySprite;
+            }
+            
+            // The panel is shown only after its content is filled.
+            PlayerPanel.SetActive(true);
+        }
+    }
+}

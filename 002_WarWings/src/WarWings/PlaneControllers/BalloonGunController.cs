@@ -1,0 +1,15 @@
+using WarWings.Levels;
+using WarWings.Weapons;
+using UnityEngine;
+
+namespace WarWings.PlaneControllers
+{
+	/// <summary>
+	/// Adds nothing to NewGunController.
+	/// </summary>
+	public class BalloonGunController : NewGunController
+	{
+
+
+	}
+}

@@ -1,0 +1,93 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using MS.Data;
+using MS.Data.DTO.Request.Events;
+using MS.Data.Entity;
+using WarWings.Context;
+using WarWings.Extensions;
+using WarWings.Mediators;
+using WarWings.Weapons;
+
+namespace WarWings.PlaneControllers {
+	/// <summary>
+	/// Turns trigger contacts with planes, hangars and terrain into damage events and collision
+	/// effects.
+	/// </summary>
+	public class CollisionController : PlaneComponent
+    {
+        public GameEvent<GameObject> CollisionEvent = new GameEvent<GameObject>();
+        private bool _collisionDetectEnabled;
+        private System.Random rand;
+
+        protected override void AdditionalInit() {
+	        rand = new System.Random();
+            StartCoroutine(EnableCollisions());
+        }
+
+        void OnTriggerEnter(Collider collision) {
+            ProcessBoxCollider(collision);
+        }
+
+		private IEnumerator EnableCollisions() {
+            yield return new WaitForSeconds(0.3f);
+            _collisionDetectEnabled = true;
+        }
+
+        /// <summary>
+        /// Contacts only count when the two bounding boxes actually overlap.
+        /// </summary>
+        void ProcessBoxCollider(Collider collision) {
+            var updBounds = collision.gameObject.GetComponent<Collider>().bounds;
+
+            if (!updBounds.Intersects(gameObject.GetComponent<Collider>().bounds))
+                return;
+
+            bool abilityActive = PlaneController.PlaneParameters.IsAbilityActive;
+
+            switch (collision.gameObject.tag) {
+                // Contact with a plane only counts while this plane's RAM ability is active.
+                // Otherwise, and when the target is immune through IsHit, the method returns
+                // before CollisionEvent fires.
+                case "plane":
+	                if (abilityActive && PlaneController.PlaneParameters.AbilityParameters.AbilityType == AbilityType.RAM) {
+		                var targetTeamId = collision.gameObject.GetComponentInChildren<PlaneController>().PlayerUniqueIndex;
+		                var targetPlane = collision.gameObject.GetPlaneController();
+		                if (targetPlane == null)
+			                return;
+		                if (!targetPlane.IsHit(WeaponClass.RAM))
+			                return;
+		                // Matching the target index against our own still raises CollisionEvent,
+		                // but sends no damage.
+		                if (targetTeamId == PlaneController.PlayerUniqueIndex)
+			                break;
+		                // The target is reported for RAM damage, and this plane for RAM_COLLISION.
+		                // Both calls pass 0 as the amount.
+		                PlaneController.OnDamageEnemyEvent.Invoke(targetTeamId, WeaponClass.RAM, 0);
+	                    PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.RAM_COLLISION, 0);
+	                    // The collision effect is flipped 180 degrees around the plane's forward
+	                    // axis.
+	                    var rotation = Quaternion.AngleAxis(-180, transform.forward);
+	                    PoolManager.Get(Mediator.ResourceController.CollisionPoolName, gameObject.transform.position, rotation, true);
+	                    break;
+	                    
+	                }
+                    return;
+                case "hangar":
+                    // The hangar's BuildingUniqueIndex goes through the enemy damage event, and
+                    // the plane takes HANGAR_COLLISION itself.
+                    var targetTeamPlayerIndex = collision.gameObject.GetComponent<BuildingsControllers.HangarController>().BuildingUniqueIndex;
+                    PlaneController.OnDamageEnemyEvent.Invoke(targetTeamPlayerIndex, WeaponClass.RAM, 0);
+					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.HANGAR_COLLISION, 0);
+                    PoolManager.Get(Mediator.ResourceController.CollisionPoolName, gameObject.transform.position, true);
+                    break;
+                case "terminator":
+					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.TERRAIN_COLLISION, 0);
+					PoolManager.Get(Mediator.ResourceController.CollisionPoolName, gameObject.transform.position, true);
+					break;
+            }
+			// Reached for hangar, terrain, unlisted tags and same-index plane contacts.
+			CollisionEvent.Invoke(collision.gameObject);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class XpCard : CardBase
+{
+    /// <summary>
+    /// Sets only sprite, name and quantity. Nothing is tinted.
+    /// </summary>
+    public void Init(string name, int quantity, Sprite sprite)
+    {
+        ItemImage.sprite = sprite;
+        NameText.text    = name;
+        QuantityText.text = quantity.ToString();
+    }
+}

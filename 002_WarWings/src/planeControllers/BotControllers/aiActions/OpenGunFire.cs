@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+
+using UnityEngine;
+
+using WarWings.Extensions;
+
+namespace planeControllers.BotControllers.aiActions
+{
+    /// <summary>
+    /// Opens gun fire while any alive enemy is closer than 45 units and within ±15°, and closes it
+    /// otherwise.
+    /// </summary>
+    public class OpenGunFIre : IAiAction
+    {
+        public OpenGunFIre(BotController botController)
+        {
+            _plane = botController.gameObject;
+            _botController = botController;
+        }
+
+        public void Execute()
+        {
+            if (FindTargetInRange(_botController.GetAliveEnemyWarplanes(), _plane))
+            {
+                _plane.GetPlaneController().StartFire();
+            }
+            else
+            {
+                _plane.GetPlaneController().StopFire();
+            }
+        }
+
+        private bool FindTargetInRange(List<GameObject> aliveEnemyPlanes, GameObject gameObject)
+        {
+            foreach (var enemy in aliveEnemyPlanes)
+            {
+                var toEnemyVector = enemy.transform.position - gameObject.transform.position;
+                // The angle is measured in the enemy's local axes, using the offset from the bot
+                // to the enemy.
+                toEnemyVector = enemy.transform.InverseTransformDirection(toEnemyVector);
+                // For example, (10, 2) gives about 11.3° and is in range; (10, 3) gives about
+                // 16.7° and is out.
+                float angle = Mathf.Atan2(toEnemyVector.y, toEnemyVector.x) * Mathf.Rad2Deg;
+                float distance = Vector3.Distance(gameObject.transform.position, enemy.transform.position);
+                if (IsAngleInRange(angle) && IsDistanceInRange(distance))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        private bool IsDistanceInRange(float distance)
+        {
+            return distance < 45f;
+        }
+
+        private bool IsAngleInRange(float angle)
+        {
+            return angle < 15f && angle > -15f;
+        }
+
+        private readonly GameObject _plane;
+        private readonly BotController _botController;
+    }
+}
