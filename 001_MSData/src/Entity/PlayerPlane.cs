@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using MS.Data.DTO.Request.Events;
-using MS.Data.Entity.BoardObjects;
 using MS.Data.Entity.Upgrades;
 using MS.Data.Helpers;
 using Position = MS.Data.DTO.Request.Events.Position;
@@ -113,13 +111,13 @@ namespace MS.Data.Entity
         }
 
         /// <summary>
-        /// Rebuilds parameter sums from scratch on each call, but UpgradesEffects is not cleared,
-        /// so a second call with a card whose effect is already present throws on Add. Two cards
-        /// with the same unique effect in one list also throw.
+        /// Rebuilds parameter sums and effects from scratch on each call. Two cards with the same
+        /// unique effect in one list throw on Add.
         /// </summary>
         public void SetUpgrades(List<UpgradeCard> upgradeCards)
         {
             UpgradesParameters = new Dictionary<UpgradeParameter, float>();
+            UpgradesEffects = new Dictionary<UpgradeUniqueEffect, UniqueEffectParameters>();
 
             foreach (var card in upgradeCards)
             {

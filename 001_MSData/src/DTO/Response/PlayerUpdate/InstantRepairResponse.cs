@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using MS.Data.DTO.Request;
 using MS.Data.Entity;
 using MS.Data.Entity.Stats;

@@ -1,6 +1,5 @@
 using MS.Data.DTO.Request;
 using MS.Data.Entity;
-using MS.Data.Entity.Stats;
 
 namespace MS.Data.DTO.Response.PlayerUpdate
 {

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+
+namespace MS.Data.Entity.GamePlay
+{
+    [Serializable]
+    public class SandboxPoints : SerializableEntity
+    {
+        public int Id { get; set; }
+
+        public override byte[] Serialize()
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                BinaryWriter writer = new BinaryWriter(stream);
+                writer.Write(Id);
+
+                writer.Flush();
+                return stream.ToArray();
+            }
+        }
+
+        public static SandboxPoints Deserialize(byte[] param)
+        {
+            try
+            {
+                SandboxPoints target = new SandboxPoints();
+
+                using (BinaryReader reader = new BinaryReader(new MemoryStream(param)))
+                {
+                    target.Id = reader.ReadInt32();
+
+                    return target;
+                }
+            }
+            catch (Exception e)
+            {
+                throw new Exception("SandboxPoints deserialization error", e);
+            }
+        }
+    }
+}

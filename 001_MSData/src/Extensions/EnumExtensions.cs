@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace MS.Data.Extensions
+{
+    public static class EnumExtensions
+    {
+        /// <summary>
+        /// Every declared member in value order; a flags enum yields its single flags, not their
+        /// combinations.
+        /// </summary>
+        public static IEnumerable<T> GetValues<T>()
+        {
+            return Enum.GetValues(typeof(T)).Cast<T>();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the AppleTangle class that Unity IAP's obfuscator generates: its data stays opaque and empty.
+namespace UnityEngine.Purchasing.Security
+{
+    public static class AppleTangle
+    {
+        public static byte[] Data()
+        {
+            return new byte[0];
+        }
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections;
+using System.Linq;
+using MS.Data.Entity;
+using Xunit;
+
+namespace MS.Data.Tests
+{
+    public class StorageTests
+    {
+        [Fact]
+        public void CheckUpdates_FetchesANewVersionOnce_AndLinksThePlayer()
+        {
+            var sender = new TestSender { Storage = TestData.Storage("v1").Serialize() };
+            Player player = TestData.Player();
+            var storage = new MsStorage(sender, player);
+
+            storage.CheckUpdates();
+
+            Assert.Equal(new[] { "Fetch v1", "Success" }, sender.Calls);
+            Assert.True(storage.IsInitialized);
+            Assert.False(storage.IsLocked());
+            Assert.Equal("v1", storage.DatabaseVersion);
+            Assert.Same(storage.Planes[0], player.Planes[0].Plane);
+            Assert.Same(storage.UpgradeCards[0], player.UpgradeCards[0].Card);
+            Assert.Equal(55, player.Planes[0].GunDamage);
+            Assert.Equal(ConsumableType.Shield, player.Consumables.ShieldConsumable.Type);
+            Assert.Same(storage.GetSmallBoxTokens(), player.Wallet.Items[0].Currency);
+
+            storage.CheckUpdates();
+
+            Assert.Equal(new[] { "Fetch v1", "Success", "UpToDate" }, sender.Calls);
+            Assert.False(storage.IsLocked());
+        }
+
+        [Theory]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void CheckUpdates_FailedAnswer_ReportsFailureAndUnlocks(bool failVersion, bool failStorage)
+        {
+            var sender = new TestSender { Version = "v2", FailVersion = failVersion, FailStorage = failStorage };
+            var storage = new MsStorage(sender, TestData.Player());
+
+            storage.CheckUpdates();
+
+            Assert.Equal("Failed", sender.Calls.Last());
+            Assert.False(storage.IsLocked());
+            Assert.False(storage.IsInitialized);
+        }
+
+        [Fact]
+        public void CheckUpdates_WhileLocked_Throws()
+        {
+            var sender = new TestSender { Answer = false };
+            var storage = new MsStorage(sender, TestData.Player());
+
+            storage.CheckUpdates();
+
+            Assert.True(storage.IsLocked());
+            Assert.Throws<Exception>(() => storage.CheckUpdates());
+            Assert.Single(sender.Sent);
+        }
+
+        [Fact]
+        public void Serialize_ThenDeserialize_GivesBackEveryList()
+        {
+            MsStorage source = TestData.Storage("v7");
+
+            MsStorage copy = MsStorage.Deserialize(source.Serialize());
+
+            Assert.Equal("v7", copy.DatabaseVersion);
+            foreach (var property in typeof(MsStorage).GetProperties().Where(p => typeof(IList).IsAssignableFrom(p.PropertyType)))
+            {
+                var expected = ((IList)property.GetValue(source)).Cast<SerializableEntity>().Select(e => e.Serialize()).ToList();
+                var actual = ((IList)property.GetValue(copy)).Cast<SerializableEntity>().Select(e => e.Serialize()).ToList();
+                Assert.NotEmpty(expected);
+                Assert.Equal(expected, actual);
+            }
+        }
+    }
+}
