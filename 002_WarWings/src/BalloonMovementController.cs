@@ -1,9 +1,7 @@
 using System.IO;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
-using MS.Frontend;
 using WarWings.PlaneControllers;
-using WarWings.Scripts.Localization;
 using UnityEngine;
 using Position = MS.Data.DTO.Request.Events.Position;
 using UnityEngine.UI;

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using WarWings.Context;
 using WarWings.Controllers;
 using WarWings.Extensions;
-using WarWings.Helpers;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
 

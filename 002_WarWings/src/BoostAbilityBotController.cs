@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WarWings.PlaneControllers;
 
 /// <summary>
 /// Bot boost rule: triggers when any enemy is closer than 80 units and inside ±15°.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WarWings.PlaneControllers;
 
 public class CloudAbilityBotController : AbilityBaseController
 {

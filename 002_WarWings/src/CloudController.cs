@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using WarWings.Context;
-using WarWings.Extensions;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
 using WarWings.Weapons;

@@ -5,7 +5,6 @@ using UnityEngine;
 using WarWings.BuildingsControllers;
 using WarWings.Context;
 using WarWings.Controllers;
-using WarWings.Extensions;
 using WarWings.Helpers;
 
 public class DeathmatchController : GamePlayScreenControllerBase

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WarWings.PlaneControllers;
 
 /// <summary>
 /// Never finds a target, and all of its actions do nothing.

@@ -3,8 +3,6 @@ using MS.Data.DTO.Request.Upgrades;
 using MS.Data.DTO.Response;
 using MS.Data.Entity;
 using MS.Data.Entity.Upgrades;
-using WarWings.Context;
-using WarWings.Helpers;
 using WarWings.Mediators;
 using UnityEngine;
 using UnityEngine.UI;

@@ -9,7 +9,6 @@ using WarWings.Context;
 using WarWings.Helpers;
 using WarWings.Mediators;
 using System.Collections.Generic;
-using WarWings.Controls;
 using UnityEngine;
 using UnityEngine.UI;
 

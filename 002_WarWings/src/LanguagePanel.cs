@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MS.Data.Entity;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using WarWings.Context;
 

@@ -1,5 +1,4 @@
 using WarWings.Context;
-using WarWings.Helpers;
 using WarWings.Mediators;
 using UnityEngine;
 using UnityEngine.UI;

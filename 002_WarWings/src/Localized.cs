@@ -1,4 +1,3 @@
-using WarWings.Resources.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using MS.Data.Entity;
 using WarWings.Context;
-using WarWings.Controls;
 using UnityEngine;
 using UnityEngine.UI;
 

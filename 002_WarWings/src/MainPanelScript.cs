@@ -1,9 +1,9 @@
 using System.Linq;
 using MS.Data.Entity;
 using MS.Data.Entity.Boxes;
+using Wallet = MS.Data.Entity.Wallet;
 using UnityEngine;
 using WarWings.Context;
-using WarWings.Helpers;
 
 
 public class MainPanelScript : MyPanel

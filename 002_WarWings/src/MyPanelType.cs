@@ -24,4 +24,14 @@ public enum MyPanelType : byte
     RateUsPanel = 0x12,
     ChooseGameMode = 0x13,
     PlanesCollection = 0x14, //20
+
+    // Other names the code uses for the panels above.
+    IapBank = IapPanel,
+    Chat = ChatPanel,
+    GlobalChatPanel = ChatPanel,
+    OpenChest = OpenChestPanel,
+    XReward = OpenChestPanel,
+    EvolvedPlanePanel = EvolvePlanePanel,
+    LevelUpPanel = EvolvePlanePanel,
+    PlanePanel = UpgradeCards,
 }

@@ -1,14 +1,11 @@
 using System;
 using MS.Data.Entity;
 using UnityEngine;
-using WarWings.Controls;
 using WarWings.Extensions;
-using WarWings.Helpers;
 using MS.Data.Entity.Upgrades;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
 using WarWings.Weapons;
-using WarWings.Context;
 using UnityEngine.UI;
 using planeControllers;
 using WarWings.BuildingsControllers;

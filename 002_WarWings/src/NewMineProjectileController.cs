@@ -6,7 +6,6 @@ using UnityEngine;
 using WarWings.BuildingsControllers;
 using WarWings.Context;
 using WarWings.Extensions;
-using WarWings.Helpers;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
 using WarWings.Weapons;

@@ -1,9 +1,7 @@
 using System;
 using MS.Data.Entity;
 using UnityEngine;
-using WarWings.Context;
 using WarWings.Extensions;
-using WarWings.Helpers;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
 using WarWings.Weapons;

@@ -1,8 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.ECSComponents;
-using WarWings.Game.Particles;
-using WarWings.Weapons;
 
 /// <summary>
 /// Shows a plane together with its ability icon, ability name, ability description and class name.

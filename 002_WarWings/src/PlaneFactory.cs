@@ -291,7 +291,7 @@ public class PlaneFactory : MonoBehaviour
                         tempMediator,
                         gameObjectPlane.GetPlaneController().NameTextPointer,
                         "",
-                        isEnemy
+                        isEnemy, true
                     );
                 }
             }

@@ -1,7 +1,5 @@
 using System;
 using WarWings.Controls;
-using WarWings.Extensions;
-using WarWings.Mediators;
 using WarWings.PlaneControllers;
 
 /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.ECSComponents;
-using WarWings.Game.Particles;
-using WarWings.Weapons;
 
 /// <summary>
 /// Card for a plane upgrade. It can be selected and reports its player card id on click.

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.Controls;
 using WarWings.Mediators;
-using WarWings.Panels;
 
 /// <summary>
 /// One list of planes sharing a rarity. The info options offered depend on that rarity.

@@ -1,11 +1,7 @@
 using System;
-using DG.Tweening;
 using MS.Data.Entity;
-using MS.Data.Entity.Level;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.Extensions;
-using WarWings.Mediators;
 using Random = UnityEngine.Random;
 
 /// <summary>

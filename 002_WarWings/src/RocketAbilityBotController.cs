@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WarWings.PlaneControllers;
 
 /// <summary>
 /// Bot rocket rule: an enemy closer than 40 units and inside ±10°, which is tighter than boost.

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using MS.Data.Entity;
-using WarWings.Helpers;
 using WarWings.Mediators;
 
 public class SpecificationsPanelScript : MonoBehaviour

@@ -2,8 +2,6 @@ using System;
 using MS.Data.Entity.Boxes;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.Extensions;
-using WarWings.Mediators;
 
 /// <summary>
 /// Carousel entry carrying a box item, an Id and a callback.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using AsPerSpec;
 using MS.Data.DTO.Response;
 using MS.Data.Entity.Boxes;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using WarWings.PlaneControllers;
-using WarWings.Weapons;
 
 /// <summary>
 /// Starts a stall when the plane reaches StallingHeight. Active Fog or Samurai abilities prevent a

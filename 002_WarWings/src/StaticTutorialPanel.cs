@@ -19,13 +19,19 @@ public class StaticTutorialPanel : MonoBehaviour
     public Button TapPanel;
     public GameObject SquadScreenPlayButton;
     public GameObject GameModeSelector;
+    public GameObject Wingman;
+    public GameObject LeaveButton;
+    public GameObject BoxesHint;
+    public GameObject GoalsHint;
+    public GameObject DeathmatchHint;
     
     private MediatorBase _mediator;
     private Action _closeCallback;
     bool _tapToContinue;
 
     public void Init(MediatorBase mediator, string text, Action closeCallback, bool showSkipButton = false, bool tapToContinue = false, bool showTrainingButton = false, 
-    bool showPlayButton = false, bool showBoxButton = false, bool showGoalsButton = false, bool showSquadPlayButton = false, bool showGameModeSelector = false)
+    bool showPlayButton = false, bool showBoxButton = false, bool showGoalsButton = false, bool showSquadPlayButton = false, bool showGameModeSelector = false,
+    bool wingmanShow = false, bool leaveShow = false, bool boxesShow = false, bool goalsShow = false, bool deathmatchShow = false)
     {
         // The tap panel is the only way PanelTap can close the popup. Without it, closing depends
         // on SkipClick.
@@ -131,6 +137,31 @@ public class StaticTutorialPanel : MonoBehaviour
             }
         }
         
+        if (Wingman != null)
+        {
+            Wingman.SetActive(wingmanShow);
+        }
+
+        if (LeaveButton != null)
+        {
+            LeaveButton.SetActive(leaveShow);
+        }
+
+        if (BoxesHint != null)
+        {
+            BoxesHint.SetActive(boxesShow);
+        }
+
+        if (GoalsHint != null)
+        {
+            GoalsHint.SetActive(goalsShow);
+        }
+
+        if (DeathmatchHint != null)
+        {
+            DeathmatchHint.SetActive(deathmatchShow);
+        }
+
         // The panel is activated only after the text and buttons are set, so it never appears with
         // the previous step's content.
         gameObject.SetActive(true);

@@ -5,7 +5,6 @@ using System.Linq;
 using MS.Data.Extensions;
 using UnityEngine;
 using WarWings.Context;
-using WarWings.Extensions;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
 using WarWings.Weapons;

@@ -1,10 +1,5 @@
 using System;
 using UnityEngine;
-using WarWings.Context;
-using WarWings.Extensions;
-using WarWings.Helpers;
-using WarWings.Network.Connection;
-using WarWings.NetworkCommunication;
 using Random = UnityEngine.Random;
 
 /// <summary>

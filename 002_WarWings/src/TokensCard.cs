@@ -1,8 +1,5 @@
-using basicTools.UI2D;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings;
-using WarWings.Mediators;
 
 public class TokensCard : CardBase
 {

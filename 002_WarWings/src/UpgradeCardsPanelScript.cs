@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MS.Data.DTO.Request.Upgrades;
+using MS.Data.DTO.Response;
 using MS.Data.Entity;
 using MS.Data.Entity.Upgrades;
 using UnityEngine;
@@ -10,7 +11,6 @@ using UnityEngine.UI;
 using WarWings.Context;
 using WarWings.Controls;
 using WarWings.Helpers;
-using WarWings.Mediators;
 
 /// <summary>
 /// Screen for fitting and removing upgrade cards in a plane's slots. Slot 0 means no slot is

@@ -1,6 +1,5 @@
 using MS.Data.Entity;
 using UnityEngine;
-using WarWings.Extensions;
 
 /// <summary>
 /// Used in weapons. Shows launch points of projectiles.

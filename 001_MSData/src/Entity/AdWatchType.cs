@@ -12,6 +12,15 @@ namespace MS.Data.Entity
         RepairWatch = 1,
         RefreshDailyGoalWatch = 2,
         IncreasePrizeWatch = 3,
-        BoxReroll = 4
+        BoxReroll = 4,
+        WatchAdForRepair = RepairWatch,
+        RepairHangar = RepairWatch,
+        DailyGoalsAd = RefreshDailyGoalWatch,
+        RefreshDailyGoal = RefreshDailyGoalWatch,
+        ArenaRewards = IncreasePrizeWatch,
+        IncreaseFriendBonus = IncreasePrizeWatch,
+        ChestReroll = BoxReroll,
+        Makeup = 5,
+        Unknown = 6
     }
 }

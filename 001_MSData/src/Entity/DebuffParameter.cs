@@ -9,6 +9,7 @@ namespace MS.Data.Entity
     public enum DebuffParameter : byte
     {
         None = 0,
-        Speed = 1
+        Speed = 1,
+        FireResist = 2
     }
 }

@@ -30,6 +30,13 @@ namespace MS.Data.Entity
         public int TeamBHealth { get; set; }
         public int TotalPlayersHealth { get; set; }
         public List<PlayerGameData> Players { get; set; } = new List<PlayerGameData>();
+        public List<GameStatistics> Statistics { get; set; } = new List<GameStatistics>();
+        public List<Schedule> Schedules { get; set; } = new List<Schedule>();
+
+        /// <summary>
+        /// The map of the match; its Name is the scene that the players load.
+        /// </summary>
+        public Map MapData { get; set; }
 
         public PlayerGameData GetPlayer(byte uniqueIndex)
         {
@@ -62,6 +69,18 @@ namespace MS.Data.Entity
                 writer.Write(TeamBHealth);
                 writer.Write(TotalPlayersHealth);
                 writer.WriteList(Players);
+                writer.WriteList(Statistics);
+                writer.WriteList(Schedules);
+                if (MapData != null)
+                {
+                    byte[] map = MapData.Serialize();
+                    writer.Write(map.Length);
+                    writer.Write(map, 0, map.Length);
+                }
+                else
+                {
+                    writer.Write(0);
+                }
 
                 writer.Flush();
                 return stream.ToArray();
@@ -92,6 +111,10 @@ namespace MS.Data.Entity
                     target.TeamBHealth = reader.ReadInt32();
                     target.TotalPlayersHealth = reader.ReadInt32();
                     target.Players = reader.ReadList<PlayerGameData>();
+                    target.Statistics = reader.ReadList<GameStatistics>();
+                    target.Schedules = reader.ReadList<Schedule>();
+                    int length = reader.ReadInt32();
+                    if (length > 0) target.MapData = Map.Deserialize(reader.ReadBytes(length));
 
                     return target;
                 }

@@ -9,6 +9,10 @@ namespace MS.Data.Entity
     public enum Locales
     {
         English = 0,
-        Russian = 1
+        Russian = 1,
+        EN = English,
+        En = English,
+        RU = Russian,
+        Ru = Russian
     }
 }

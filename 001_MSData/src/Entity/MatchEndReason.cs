@@ -11,6 +11,13 @@ namespace MS.Data.Entity
         PlanesDestroyed     = 1,
         BuildingsDestroyed  = 2,
         TimeUp              = 3,
-        None                = 4
+        None                = 4,
+        AllPlanesDestroyed = PlanesDestroyed,
+        AllPlanesDie = PlanesDestroyed,
+        AllBuildingsDestroyed = BuildingsDestroyed,
+        AllBuildingsDie = BuildingsDestroyed,
+        TimeOut = TimeUp,
+        PlayerHanged = 5,
+        Surrender = 6
     }
 }

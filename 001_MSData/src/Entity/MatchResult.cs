@@ -11,6 +11,8 @@ namespace MS.Data.Entity
         Win     = 1,
         Lose    = 2,
         Tie     = 3,
-        Unknown = 4
+        Unknown = 4,
+        MyTeamWins = Win,
+        EnemyTeamWins = Lose
     }
 }

@@ -10,6 +10,8 @@ namespace MS.Data.Entity
     {
         InHangar    = 1,
         InFight     = 2,
-        Offline     = 3
+        Offline     = 3,
+        FireteamInvite = InHangar,
+        Fight = InFight
     }
 }

@@ -8,6 +8,14 @@ namespace MS.Data.Entity
         Common      = 1,
         Uncommon    = 2,
         Rare        = 3,
-        Legendary   = 4
+        Legendary   = 4,
+        COMMON = Common,
+        UNCOMMON = Uncommon,
+        RARE = Rare,
+        Exceptional = Legendary,
+        Звезда = 5,
+        Пилот_Рая = 6,
+        Ветеран = 7,
+        Асс = 8
     }
 }

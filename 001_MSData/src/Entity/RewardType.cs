@@ -12,6 +12,8 @@ namespace MS.Data.Entity
         Experience  = 2,
         HC          = 3,
         Chest       = 4,
-        Rating      = 5
+        Rating      = 5,
+        Currency_SC = SC,
+        Currency_HC = HC
     }
 }

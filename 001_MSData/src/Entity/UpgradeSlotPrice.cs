@@ -18,6 +18,20 @@ namespace MS.Data.Entity
         public float RemoveUpgradeCardPrice { get; set; }
         public Currency UpgradeCurrency { get; set; }
         public int UpgradePrice { get; set; }
+        public Currency RerollCurrency { get; set; }
+
+        /// <summary>
+        /// The price of the first re-roll; GetRerollPrice grows it by this much with each re-roll done.
+        /// </summary>
+        public int RerollPrice { get; set; }
+
+        /// <summary>
+        /// The price of the next re-roll after rerollsCount re-rolls of the slot.
+        /// </summary>
+        public int GetRerollPrice(int rerollsCount)
+        {
+            return RerollPrice * (rerollsCount + 1);
+        }
 
         public override byte[] Serialize()
         {
@@ -32,6 +46,8 @@ namespace MS.Data.Entity
                 writer.Write(RemoveUpgradeCardPrice);
                 writer.Write((byte)UpgradeCurrency);
                 writer.Write(UpgradePrice);
+                writer.Write((byte)RerollCurrency);
+                writer.Write(RerollPrice);
 
                 writer.Flush();
                 return stream.ToArray();
@@ -54,6 +70,8 @@ namespace MS.Data.Entity
                     target.RemoveUpgradeCardPrice = reader.ReadSingle();
                     target.UpgradeCurrency = (Currency)reader.ReadByte();
                     target.UpgradePrice = reader.ReadInt32();
+                    target.RerollCurrency = (Currency)reader.ReadByte();
+                    target.RerollPrice = reader.ReadInt32();
 
                     return target;
                 }

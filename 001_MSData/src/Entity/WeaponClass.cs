@@ -24,6 +24,26 @@ namespace MS.Data.Entity
         AeroGrenades = 13,
         GuidedRocket = 14,
         AeroMine = 15,
-        FlameThrower = 16
+        FlameThrower = 16,
+        BULLET = MachineGun,
+        Gun = MachineGun,
+        Elemental = Bomb,
+        MISSILE = Rocket,
+        AltAbility = Cloud,
+        RAM = Ram,
+        RAM_COLLISION = RamSelfFoe,
+        TERRAIN_COLLISION = Terminator,
+        HANGAR_COLLISION = RamSelfBuilding,
+        FLAME = Flame,
+        LASER = Laser,
+        Oil = KeroseneBlow,
+        GRENADE = AeroGrenades,
+        Fime = GuidedRocket,
+        Fireworks = GuidedRocket,
+        MINE = AeroMine,
+        Mine = AeroMine,
+        Fire = FlameThrower,
+        ContactMissile = 17,
+        StarMine = 18
     }
 }

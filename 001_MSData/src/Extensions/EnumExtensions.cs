@@ -7,12 +7,12 @@ namespace MS.Data.Extensions
     public static class EnumExtensions
     {
         /// <summary>
-        /// Every declared member in value order; a flags enum yields its single flags, not their
-        /// combinations.
+        /// Every declared value once, in value order, so an alias adds no second entry; a flags
+        /// enum yields its single flags, not their combinations.
         /// </summary>
         public static IEnumerable<T> GetValues<T>()
         {
-            return Enum.GetValues(typeof(T)).Cast<T>();
+            return Enum.GetValues(typeof(T)).Cast<T>().Distinct();
         }
     }
 }

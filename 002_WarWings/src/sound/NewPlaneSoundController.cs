@@ -1,5 +1,4 @@
 using UnityEngine;
-using WarWings.PlaneControllers.Upgrades;
 
 namespace sound
 {

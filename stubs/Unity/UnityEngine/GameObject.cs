@@ -70,14 +70,6 @@ namespace UnityEngine
             get { return !destroyed && activeInHierarchy && !transformValue.root.gameObject.hidden; }
         }
 
-        /// <summary>
-        /// Not Unity's API: the game's scripts call it where Unity has activeSelf.
-        /// </summary>
-        public bool GetActive()
-        {
-            return activeSelfValue;
-        }
-
         public void SetActive(bool value)
         {
             if (activeSelfValue == value)

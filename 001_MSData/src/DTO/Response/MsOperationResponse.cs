@@ -12,7 +12,8 @@ namespace MS.Data.DTO.Response
     /// Base of every response. Every response starts with the same header: Int16
     /// SerializationRules, Success, Message, OperationCode and Int16 OperationSubCode; a reader
     /// can take the sub code from there before it picks the response type. This class itself
-    /// writes the header, Token, the player (Int32 length and bytes, 0 for none) and the stats.
+    /// writes the header, Token, the player (Int32 length and bytes, 0 for none) and the stats;
+    /// the responses built on WriteBase and ReadBase add their own fields after these.
     /// </summary>
     [Serializable]
     public class MsOperationResponse
@@ -55,24 +56,7 @@ namespace MS.Data.DTO.Response
             using (MemoryStream stream = new MemoryStream())
             {
                 BinaryWriter writer = new BinaryWriter(stream);
-                writer.Write((short)SerializationRules);
-                writer.Write(Success);
-                writer.Write(Message);
-                writer.Write(OperationCode);
-                writer.Write(OperationSubCode);
-                writer.Write(Token);
-                if (Player != null)
-                {
-                    byte[] player = Player.Serialize(SerializationRules);
-                    writer.Write(player.Length);
-                    writer.Write(player, 0, player.Length);
-                }
-                else
-                {
-                    writer.Write(0);
-                }
-
-                writer.WriteList(Stats);
+                WriteBase(writer);
 
                 writer.Flush();
                 return stream.ToArray();
@@ -84,18 +68,48 @@ namespace MS.Data.DTO.Response
             MsOperationResponse response = new MsOperationResponse();
             using (BinaryReader reader = new BinaryReader(new MemoryStream(param)))
             {
-                response.SerializationRules = (SerializationRules)reader.ReadInt16();
-                response.Success = reader.ReadBoolean();
-                response.Message = reader.ReadString();
-                response.OperationCode = reader.ReadByte();
-                response.OperationSubCode = reader.ReadInt16();
-                response.Token = reader.ReadString();
-                int length = reader.ReadInt32();
-                if (length != 0) response.SetPlayer(Player.Deserialize(reader.ReadBytes(length)));
-                response.Stats = reader.ReadList<Stat>();
+                response.ReadBase(reader);
 
                 return response;
             }
+        }
+
+        /// <summary>
+        /// Writes the base layout; a response that adds fields writes them after it.
+        /// </summary>
+        protected void WriteBase(BinaryWriter writer)
+        {
+            writer.Write((short)SerializationRules);
+            writer.Write(Success);
+            writer.Write(Message);
+            writer.Write(OperationCode);
+            writer.Write(OperationSubCode);
+            writer.Write(Token);
+            if (Player != null)
+            {
+                byte[] player = Player.Serialize(SerializationRules);
+                writer.Write(player.Length);
+                writer.Write(player, 0, player.Length);
+            }
+            else
+            {
+                writer.Write(0);
+            }
+
+            writer.WriteList(Stats);
+        }
+
+        protected void ReadBase(BinaryReader reader)
+        {
+            SerializationRules = (SerializationRules)reader.ReadInt16();
+            Success = reader.ReadBoolean();
+            Message = reader.ReadString();
+            OperationCode = reader.ReadByte();
+            OperationSubCode = reader.ReadInt16();
+            Token = reader.ReadString();
+            int length = reader.ReadInt32();
+            if (length != 0) SetPlayer(Player.Deserialize(reader.ReadBytes(length)));
+            Stats = reader.ReadList<Stat>();
         }
     }
 }

@@ -9,6 +9,8 @@ namespace MS.Data.Entity.Chats
     {
         FireteamChat    = 1,
         ClanChat        = 2,
-        GlobalChat      = 3
+        GlobalChat      = 3,
+        Fireteam = FireteamChat,
+        Global = GlobalChat
     }
 }

@@ -14,6 +14,7 @@ namespace MS.Data.Entity.DailyGoals
         public int CurrentGoalValue { get; set; }
         public bool Completed { get; set; }
         public DailyGoal DailyGoal { get; set; }
+        public GiftForGoal GiftForGoal { get; set; }
 
         public override byte[] Serialize()
         {
@@ -28,6 +29,17 @@ namespace MS.Data.Entity.DailyGoals
                     byte[] bytes = DailyGoal.Serialize();
                     writer.Write(bytes.Length);
                     writer.Write(bytes, 0, bytes.Length);
+                }
+                else
+                {
+                    writer.Write(0);
+                }
+
+                if (GiftForGoal != null)
+                {
+                    byte[] giftBytes = GiftForGoal.Serialize();
+                    writer.Write(giftBytes.Length);
+                    writer.Write(giftBytes, 0, giftBytes.Length);
                 }
                 else
                 {
@@ -52,6 +64,8 @@ namespace MS.Data.Entity.DailyGoals
                     target.Completed = reader.ReadBoolean();
                     int length = reader.ReadInt32();
                     if (length > 0) target.DailyGoal = DailyGoal.Deserialize(reader.ReadBytes(length));
+                    length = reader.ReadInt32();
+                    if (length > 0) target.GiftForGoal = GiftForGoal.Deserialize(reader.ReadBytes(length));
 
                     return target;
                 }

@@ -12,6 +12,9 @@ namespace MS.Data.Entity.Upgrades
         Fighter = 0,
         Attacker = 1,
         Bomber = 2,
-        Special = 4
+        Special = 4,
+        Striker = 8,
+        Ordnance = 16,
+        Armor = 32
     }
 }

@@ -9,6 +9,7 @@ namespace MS.Data.Entity.Upgrades
     public enum UpgradeUniqueEffect : byte
     {
         None = 0,
-        FlamingBullets = 1
+        FlamingBullets = 1,
+        FlameBullets = FlamingBullets
     }
 }

@@ -8,7 +8,7 @@ namespace WarWings.BuildingsControllers
     public class ColliderObjectController : MonoBehaviour
     {
         public enum Direction
-        { Up, Down }
+        { Up, Down, Top = Up }
 
         public Direction _Direction;
     }

@@ -64,7 +64,7 @@ namespace WarWings.BuildingsControllers
             {
                 var o = Instantiate(mediator.BombTargetPrefab, mediator.CanvasTransform, false);
                 Marker = o.GetComponent<MarkerController>();
-                Marker.Init(mediator, NameTextPointer, "bomb_me", true);
+                Marker.Init(mediator, NameTextPointer, "bomb_me", true, false);
             }
         }
 

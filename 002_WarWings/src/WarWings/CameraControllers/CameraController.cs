@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using WarWings.Helpers;
 using WarWings.Levels;
 using MS.Data.Entity;
 using WarWings.Context;

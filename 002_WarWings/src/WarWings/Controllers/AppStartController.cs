@@ -4,7 +4,6 @@ using MS.Data.DTO.Response;
 using MS.Data.DTO.Response.PlayerUpdate;
 using MS.Data.Entity;
 using MS.Data.Entity.DailyGoals;
-using MS.Data.Extentions;
 using System;
 using System.Collections.Generic;
 using System.IO;

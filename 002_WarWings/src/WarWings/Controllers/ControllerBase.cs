@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using WarWings.Mediators;
-using WarWings.Services;
 
 namespace WarWings.Controllers
 {

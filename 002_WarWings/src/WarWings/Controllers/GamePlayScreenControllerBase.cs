@@ -12,9 +12,7 @@ using planeControllers.BotControllers;
 using WarWings.BuildingsControllers;
 using WarWings.Context;
 using WarWings.Controls;
-using WarWings.DataProcessors;
 using WarWings.Extensions;
-using WarWings.Factories;
 using WarWings.Helpers;
 using WarWings.Levels;
 using WarWings.Network;
@@ -269,7 +267,7 @@ namespace WarWings.Controllers
         
             var controller = planeGo.GetPlaneController();
             AllPlanes.Add(controller);
-            controller.OnSpawnedEvent.Invoke(planeData.PlaneId, (int)planeData.PlaneLevel);
+            controller.OnSpawnedEvent.Invoke(planeData.PlaneId, (byte)planeData.PlaneLevel);
         }
         
         private void OtherPlayerSpawned(byte[] data)
@@ -289,7 +287,7 @@ namespace WarWings.Controllers
             var isSuperMode = GameContext.Instance.GameMode == GameMode.SuperMode;
             var planeGo = Mediator.PlaneFactory.InstantiatePlane(playerSpawnedRequest.PlayerPlane, startGo.transform,
                 playerSpawnedRequest.PlayerUniqueIndex, Mediator.PlanesGroup, playerData.Team, false, true, 
-                isSuperModeBot: isSuperMode);
+                enableBoosters: isSuperMode);
             
             var controller = planeGo.GetPlaneController();
             AllPlanes.Add(controller);

@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using WarWings.Context;
-using WarWings.Helpers;
 using WarWings.Levels;
 using WarWings.Mediators;
 

@@ -9,7 +9,6 @@ using MS.Data.Entity.DailyGoals;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Context;
-using WarWings.Helpers;
 using WarWings.Mediators;
 
 namespace WarWings.Controls

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Context;
-using WarWings.Mediators;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Ad;
 using MS.Data.DTO.Response;

@@ -1,7 +1,6 @@
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.Context;
 
 namespace WarWings.Controls
 {

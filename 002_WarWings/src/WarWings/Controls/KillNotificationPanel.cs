@@ -22,7 +22,7 @@ namespace WarWings.Controls
         //messages
         private List<GameObject> notifications = new List<GameObject>();
 
-        public void AddNotification(KillNotificationType type, byte index1, byte? index2)
+        public void AddNotification(KillNotificationType type, byte index1, byte? index2 = null)
         {
             // The count is checked before adding, so up to MaxMessages + 1 lines stay listed. With
             // MaxMessages 3 that is 4.

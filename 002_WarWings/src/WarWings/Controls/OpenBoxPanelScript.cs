@@ -11,7 +11,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Context;
 using WarWings.Helpers;
-using WarWings.Controls;
 
 namespace WarWings.Controls
 {

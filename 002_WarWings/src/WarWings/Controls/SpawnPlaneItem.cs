@@ -3,7 +3,6 @@ using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Mediators;
-using WarWings.Tools;
 
 namespace WarWings.Controls
 {

@@ -4,7 +4,6 @@ using MS.Data.DTO.Request;
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.Helpers;
 using WarWings.Mediators;
 
 namespace WarWings.Controls

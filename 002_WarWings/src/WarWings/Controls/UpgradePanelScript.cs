@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using MS.Data.DTO.Request;
 using MS.Data.DTO.Response;
 using MS.Data.Entity;
 using UnityEngine;
-using UnityEngine.PlayerLoop;
 using UnityEngine.UI;
+using WarWings.Helpers;
 using Text = UnityEngine.UI.Text;
 
 namespace WarWings.Controls 

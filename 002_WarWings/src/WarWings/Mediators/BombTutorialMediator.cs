@@ -1,5 +1,4 @@
 using System;
-using WarWings.Gameplay;
 using UnityEngine;
 using UnityEngine.UI;
 

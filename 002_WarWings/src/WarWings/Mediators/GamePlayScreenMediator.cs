@@ -5,7 +5,6 @@ using WarWings.CameraControllers;
 using WarWings.Controls;
 using WarWings.Controllers;
 using WarWings.Weapons;
-using WarWings.Defs;
 using Random = System.Random;
 using MS.Data.Entity;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine.UI;
-using WarWings.Controls;
 using UnityEngine;
 
 namespace WarWings.Mediators

@@ -1,12 +1,9 @@
-using DevToDev.Analytics;
 using MS.Data.Entity;
-using MS.Data.Services;
 using WarWings.Controllers;
 using WarWings.Controls;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Utils;
-using UniRx;
 
 namespace WarWings.Mediators
 {

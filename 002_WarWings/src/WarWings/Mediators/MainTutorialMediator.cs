@@ -1,8 +1,6 @@
 using System;
-using WarWings.Gameplay;
 using UnityEngine;
 using UnityEngine.UI;
-using WarWings.Controls;
 
 namespace WarWings.Mediators
 {

@@ -1,5 +1,3 @@
-using WarWings.Levels;
-using WarWings.Weapons;
 using UnityEngine;
 
 namespace WarWings.PlaneControllers

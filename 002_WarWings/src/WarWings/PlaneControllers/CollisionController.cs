@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using MS.Data;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
-using WarWings.Context;
 using WarWings.Extensions;
-using WarWings.Mediators;
 using WarWings.Weapons;
 
 namespace WarWings.PlaneControllers {

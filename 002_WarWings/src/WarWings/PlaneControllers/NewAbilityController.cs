@@ -2,10 +2,6 @@ using MS.Data.Entity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using WarWings.Extensions;
-using WarWings.Levels;
-using WarWings.Utils;
-using WarWings.Weapons;
 using UnityEngine;
 
 namespace WarWings.PlaneControllers

@@ -1,4 +1,3 @@
-using WarWings.Levels;
 using WarWings.Weapons;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using WarWings.Levels;
-using WarWings.Weapons;
 using UnityEngine;
 
 namespace WarWings.PlaneControllers

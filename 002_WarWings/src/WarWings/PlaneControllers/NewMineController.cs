@@ -1,5 +1,3 @@
-using WarWings.Extensions;
-using WarWings.Levels;
 using WarWings.Weapons;
 using UnityEngine;
 

@@ -5,9 +5,7 @@ using MS.Data;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
 using sound;
-using WarWings.BuildingsControllers;
 using WarWings.Context;
-using WarWings.Extensions;
 using Object = UnityEngine.Object;
 
 namespace WarWings.PlaneControllers

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
-using UniRx;
 using UnityEngine;
-using WarWings.Extensions;
 using WarWings.Levels;
 using WarWings.Utils;
 

@@ -1,6 +1,5 @@
 using WarWings.Context;
 using WarWings.Levels;
-using WarWings.UIControllers;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

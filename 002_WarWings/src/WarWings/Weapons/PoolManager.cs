@@ -23,7 +23,7 @@ namespace WarWings.Weapons
 		/// Returns a unit from the first pool whose name matches. If no pool matches, it logs an
 		/// error and returns null, so callers must handle null.
 		/// </summary>
-		public static PoolUnit Get(string poolName, Vector3 position, bool active)
+		public static PoolUnit Get(string poolName, Vector3 position, bool active = true)
 		{
 			foreach (Pool pool in _pools.Where(pool => pool.PoolName == poolName))
 				return pool.Get(position, active);
@@ -31,7 +31,7 @@ namespace WarWings.Weapons
 			return null;
 		}
 
-		public static PoolUnit Get(string poolName, Vector3 position, Quaternion rotation, bool active)
+		public static PoolUnit Get(string poolName, Vector3 position, Quaternion rotation, bool active = true)
 		{
 			foreach (Pool pool in _pools.Where(pool => pool.PoolName == poolName))
 				return pool.Get(position, rotation, active);

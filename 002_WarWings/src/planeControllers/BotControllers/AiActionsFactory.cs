@@ -1,7 +1,5 @@
-using planeControllers.BotControllers;
 using planeControllers.BotControllers.aiActions;
 using UnityEngine;
-using WarWings.PlaneControllers;
 
 namespace planeControllers.BotControllers
 {

@@ -1,4 +1,3 @@
-using planeControllers.BotControllers;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

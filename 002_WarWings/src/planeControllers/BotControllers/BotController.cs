@@ -8,7 +8,6 @@ using WarWings.BuildingsControllers;
 using WarWings.Context;
 using WarWings.Extensions;
 using WarWings.PlaneControllers;
-using WarWings.Weapons;
 
 namespace planeControllers.BotControllers
 {

@@ -16,6 +16,7 @@ namespace MS.Data.DTO.Request.Events
         public int TotalDamageToBuildingsDone { get; set; }
         public int DamageTobuildingsByMe { get; set; }
         public int Accuracy { get; set; }
+        public MatchRewards Rewards { get; set; }
 
         public FightRewardsEvent()
         {

@@ -2,19 +2,22 @@ using System;
 using System.IO;
 using MS.Data.DTO.Request;
 using MS.Data.Entity;
+using MS.Data.Entity.Boxes;
 using MS.Data.Entity.Stats;
 using MS.Data.Extensions;
 
 namespace MS.Data.DTO.Response.PlayerUpdate
 {
     /// <summary>
-    /// Layout: header, Receipt block, Token, VendorReceipt, Player block, stats.
+    /// Layout: header, Receipt block, Token, VendorReceipt, BoxOpenResult block, Player block,
+    /// stats. BoxOpenResult holds the items when the item bought is a box.
     /// </summary>
     [Serializable]
     public class BuyResponse : WwOperationWithPlayerResponse
     {
         public Receipt Receipt { get; set; }
         public string VendorReceipt { get; set; } = "";
+        public BoxOpenResult BoxOpenResult { get; set; }
 
         public BuyResponse()
         {
@@ -47,6 +50,17 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 
                 writer.Write(Token);
                 writer.Write(VendorReceipt);
+                if (BoxOpenResult != null)
+                {
+                    var boxByteArray = BoxOpenResult.Serialize();
+                    writer.Write(boxByteArray.Length);
+                    writer.Write(boxByteArray, 0, boxByteArray.Length);
+                }
+                else
+                {
+                    writer.Write(0);
+                }
+
                 if (Player != null)
                 {
                     var playerByteArray = Player.Serialize(SerializationRules);
@@ -79,6 +93,8 @@ namespace MS.Data.DTO.Response.PlayerUpdate
                 if (receiptLength != 0) r.Receipt = Receipt.Deserialize(reader.ReadBytes(receiptLength));
                 r.Token = reader.ReadString();
                 r.VendorReceipt = reader.ReadString();
+                var boxLength = reader.ReadInt32();
+                if (boxLength != 0) r.BoxOpenResult = BoxOpenResult.Deserialize(reader.ReadBytes(boxLength));
                 var playerLength = reader.ReadInt32();
                 if (playerLength != 0) r.SetPlayer(Player.Deserialize(reader.ReadBytes(playerLength)));
                 r.Stats = reader.ReadList<Stat>();

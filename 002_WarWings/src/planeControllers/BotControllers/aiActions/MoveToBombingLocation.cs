@@ -1,5 +1,4 @@
 using UnityEngine;
-using WarWings.PlaneControllers;
 
 namespace planeControllers.BotControllers.aiActions
 {

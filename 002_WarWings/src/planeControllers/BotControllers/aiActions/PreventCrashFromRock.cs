@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using WarWings.BuildingsControllers;
-using WarWings.PlaneControllers;
 
 namespace planeControllers.BotControllers.aiActions
 {

@@ -1,0 +1,16 @@
+using MS.Data;
+
+/// <summary>
+/// Codes of the plane events other players send, each its WwGameOperationSubCode value.
+/// StopAbility is 106, which UseAbilityEvent shares.
+/// </summary>
+public enum MessageTypeCode : short
+{
+    PlaneData = WwGameOperationSubCode.PlaneDataEvent,
+    StartFire = WwGameOperationSubCode.StartFireEvent,
+    StopFire = WwGameOperationSubCode.StopFireEvent,
+    StallingActivated = WwGameOperationSubCode.StallingActivated,
+    StartAbility = WwGameOperationSubCode.StartAbilityEvent,
+    StopAbility = WwGameOperationSubCode.StopAbilityEvent,
+    StallingDeactivated = WwGameOperationSubCode.StallingDeactivated
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using MS.Data.Entity;
+using UnityEngine;
+using UnityEngine.UI;
+using WarWings.Mediators;
+
+/// <summary>
+/// Lists the notifications the server pushes in the main menu, newest last, and drops the oldest
+/// beyond MaxMessages.
+/// </summary>
+public class NotificationPanelScript : MonoBehaviour
+{
+    public int MaxMessages = 3;
+    public GameObject NotificationList;
+    public GameObject NotificationLine;
+
+    public MainMenuMediator Mediator;
+
+    private List<GameObject> notifications = new List<GameObject>();
+
+    /// <summary>
+    /// The text is localized by the type in snake case (FriendRequest gives "friend_request"), and
+    /// parameter i replaces "{i}" in it.
+    /// </summary>
+    public void AddNotification(Notification notification)
+    {
+        if (notifications.Count >= MaxMessages)
+        {
+            Destroy(notifications[0]);
+            notifications.RemoveAt(0);
+        }
+
+        var text = Mediator.Localize(Regex.Replace(notification.Type.ToString(), "(?<!^)([A-Z])", "_$1").ToLower());
+        for (int i = 0; i < notification.Parameters.Count; i++)
+        {
+            text = text.Replace("{" + i + "}", notification.Parameters[i]);
+        }
+
+        var line = Instantiate(NotificationLine);
+        line.transform.SetParent(NotificationList.transform, false);
+        line.SetActive(true);
+        line.GetComponentInChildren<Text>().text = text;
+        notifications.Add(line);
+        gameObject.SetActive(true);
+    }
+}

@@ -1,0 +1,9 @@
+namespace WarWings.Controls
+{
+    public enum KillNotificationType
+    {
+        Kill,
+        Suicide,
+        ObjectDestroyed
+    }
+}

@@ -1,0 +1,37 @@
+// Part of the stand-in for the game's server: the players, kept in memory by guest id.
+using System.Collections.Generic;
+using MS.Data.Entity;
+
+namespace GameServer
+{
+    /// <summary>
+    /// A guest id seen for the first time gets a new player. The preset player is made at the
+    /// start and has flown the first tutorial, so AppStart takes it to the hangar. Safe to call
+    /// from the HTTP and Photon threads at once.
+    /// </summary>
+    public class PlayerStore
+    {
+        private readonly Dictionary<string, PlayerRecord> Players = new Dictionary<string, PlayerRecord>();
+        private readonly PlayerFactory Factory;
+
+        public PlayerStore(GameData data, string presetGuestId)
+        {
+            Factory = new PlayerFactory(data);
+            GetOrCreate(presetGuestId).Player.TutorialStatus = TutorialStep.CreateSecondBase;
+        }
+
+        public PlayerRecord GetOrCreate(string guestId)
+        {
+            lock (Players)
+            {
+                if (!Players.TryGetValue(guestId, out PlayerRecord record))
+                {
+                    record = Factory.Create(Players.Count + 1, guestId);
+                    Players.Add(guestId, record);
+                }
+
+                return record;
+            }
+        }
+    }
+}
