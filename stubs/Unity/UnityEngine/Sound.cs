@@ -15,9 +15,12 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>
+        /// A blank clip plays a minute of silence, so music players move on at a sane pace.
+        /// </summary>
         public float length
         {
-            get { return 0f; }
+            get { return 60f; }
         }
     }
 

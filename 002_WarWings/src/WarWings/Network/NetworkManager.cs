@@ -211,8 +211,7 @@ namespace WarWings.Network
         }
 
         /// <summary>
-        /// Keyed by sub code alone, as every event handler is: the sub codes are unique across the
-        /// progress, game and runtime sets.
+        /// Keyed by sub code alone, as every event handler is.
         /// </summary>
         public void RegisterEventHandler(short operationSubCode, Action<byte[]> handler)
         {
@@ -288,7 +287,7 @@ namespace WarWings.Network
         }
 
         /// <summary>
-        /// Storage handlers are left out: only UnregisterAllStorageHandlers removes them.
+        /// Storage handlers are left out, so a sweep over this list keeps them.
         /// </summary>
         public List<Action<MsOperationResponse>> GetAllRegisteredProgressHandlers()
         {

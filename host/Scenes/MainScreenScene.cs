@@ -1,0 +1,53 @@
+// Part of the start: the MainScreen scene (the hangar).
+using UnityEngine;
+using UnityEngine.UI;
+using WarWings.Controllers;
+using WarWings.Controls;
+using WarWings.Mediators;
+
+namespace WarWings.Host.Scenes
+{
+    /// <summary>
+    /// The mediator (found by the name "Mediator"), the profile and wallet panels and the panel
+    /// controller with the panels made so far.
+    /// </summary>
+    public static class MainScreenScene
+    {
+        public static void Build()
+        {
+            var mediator = SceneParts.Mediator<MainMenuMediator, MainMenuController>("Mediator");
+            mediator.Controller = mediator.GetComponent<MainMenuController>();
+            var canvas = SceneParts.Make("Canvas", null).transform;
+
+            var player = SceneParts.Make<PlayerPanelScript>("PlayerPanel", canvas);
+            player.Mediator = mediator;
+            player.NameText = SceneParts.Text("NameText", player.transform);
+            player.LevelText = SceneParts.Text("LevelText", player.transform);
+            player.RatingText = SceneParts.Text("RatingText", player.transform);
+            player.IdText = SceneParts.Text("IdText", player.transform);
+            player.ExperienceText = SceneParts.Text("ExperienceText", player.transform);
+            player.ExperienceFiller = SceneParts.Make<Image>("ExperienceFiller", player.transform);
+
+            var progress = SceneParts.Make<ProgressPanelScript>("ProgressPanel", canvas);
+            progress._mediator = mediator;
+            progress.SCText = SceneParts.Text("SCText", progress.transform);
+            progress.HCText = SceneParts.Text("HCText", progress.transform);
+            progress.SmallBoxText = SceneParts.Text("SmallBoxText", progress.transform);
+            progress.LargeBoxText = SceneParts.Text("LargeBoxText", progress.transform);
+
+            mediator.PanelController = SceneParts.Make<PanelController>("Panels", canvas);
+            mediator.PanelController.Panels = new MyPanel[]
+            {
+                Panel<MainPanelScript>(mediator, MyPanelType.MainPanel)
+            };
+        }
+
+        static MyPanel Panel<T>(MainMenuMediator mediator, MyPanelType type) where T : MyPanel
+        {
+            var panel = SceneParts.Make<T>(type.ToString(), mediator.PanelController.transform);
+            panel.Type = type;
+            panel.Mediator = mediator;
+            return panel;
+        }
+    }
+}
