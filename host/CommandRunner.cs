@@ -86,14 +86,18 @@ namespace WarWings.Host
 
         /// <summary>
         /// "Type.Method": calls the public method on the first active component of that type, as a
-        /// button would, with the arguments converted to its parameter types.
+        /// button would, with the arguments converted to its parameter types. "Type#N.Method" calls
+        /// it on the N-th, counting from 1, for rows of the same kind.
         /// </summary>
         public void Tap(string target, params string[] args)
         {
             int dot = target.LastIndexOf('.');
             string typeName = target.Substring(0, dot);
             string methodName = target.Substring(dot + 1);
-            var component = UnityEngine.Object.FindObjectsOfType<Component>().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName);
+            int hash = typeName.IndexOf('#');
+            int skip = hash < 0 ? 0 : int.Parse(typeName.Substring(hash + 1)) - 1;
+            typeName = hash < 0 ? typeName : typeName.Substring(0, hash);
+            var component = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).Skip(skip).FirstOrDefault();
             if (component == null)
             {
                 output.WriteLine("tap: no active " + typeName);

@@ -16,9 +16,7 @@ namespace WarWings.Host
         public const string FirstScene = "CompanyLogo";
 
         /// <summary>
-        /// Fills SceneManager.SceneBuilders and Resources.Table. The scenes without code are empty,
-        /// and so for now are those whose jobs are still to come (bomb training, squad, lobby,
-        /// battle controls).
+        /// Fills SceneManager.SceneBuilders and Resources.Table. The scenes without code are empty.
         /// </summary>
         public static void Fill()
         {
@@ -27,13 +25,21 @@ namespace WarWings.Host
             scenes["AppStart"] = AppStartScene.Build;
             scenes["MainTutorial"] = MainTutorialScene.Build;
             scenes["MainScreen"] = MainScreenScene.Build;
-            foreach (var name in new[] { "BombTutorial", "WhatsNew", "SettingsScreen", "BankScreen", "SquadScreen", "LobbyScreen", "CreateJoinRoomScreen", "EnterRoomScreen", "SpawnScreen", "TeamMatchScreen", "DeathMatchScreen", "ReSpawnScreen", "ResultScreen", "SkipTimerScreen" })
+            scenes["BombTutorial"] = BombTutorialScene.Build;
+            scenes["Cinema"] = CinemaScene.Build;
+            scenes["SquadScreen"] = SquadScreenScene.Build;
+            scenes["LobbyScreen"] = LobbyScreenScene.Build;
+            foreach (var map in MapScene.Names)
+                scenes[map] = MapScene.Build;
+            scenes["TeamMatchScreen"] = MatchScreenScene.BuildTeamMatch;
+            scenes["DeathMatchScreen"] = MatchScreenScene.BuildDeathMatch;
+            foreach (var name in new[] { "WhatsNew", "SettingsScreen", "BankScreen", "CreateJoinRoomScreen", "EnterRoomScreen", "SpawnScreen", "ReSpawnScreen", "ResultScreen", "SkipTimerScreen" })
                 scenes[name] = () => { };
 
             var resources = Resources.Table;
             resources["NetworkManager"] = () => new GameObject("NetworkManager", typeof(NetworkManager));
             resources["ConnectionManager"] = () => new GameObject("ConnectionManager", typeof(ConnectionManager));
-            resources["StaticResourceController"] = () => new GameObject("StaticResourceController", typeof(StaticResourceController));
+            resources["StaticResourceController"] = StaticResourcesPrefab.Build;
             resources["PlaneComponents/SpeedTrail"] = () => new GameObject("SpeedTrail", typeof(TrailRenderer));
             for (int modelId = 1; modelId <= 4; modelId++)
                 resources["planes/" + modelId + "/planePrefab"] = PlanePrefab.Build;

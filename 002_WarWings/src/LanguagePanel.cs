@@ -50,6 +50,7 @@ public class LanguagePanel : MonoBehaviour
     /// </summary>
     public void Init()
     {
+        _locales.Clear();
         _locales.Add(Locales.RU);
         _locales.Add(Locales.EN);
         var currentLocale = GameContext.Instance.Locale;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using MS.Data.Entity;
@@ -21,10 +22,13 @@ public class NotificationPanelScript : MonoBehaviour
 
     /// <summary>
     /// The text is localized by the type in snake case (FriendRequest gives "friend_request"), and
-    /// parameter i replaces "{i}" in it.
+    /// parameter i replaces "{i}" in it. A squad invite also fills the prompt that accepts it: its
+    /// parameters are the inviter's name and the squad id.
     /// </summary>
     public void AddNotification(Notification notification)
     {
+        // Shown first: the new line's Text is looked up among active objects only.
+        gameObject.SetActive(true);
         if (notifications.Count >= MaxMessages)
         {
             Destroy(notifications[0]);
@@ -42,6 +46,10 @@ public class NotificationPanelScript : MonoBehaviour
         line.SetActive(true);
         line.GetComponentInChildren<Text>().text = text;
         notifications.Add(line);
-        gameObject.SetActive(true);
+
+        if (notification.Type == NotificationType.FireteamInvite)
+        {
+            Mediator.LastFireteamInvite.UpdatePanel(Mediator, notification.Parameters[0], new Guid(notification.Parameters[1]));
+        }
     }
 }

@@ -64,7 +64,7 @@ public class PlanesCollectionItem : MonoBehaviour
         SelectedPlane = selectedPlane;
         PlaneName.text = selectedPlane.Plane.ServiceName;
         // The class label is the first character of the localized class name.
-        ClassName.text = mediator.Localize(selectedPlane.Plane.PlaneClass.ToString().ToLower())[0].ToString();
+        ClassName.text = mediator?.Localize(selectedPlane.Plane.PlaneClass.ToString().ToLower())[0].ToString();
         StarsPanel.UpdatePanel(selectedPlane.PlaneLevel);
         // Started by name so CheckRepair can stop it with StopCoroutine(string).
         StartCoroutine("RepairPanelTimer");

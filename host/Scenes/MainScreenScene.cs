@@ -34,11 +34,34 @@ namespace WarWings.Host.Scenes
             progress.HCText = SceneParts.Text("HCText", progress.transform);
             progress.SmallBoxText = SceneParts.Text("SmallBoxText", progress.transform);
             progress.LargeBoxText = SceneParts.Text("LargeBoxText", progress.transform);
+            MainScreenPlanes.Hangar(mediator, canvas);
+            mediator.LeftUpperTutorialPanel = MainScreenTutorial.HintPanel(canvas);
+
+            MainScreenSocial.Build(mediator, canvas);
+            MainScreenEconomy.MessageBoxes(mediator, canvas);
 
             mediator.PanelController = SceneParts.Make<PanelController>("Panels", canvas);
             mediator.PanelController.Panels = new MyPanel[]
             {
-                Panel<MainPanelScript>(mediator, MyPanelType.MainPanel)
+                Panel<MainPanelScript>(mediator, MyPanelType.MainPanel),
+                MainScreenSocial.FriendsPanel(mediator),
+                MainScreenSocial.MailPanel(mediator),
+                MainScreenSocial.ChatPanel(mediator),
+                MainScreenSocial.RatingsPanel(mediator),
+                MainScreenSettings.Settings(mediator),
+                Panel<SpinPanel>(mediator, MyPanelType.SpinPanel),
+                MainScreenSettings.RateUs(mediator),
+                MainScreenMatch.ChooseGameModePanel(mediator),
+                MainScreenMatch.SquadPanel(mediator),
+                MainScreenPlanes.UpgradeCards(mediator),
+                MainScreenPlanes.EvolvePlane(mediator),
+                MainScreenPlanes.FuseCards(mediator),
+                MainScreenPlanes.UnlockPlane(mediator),
+                MainScreenPlanes.PlanesCollection(mediator),
+                MainScreenEconomy.OpenChest(mediator),
+                MainScreenEconomy.Iap(mediator),
+                MainScreenEconomy.Goals(mediator),
+                MainScreenEconomy.NewLevel(mediator)
             };
         }
 

@@ -1,6 +1,10 @@
 // Part of the start: the MainTutorial scene (first flight and shooting lessons).
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using WarWings.CameraControllers;
+using WarWings.Controls;
+using WarWings.Host.Prefabs;
 using WarWings.Levels;
 using WarWings.Mediators;
 using WarWings.Weapons;
@@ -8,29 +12,121 @@ using WarWings.Weapons;
 namespace WarWings.Host.Scenes
 {
     /// <summary>
-    /// The battle mediator (found by the name "GamePlayMediator") with its plane factory and
-    /// pools, the battle camera, the stalling border and the talk texts.
+    /// The battle mediator (found by the name "GamePlayMediator") in the field both tutorials fly
+    /// in, the talk texts, the comic, the two lessons' help panels and their targets: balloons to
+    /// fly through and flying tanks of two bullets' health to shoot, one a second 40 units ahead of
+    /// the plane, three of each to pass (the shooting lesson takes the flight's number and height
+    /// spread too).
     /// </summary>
     public static class MainTutorialScene
     {
         public static void Build()
         {
             var mediator = SceneParts.Mediator<MainTutorialMediator, MainTutorialController>("GamePlayMediator");
+            var controller = mediator.GetComponent<MainTutorialController>();
+            var canvas = SceneParts.Make("Canvas", null).transform;
+            var prefabs = Prefabs();
+            mediator.Spawn = Field(mediator, canvas, prefabs);
+            mediator.ForLocalize = new List<Localized>();
+
+            controller.ObstaclesGroup = SceneParts.Make("Obstacles", null);
+            controller.FlightObstaclePrefab = Target("Balloon", "tutorialtarget", prefabs);
+            var tank = Target("FlyingTank", "flyingtank", prefabs).AddComponent<FlyingTankController>();
+            tank.Health = 24;
+            controller.ShootObstaclePrefab = tank.gameObject;
+            controller.FlightObstaclesToHit = 3;
+            controller.FlightOstaclesFrequencySec = controller.ShootOstaclesFrequencySec = 1;
+            controller.FlightObstaclesYDelta = 1;
+            controller.FlightObstaclesStartPointX = controller.ShootObstaclesStartPointX = 40;
+            controller.FlightTutorialStatusKey = "tutorial_flightstatus";
+            controller.ShootTutorialStatusKey = "tutorial_shootstatus";
+
+            mediator.ComixPanel = Panel("ComixPanel", canvas, mediator, "tutorial_start");
+            mediator.ComixPanel.SetActive(true);
+            mediator.FlightTutorialPanel = Panel("FlightTutorialPanel", canvas, mediator, "tutorial_flighttutorialhelp");
+            mediator.ShotTutorialPanel = Panel("ShotTutorialPanel", canvas, mediator, "tutorial_shoottutorialhelp");
+            mediator.NpcTalkingArea = SceneParts.Make("NpcTalkingArea", canvas);
+            mediator.NpcText = SceneParts.Text("NpcText", mediator.NpcTalkingArea.transform);
+            mediator.NpcTalkingArea.SetActive(false);
+            mediator.MeTalkingArea = SceneParts.Make("MeTalkingArea", canvas);
+            mediator.MeText = SceneParts.Text("MeText", mediator.MeTalkingArea.transform);
+            mediator.MeTalkingArea.SetActive(false);
+            controller.StatusText = SceneParts.Text("StatusText", canvas);
+            controller.StatusText.gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// The inactive holder of the scene's prefabs: what is made under it never lives, its
+        /// copies do.
+        /// </summary>
+        public static Transform Prefabs()
+        {
+            var prefabs = SceneParts.Make("Prefabs", null);
+            prefabs.SetActive(false);
+            return prefabs.transform;
+        }
+
+        /// <summary>
+        /// What both tutorials fly in: the plane factory, the pool manager with the weapons' pools,
+        /// the battle camera, the stalling border, level borders that leave the course room along
+        /// x, and the joystick and the fire and ability buttons, hidden until a lesson shows them.
+        /// Returns the spawn point, 30 units up, where the plane starts each run heading along x.
+        /// </summary>
+        public static Transform Field(GamePlayScreenMediator mediator, Transform canvas, Transform prefabs)
+        {
             mediator.UsePlaneFactory = true;
             mediator.PoolManager = SceneParts.Make<PoolManager>("PoolManager");
             mediator.PoolManager.Mediator = mediator;
+            WeaponPools.Add(mediator.PoolManager, prefabs);
             SceneParts.Make("planeMainCamera", null, typeof(Camera), typeof(CameraController), typeof(CloudMover), typeof(AudioListener));
             SceneParts.Make<StallingBorderController>("StallingBorder");
-            SceneParts.Make<LevelBorders>("LevelBorders");
 
-            var canvas = SceneParts.Make("Canvas", null).transform;
-            mediator.NpcTalkingArea = SceneParts.Make("NpcTalkingArea", canvas);
-            mediator.NpcText = SceneParts.Text("NpcText", mediator.NpcTalkingArea.transform);
-            mediator.MeTalkingArea = SceneParts.Make("MeTalkingArea", canvas);
-            mediator.MeText = SceneParts.Text("MeText", mediator.MeTalkingArea.transform);
-            var status = SceneParts.Text("StatusText", canvas);
-            status.gameObject.SetActive(false);
-            mediator.GetComponent<MainTutorialController>().StatusText = status;
+            var borders = SceneParts.Make<LevelBorders>("LevelBorders");
+            borders.leftBorderObject = Marker("Left", borders.transform, -100, 0);
+            borders.rightBorderObject = Marker("Right", borders.transform, 5000, 0);
+            borders.topBorderObject = Marker("Top", borders.transform, 0, 150);
+            borders.bottomBorderObject = Marker("Bottom", borders.transform, 0, 0);
+            borders.stallingAltitudeObject = Marker("StallingAltitude", borders.transform, 0, 60);
+
+            mediator.Joystick = SceneParts.Make<JoyStickController>("Joystick", canvas);
+            mediator.Joystick.gameObject.SetActive(false);
+            mediator.FireButton = SceneParts.Make<FireButton>("FireButton", canvas);
+            mediator.FireButton.gameObject.SetActive(false);
+            mediator.AbilityButton = SceneParts.Make<AbilityButton>("AbilityButton", canvas);
+            mediator.AbilityButton.gameObject.SetActive(false);
+            return Marker("Spawn", null, 0, 30);
+        }
+
+        /// <summary>
+        /// A hidden panel with a text the mediator localizes by key.
+        /// </summary>
+        public static GameObject Panel(string name, Transform canvas, MediatorBase mediator, string key)
+        {
+            var panel = SceneParts.Make(name, canvas);
+            var text = SceneParts.Make("Text", panel.transform, typeof(Text), typeof(Localized));
+            text.GetComponent<Localized>().LocKey = key;
+            mediator.ForLocalize.Add(text.GetComponent<Localized>());
+            panel.SetActive(false);
+            return panel;
+        }
+
+        /// <summary>
+        /// A tagged trigger box of 4 units, larger than the course's random height offset.
+        /// </summary>
+        static GameObject Target(string name, string tag, Transform prefabs)
+        {
+            var target = SceneParts.Make(name, prefabs, typeof(BoxCollider));
+            target.tag = tag;
+            target.GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+            target.GetComponent<BoxCollider>().isTrigger = true;
+            return target;
+        }
+
+        static Transform Marker(string name, Transform parent, float x, float y)
+        {
+            var marker = SceneParts.Make(name, parent).transform;
+            marker.localPosition = new Vector3(x, y, 0);
+            return marker;
         }
     }
 }

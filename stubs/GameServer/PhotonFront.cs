@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading;
 using ExitGames.Client.Photon;
 using MS.Data.DTO.Request;
+using MS.Data.Entity;
 
 namespace GameServer
 {
@@ -33,6 +34,21 @@ namespace GameServer
         }
 
         public int Port { get; private set; }
+
+        /// <summary>
+        /// Raised, on the link's thread, when a signed-in player's link ends, unless he has signed
+        /// in again on another one.
+        /// </summary>
+        public event Action<PlayerRecord> SignedOut;
+
+        /// <summary>
+        /// Raised with the room lock held: Joined once a client has joined a room and been told
+        /// so, with the frame it asked by; Leaving before a client leaves its room; Raised after an
+        /// event a client raised has been passed on.
+        /// </summary>
+        public event Action<PhotonClient, PhotonFrame> Joined;
+        public event Action<PhotonClient> Leaving;
+        public event Action<PhotonClient, PhotonFrame> Raised;
 
         public void Start(int port)
         {
@@ -63,6 +79,15 @@ namespace GameServer
 
             client.Send(new PhotonFrame { Kind = PhotonFrame.Event, OperationCode = ev.OperationCode, OperationSubCode = ev.OperationSubCode, Data = ev.Serialize() });
             return true;
+        }
+
+        /// <summary>
+        /// Offline while no client is signed in as userId, in a fight while its client is in a room.
+        /// </summary>
+        public PlayerStatus StatusOf(string userId)
+        {
+            string[] found = Find(userId).ToArray();
+            return found[1] == "0" ? PlayerStatus.Offline : found[2] == "" ? PlayerStatus.InHangar : PlayerStatus.InFight;
         }
 
         private void Accept()
@@ -130,11 +155,15 @@ namespace GameServer
         {
             lock (Rooms)
                 Leave(client);
+            bool signedOut = false;
             lock (SignedIn)
             {
                 if (client.UserId != null && SignedIn.TryGetValue(client.UserId, out PhotonClient current) && current == client)
-                    SignedIn.Remove(client.UserId);
+                    signedOut = SignedIn.Remove(client.UserId);
             }
+
+            if (signedOut)
+                SignedOut?.Invoke(client.Player);
 
             lock (Links)
                 Links.Remove(client);
@@ -155,11 +184,16 @@ namespace GameServer
                         others = client.Room?.Members.Where(m => m != client).ToList() ?? new List<PhotonClient>();
                     foreach (PhotonClient other in others)
                         other.Send(new PhotonFrame { Kind = PhotonFrame.Event, OperationCode = frame.OperationCode, OperationSubCode = frame.OperationSubCode, Data = frame.Data });
+                    lock (Rooms)
+                        Raised?.Invoke(client, frame);
                     return;
                 case PhotonFrame.JoinRandomRoom:
                 case PhotonFrame.JoinRoom:
                     Room room = Join(client, frame);
                     client.Send(room != null ? new PhotonFrame { Kind = frame.Kind, Params = new[] { room.Name } } : new PhotonFrame { Kind = frame.Kind, OperationSubCode = 1 });
+                    if (room != null)
+                        lock (Rooms)
+                            Joined?.Invoke(client, frame);
                     return;
                 case PhotonFrame.LeaveRoom:
                     lock (Rooms)
@@ -213,6 +247,7 @@ namespace GameServer
         {
             if (client.Room == null)
                 return;
+            Leaving?.Invoke(client);
             client.Room.Members.Remove(client);
             if (client.Room.Members.Count == 0)
                 Rooms.Remove(client.Room);

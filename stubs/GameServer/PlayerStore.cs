@@ -33,5 +33,14 @@ namespace GameServer
                 return record;
             }
         }
+
+        /// <summary>
+        /// Every player so far, in a list of its own.
+        /// </summary>
+        public List<PlayerRecord> All()
+        {
+            lock (Players)
+                return new List<PlayerRecord>(Players.Values);
+        }
     }
 }

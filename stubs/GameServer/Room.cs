@@ -12,5 +12,10 @@ namespace GameServer
         public string GameMode { get; set; }
         public int ExpectedPlayers { get; set; }
         public List<PhotonClient> Members { get; } = new List<PhotonClient>();
+
+        /// <summary>
+        /// Set by MatchHandlers when the first player joins.
+        /// </summary>
+        public Match Match { get; set; }
     }
 }

@@ -13,6 +13,12 @@ namespace GameServer
     {
         public ServerSettings Settings { get; }
         public PlayerStore Players { get; }
+
+        /// <summary>
+        /// Friends, mail, squads and chats.
+        /// </summary>
+        public SocialState Social { get; } = new SocialState();
+
         public int HttpPort => Http.Port;
         public int PhotonPort => Photon.Port;
 
@@ -31,6 +37,12 @@ namespace GameServer
             new AuthHandlers(this).Add();
             new StorageHandlers(this).Add();
             new ProgressHandlers(this).Add();
+            new SocialHandlers(this).Add();
+            new PlaneHandlers(this).Add();
+            new IncomeHandlers(this).Add();
+            new MatchHandlers(this).Add();
+            new TutorialHandlers(this).Add();
+            new EconomyHandlers(this).Add();
         }
 
         /// <summary>

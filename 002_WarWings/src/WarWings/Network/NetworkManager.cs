@@ -409,6 +409,9 @@ namespace WarWings.Network
         /// </summary>
         private void HandleResponse(MsOperationResponse response, NetworkOperationHandler own)
         {
+            // The repair countdowns take the planes' remaining seconds as of this moment.
+            if (response.Player != null)
+                GameContext.Instance.LastPlayerUpdateTime = GameContext.Instance.LastPlanesUpdateTime = DateTime.Now;
             if (response.UpdatePlayerAfterResponse && response.Player != null && GameContext.Instance.Player != null)
                 Storage.SetPlayer(response.Player, response.SerializationRules);
 

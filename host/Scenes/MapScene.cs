@@ -1,0 +1,53 @@
+// Part of the start: the map scenes ("desert", "desertdm") in place of the modelled levels.
+using UnityEngine;
+using WarWings.CameraControllers;
+using WarWings.Levels;
+
+namespace WarWings.Host.Scenes
+{
+    /// <summary>
+    /// The field the battle screens find by name: three spawn points a team, team A's on the left
+    /// and team B's on the right, 30 to 50 units up; each team's hangar point on the ground; the
+    /// terminator at the bottom; the battle camera, tagged MainCamera for the labels that follow
+    /// objects on screen; the stalling border, the level borders and a cloud. Its ControlsLoader
+    /// adds the screen of the match's mode.
+    /// </summary>
+    public static class MapScene
+    {
+        /// <summary>
+        /// The maps of the data set, which the lobby loads by name.
+        /// </summary>
+        public static readonly string[] Names = { MapNames.Desert, MapNames.DesertDm };
+
+        public static void Build()
+        {
+            for (int i = 1; i <= 3; i++)
+            {
+                Point("teamASP" + i, null, -60, 20 + 10 * i);
+                Point("teamBSP" + i, null, 60, 20 + 10 * i);
+            }
+            Point("HangarsTeamA", null, -100, 0);
+            Point("HangarsTeamB", null, 100, 0);
+            Point("bottomTerminator", null, 0, 0);
+            SceneParts.Make("planeMainCamera", null, typeof(Camera), typeof(CameraController), typeof(CloudMover), typeof(AudioListener)).tag = "MainCamera";
+            SceneParts.Make<StallingBorderController>("StallingBorder");
+
+            var borders = SceneParts.Make<LevelBorders>("LevelBorders");
+            borders.leftBorderObject = Point("Left", borders.transform, -150, 0);
+            borders.rightBorderObject = Point("Right", borders.transform, 150, 0);
+            borders.topBorderObject = Point("Top", borders.transform, 0, 150);
+            borders.bottomBorderObject = Point("Bottom", borders.transform, 0, 0);
+            borders.stallingAltitudeObject = Point("StallingAltitude", borders.transform, 0, 100);
+
+            SceneParts.Make("Cloud", null).tag = "Cloud";
+            SceneParts.Make<ControlsLoader>("ControlsLoader");
+        }
+
+        static Transform Point(string name, Transform parent, float x, float y)
+        {
+            var point = SceneParts.Make(name, parent).transform;
+            point.localPosition = new Vector3(x, y, 0);
+            return point;
+        }
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using MS.Data.Entity;
+using UnityEngine;
+using UnityEngine.UI;
+using WarWings.Mediators;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace WarWings.Tests
+{
+    /// <summary>
+    /// The tutorials from the start, against the server stand-in: the first flight and shooting
+    /// course (J04), bomb training (J05), the hangar hints (J06) and the intro cutscene (J07); then
+    /// the rules they rest on: a completed step skips its hint, step flags combine, and the bomb
+    /// step is recorded once.
+    /// </summary>
+    public class TutorialTests : IDisposable
+    {
+        private readonly GameStart _game = new GameStart();
+
+        public void Dispose()
+        {
+            _game.Dispose();
+        }
+
+        [Fact]
+        public void NewPlayer_FliesTheFirstTutorial_AndTheNextStartReachesMainScreen()
+        {
+            _game.Launch();
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainTutorial", 20));
+            Tap("MainTutorialController.StartGameAndCloseComix");
+            Assert.Null(GameObject.Find("ComixPanel"));
+            Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Hello, pilot! I am your instructor.", 5));
+            Tap("MainTutorialController.NextTap");
+            Assert.Equal("You are our new pilot.", TextOf("MeText"));
+            Tap("MainTutorialController.NextTap");
+            Tap("MainTutorialController.NextTap");
+            _game.Runner.RunFrame();
+            Assert.NotNull(GameObject.Find("FlightTutorialPanel"));
+
+            Tap("MainTutorialController.NextTap");
+            Assert.True(_game.WaitUntil(() => TextOf("StatusText") == "Balloons: 2/3", 15));
+            Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Good flying!", 5));
+            Tap("MainTutorialController.NextTap");
+            Tap("MainTutorialController.NextTap");
+            Tap("PlaneController.StartFire");
+            Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Great shooting!", 30));
+            _game.Runner.Execute("screen");
+            Assert.Contains("Canvas/StatusText: Tanks destroyed: 3/3\n", _game.Printed);
+
+            Tap("PlaneController.StopFire");
+            Tap("MainTutorialController.NextTap");
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+            Assert.Contains("Tutorial updated successfully", _game.Printed);
+            Assert.True(_game.Server.Players.GetOrCreate(PlayerPrefs.GetString("GuestId")).Player.IsTutorialStepCompleted(TutorialStep.CreateSecondBase));
+        }
+
+        [Fact]
+        public void BombTraining_HitsTheRocks_RecordsTheStep_AndReturnsToTheHangar()
+        {
+            GoToMainScreen();
+            Tap("MainMenuController.OnStartTrainingClick");
+            Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Drop bombs on the targets below.", 5));
+            Assert.Equal("BombTutorial", GameStart.ActiveScene);
+            Tap("BombTutorialController.NextTap");
+            Assert.NotNull(GameObject.Find("BombTutorialPanel"));
+
+            Tap("BombTutorialController.TutorialPanelTap");
+            Assert.Equal("Targets hit: 0/3", TextOf("StatusText"));
+            Tap("PlaneController.StartAbility");
+            Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Well done! All targets hit.", 60));
+            Assert.Equal("Targets hit: 3/3", TextOf("StatusText"));
+            Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Tutorial updated successfully"), 2));
+            Assert.True(_game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.IsTutorialStepCompleted(TutorialStep.Bomb));
+
+            Tap("PlaneController.StopAbility");
+            Tap("BombTutorialController.NextTap");
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+        }
+
+        [Fact]
+        public void HangarHints_MarkTheirStepsOnTheServer()
+        {
+            Player player = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player;
+            GoToMainScreen();
+            StaticTutorialPanel hint = Object.FindObjectOfType<MainMenuMediator>().LeftUpperTutorialPanel;
+            Assert.True(_game.WaitUntil(() => hint.gameObject.activeSelf, 2));
+            Assert.Equal("Welcome to the hangar, pilot!", hint.TutorialText.text);
+            Assert.True(hint.TapToContinueText.enabled);
+
+            Tap("StaticTutorialPanel.PanelTap");
+            Assert.Equal("Tap Fight to take off.", hint.TutorialText.text);
+            Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial), 2));
+
+            Tap("MainMenuController.ShowTutorial", "Complete");
+            Assert.Equal("Training is over. Good luck, pilot!", hint.TutorialText.text);
+            Assert.True(hint.LeaveButton.activeSelf);
+            Tap("StaticTutorialPanel.SkipClick");
+            Assert.False(hint.gameObject.activeSelf);
+            Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.Complete), 2));
+        }
+
+        [Fact]
+        public void Cinema_RunsItsDialogueAndExplosion_ToTheLogo()
+        {
+            _game.Runner.Execute("scene Cinema");
+            CinemaController cinema = Object.FindObjectOfType<CinemaController>();
+            Assert.True(_game.WaitUntil(() => cinema.Scum1Panel.activeSelf, 2));
+            _game.Runner.Execute("screen");
+            Assert.Contains("Canvas/Scum1Panel/Text: DROP DA BOOOOOMB!!!!\n", _game.Printed);
+
+            Assert.True(_game.WaitUntil(() => cinema.Explosion.activeSelf, 30));
+            Assert.Equal("(click)", cinema.BottomText1.text);
+            Assert.False(cinema.BombMesh.activeSelf);
+            Assert.True(_game.WaitUntil(() => cinema.Logo.activeSelf, 5));
+            Assert.Equal(cinema.Cachalot.transform.position.y, cinema.Camera.transform.position.y);
+        }
+
+        [Fact]
+        public void CompletedStep_SkipsItsHint()
+        {
+            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.IntroductionTutorial | TutorialStep.FlightCourseTutorial;
+            GoToMainScreen();
+            _game.Runner.Execute("wait 2.5");
+
+            Assert.False(Object.FindObjectOfType<MainMenuMediator>().LeftUpperTutorialPanel.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void StepFlags_Combine_AndAirCombatIsTheStepTheStartChecks()
+        {
+            Player player = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player;
+            GoToMainScreen();
+            TutorialManager tutorial = Object.FindObjectOfType<MainMenuMediator>().TutorialManager;
+
+            tutorial.SetTutorialStep(TutorialStep.Bomb | TutorialStep.OpenSquadTutorial);
+            tutorial.SetTutorialStep(TutorialStep.AirCombat);
+
+            Assert.True(_game.WaitUntil(() => player.TutorialStatus == (TutorialStep.CreateSecondBase | TutorialStep.Bomb | TutorialStep.OpenSquadTutorial), 2));
+        }
+
+        [Fact]
+        public void BombStep_IsRecordedOnce()
+        {
+            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.Bomb;
+            GoToMainScreen();
+            Tap("MainMenuController.OnStartTrainingClick");
+            Assert.True(_game.WaitUntil(() => GameObject.Find("BombTutorialPanel") != null, 5));
+            Assert.Null(GameObject.Find("NpcTalkingArea"));
+
+            Tap("BombTutorialController.TutorialPanelTap");
+            Tap("PlaneController.StartAbility");
+            Assert.True(_game.WaitUntil(() => TextOf("StatusText") == "Targets hit: 4/3", 90));
+            Tap("PlaneController.StopAbility");
+
+            Assert.Equal("Well done! All targets hit.", TextOf("NpcText"));
+            Assert.DoesNotContain("Tutorial updated successfully", _game.Printed);
+        }
+
+        private void GoToMainScreen()
+        {
+            _game.Launch(GameStart.PresetGuest);
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+        }
+
+        private void Tap(string target, params string[] args)
+        {
+            _game.Runner.Tap(target, args);
+            _game.Runner.RunFrame();
+        }
+
+        /// <summary>
+        /// The text of the live object at that name or path, or null when there is none.
+        /// </summary>
+        private static string TextOf(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            return go == null ? null : go.GetComponent<Text>().text;
+        }
+    }
+}
