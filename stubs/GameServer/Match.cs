@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using ExitGames.Client.Photon;
 using MS.Data;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Events;
@@ -15,9 +16,9 @@ namespace GameServer
     /// team A and 4-6 team B, each at its team's spawn point 1-3; in a death match all are team C
     /// at spawn points 1-6. Players take the first slots as they join while the match waits. When
     /// the room has the players it expects, bots of the mode's bot config fill it up to its size,
-    /// and after a countdown of CountdownSeconds the match is Ready, then Started. Each change of
-    /// the match goes to the players in the room as a RoomDataEvent, and a player who says he is
-    /// ready in a started match gets it again. Lock the match while using it.
+    /// and after a countdown of CountdownSeconds the match is Ready, then Started, and its Battle
+    /// is fought. Each change of the match goes to the players in the room as a RoomDataEvent.
+    /// Lock the match while using it.
     /// </summary>
     public class Match
     {
@@ -28,7 +29,7 @@ namespace GameServer
         private readonly int Size;
         private readonly BotConfig Bots;
         // The user ids of the players in the room, who are told of each change.
-        private readonly List<string> Present = new List<string>();
+        internal readonly List<string> Present = new List<string>();
 
         public Match(Server server, GameParameters parameters, int expectedPlayers, int size, BotConfig bots)
         {
@@ -43,6 +44,11 @@ namespace GameServer
         /// The mode's game parameters with the match's state and map.
         /// </summary>
         public GameParameters Parameters { get; }
+
+        /// <summary>
+        /// Set when the match starts.
+        /// </summary>
+        internal Battle Battle { get; private set; }
 
         /// <summary>
         /// The player's planes go by their plane ids, as the lobby draws them.
@@ -95,16 +101,16 @@ namespace GameServer
         public void Leave(PhotonClient client)
         {
             Present.Remove(client.UserId);
+            Battle?.Leave(client);
             if (Parameters.GameStatus != GameStatus.WaitingForPlayers)
                 return;
             Parameters.Players.RemoveAll(p => p.PlayerGameId == client.UserId);
             SetStatus(GameStatus.WaitingForPlayers);
         }
 
-        public void Raised(PhotonClient client, short eventCode)
+        public void Raised(PhotonClient client, PhotonFrame frame)
         {
-            if (eventCode == WwGameOperationSubCode.PlayerIsReadyEvent && Parameters.GameStatus == GameStatus.Started)
-                Server.Push(client.UserId, new RoomDataEvent { GameParameters = Parameters });
+            Battle?.Raised(client, frame);
         }
 
         /// <summary>
@@ -127,6 +133,7 @@ namespace GameServer
             lock (this)
             {
                 SetStatus(GameStatus.Ready);
+                Battle = new Battle(Server, this);
                 SetStatus(GameStatus.Started);
             }
         }
@@ -134,7 +141,7 @@ namespace GameServer
         /// <summary>
         /// Seats the players by slot, then sends the match.
         /// </summary>
-        private void SetStatus(GameStatus status)
+        internal void SetStatus(GameStatus status)
         {
             bool teams = Parameters.Mode == GameMode.TeamPlay;
             for (int slot = 0; slot < Parameters.Players.Count; slot++)
@@ -150,7 +157,7 @@ namespace GameServer
             Send(new RoomDataEvent { GameParameters = Parameters });
         }
 
-        private void Send(MsOperationRequest ev)
+        internal void Send(MsOperationRequest ev)
         {
             foreach (string userId in Present)
                 Server.Push(userId, ev);

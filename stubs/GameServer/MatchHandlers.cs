@@ -82,7 +82,7 @@ namespace GameServer
             Match match = client.Room?.Match;
             if (match != null)
                 lock (match)
-                    match.Raised(client, frame.OperationSubCode);
+                    match.Raised(client, frame);
         }
 
         /// <summary>

@@ -43,8 +43,9 @@ namespace GameServer
 
         /// <summary>
         /// Raised with the room lock held: Joined once a client has joined a room and been told
-        /// so, with the frame it asked by; Leaving before a client leaves its room; Raised after an
-        /// event a client raised has been passed on.
+        /// so, with the frame it asked by; Leaving before a client leaves its room; Raised before
+        /// an event a client raised is passed on to the others, which a handler may change or,
+        /// with its Data set to null, keep from them.
         /// </summary>
         public event Action<PhotonClient, PhotonFrame> Joined;
         public event Action<PhotonClient> Leaving;
@@ -88,6 +89,17 @@ namespace GameServer
         {
             string[] found = Find(userId).ToArray();
             return found[1] == "0" ? PlayerStatus.Offline : found[2] == "" ? PlayerStatus.InHangar : PlayerStatus.InFight;
+        }
+
+        /// <summary>
+        /// The room of the client signed in as userId; null when there is none.
+        /// </summary>
+        public Room RoomOf(string userId)
+        {
+            PhotonClient client;
+            lock (SignedIn)
+                SignedIn.TryGetValue(userId, out client);
+            return client?.Room;
         }
 
         private void Accept()
@@ -181,11 +193,12 @@ namespace GameServer
                 case PhotonFrame.RaiseEvent:
                     List<PhotonClient> others;
                     lock (Rooms)
-                        others = client.Room?.Members.Where(m => m != client).ToList() ?? new List<PhotonClient>();
+                    {
+                        Raised?.Invoke(client, frame);
+                        others = frame.Data == null ? new List<PhotonClient>() : client.Room?.Members.Where(m => m != client).ToList() ?? new List<PhotonClient>();
+                    }
                     foreach (PhotonClient other in others)
                         other.Send(new PhotonFrame { Kind = PhotonFrame.Event, OperationCode = frame.OperationCode, OperationSubCode = frame.OperationSubCode, Data = frame.Data });
-                    lock (Rooms)
-                        Raised?.Invoke(client, frame);
                     return;
                 case PhotonFrame.JoinRandomRoom:
                 case PhotonFrame.JoinRoom:
