@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -86,8 +87,9 @@ namespace WarWings.Host
 
         /// <summary>
         /// "Type.Method": calls the public method on the first active component of that type, as a
-        /// button would, with the arguments converted to its parameter types. "Type#N.Method" calls
-        /// it on the N-th, counting from 1, for rows of the same kind.
+        /// button would, with the arguments converted to its parameter types ("x,y" for a pointer
+        /// event at that screen point). "Type#N.Method" calls it on the N-th, counting from 1, for
+        /// rows of the same kind.
         /// </summary>
         public void Tap(string target, params string[] args)
         {
@@ -114,7 +116,7 @@ namespace WarWings.Host
             for (int i = 0; i < args.Length; i++)
             {
                 var type = parameters[i].ParameterType;
-                values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+                values[i] = type.IsEnum ? Enum.Parse(type, args[i]) : type == typeof(PointerEventData) ? Pointer(args[i]) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
             }
             try
             {
@@ -156,7 +158,16 @@ namespace WarWings.Host
             Thread.Sleep(5);
         }
 
-        static string PathOf(Transform transform)
+        /// <summary>
+        /// A pointer event at the screen point "x,y", for the handlers of the joystick and buttons.
+        /// </summary>
+        static PointerEventData Pointer(string point)
+        {
+            var xy = point.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            return new PointerEventData { position = new Vector2(xy[0], xy[1]) };
+        }
+
+                static string PathOf(Transform transform)
         {
             var path = new StringBuilder(transform.name);
             for (var parent = transform.parent; parent != null; parent = parent.parent)

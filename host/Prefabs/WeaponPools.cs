@@ -8,8 +8,9 @@ namespace WarWings.Host.Prefabs
 {
     /// <summary>
     /// A pool for the bullets ("BulletProjectile"), one for each bomb the bomb dropper picks from
-    /// ("Man", "BombMan") and one for each effect their hits take, under the names NameEffects gives
-    /// the StaticResourceController. Projectiles are trigger boxes, as only box colliders count as
+    /// ("Man", "BombMan"), the rockets ("RocketProjectile"), the bombers' cloud, each effect their
+    /// hits take and the flying damage numbers, under the names NameEffects gives the
+    /// StaticResourceController. Projectiles are trigger boxes, as only box colliders count as
     /// hits. A pool is named after its prefab, which waits in the scene's inactive holder, so that
     /// only the pool's copies live.
     /// </summary>
@@ -19,6 +20,10 @@ namespace WarWings.Host.Prefabs
         const string PlaneExplosion = "PlaneExplosion";
         const string HangarExplosion = "HangarExplosion";
         const string BombExplosion = "BombExplosion";
+        const string RocketExplosion = "RocketExplosion";
+        const string Collision = "Collision";
+        const string CloudAbility = "CloudAbility";
+        const string FlyingNumbers = "FlyingNumbers";
 
         public static void NameEffects(StaticResourceController resources)
         {
@@ -26,6 +31,10 @@ namespace WarWings.Host.Prefabs
             resources.PlaneExplosionPoolName = PlaneExplosion;
             resources.HangarExplosionPoolName = HangarExplosion;
             resources.BombExplosionPoolName = BombExplosion;
+            resources.RocketExplosionPoolName = RocketExplosion;
+            resources.CollisionPoolName = Collision;
+            resources.CloudAbilityPoolName = CloudAbility;
+            resources.FlyingNumbersPoolName = FlyingNumbers;
         }
 
         public static void Add(PoolManager poolManager, Transform prefabs)
@@ -37,6 +46,20 @@ namespace WarWings.Host.Prefabs
             Add(poolManager, SceneParts.Make(PlaneExplosion, prefabs));
             Add(poolManager, SceneParts.Make(HangarExplosion, prefabs));
             Add(poolManager, SceneParts.Make(BombExplosion, prefabs, typeof(AudioSource)));
+            var rocket = Projectile("RocketProjectile", prefabs, typeof(NewRocketProjectileController));
+            SceneParts.Make("Trail", rocket.transform, typeof(TrailRenderer));
+            Add(poolManager, rocket);
+            Add(poolManager, SceneParts.Make(RocketExplosion, prefabs));
+            Add(poolManager, SceneParts.Make(Collision, prefabs));
+            var cloud = SceneParts.Make<CloudController>(CloudAbility, prefabs);
+            cloud.DamageSphere = cloud.gameObject.AddComponent<SphereCollider>();
+            cloud.DamageSphere.isTrigger = true;
+            cloud.gameObject.AddComponent<AudioSource>();
+            Add(poolManager, cloud.gameObject);
+            var number = SceneParts.Make<FlyingNumber>(FlyingNumbers, prefabs);
+            number.ValueText = SceneParts.Text("Value", number.transform);
+            number.TTL = 1;
+            Add(poolManager, number.gameObject);
         }
 
         static void Add(PoolManager poolManager, GameObject prefab)

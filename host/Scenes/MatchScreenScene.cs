@@ -15,21 +15,23 @@ namespace WarWings.Host.Scenes
     /// The battle mediator (found by the name "GamePlayMediator") with the mode's controller, its
     /// plane factory and pools, the planes' group, the "waiting for other players" text, the
     /// hidden HUD with the joystick and the buttons, the hidden spawn screen with the plane tiles
-    /// of the squad, and the hangars a team match puts on the map's hangar points.
+    /// of the squad and a ten-second auto-spawn, the hangars a team match puts on the map's hangar
+    /// points (tagged "hangar", with a box to hit), the battle's HUD (BattleHud) and the mode's
+    /// results with the rewards (BattleResults).
     /// </summary>
     public static class MatchScreenScene
     {
         public static void BuildTeamMatch()
         {
-            Build<TeamMatchController>();
+            Build<TeamMatchController, ResultsScript>();
         }
 
         public static void BuildDeathMatch()
         {
-            Build<DeathmatchController>();
+            Build<DeathmatchController, ResultsDmScript>();
         }
 
-        static void Build<TController>() where TController : GamePlayScreenControllerBase
+        static void Build<TController, TResults>() where TController : GamePlayScreenControllerBase where TResults : ResultsPanelBase
         {
             var mediator = SceneParts.Mediator<GamePlayScreenMediator, TController>("GamePlayMediator");
             mediator.Controller = mediator.GetComponent<TController>();
@@ -53,6 +55,7 @@ namespace WarWings.Host.Scenes
 
             mediator.SpawnGUI = SceneParts.Make("SpawnGUI", canvas);
             mediator.SpawnPlanePanel = SceneParts.Make<SpawnPlanePanel>("SpawnPlanePanel", mediator.SpawnGUI.transform);
+            mediator.SpawnPlanePanel.AutoSpawnSeconds = 10;
             var item = SceneParts.Make<SpawnPlaneItem>("SpawnPlaneItem", templates);
             item.PlaneNamePanel = SceneParts.Make("PlaneNamePanel", item.transform);
             item.PlaneName = SceneParts.Text("PlaneName", item.PlaneNamePanel.transform);
@@ -60,15 +63,19 @@ namespace WarWings.Host.Scenes
             mediator.SpawnPlanePanel.SpawnPlaneItem = item.gameObject;
             SceneParts.Text("Text", SceneParts.Make<Button>("SpawnButton", mediator.SpawnGUI.transform).transform, "SPAWN");
             mediator.SpawnGUI.SetActive(false);
+            BattleHud.Build(mediator, canvas, templates);
+            BattleResults.Build<TResults>(mediator, canvas, templates);
         }
 
         /// <summary>
-        /// A hangar with the label point its health label follows.
+        /// A hangar with the label point its health label and its marker follow.
         /// </summary>
         static GameObject Hangar(string name, Transform templates)
         {
             var hangar = SceneParts.Make<HangarController>(name, templates);
-            SceneParts.Make("LabelPoint", hangar.transform);
+            hangar.NameTextPointer = SceneParts.Make("LabelPoint", hangar.transform);
+            hangar.gameObject.tag = "hangar";
+            hangar.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 6, 10);
             return hangar.gameObject;
         }
     }

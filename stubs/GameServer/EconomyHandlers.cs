@@ -258,7 +258,7 @@ namespace GameServer
         /// Adds to the wallet's item of the currency (a negative amount takes), and to HC or SC,
         /// which the client shows beside it. A balance that would fall below zero refuses.
         /// </summary>
-        private void AddCurrency(Player player, CurrencyNew currency, int amount)
+        internal void AddCurrency(Player player, CurrencyNew currency, int amount)
         {
             long balance = player.Wallet.GetAvailableQuantity(currency.Id) + (long)amount;
             if (balance < 0)
@@ -277,7 +277,7 @@ namespace GameServer
         /// Counts an ad watch of the kind. The counters start at 1, so a maximum of N allows N - 1
         /// watches a day.
         /// </summary>
-        private void WatchAd(Player player, AdWatchType type)
+        internal void WatchAd(Player player, AdWatchType type)
         {
             byte watches = player.Ad.GetWatches(type);
             if (watches >= Storage.GetParameterValue<int>(PlayerAd.GetMaxWatchParameterName(type)))
@@ -289,7 +289,7 @@ namespace GameServer
         /// Each level whose Experience the total reaches is taken, with its Money (SC) and Gold
         /// (HC).
         /// </summary>
-        private void AddExperience(Player player, int experience)
+        internal void AddExperience(Player player, int experience)
         {
             player.Experience += experience;
             foreach (PlayerLevel level in Storage.PlayerLevels.Where(l => l.Level > player.Level && l.Experience <= player.Experience).OrderBy(l => l.Level).ToList())

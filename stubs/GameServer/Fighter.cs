@@ -1,4 +1,6 @@
 // Part of the stand-in for the game's server: one player or bot of a battle.
+using System;
+using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
 
 namespace GameServer
@@ -22,6 +24,18 @@ namespace GameServer
         public GameStatistics Statistics { get; set; }
         public int DamageToPlanes { get; set; }
         public int DamageToBuildings { get; set; }
+
+        /// <summary>
+        /// Where the plane was last said to be.
+        /// </summary>
+        public Position Position { get; set; }
+
+        /// <summary>
+        /// The gun's shots, from the time it fired at its fire rate, and its hits.
+        /// </summary>
+        public double Shots { get; set; }
+        public int Hits { get; set; }
+        public DateTime? FiringSince { get; set; }
 
         public int PlanesLeft => Seat.PlayerPlanesIds.Count - PlanesLost;
     }

@@ -13,8 +13,9 @@ using MS.Data.Entity.DailyGoals;
 namespace GameServer
 {
     /// <summary>
-    /// The storage the clients download, and what only the server knows: each daily goal's gift
-    /// and each box's contents. The storage's daily goals are taken from Goals on loading.
+    /// The storage the clients download, and what only the server knows: each daily goal's gift,
+    /// each box's contents and a match's rewards. The storage's daily goals are taken from Goals
+    /// on loading.
     /// </summary>
     public class GameData
     {
@@ -32,6 +33,13 @@ namespace GameServer
         public MsStorage Storage { get; set; }
         public List<GoalForPlayer> Goals { get; set; }
         public Dictionary<BoxType, List<BoxItem>> BoxItems { get; set; }
+
+        /// <summary>
+        /// What a match gives for its result (SC, experience, rating), and the ranks a player's
+        /// share of the enemy's planes' and base's health destroyed earns, with their box tokens.
+        /// </summary>
+        public Dictionary<MatchResult, MatchRewards> ResultRewards { get; set; }
+        public List<MissionRank> MissionRanks { get; set; }
 
         /// <summary>
         /// What GetCurrentStorageVersionRequest answers; the blob carries the same DatabaseVersion.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using ExitGames.Client.Photon;
-using MS.Data;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;

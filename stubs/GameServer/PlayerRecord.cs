@@ -14,5 +14,10 @@ namespace GameServer
         public Player Player { get; set; }
         public List<GoalForPlayer> DailyGoals { get; set; }
         public List<GameModeIncome> GameModeIncomes { get; set; }
+
+        /// <summary>
+        /// The small box tokens the last match gave, which an ad may give once more.
+        /// </summary>
+        public int PrizeTokens { get; set; }
     }
 }

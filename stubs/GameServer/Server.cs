@@ -43,6 +43,7 @@ namespace GameServer
             new MatchHandlers(this).Add();
             new TutorialHandlers(this).Add();
             new EconomyHandlers(this).Add();
+            new BattleHandlers(this).Add();
         }
 
         /// <summary>

@@ -78,13 +78,15 @@ namespace WarWings.Tests
         }
 
         /// <summary>
-        /// Runs frames until the condition holds; false when that takes more than gameSeconds.
+        /// Runs frames until the condition holds; false when that takes more than gameSeconds, of
+        /// game time and of real time both, since replies come in real time.
         /// </summary>
         public bool WaitUntil(Func<bool> condition, float gameSeconds)
         {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             for (int frames = (int)(gameSeconds * 30); !condition(); frames--)
             {
-                if (frames == 0)
+                if (frames <= 0 && clock.Elapsed.TotalSeconds > gameSeconds)
                     return false;
                 Runner.RunFrame();
             }

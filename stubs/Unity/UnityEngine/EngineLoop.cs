@@ -207,8 +207,12 @@ namespace UnityEngine
                 return;
             if (o is GameObject go)
             {
-                foreach (var c in go.components.ToArray())
-                    Kill(c);
+                // As in Unity, every script's OnDestroy runs while its siblings are still there.
+                var all = go.components.ToArray();
+                foreach (var c in all)
+                    Kill(c, false);
+                foreach (var c in all)
+                    c.destroyed = true;
                 foreach (var child in go.transform.children.ToArray())
                     DestroyNow(child.gameObject);
                 go.transform.parentValue?.children.Remove(go.transform);
@@ -219,14 +223,14 @@ namespace UnityEngine
             {
                 if (c is Transform)
                     return;
-                Kill(c);
+                Kill(c, true);
                 c.gameObject.components.Remove(c);
             }
             else
                 o.destroyed = true;
         }
 
-        static void Kill(Component c)
+        static void Kill(Component c, bool mark)
         {
             if (c is Transform)
                 return;
@@ -245,7 +249,8 @@ namespace UnityEngine
             }
             if (c is Collider collider)
                 colliders.Remove(collider);
-            c.destroyed = true;
+            if (mark)
+                c.destroyed = true;
         }
 
         static void StartPending()

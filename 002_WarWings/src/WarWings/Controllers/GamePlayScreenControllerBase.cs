@@ -729,7 +729,7 @@ namespace WarWings.Controllers
                 Mediator.RewardsPanel.UpdatePanel(Mediator, GameContext.Instance.MatchInfo);
                 Mediator.RewardsPanel.gameObject.SetActive(true);
             }
-            else
+            else if (!exitPressed)
             {
                 GameContext.ResetGame();
             }
