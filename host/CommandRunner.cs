@@ -167,7 +167,7 @@ namespace WarWings.Host
             return new PointerEventData { position = new Vector2(xy[0], xy[1]) };
         }
 
-                static string PathOf(Transform transform)
+        static string PathOf(Transform transform)
         {
             var path = new StringBuilder(transform.name);
             for (var parent = transform.parent; parent != null; parent = parent.parent)

@@ -18,7 +18,7 @@ namespace WarWings.Host.Scenes
             var mediator = SceneParts.Mediator<BombTutorialMediator, BombTutorialController>("GamePlayMediator");
             var controller = mediator.GetComponent<BombTutorialController>();
             var canvas = SceneParts.Make("Canvas", null).transform;
-            var prefabs = MainTutorialScene.Prefabs();
+            var prefabs = SceneParts.Templates(null);
             mediator.Spawn = MainTutorialScene.Field(mediator, canvas, prefabs);
             mediator.ForLocalize = new List<Localized>();
 

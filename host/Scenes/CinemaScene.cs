@@ -27,32 +27,25 @@ namespace WarWings.Host.Scenes
             cinema.BombMesh = SceneParts.Make("BombMesh", cinema.Bomb.transform);
             cinema.BombAnimator = cinema.BombMesh.AddComponent<Animator>();
             cinema.Bomb.SetActive(false);
-            cinema.Cachalot = Hidden("Cachalot", null);
-            cinema.Explosion = Hidden("Explosion", null);
+            cinema.Cachalot = SceneParts.Hidden("Cachalot", null);
+            cinema.Explosion = SceneParts.Hidden("Explosion", null);
             cinema.Camera = SceneParts.Make<Camera>("Camera");
-            cinema.FirstPath = Hidden("FirstPath", null);
+            cinema.FirstPath = SceneParts.Hidden("FirstPath", null);
             cinema.SecondPath = SceneParts.Make("SecondPath", null);
-            cinema.LanbeTecStudioLogo = Hidden("StudioLogo", null);
-            cinema.LanbeTecStudioText = Hidden("StudioText", null);
+            cinema.LanbeTecStudioLogo = SceneParts.Hidden("StudioLogo", null);
+            cinema.LanbeTecStudioText = SceneParts.Hidden("StudioText", null);
             cinema.LanbeTecStudioText.AddComponent<TextMesh>();
-            cinema.Logo = Hidden("Logo", null);
+            cinema.Logo = SceneParts.Hidden("Logo", null);
 
             var canvas = SceneParts.Make("Canvas", null).transform;
-            cinema.Scum1Panel = Hidden("Scum1Panel", canvas);
+            cinema.Scum1Panel = SceneParts.Hidden("Scum1Panel", canvas);
             cinema.Scum1Text = SceneParts.Text("Text", cinema.Scum1Panel.transform);
-            cinema.Scum2Panel = Hidden("Scum2Panel", canvas);
+            cinema.Scum2Panel = SceneParts.Hidden("Scum2Panel", canvas);
             cinema.Scum2Text = SceneParts.Text("Text", cinema.Scum2Panel.transform);
-            cinema.BottomPanel1 = Hidden("BottomPanel1", canvas);
+            cinema.BottomPanel1 = SceneParts.Hidden("BottomPanel1", canvas);
             cinema.BottomText1 = SceneParts.Text("Text", cinema.BottomPanel1.transform);
-            cinema.BottomPanel2 = Hidden("BottomPanel2", canvas);
+            cinema.BottomPanel2 = SceneParts.Hidden("BottomPanel2", canvas);
             cinema.BottomText2 = SceneParts.Text("Text", cinema.BottomPanel2.transform);
-        }
-
-        static GameObject Hidden(string name, Transform parent)
-        {
-            var go = SceneParts.Make(name, parent);
-            go.SetActive(false);
-            return go;
         }
     }
 }

@@ -1,5 +1,4 @@
 // Part of the start: the LobbyScreen scene (waiting for a match).
-using UnityEngine;
 using WarWings.Controllers;
 using WarWings.Controls;
 using WarWings.Mediators;
@@ -28,24 +27,17 @@ namespace WarWings.Host.Scenes
             mediator.DeathMatchPanel.SetActive(false);
             mediator.BackButtonPanel = SceneParts.Make("BackButtonPanel", canvas);
 
-            var line = SceneParts.Make<LobbyPlayerLine>("LobbyPlayerLine", MatchParts.Templates(canvas));
+            var line = SceneParts.Make<LobbyPlayerLine>("LobbyPlayerLine", SceneParts.Templates(canvas));
             line.PlayerNickname = SceneParts.Text("PlayerNickname", line.transform);
             line.PlayerLevelText = SceneParts.Text("PlayerLevelText", line.transform);
             mediator.lobbyPlayerLine = line.gameObject;
 
-            mediator.LoaderPanel = Hidden("LoaderPanel", canvas);
+            mediator.LoaderPanel = SceneParts.Hidden("LoaderPanel", canvas);
             mediator.LoaderPanel.AddComponent<LoadingPanelScript>().GameModeText = SceneParts.Text("GameModeText", mediator.LoaderPanel.transform);
-            mediator.TutorialPanel = Hidden("TutorialPanel", canvas);
-            mediator.TeamPlayLoader = Hidden("TeamPlayLoader", canvas);
-            mediator.DeathMatchLoader = Hidden("DeathMatchLoader", canvas);
-            mediator.BoostersDeathMatchLoader = Hidden("BoostersDeathMatchLoader", canvas);
-        }
-
-        static GameObject Hidden(string name, Transform parent)
-        {
-            var hidden = SceneParts.Make(name, parent);
-            hidden.SetActive(false);
-            return hidden;
+            mediator.TutorialPanel = SceneParts.Hidden("TutorialPanel", canvas);
+            mediator.TeamPlayLoader = SceneParts.Hidden("TeamPlayLoader", canvas);
+            mediator.DeathMatchLoader = SceneParts.Hidden("DeathMatchLoader", canvas);
+            mediator.BoostersDeathMatchLoader = SceneParts.Hidden("BoostersDeathMatchLoader", canvas);
         }
     }
 }

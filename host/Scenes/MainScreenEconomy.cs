@@ -18,10 +18,9 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static void MessageBoxes(MainMenuMediator mediator, Transform canvas)
         {
-            mediator.EmptyBoxInfo = InfoPanel("EmptyBoxInfo", canvas);
-            mediator.EmptyBoxInfo.TextOnPanel = SceneParts.Text("Text", mediator.EmptyBoxInfo.PanelObject.transform);
+            mediator.EmptyBoxInfo = SceneParts.Info("EmptyBoxInfo", canvas, true);
 
-            var claim = InfoPanel("ClaimGoalMessage", canvas);
+            var claim = SceneParts.Info("ClaimGoalMessage", canvas, false);
             mediator.ClaimGoalMessage = claim.gameObject.AddComponent<ClaimGoalMessageBoxScript>();
             mediator.ClaimGoalMessage.GoalText = SceneParts.Text("GoalText", claim.PanelObject.transform);
             mediator.ClaimGoalMessage.GiftValue = SceneParts.Text("GiftValue", claim.PanelObject.transform);
@@ -33,7 +32,7 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel OpenChest(MainMenuMediator mediator)
         {
-            var panel = Panel<OpenBoxPanelScript>(mediator, MyPanelType.OpenChest, "OpenChest");
+            var panel = SceneParts.Panel<OpenBoxPanelScript>(mediator, MyPanelType.OpenChest, "OpenChest");
             panel.CardsPanel = SceneParts.Make("Cards", panel.transform);
             panel.RerollButton = SceneParts.Make<Button>("RerollButton", panel.transform);
             SceneParts.Text("Text", panel.RerollButton.transform, "REROLL");
@@ -45,9 +44,9 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel Iap(MainMenuMediator mediator)
         {
-            var panel = Panel<IapPanelScript>(mediator, MyPanelType.IapBank, "IapBank");
+            var panel = SceneParts.Panel<IapPanelScript>(mediator, MyPanelType.IapBank, "IapBank");
             panel.Content = SceneParts.Make("Content", panel.transform).transform;
-            var item = SceneParts.Make<IapShopItemScript>("ShopItem", Templates(panel));
+            var item = SceneParts.Make<IapShopItemScript>("ShopItem", SceneParts.Templates(panel.transform));
             item.ShopItemName = SceneParts.Text("Name", item.transform);
             item.PriceText = SceneParts.Text("Price", item.transform);
             item.QuantityText = SceneParts.Text("Quantity", item.transform);
@@ -61,9 +60,9 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel Goals(MainMenuMediator mediator)
         {
-            var panel = Panel<GoalsPanelScript>(mediator, MyPanelType.GoalsPanel, "GoalsPanel");
+            var panel = SceneParts.Panel<GoalsPanelScript>(mediator, MyPanelType.GoalsPanel, "GoalsPanel");
             panel.GoalsListTransform = SceneParts.Make("Goals", panel.transform).transform;
-            var row = SceneParts.Make<GoalsItemScript>("Goal", Templates(panel));
+            var row = SceneParts.Make<GoalsItemScript>("Goal", SceneParts.Templates(panel.transform));
             row.Name = SceneParts.Text("Name", row.transform);
             row.Btn = SceneParts.Make<Button>("Button", row.transform);
             row.ButtonText = SceneParts.Text("Text", row.Btn.transform);
@@ -85,7 +84,7 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel NewLevel(MainMenuMediator mediator)
         {
-            var panel = Panel<NewLevelPanelScript>(mediator, MyPanelType.NewLevelPanel, "NewLevelPanel");
+            var panel = SceneParts.Panel<NewLevelPanelScript>(mediator, MyPanelType.NewLevelPanel, "NewLevelPanel");
             panel.NewLevelText = SceneParts.Text("NewLevelText", panel.transform);
             panel.SC = SceneParts.Make("SC", panel.transform);
             panel.ScCountText = SceneParts.Text("Count", panel.SC.transform);
@@ -93,29 +92,6 @@ namespace WarWings.Host.Scenes
             panel.HcCountText = SceneParts.Text("Count", panel.HC.transform);
             panel.Box = SceneParts.Make("Box", panel.transform);
             panel.BoxCountText = SceneParts.Text("Count", panel.Box.transform);
-            return panel;
-        }
-
-        static InfoPanel InfoPanel(string name, Transform parent)
-        {
-            var info = SceneParts.Make<InfoPanel>(name, parent);
-            info.PanelObject = SceneParts.Make("Panel", info.transform);
-            info.PanelObject.SetActive(false);
-            return info;
-        }
-
-        static Transform Templates(MyPanel panel)
-        {
-            var templates = SceneParts.Make("Templates", panel.transform);
-            templates.SetActive(false);
-            return templates.transform;
-        }
-
-        static T Panel<T>(MainMenuMediator mediator, MyPanelType type, string name) where T : MyPanel
-        {
-            var panel = SceneParts.Make<T>(name, mediator.PanelController.transform);
-            panel.Type = type;
-            panel.Mediator = mediator;
             return panel;
         }
     }

@@ -16,10 +16,10 @@ namespace WarWings.Host.Scenes
         public static MyPanel ChooseGameModePanel(MainMenuMediator mediator)
         {
             mediator.GameModeName = SceneParts.Text("GameModeName", mediator.PanelController.transform.parent);
-            var panel = Panel<ChooseGameModePanelScript>(mediator, MyPanelType.ChooseGameMode);
+            var panel = SceneParts.Panel<ChooseGameModePanelScript>(mediator, MyPanelType.ChooseGameMode);
             panel.LevelItemsCollection = SceneParts.Make("LevelItems", panel.transform);
 
-            var item = SceneParts.Make<ChooseLevelItemScript>("LevelItem", MatchParts.Templates(panel.transform));
+            var item = SceneParts.Make<ChooseLevelItemScript>("LevelItem", SceneParts.Templates(panel.transform));
             item.GameModeName = SceneParts.Text("GameModeName", item.transform);
             item.MapName = SceneParts.Text("MapName", item.transform);
             item.GameModeButton = SceneParts.Make<Button>("GameModeButton", item.transform);
@@ -39,29 +39,21 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel SquadPanel(MainMenuMediator mediator)
         {
-            var repairing = MatchParts.Info("PlaneIsRepairingMessage", mediator.PanelController.transform.parent, false);
+            var repairing = SceneParts.Info("PlaneIsRepairingMessage", mediator.PanelController.transform.parent, false);
             mediator.PlaneIsRepairingMessage = repairing.gameObject.AddComponent<PlaneIsRepairingMessage>();
             mediator.PlaneIsRepairingMessage.PlaneName = SceneParts.Text("PlaneName", repairing.PanelObject.transform);
             mediator.PlaneIsRepairingMessage.TimerText = SceneParts.Text("TimerText", repairing.PanelObject.transform);
 
-            var panel = Panel<SquadPanelScript>(mediator, MyPanelType.SquadPanel);
+            var panel = SceneParts.Panel<SquadPanelScript>(mediator, MyPanelType.SquadPanel);
             panel.PlayerPlanesCollection = SceneParts.Make("PlayerPlanes", panel.transform);
             panel.SelectedPlanesCollection = SceneParts.Make("SelectedPlanes", panel.transform);
             panel.ButtonGo = SceneParts.Make<Button>("ButtonGo", panel.transform);
             panel.BUttonGoText = SceneParts.Text("Text", panel.ButtonGo.transform);
-            panel.BadPlanesCount = MatchParts.Info("BadPlanesCount", panel.transform, true);
+            panel.BadPlanesCount = SceneParts.Info("BadPlanesCount", panel.transform, true);
 
-            var templates = MatchParts.Templates(panel.transform);
+            var templates = SceneParts.Templates(panel.transform);
             panel.PlayerPlanesCollectionItem = MatchParts.PlaneItem(templates);
             (panel.SelectedPlanesCollectionItem, panel.EmptyPlaneSlot) = MatchParts.Slots(templates);
-            return panel;
-        }
-
-        static T Panel<T>(MainMenuMediator mediator, MyPanelType type) where T : MyPanel
-        {
-            var panel = SceneParts.Make<T>(type.ToString(), mediator.PanelController.transform);
-            panel.Type = type;
-            panel.Mediator = mediator;
             return panel;
         }
     }

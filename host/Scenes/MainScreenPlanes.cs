@@ -42,10 +42,7 @@ namespace WarWings.Host.Scenes
 
             mediator.SmallTokensOnPlayerButtonCounter = SceneParts.Text("SmallTokensCounter", canvas);
 
-            mediator.PlanesGroupInfoPanel = SceneParts.Make<InfoPanel>("PlanesGroupInfoPanel", canvas);
-            mediator.PlanesGroupInfoPanel.PanelObject = SceneParts.Make("Panel", mediator.PlanesGroupInfoPanel.transform);
-            mediator.PlanesGroupInfoPanel.PanelObject.SetActive(false);
-            mediator.PlanesGroupInfoPanel.TextOnPanel = SceneParts.Text("Text", mediator.PlanesGroupInfoPanel.PanelObject.transform);
+            mediator.PlanesGroupInfoPanel = SceneParts.Info("PlanesGroupInfoPanel", canvas, true);
         }
 
         /// <summary>
@@ -54,7 +51,7 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel UpgradeCards(MainMenuMediator mediator)
         {
-            var panel = Panel<UpgradeCardsPanelScript>(mediator, MyPanelType.UpgradeCards);
+            var panel = SceneParts.Panel<UpgradeCardsPanelScript>(mediator, MyPanelType.UpgradeCards);
             panel.PlaneName = SceneParts.Text("PlaneName", panel.transform);
             panel.PlaneLevel = SceneParts.Text("PlaneLevel", panel.transform);
             panel.SlotsContent = SceneParts.Make("SlotsContent", panel.transform);
@@ -67,7 +64,7 @@ namespace WarWings.Host.Scenes
 
         public static MyPanel EvolvePlane(MainMenuMediator mediator)
         {
-            var panel = Panel<EvolvePlanePanelScript>(mediator, MyPanelType.EvolvePlanePanel);
+            var panel = SceneParts.Panel<EvolvePlanePanelScript>(mediator, MyPanelType.EvolvePlanePanel);
             panel.PlaneName = SceneParts.Text("PlaneName", panel.transform);
             panel.PlaneLevel = SceneParts.Text("PlaneLevel", panel.transform);
             panel.SpecificationPanel = Specifications(panel.transform);
@@ -80,7 +77,7 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel FuseCards(MainMenuMediator mediator)
         {
-            var panel = Panel<FuseCardsPanelScript>(mediator, MyPanelType.FuseCards);
+            var panel = SceneParts.Panel<FuseCardsPanelScript>(mediator, MyPanelType.FuseCards);
             panel.CardCollection = SceneParts.Make<CardCollection>("CardCollection", panel.transform);
             panel.FuseSlots = SceneParts.Make<FuseSlotsCollection>("FuseSlots", panel.transform);
             panel.FuseSlots.Button = CurrencyButton("FuseButton", panel.transform);
@@ -92,7 +89,7 @@ namespace WarWings.Host.Scenes
 
         public static MyPanel UnlockPlane(MainMenuMediator mediator)
         {
-            var panel = Panel<UnlockPlanePanelScript>(mediator, MyPanelType.UnlockPlanePanel);
+            var panel = SceneParts.Panel<UnlockPlanePanelScript>(mediator, MyPanelType.UnlockPlanePanel);
             panel.PlaneName = SceneParts.Text("PlaneName", panel.transform);
             panel.AbilityName = SceneParts.Text("AbilityName", panel.transform);
             return panel;
@@ -103,14 +100,13 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel PlanesCollection(MainMenuMediator mediator)
         {
-            var panel = Panel<PlaneCollectionPanelScript>(mediator, MyPanelType.PlanesCollection);
+            var panel = SceneParts.Panel<PlaneCollectionPanelScript>(mediator, MyPanelType.PlanesCollection);
             panel.ContentTransform = SceneParts.Make("Content", panel.transform).transform;
 
-            var templates = SceneParts.Make("Templates", panel.transform);
-            templates.SetActive(false);
-            var item = SceneParts.Make<PlanesCollectionItemMainScreen>("PlaneItem", templates.transform);
+            var templates = SceneParts.Templates(panel.transform);
+            var item = SceneParts.Make<PlanesCollectionItemMainScreen>("PlaneItem", templates);
             item.PlaneName = SceneParts.Text("PlaneName", item.transform);
-            var group = SceneParts.Make<PlanesGroupController>("PlanesGroup", templates.transform);
+            var group = SceneParts.Make<PlanesGroupController>("PlanesGroup", templates);
             group.PlanesGroupName = SceneParts.Text("PlanesGroupName", group.transform);
             group.PlanesGroupContent = SceneParts.Make("Planes", group.transform).transform;
             group.PlaneCollectionItemPrefab = item.gameObject;
@@ -134,14 +130,6 @@ namespace WarWings.Host.Scenes
             specifications.Accuracy = SceneParts.Text("Accuracy", specifications.transform);
             specifications.Damage = SceneParts.Text("Damage", specifications.transform);
             return specifications;
-        }
-
-        static T Panel<T>(MainMenuMediator mediator, MyPanelType type) where T : MyPanel
-        {
-            var panel = SceneParts.Make<T>(type.ToString(), mediator.PanelController.transform);
-            panel.Type = type;
-            panel.Mediator = mediator;
-            return panel;
         }
     }
 }

@@ -1,5 +1,4 @@
 // Part of the start: the MainScreen scene (the hangar).
-using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Controllers;
 using WarWings.Controls;
@@ -43,13 +42,13 @@ namespace WarWings.Host.Scenes
             mediator.PanelController = SceneParts.Make<PanelController>("Panels", canvas);
             mediator.PanelController.Panels = new MyPanel[]
             {
-                Panel<MainPanelScript>(mediator, MyPanelType.MainPanel),
+                SceneParts.Panel<MainPanelScript>(mediator, MyPanelType.MainPanel),
                 MainScreenSocial.FriendsPanel(mediator),
                 MainScreenSocial.MailPanel(mediator),
                 MainScreenSocial.ChatPanel(mediator),
                 MainScreenSocial.RatingsPanel(mediator),
                 MainScreenSettings.Settings(mediator),
-                Panel<SpinPanel>(mediator, MyPanelType.SpinPanel),
+                SceneParts.Panel<SpinPanel>(mediator, MyPanelType.SpinPanel),
                 MainScreenSettings.RateUs(mediator),
                 MainScreenMatch.ChooseGameModePanel(mediator),
                 MainScreenMatch.SquadPanel(mediator),
@@ -63,14 +62,6 @@ namespace WarWings.Host.Scenes
                 MainScreenEconomy.Goals(mediator),
                 MainScreenEconomy.NewLevel(mediator)
             };
-        }
-
-        static MyPanel Panel<T>(MainMenuMediator mediator, MyPanelType type) where T : MyPanel
-        {
-            var panel = SceneParts.Make<T>(type.ToString(), mediator.PanelController.transform);
-            panel.Type = type;
-            panel.Mediator = mediator;
-            return panel;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace WarWings.Host.Scenes
         /// </summary>
         public static MyPanel Settings(MainMenuMediator mediator)
         {
-            var panel = Panel<SettingsPanelScript>(mediator, MyPanelType.SettingsPanel);
+            var panel = SceneParts.Panel<SettingsPanelScript>(mediator, MyPanelType.SettingsPanel);
             Localized(mediator, "Title", panel.transform, "settings");
             Toggle(mediator, "Sound", panel.transform, "sound", "settings_sound");
             Toggle(mediator, "Fx", panel.transform, "fx", "settings_fx");
@@ -51,7 +51,7 @@ namespace WarWings.Host.Scenes
         public static MyPanel RateUs(MainMenuMediator mediator)
         {
             mediator.RateBCountToShowRateUs = 3;
-            var panel = Panel<RateUsPanel>(mediator, MyPanelType.RateUsPanel);
+            var panel = SceneParts.Panel<RateUsPanel>(mediator, MyPanelType.RateUsPanel);
             Localized(mediator, "Title", panel.transform, "rate_us");
             panel.StarImages = new List<Image>();
             for (int i = 1; i <= 5; i++)
@@ -73,14 +73,6 @@ namespace WarWings.Host.Scenes
             text.gameObject.AddComponent<Localized>().LocKey = key;
             mediator.ForLocalize ??= new List<Localized>();
             mediator.AddLocalized(text.gameObject);
-        }
-
-        static T Panel<T>(MainMenuMediator mediator, MyPanelType type) where T : MyPanel
-        {
-            var panel = SceneParts.Make<T>(type.ToString(), mediator.PanelController.transform);
-            panel.Type = type;
-            panel.Mediator = mediator;
-            return panel;
         }
     }
 }

@@ -42,7 +42,7 @@ namespace WarWings.Host.Scenes
 
         public static MyPanel FriendsPanel(MainMenuMediator mediator)
         {
-            var panel = Panel<FriendsPanelScript>(mediator, MyPanelType.FriendsPanel);
+            var panel = SceneParts.Panel<FriendsPanelScript>(mediator, MyPanelType.FriendsPanel);
             panel.Input = SceneParts.Make<InputField>("Input", panel.transform);
             panel.FriendListPanel = SceneParts.Make("FriendList", panel.transform);
             var line = Template<FriendListLineScript>("FriendListLine", panel.transform);
@@ -57,7 +57,7 @@ namespace WarWings.Host.Scenes
 
         public static MyPanel MailPanel(MainMenuMediator mediator)
         {
-            var panel = Panel<MailPanelScript>(mediator, MyPanelType.MailPanel);
+            var panel = SceneParts.Panel<MailPanelScript>(mediator, MyPanelType.MailPanel);
             panel.MailListPanel = SceneParts.Make("MailList", panel.transform);
             var line = Template<MailListLineScript>("MailListLine", panel.transform);
             line.MessageText = SceneParts.Text("MessageText", line.transform);
@@ -72,7 +72,7 @@ namespace WarWings.Host.Scenes
 
         public static MyPanel ChatPanel(MainMenuMediator mediator)
         {
-            var panel = Panel<ChatPanelScript>(mediator, MyPanelType.ChatPanel);
+            var panel = SceneParts.Panel<ChatPanelScript>(mediator, MyPanelType.ChatPanel);
             panel.Content = SceneParts.Make("Content", panel.transform);
             var item = Template<ChatItemScript>("ChatItem", panel.transform);
             item.PlayerName = SceneParts.Text("PlayerName", item.transform);
@@ -84,7 +84,7 @@ namespace WarWings.Host.Scenes
 
         public static MyPanel RatingsPanel(MainMenuMediator mediator)
         {
-            var panel = Panel<PlayerRatingsPanelScript>(mediator, MyPanelType.PlayersRating);
+            var panel = SceneParts.Panel<PlayerRatingsPanelScript>(mediator, MyPanelType.PlayersRating);
             panel.Content = SceneParts.Make("Content", panel.transform);
             var line = Template<PlayerRatingLine>("PlayerRatingLine", panel.transform);
             line.PlaceText = SceneParts.Text("PlaceText", line.transform);
@@ -92,14 +92,6 @@ namespace WarWings.Host.Scenes
             line.LevelText = SceneParts.Text("LevelText", line.transform);
             line.RatingText = SceneParts.Text("RatingText", line.transform);
             panel.PlayerRatingLine = line.gameObject;
-            return panel;
-        }
-
-        static T Panel<T>(MainMenuMediator mediator, MyPanelType type) where T : MyPanel
-        {
-            var panel = SceneParts.Make<T>(type.ToString(), mediator.PanelController.transform);
-            panel.Type = type;
-            panel.Mediator = mediator;
             return panel;
         }
 
@@ -137,9 +129,7 @@ namespace WarWings.Host.Scenes
         /// </summary>
         static T Template<T>(string name, Transform parent) where T : Component
         {
-            var templates = SceneParts.Make("Templates", parent);
-            templates.SetActive(false);
-            return SceneParts.Make<T>(name, templates.transform);
+            return SceneParts.Make<T>(name, SceneParts.Templates(parent));
         }
     }
 }

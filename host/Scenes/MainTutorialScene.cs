@@ -25,7 +25,7 @@ namespace WarWings.Host.Scenes
             var mediator = SceneParts.Mediator<MainTutorialMediator, MainTutorialController>("GamePlayMediator");
             var controller = mediator.GetComponent<MainTutorialController>();
             var canvas = SceneParts.Make("Canvas", null).transform;
-            var prefabs = Prefabs();
+            var prefabs = SceneParts.Templates(null);
             mediator.Spawn = Field(mediator, canvas, prefabs);
             mediator.ForLocalize = new List<Localized>();
 
@@ -56,17 +56,6 @@ namespace WarWings.Host.Scenes
         }
 
         /// <summary>
-        /// The inactive holder of the scene's prefabs: what is made under it never lives, its
-        /// copies do.
-        /// </summary>
-        public static Transform Prefabs()
-        {
-            var prefabs = SceneParts.Make("Prefabs", null);
-            prefabs.SetActive(false);
-            return prefabs.transform;
-        }
-
-        /// <summary>
         /// What both tutorials fly in: the plane factory, the pool manager with the weapons' pools,
         /// the battle camera, the stalling border, level borders that leave the course room along
         /// x, and the joystick and the fire and ability buttons, hidden until a lesson shows them.
@@ -82,11 +71,11 @@ namespace WarWings.Host.Scenes
             SceneParts.Make<StallingBorderController>("StallingBorder");
 
             var borders = SceneParts.Make<LevelBorders>("LevelBorders");
-            borders.leftBorderObject = Marker("Left", borders.transform, -100, 0);
-            borders.rightBorderObject = Marker("Right", borders.transform, 5000, 0);
-            borders.topBorderObject = Marker("Top", borders.transform, 0, 150);
-            borders.bottomBorderObject = Marker("Bottom", borders.transform, 0, 0);
-            borders.stallingAltitudeObject = Marker("StallingAltitude", borders.transform, 0, 60);
+            borders.leftBorderObject = SceneParts.Point("Left", borders.transform, -100, 0);
+            borders.rightBorderObject = SceneParts.Point("Right", borders.transform, 5000, 0);
+            borders.topBorderObject = SceneParts.Point("Top", borders.transform, 0, 150);
+            borders.bottomBorderObject = SceneParts.Point("Bottom", borders.transform, 0, 0);
+            borders.stallingAltitudeObject = SceneParts.Point("StallingAltitude", borders.transform, 0, 60);
 
             mediator.Joystick = SceneParts.Make<JoyStickController>("Joystick", canvas);
             mediator.Joystick.gameObject.SetActive(false);
@@ -94,7 +83,7 @@ namespace WarWings.Host.Scenes
             mediator.FireButton.gameObject.SetActive(false);
             mediator.AbilityButton = SceneParts.Make<AbilityButton>("AbilityButton", canvas);
             mediator.AbilityButton.gameObject.SetActive(false);
-            return Marker("Spawn", null, 0, 30);
+            return SceneParts.Point("Spawn", null, 0, 30);
         }
 
         /// <summary>
@@ -120,13 +109,6 @@ namespace WarWings.Host.Scenes
             target.GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
             target.GetComponent<BoxCollider>().isTrigger = true;
             return target;
-        }
-
-        static Transform Marker(string name, Transform parent, float x, float y)
-        {
-            var marker = SceneParts.Make(name, parent).transform;
-            marker.localPosition = new Vector3(x, y, 0);
-            return marker;
         }
     }
 }

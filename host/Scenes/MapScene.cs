@@ -23,31 +23,24 @@ namespace WarWings.Host.Scenes
         {
             for (int i = 1; i <= 3; i++)
             {
-                Point("teamASP" + i, null, -60, 20 + 10 * i);
-                Point("teamBSP" + i, null, 60, 20 + 10 * i);
+                SceneParts.Point("teamASP" + i, null, -60, 20 + 10 * i);
+                SceneParts.Point("teamBSP" + i, null, 60, 20 + 10 * i);
             }
-            Point("HangarsTeamA", null, -100, 0);
-            Point("HangarsTeamB", null, 100, 0);
-            Point("bottomTerminator", null, 0, 0);
+            SceneParts.Point("HangarsTeamA", null, -100, 0);
+            SceneParts.Point("HangarsTeamB", null, 100, 0);
+            SceneParts.Point("bottomTerminator", null, 0, 0);
             SceneParts.Make("planeMainCamera", null, typeof(Camera), typeof(CameraController), typeof(CloudMover), typeof(AudioListener)).tag = "MainCamera";
             SceneParts.Make<StallingBorderController>("StallingBorder");
 
             var borders = SceneParts.Make<LevelBorders>("LevelBorders");
-            borders.leftBorderObject = Point("Left", borders.transform, -150, 0);
-            borders.rightBorderObject = Point("Right", borders.transform, 150, 0);
-            borders.topBorderObject = Point("Top", borders.transform, 0, 150);
-            borders.bottomBorderObject = Point("Bottom", borders.transform, 0, 0);
-            borders.stallingAltitudeObject = Point("StallingAltitude", borders.transform, 0, 100);
+            borders.leftBorderObject = SceneParts.Point("Left", borders.transform, -150, 0);
+            borders.rightBorderObject = SceneParts.Point("Right", borders.transform, 150, 0);
+            borders.topBorderObject = SceneParts.Point("Top", borders.transform, 0, 150);
+            borders.bottomBorderObject = SceneParts.Point("Bottom", borders.transform, 0, 0);
+            borders.stallingAltitudeObject = SceneParts.Point("StallingAltitude", borders.transform, 0, 100);
 
             SceneParts.Make("Cloud", null).tag = "Cloud";
             SceneParts.Make<ControlsLoader>("ControlsLoader");
-        }
-
-        static Transform Point(string name, Transform parent, float x, float y)
-        {
-            var point = SceneParts.Make(name, parent).transform;
-            point.localPosition = new Vector3(x, y, 0);
-            return point;
         }
     }
 }

@@ -1,6 +1,5 @@
-// Part of the start: what the match set-up scenes share, in place of their saved rows and message boxes.
+// Part of the start: what the match set-up scenes share, in place of their saved rows.
 using UnityEngine;
-using WarWings.Controls;
 
 namespace WarWings.Host.Scenes
 {
@@ -10,16 +9,6 @@ namespace WarWings.Host.Scenes
     /// </summary>
     public static class MatchParts
     {
-        /// <summary>
-        /// The inactive holder of a scene's row templates, under parent or at the root.
-        /// </summary>
-        public static Transform Templates(Transform parent)
-        {
-            var templates = SceneParts.Make("Templates", parent);
-            templates.SetActive(false);
-            return templates.transform;
-        }
-
         /// <summary>
         /// A plane tile of the squad grids, with its name, class letter and repair countdown.
         /// </summary>
@@ -32,19 +21,6 @@ namespace WarWings.Host.Scenes
             item.RepairingPanel = SceneParts.Make("RepairingPanel", item.transform);
             item.TimerText = SceneParts.Text("TimerText", item.RepairingPanel.transform);
             return item.gameObject;
-        }
-
-        /// <summary>
-        /// A message box whose panel starts hidden, with the message text in it when asked for.
-        /// </summary>
-        public static InfoPanel Info(string name, Transform parent, bool withText)
-        {
-            var info = SceneParts.Make<InfoPanel>(name, parent);
-            info.PanelObject = SceneParts.Make("Panel", info.transform);
-            info.PanelObject.SetActive(false);
-            if (withText)
-                info.TextOnPanel = SceneParts.Text("Text", info.PanelObject.transform);
-            return info;
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace WarWings.Host.Scenes
         {
             var mediator = SceneParts.Mediator<GamePlayScreenMediator, TController>("GamePlayMediator");
             mediator.Controller = mediator.GetComponent<TController>();
-            var templates = MatchParts.Templates(null);
+            var templates = SceneParts.Templates(null);
             mediator.UsePlaneFactory = true;
             mediator.PoolManager = SceneParts.Make<PoolManager>("PoolManager");
             mediator.PoolManager.Mediator = mediator;

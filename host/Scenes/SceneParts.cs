@@ -3,6 +3,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Controllers;
+using WarWings.Controls;
 using WarWings.Mediators;
 using WarWings.Network;
 
@@ -49,6 +50,60 @@ namespace WarWings.Host.Scenes
             mediator.ServerSettings = new ServerSettings();
             mediator.gameObject.AddComponent<TController>().MediatorGameObject = mediator.gameObject;
             return mediator;
+        }
+
+        /// <summary>
+        /// A MainScreen panel under the panel controller, named after its type unless a name is
+        /// given (a type with other names may print any of them).
+        /// </summary>
+        public static T Panel<T>(MainMenuMediator mediator, MyPanelType type, string name = null) where T : MyPanel
+        {
+            var panel = Make<T>(name ?? type.ToString(), mediator.PanelController.transform);
+            panel.Type = type;
+            panel.Mediator = mediator;
+            return panel;
+        }
+
+        /// <summary>
+        /// A named object, inactive until the game shows it.
+        /// </summary>
+        public static GameObject Hidden(string name, Transform parent)
+        {
+            var hidden = Make(name, parent);
+            hidden.SetActive(false);
+            return hidden;
+        }
+
+        /// <summary>
+        /// The inactive holder of templates, under parent or at the root: the templates never
+        /// live, their copies do where the code puts them.
+        /// </summary>
+        public static Transform Templates(Transform parent)
+        {
+            return Hidden("Templates", parent).transform;
+        }
+
+        /// <summary>
+        /// An empty object at (x, y) under parent or at the root: a point the game finds or a
+        /// border it reads.
+        /// </summary>
+        public static Transform Point(string name, Transform parent, float x, float y)
+        {
+            var point = Make(name, parent).transform;
+            point.localPosition = new Vector3(x, y, 0);
+            return point;
+        }
+
+        /// <summary>
+        /// A message box whose panel starts hidden, with the message text in it when asked for.
+        /// </summary>
+        public static InfoPanel Info(string name, Transform parent, bool withText)
+        {
+            var info = Make<InfoPanel>(name, parent);
+            info.PanelObject = Hidden("Panel", info.transform);
+            if (withText)
+                info.TextOnPanel = Text("Text", info.PanelObject.transform);
+            return info;
         }
     }
 }

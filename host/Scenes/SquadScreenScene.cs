@@ -20,10 +20,10 @@ namespace WarWings.Host.Scenes
             mediator.SelectedPlanesCollection = SceneParts.Make("SelectedPlanes", canvas);
             mediator.ButtonGo = SceneParts.Make<Button>("ButtonGo", canvas);
             mediator.BUttonGoText = SceneParts.Text("Text", mediator.ButtonGo.transform);
-            mediator.BadPlanesCount = MatchParts.Info("BadPlanesCount", canvas, true);
+            mediator.BadPlanesCount = SceneParts.Info("BadPlanesCount", canvas, true);
             mediator.BadPlanesCount.TextOnPanel.text = "SELECT 3 PLANES";
 
-            var templates = MatchParts.Templates(canvas);
+            var templates = SceneParts.Templates(canvas);
             mediator.PlayerPlanesCollectionItem = MatchParts.PlaneItem(templates);
             (mediator.SelectedPlanesCollectionItem, mediator.EmptyPlaneSlot) = MatchParts.Slots(templates);
         }

@@ -20,10 +20,12 @@ namespace GameServer
     public class IncomeHandlers
     {
         private readonly Server Server;
+        private readonly EconomyHandlers Economy;
 
         public IncomeHandlers(Server server)
         {
             Server = server;
+            Economy = new EconomyHandlers(server);
         }
 
         public void Add()
@@ -54,7 +56,7 @@ namespace GameServer
                 throw new InvalidOperationException($"The income of game parameters {request.GameParametersId} is still building up");
 
             int currencyId = storage.GetParameterValue<int>("GameModeIncomeCurrency");
-            player.Player.Wallet.Items.First(i => i.CurrencyId == currencyId).Quantity += (uint)storage.GetParameterValue<int>("GameModeIncome");
+            Economy.AddCurrency(player.Player, storage.Currencies.First(c => c.Id == currencyId), storage.GetParameterValue<int>("GameModeIncome"));
             income.DueUtc = DateTime.UtcNow.AddSeconds(modes[index].IncomeCooldown);
             return new GetGameModeIncomeResponse(request, SerializationRules.BalanceInfo, player.Player)
             {

@@ -71,13 +71,9 @@ namespace GameServer
 
         public bool Push(string userId, MsOperationRequest ev)
         {
-            PhotonClient client;
-            lock (SignedIn)
-            {
-                if (!SignedIn.TryGetValue(userId, out client))
-                    return false;
-            }
-
+            PhotonClient client = ClientOf(userId);
+            if (client == null)
+                return false;
             client.Send(new PhotonFrame { Kind = PhotonFrame.Event, OperationCode = ev.OperationCode, OperationSubCode = ev.OperationSubCode, Data = ev.Serialize() });
             return true;
         }
@@ -87,8 +83,8 @@ namespace GameServer
         /// </summary>
         public PlayerStatus StatusOf(string userId)
         {
-            string[] found = Find(userId).ToArray();
-            return found[1] == "0" ? PlayerStatus.Offline : found[2] == "" ? PlayerStatus.InHangar : PlayerStatus.InFight;
+            PhotonClient client = ClientOf(userId);
+            return client == null ? PlayerStatus.Offline : client.Room == null ? PlayerStatus.InHangar : PlayerStatus.InFight;
         }
 
         /// <summary>
@@ -96,10 +92,16 @@ namespace GameServer
         /// </summary>
         public Room RoomOf(string userId)
         {
-            PhotonClient client;
+            return ClientOf(userId)?.Room;
+        }
+
+        /// <summary>
+        /// The client signed in as userId; null when there is none.
+        /// </summary>
+        private PhotonClient ClientOf(string userId)
+        {
             lock (SignedIn)
-                SignedIn.TryGetValue(userId, out client);
-            return client?.Room;
+                return SignedIn.TryGetValue(userId, out PhotonClient client) ? client : null;
         }
 
         private void Accept()
@@ -272,9 +274,7 @@ namespace GameServer
         /// </summary>
         private IEnumerable<string> Find(string userId)
         {
-            PhotonClient client;
-            lock (SignedIn)
-                SignedIn.TryGetValue(userId, out client);
+            PhotonClient client = ClientOf(userId);
             return new[] { userId, client != null ? "1" : "0", client?.Room?.Name ?? "" };
         }
     }

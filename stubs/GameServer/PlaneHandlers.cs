@@ -23,10 +23,12 @@ namespace GameServer
     public class PlaneHandlers
     {
         private readonly Server Server;
+        private readonly EconomyHandlers Economy;
 
         public PlaneHandlers(Server server)
         {
             Server = server;
+            Economy = new EconomyHandlers(server);
         }
 
         private MsStorage Storage => Server.Data.Storage;
@@ -59,11 +61,7 @@ namespace GameServer
         private MsOperationResponse WatchAdForRepair(WatchAdForRepairRequest request, PlayerRecord record)
         {
             PlayerPlane plane = PlaneUnderRepair(record.Player, request.PlayerPlaneId);
-            PlayerAd ad = record.Player.Ad;
-            if (ad.RepairWatches >= Storage.GetParameterValue<int>(ParameterNames.MaxRepairAdWatchesPerDay))
-                throw new InvalidOperationException("No repair ad watches left today");
-            ad.RepairWatches++;
-            ad.RepairLastWatch = DateTime.UtcNow;
+            Economy.WatchAd(record.Player, AdWatchType.RepairWatch);
             EndRepair(plane);
             return new WatchAdForRepairResponse(request, SerializationRules.PlanesInfo | SerializationRules.AdInfo, record.Player) { Success = true };
         }
@@ -173,20 +171,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Takes the price from HC or SC and from the wallet's item of that currency, which the
-        /// client shows beside them.
+        /// Takes the price in HC or SC.
         /// </summary>
         private void Pay(Player player, Currency currency, int price)
         {
-            int balance = currency == Currency.HC ? player.HC : player.SC;
-            if (balance < price)
-                throw new InvalidOperationException($"Not enough {currency}: {balance} of {price}");
-            if (currency == Currency.HC)
-                player.HC -= price;
-            else
-                player.SC -= price;
-            int currencyId = currency == Currency.HC ? Storage.GetHC().Id : Storage.GetSC().Id;
-            player.Wallet.Items.First(i => i.CurrencyId == currencyId).Quantity = (uint)(balance - price);
+            Economy.AddCurrency(player, currency == Currency.HC ? Storage.GetHC() : Storage.GetSC(), -price);
         }
     }
 }

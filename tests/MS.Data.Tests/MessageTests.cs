@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Events;
 using MS.Data.DTO.Response;

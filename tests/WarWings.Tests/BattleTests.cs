@@ -1,6 +1,11 @@
 using System;
 using System.Linq;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using ExitGames.Client.Photon;
 using GameServer;
+using MS.Data.DTO.Request;
+using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,7 +22,9 @@ namespace WarWings.Tests
     /// fighting (J46), spectating (J47), leaving early (J48), the results and rewards (J49), the
     /// ad that doubles the tokens (J50) and the developer's jumps (J51); then the rules they rest
     /// on. The preset player, every tutorial step passed, takes Sparrow (index 1, team A) and Hawk
-    /// into a team match on the desert with bots 2 and 3 beside him and bots 4 to 6 against him.
+    /// into a team match on the desert with bots 2 and 3 beside him and bots 4 to 6 against him;
+    /// the ad is seen after a death match, and another player of his squad, played by the test
+    /// over its own Photon link, takes index 1 before him.
     /// </summary>
     public class BattleTests : IDisposable
     {
@@ -41,16 +48,16 @@ namespace WarWings.Tests
         public void Spawn_WithThePickedPlaneAndBoost_AtTheTeamsPoint_ShowsTheHud()
         {
             EnterTheMatch(p => p.Consumables.SpeedCount = 2);
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains(Spawn + "SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/PlaneName: Sparrow\n", screen);
             Assert.Contains(Spawn + "Boosts/Speed/Quantity: 2\n", screen);
             Assert.Contains(Spawn + "Boosts/Shield/Quantity: 0\n", screen);
 
-            Tap("ConsumablesPanelInteractiveScript.SpeedConsClick");
-            Tap("SpawnPlaneItem#2.OnClick");
-            Assert.Contains(Spawn + "SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/PlaneName: Hawk\n", Screen());
-            Tap("TeamMatchController.OnSpawnClick");
-            screen = Screen();
+            _game.Tap("ConsumablesPanelInteractiveScript.SpeedConsClick");
+            _game.Tap("SpawnPlaneItem#2.OnClick");
+            Assert.Contains(Spawn + "SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/PlaneName: Hawk\n", _game.Screen());
+            _game.Tap("TeamMatchController.OnSpawnClick");
+            screen = _game.Screen();
             Assert.DoesNotContain(Spawn, screen);
             Assert.Contains(Hud + "PlayerHealthBar/Health: 800 / 800\n", screen);
             PlaneController me = Controller.GetMe();
@@ -65,51 +72,101 @@ namespace WarWings.Tests
         public void Fight_TheJoystickSteers_TheButtonsFire_AndTheBotsFly()
         {
             EnterTheMatch();
-            Tap("TeamMatchController.OnSpawnClick");
+            _game.Tap("TeamMatchController.OnSpawnClick");
             PlaneController me = Controller.GetMe();
-            Tap("JoyStickController.OnPointerDown 200,200");
-            Tap("JoyStickController.OnDrag 200,250");
+            _game.Tap("JoyStickController.OnPointerDown 200,200");
+            _game.Tap("JoyStickController.OnDrag 200,250");
             _game.Runner.Execute("wait 1");
             Assert.True(me.transform.position.y > 40);
+            // Nose up, the stall lasts its three seconds, in which the ability is kept back.
+            _game.Tap("StallingButton.OnPointerUp 0,0");
+            Assert.True(me.PlaneIsStalling());
+            _game.Runner.Execute("wait 3");
 
-            Tap("FireButton.OnPointerDown 0,0");
-            Assert.True(_game.WaitUntil(() => !Screen().Contains(Hud + "GunCapacity/AmmoCount: 35\n"), 5));
-            Tap("FireButton.OnPointerUp 0,0");
-            Tap("AbilityButton.OnPointerDown 0,0");
-            Tap("AbilityButton.OnPointerUp 0,0");
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Hud + "AbilityCapacity/AmmoCount: 2/3\n"), 5));
+            _game.Tap("FireButton.OnPointerDown 0,0");
+            Assert.True(_game.WaitUntil(() => !_game.Screen().Contains(Hud + "GunCapacity/AmmoCount: 35\n"), 5));
+            _game.Tap("FireButton.OnPointerUp 0,0");
+            // Held until used: the ability's timer takes its first charge on its own thread.
+            _game.Tap("AbilityButton.OnPointerDown 0,0");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Hud + "AbilityCapacity/AmmoCount: 2/3\n"), 5));
+            _game.Tap("AbilityButton.OnPointerUp 0,0");
 
+            // A bot that crashed is back in its next plane at once.
             var bots = Controller.GetBots();
-            Assert.Equal(5, bots.Count);
+            Assert.True(_game.WaitUntil(() => (bots = Controller.GetBots()).Count == 5, 5));
             Assert.True(_game.WaitUntil(() => bots.Any(b => b.PlaneParameters.IsFiring), 10));
             Assert.All(bots.Where(b => b != null), b => Assert.NotEqual(Mediator.GetSpawnPointGO(b.Team, SpawnPoint.SP1).transform.position, b.transform.position));
             Assert.DoesNotContain("Exception", _game.Printed);
         }
 
         [Fact]
+        public void AnotherPlayer_IsAskedForWhenUnseen_MovesByHisData_AndHisNextPlaneComesWithHisSpawn()
+        {
+            PlayerRecord other = _game.Server.Players.GetOrCreate("other-guest");
+            using (TcpClient link = _game.SignIn(other))
+            {
+                // What the server sends him is read and left, however long he waits.
+                link.ReceiveTimeout = 0;
+                Task.Run(() => { while (PhotonFrame.Read(link.GetStream()) != null) { } });
+                // In a squad with this player, he is ready and waits first in the room of the mode.
+                EnterTheMatch(inHangar: () =>
+                {
+                    _game.JoinTheSquadOf(_record, other);
+                    Assert.True(_game.Send(other, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
+                    Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count(m => m.IsReady) == 1, 5));
+                    new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { ((byte)GameContext.Instance.GameMode).ToString(), "2", "Pilot2", "other-guest", "1", "201,202" } }.Write(link.GetStream());
+                });
+                Raise(link, new PlayerIsReadyEvent());
+
+                // His first spawn reaches the server only, as when this client was still loading
+                // the map: his plane data makes it ask for his plane, shown where he said he was.
+                Room room = _game.Server.Photon.RoomOf("2");
+                lock (room.Match)
+                    room.Match.Raised(room.Members.First(m => m.UserId == "2"), Frame(new SpawnedEvent(1, 3, 1)));
+                Raise(link, Moved(0, 50));
+                Assert.True(_game.WaitUntil(() => Other() != null, 5));
+                PlaneController plane = Other();
+                Assert.Equal(3, plane.PlaneParameters.PlaneId);
+                Assert.NotNull(plane.GetComponent<NetworkInputController>());
+                Assert.True(Vector3.Distance(plane.transform.position, new Vector3(0, 50, plane.transform.position.z)) < 2);
+                Raise(link, Moved(30, 70));
+                Assert.True(_game.WaitUntil(() => Vector3.Distance(plane.transform.position, new Vector3(30, 70, -4.64f)) < 2, 2));
+
+                // He crashes; his next plane comes with his spawn, filled in by the server.
+                Raise(link, new DamageEvent(1, 1, WeaponClass.Terminator, 0));
+                Assert.True(_game.WaitUntil(() => Other() == null, 5));
+                Raise(link, new SpawnedEvent(1, 1, 1));
+                Assert.True(_game.WaitUntil(() => Other() != null, 5));
+                Assert.Equal(1, Other().PlaneParameters.PlaneId);
+                Assert.NotNull(Other().GetComponent<NetworkInputController>());
+                Assert.DoesNotContain("Exception", _game.Printed);
+            }
+        }
+
+        [Fact]
         public void Spectate_TheArrowsFollowTheAllies_InTurn_FromTheSecond()
         {
             EnterTheMatch();
-            Tap("TeamMatchController.OnSpawnClick");
-            Tap("TeamMatchController.NextPlaneClick");
+            _game.Tap("TeamMatchController.OnSpawnClick");
+            _game.Tap("TeamMatchController.NextPlaneClick");
             var camera = Mediator.CameraController;
-            Assert.Contains("Canvas/FollowingName: Bot3\n", Screen());
+            Assert.Contains("Canvas/FollowingName: Bot3\n", _game.Screen());
             Assert.Equal(3, camera.targetObjectTransform.GetComponent<PlaneController>().PlayerUniqueIndex);
 
-            Tap("TeamMatchController.NextPlaneClick");
-            Assert.Contains("Canvas/FollowingName: Pilot1\n", Screen());
-            Tap("TeamMatchController.NextPlaneClick");
-            Assert.Contains("Canvas/FollowingName: Bot2\n", Screen());
-            Tap("TeamMatchController.PrevPlaneClick");
-            Assert.Contains("Canvas/FollowingName: Pilot1\n", Screen());
+            _game.Tap("TeamMatchController.NextPlaneClick");
+            Assert.Contains("Canvas/FollowingName: Pilot1\n", _game.Screen());
+            _game.Tap("TeamMatchController.NextPlaneClick");
+            Assert.Contains("Canvas/FollowingName: Bot2\n", _game.Screen());
+            _game.Tap("TeamMatchController.PrevPlaneClick");
+            Assert.Contains("Canvas/FollowingName: Pilot1\n", _game.Screen());
         }
 
         [Fact]
         public void LeavingEarly_LeavesTheRoom_AndTheStartReturnsToTheHangar()
         {
             EnterTheMatch();
-            Tap("TeamMatchController.OnSpawnClick");
-            Tap("TeamMatchController.OnExitClicked");
+            _game.Tap("TeamMatchController.OnSpawnClick");
+            _game.Tap("TeamMatchController.OnExitClicked");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
             Assert.Contains("[Analytics] Custom GameplayMatchLeft", _game.Printed);
             Assert.Equal(PlayerStatus.InHangar, _game.Server.Photon.StatusOf("1"));
@@ -120,37 +177,41 @@ namespace WarWings.Tests
         {
             long sc = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.SC;
             PlayToTheResults();
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains(Results + "EndReason: Time is up\n", screen);
             Assert.Contains(Results + "MyTeamResults/ResultsLine(Clone)/NickName: Pilot1\n", screen);
             Assert.Contains(Results + "EnemyTeamResults/ResultsLine(Clone)/NickName: Bot4\n", screen);
             Assert.Contains(Results + "Rank: ", screen);
 
-            Tap("TeamMatchController.ResultsContinue");
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Rewards + "RewardsContent/ScCard(Clone)/Quantity: "), 5));
+            _game.Tap("TeamMatchController.ResultsContinue");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Rewards + "RewardsContent/ScCard(Clone)/Quantity: "), 5));
             int reward = GameContext.Instance.MatchInfo.Event.Rewards.SC;
-            Assert.Contains(Rewards + "RewardsContent/ScCard(Clone)/Quantity: " + reward + "\n", Screen());
-            Assert.Contains(Rewards + "ClaimButton/Text: Claim\n", Screen());
+            Assert.Contains(Rewards + "RewardsContent/ScCard(Clone)/Quantity: " + reward + "\n", _game.Screen());
+            Assert.Contains(Rewards + "ClaimButton/Text: Claim\n", _game.Screen());
             Assert.Equal(sc + reward, _record.Player.SC);
 
-            Tap("TeamMatchController.ClaimmRewardOnClick");
+            _game.Tap("TeamMatchController.ClaimmRewardOnClick");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
             _game.Runner.RunFrame();
-            Assert.Contains("Canvas/ProgressPanel/SCText: " + (sc + reward) + "\n", Screen());
+            Assert.Contains("Canvas/ProgressPanel/SCText: " + (sc + reward) + "\n", _game.Screen());
         }
 
         [Fact]
         public void TheAd_DoublesTheTokenCard_AndTheServerGivesThemAgain()
         {
-            PlayToTheResults();
-            Tap("TeamMatchController.ResultsContinue");
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Rewards + "Getx2Button/Text: x2\n"), 5));
+            // In a death match, whose one table ranks by place and whose time out shows a defeat.
+            PlayToTheResults(true);
+            string screen = _game.Screen();
+            Assert.Contains(Results + "Result: Defeat\n", screen);
+            Assert.Contains(Results + "AllResults/ResultsLine(Clone)/NickName: Pilot1\n", screen);
+            _game.Tap("DeathmatchController.ResultsContinue");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Rewards + "Getx2Button/Text: x2\n"), 5));
             uint tokens = GameContext.Instance.MatchInfo.Event.Rewards.Currencies[0].Value;
             long wallet = _record.Player.Wallet.GetAvailableQuantity(3);
 
-            Tap("RewardsScript.Getx2Click");
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Rewards + "RewardsContent/SmallTokensCard(Clone)/Quantity: " + tokens * 2 + "\n"), 5));
-            Assert.DoesNotContain(Rewards + "Getx2Button", Screen());
+            _game.Tap("RewardsScript.Getx2Click");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Rewards + "RewardsContent/SmallTokensCard(Clone)/Quantity: " + tokens * 2 + "\n"), 5));
+            Assert.DoesNotContain(Rewards + "Getx2Button", _game.Screen());
             Assert.Equal(wallet + tokens, _record.Player.Wallet.GetAvailableQuantity(3));
         }
 
@@ -158,8 +219,8 @@ namespace WarWings.Tests
         public void TheDevelopersJump_LoadsItsScene_AfterTheTimerToggles()
         {
             EnterTheMatch();
-            Tap("TeamMatchController.TimerClick");
-            Tap("TeamMatchController.NextScreenTemp");
+            _game.Tap("TeamMatchController.TimerClick");
+            _game.Tap("TeamMatchController.NextScreenTemp");
             Assert.Equal("ReSpawnScreen", GameStart.ActiveScene);
             Assert.DoesNotContain("tap:", _game.Printed);
         }
@@ -168,7 +229,7 @@ namespace WarWings.Tests
         public void Hits_TakeTheTargetsHealth_DownToItsDestruction_AndTheBotTakesItsNextPlane()
         {
             EnterTheMatch();
-            Tap("TeamMatchController.OnSpawnClick");
+            _game.Tap("TeamMatchController.OnSpawnClick");
             PlaneController me = Controller.GetMe();
             PlaneController bot = Controller.AllPlanes.First(p => p.PlayerUniqueIndex == 4);
             me.OnDamageEnemyEvent.Invoke(4, WeaponClass.MachineGun, 0);
@@ -182,18 +243,24 @@ namespace WarWings.Tests
                 _game.Runner.RunFrame();
             }
 
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/KillFeed/KillLine(Clone)/Action: <color=#79E73Eff>Pilot1</color> shot down <color=#F14141ff>Bot4</color>\n"), 2));
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/KillFeed/KillLine(Clone)/Action: <color=#79E73Eff>Pilot1</color> shot down <color=#F14141ff>Bot4</color>\n"), 2));
             Assert.Equal(8, Mediator.EnemyTeamPlanes.GetComponentsInChildren<Image>().Count(i => i.enabled));
             Assert.True(_game.WaitUntil(() => Controller.AllPlanes.Any(p => p.PlayerUniqueIndex == 4 && p.PlaneParameters.PlaneId == 3), 5));
+
+            // Their first hangar, of 5000, falls to Sparrow's thirteenth bomb of 400.
+            for (int bombs = 0; bombs < 13; bombs++)
+                me.OnDamageBuildingEvent.Invoke(2, WeaponClass.Bomb, 0);
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/KillFeed/KillLine(Clone)/Action: <color=#79E73Eff>Pilot1</color> destroyed <color=#F14141ff>Ангар</color>\n"), 5));
+            Assert.Equal(1, Mediator.EnemyTeamHangars.GetComponentsInChildren<Image>().Count(i => i.enabled));
         }
 
         [Fact]
         public void TheLastEnemyPlaneLost_EndsTheMatch_AndTheRankGoesToPlayerPrefs()
         {
             EnterTheMatch();
-            Tap("TeamMatchController.OnSpawnClick");
+            _game.Tap("TeamMatchController.OnSpawnClick");
             PlaneController me = Controller.GetMe();
-            for (int frames = 0; !Screen().Contains(Results + "Result: "); frames++)
+            for (int frames = 0; !_game.Screen().Contains(Results + "Result: "); frames++)
             {
                 Assert.True(frames < 3000);
                 foreach (byte enemy in new byte[] { 4, 5, 6 })
@@ -201,7 +268,7 @@ namespace WarWings.Tests
                 _game.Runner.RunFrame();
             }
 
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains(Results + "Result: Victory\n", screen);
             Assert.Contains(Results + "EndReason: Planes shot down\n", screen);
             Assert.Contains(Results + "MyTeamResults/ResultsLine(Clone)/NickName: Pilot1\n", screen);
@@ -218,51 +285,61 @@ namespace WarWings.Tests
         /// <summary>
         /// A round of a second, which ends on time.
         /// </summary>
-        private void PlayToTheResults()
+        private void PlayToTheResults(bool deathMatch = false)
         {
             _game.Server.Data.Storage.Parameters.First(p => p.Name == "RoundSeconds").Value = "1";
-            EnterTheMatch();
-            Tap("TeamMatchController.OnSpawnClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Results + "Result: "), 20));
+            EnterTheMatch(deathMatch: deathMatch);
+            _game.Tap((deathMatch ? "DeathmatchController" : "TeamMatchController") + ".OnSpawnClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Results + "Result: "), 20));
         }
 
         /// <summary>
         /// From the hangar of the preset player, set up on the server first, to the spawn screen of
-        /// a team match with both his planes.
+        /// a team match (or a death match) with both his planes; inHangar runs in the hangar.
         /// </summary>
-        private void EnterTheMatch(Action<Player> setUp = null)
+        private void EnterTheMatch(Action<Player> setUp = null, Action inHangar = null, bool deathMatch = false)
         {
             GameContext.Instance.GameMode = GameMode.Tdm;
             GameContext.Instance.MapName = "desert";
             GameContext.Instance.MatchInfo = null;
-            _record = _game.Server.Players.GetOrCreate(GameStart.PresetGuest);
-            _record.Player.TutorialStatus = (TutorialStep)uint.MaxValue;
-            setUp?.Invoke(_record.Player);
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-            _game.Runner.RunFrame();
-            Tap("MainMenuController.onGoClicked");
-            Tap("PlanesCollectionItem#1.OnClick");
-            Tap("PlanesCollectionItem#2.OnClick");
-            Tap("SquadPanelScript.OnGoClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Spawn + "SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/"), 30));
+            _record = _game.OpenHangar(r =>
+            {
+                r.Player.TutorialStatus = (TutorialStep)uint.MaxValue;
+                setUp?.Invoke(r.Player);
+            });
+            inHangar?.Invoke();
+            _game.Tap(deathMatch ? "MainMenuController.OnDmButtonClick" : "MainMenuController.onGoClicked");
+            _game.Tap("PlanesCollectionItem#1.OnClick");
+            _game.Tap("PlanesCollectionItem#2.OnClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Spawn + "SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/"), 30));
             _game.Runner.RunFrame();
         }
 
         /// <summary>
-        /// Taps as the button would, then runs a frame, so that what it starts has begun.
+        /// The plane of the other player, at index 1; null while he has none here.
         /// </summary>
-        private void Tap(string line)
+        private static PlaneController Other()
         {
-            _game.Runner.Execute("tap " + line);
-            _game.Runner.RunFrame();
+            return Controller.AllPlanes.FirstOrDefault(p => p != null && p.PlayerUniqueIndex == 1);
         }
 
-        private string Screen()
+        private static void Raise(TcpClient link, MsOperationRequest ev)
         {
-            int start = _game.Printed.Length;
-            _game.Runner.Execute("screen");
-            return _game.Printed.Substring(start);
+            Frame(ev).Write(link.GetStream());
+        }
+
+        private static PhotonFrame Frame(MsOperationRequest ev)
+        {
+            return new PhotonFrame { Kind = PhotonFrame.RaiseEvent, OperationCode = ev.OperationCode, OperationSubCode = ev.OperationSubCode, Data = ev.Serialize() };
+        }
+
+        /// <summary>
+        /// The other player's Sparrow, said to be at that point.
+        /// </summary>
+        private static PlaneDataEvent Moved(float x, float y)
+        {
+            return new PlaneDataEvent(1, null, new Position(x, y, 0), null, 3, 1, null);
         }
     }
 }

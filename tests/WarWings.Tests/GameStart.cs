@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
+using ExitGames.Client.Photon;
 using GameServer;
+using MS.Data.DTO.Request;
+using MS.Data.DTO.Response;
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using WarWings.Context;
 using WarWings.Host;
+using Xunit;
 
 namespace WarWings.Tests
 {
@@ -38,6 +43,8 @@ namespace WarWings.Tests
             GameContext.Instance.Player = null;
             GameContext.Instance.MatchContext = null;
             GameContext.Instance.Fireteam = new List<FireteamMember>();
+            GameContext.Instance.FIreteamLaderChosenGameMode = null;
+            GameContext.Instance.FIreteamLaderChosenMapName = "";
         }
 
         public TextWriter Output { get; }
@@ -75,6 +82,74 @@ namespace WarWings.Tests
             Settings.GuestId = guestId;
             Settings.Apply();
             SceneManager.LoadScene(HostTables.FirstScene);
+        }
+
+        /// <summary>
+        /// The preset player in the hangar, started after setUp has changed his record.
+        /// </summary>
+        public PlayerRecord OpenHangar(Action<PlayerRecord> setUp = null)
+        {
+            PlayerRecord record = Server.Players.GetOrCreate(PresetGuest);
+            setUp?.Invoke(record);
+            Launch(PresetGuest);
+            Assert.True(WaitUntil(() => ActiveScene == "MainScreen", 20));
+            Runner.RunFrame();
+            return record;
+        }
+
+        /// <summary>
+        /// Taps as the button would, then runs a frame, so that what it starts has begun.
+        /// </summary>
+        public void Tap(string line)
+        {
+            Runner.Execute("tap " + line);
+            Runner.RunFrame();
+        }
+
+        /// <summary>
+        /// What the screen command prints now.
+        /// </summary>
+        public string Screen()
+        {
+            int start = Printed.Length;
+            Runner.Execute("screen");
+            return Printed.Substring(start);
+        }
+
+        /// <summary>
+        /// The request as the player's own game would send it, straight to the server's handlers;
+        /// the answer read as the base response.
+        /// </summary>
+        public MsOperationResponse Send(PlayerRecord player, MsOperationRequest request)
+        {
+            byte[] data = request.Serialize();
+            byte[] reply = request.Destination == RequestDestination.BackEnd
+                ? Server.Http.Routes.Handle(request.EndPoint, data, player, request.OperationCode, request.OperationSubCode)
+                : Server.Photon.Requests.Handle(request.OperationSubCode, data, player, request.OperationCode, request.OperationSubCode);
+            return MsOperationResponse.Deserialize(reply);
+        }
+
+        /// <summary>
+        /// The leader invites the member, who accepts.
+        /// </summary>
+        public Fireteam JoinTheSquadOf(PlayerRecord leader, PlayerRecord member)
+        {
+            Assert.True(Send(leader, new FireteamInviteRequest { UserId = leader.Player.Id.ToString(), TargetUserId = member.Player.Id.ToString() }).Success);
+            Fireteam team = Server.Social.FireteamOf(leader.Player.Id.ToString());
+            Assert.True(Send(member, new FireteamJoinRequest { FireteamId = team.Id, PlayerInfo = member.Player.GetShortPlayerInfo() }).Success);
+            return team;
+        }
+
+        /// <summary>
+        /// A Photon link signed in as the player, another player's game: it makes him online and
+        /// gets what the server pushes to him.
+        /// </summary>
+        public TcpClient SignIn(PlayerRecord player)
+        {
+            var link = new TcpClient("127.0.0.1", Server.PhotonPort) { ReceiveTimeout = 5000 };
+            new PhotonFrame { Kind = PhotonFrame.Authenticate, Params = new[] { player.Player.GuestId, Server.Sessions.Open(player) } }.Write(link.GetStream());
+            Assert.Equal(PhotonFrame.Authenticate, PhotonFrame.Read(link.GetStream()).Kind);
+            return link;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using GameServer;
 using MS.Data.DTO.Response.PlayerUpdate;
 using MS.Data.Entity;
 using MS.Data.Entity.Wallet;
-using UnityEngine;
 using UnityEngine.Purchasing;
 using WarWings.Context;
 using WarWings.Controls;
@@ -43,25 +42,25 @@ namespace WarWings.Tests
             int sparrowCards = player.Planes.First(p => p.ModelId == 3).CardsCollected;
             int upgradeCards = player.UpgradeCards.Count;
 
-            Tap("MainMenuController.ShowOpenChestPanel");
+            _game.Tap("MainMenuController.ShowOpenChestPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
-            Tap("OpenBoxPanelScript.chestTap");
+            _game.Tap("OpenBoxPanelScript.chestTap");
             var cards = Object.FindObjectsOfType<CardBase>().Select(c => c.Type).ToList();
             Assert.Equal(2, cards.Count);
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Equal(cards.Contains(ShopItemType.SC), screen.Contains(Chest + "Cards/ScCard(Clone)/Quantity: 150\n"));
             Assert.Equal(cards.Contains(ShopItemType.PlaneCard), screen.Contains(Chest + "Cards/PlaneCard(Clone)/Name: Sparrow\n"));
             Assert.Equal(cards.Contains(ShopItemType.UpgradeCard), screen.Contains(Chest + "Cards/UpgradeCard(Clone)/Name: Quick Trigger\n"));
             Assert.Contains("[Analytics] Custom MainScreenBoxOpened", _game.Printed);
 
-            Tap("OpenBoxPanelScript.OnClaimClick");
+            _game.Tap("OpenBoxPanelScript.OnClaimClick");
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Player.Wallet.GetAvailableQuantity(SmallTokens) == 2, 5));
             _game.Runner.RunFrame();
             player = GameContext.Instance.Player;
             Assert.Equal(sc + (cards.Contains(ShopItemType.SC) ? 150 : 0), player.SC);
             Assert.Equal(sparrowCards + (cards.Contains(ShopItemType.PlaneCard) ? 3 : 0), player.Planes.First(p => p.ModelId == 3).CardsCollected);
             Assert.Equal(upgradeCards + (cards.Contains(ShopItemType.UpgradeCard) ? 1 : 0), player.UpgradeCards.Count);
-            screen = Screen();
+            screen = _game.Screen();
             Assert.Contains(Wallet + "SmallBoxText: 2/10\n", screen);
             Assert.Contains(Wallet + "SCText: " + player.SC + "\n", screen);
             Assert.DoesNotContain(Chest, screen);
@@ -73,10 +72,10 @@ namespace WarWings.Tests
         {
             OpenHangar();
 
-            Tap("MainMenuController.ShowOpenChestPanel");
-            Assert.Contains("Canvas/EmptyBoxInfo/Panel/Text: Small box tokens: 5/10\n", Screen());
-            Tap("MainMenuController.ShowOpenLargeChestPanel");
-            Assert.Contains("Canvas/EmptyBoxInfo/Panel/Text: Large box tokens: 0/10\n", Screen());
+            _game.Tap("MainMenuController.ShowOpenChestPanel");
+            Assert.Contains("Canvas/EmptyBoxInfo/Panel/Text: Small box tokens: 5/10\n", _game.Screen());
+            _game.Tap("MainMenuController.ShowOpenLargeChestPanel");
+            Assert.Contains("Canvas/EmptyBoxInfo/Panel/Text: Large box tokens: 0/10\n", _game.Screen());
             Assert.Null(Object.FindObjectOfType<OpenBoxPanelScript>());
             Assert.DoesNotContain("MainScreenBoxOpened", _game.Printed);
         }
@@ -85,19 +84,19 @@ namespace WarWings.Tests
         public void Reroll_AfterTheVideo_DrawsAnew_AndTheClaimTakesTheNewDraw()
         {
             PlayerRecord record = OpenHangar(r => SetWallet(r.Player, CurrencyType.SmallBoxTokens, 10));
-            Tap("MainMenuController.ShowOpenChestPanel");
+            _game.Tap("MainMenuController.ShowOpenChestPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
-            Tap("OpenBoxPanelScript.chestTap");
+            _game.Tap("OpenBoxPanelScript.chestTap");
             CardBase[] first = Object.FindObjectsOfType<CardBase>();
 
-            Tap("OpenBoxPanelScript.OnRerollClick");
+            _game.Tap("OpenBoxPanelScript.OnRerollClick");
             Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<CardBase>().Length == 2 && !Object.FindObjectsOfType<CardBase>().Intersect(first).Any(), 5));
             Assert.Equal(2, record.Player.Ad.IncreasePrizeWatches);
             Assert.Contains("[Analytics] Custom EconomyADWatched {player_level=1, reason=chest_reroll}", _game.Printed);
-            Assert.Contains(Chest + "Cards/", Screen());
+            Assert.Contains(Chest + "Cards/", _game.Screen());
 
             // The claim names the new opening; the old one is gone.
-            Tap("OpenBoxPanelScript.OnClaimClick");
+            _game.Tap("OpenBoxPanelScript.OnClaimClick");
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Player.Wallet.GetAvailableQuantity(SmallTokens) == 0, 5));
         }
 
@@ -106,16 +105,16 @@ namespace WarWings.Tests
         {
             PlayerRecord record = OpenHangar();
 
-            Tap("MainMenuController.ShowSCIapPanel");
-            string screen = Screen();
+            _game.Tap("MainMenuController.ShowSCIapPanel");
+            string screen = _game.Screen();
             Assert.Contains(Shop + "Name: Pack of credits\n" + Shop + "Price: 10\n" + Shop + "Quantity: 1000\n", screen);
             Assert.Contains(Shop + "Name: Crate of credits\n", screen);
             Assert.DoesNotContain("Handful of gold", screen);
 
-            Tap("IapShopItemScript.BuyClick");
+            _game.Tap("IapShopItemScript.BuyClick");
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Player.SC == 2000, 5));
             _game.Runner.RunFrame();
-            screen = Screen();
+            screen = _game.Screen();
             Assert.Contains(Wallet + "SCText: 2000\n", screen);
             Assert.Contains(Wallet + "HCText: 40\n", screen);
             Assert.Equal(40, record.Player.HC);
@@ -128,54 +127,54 @@ namespace WarWings.Tests
         public void ShopBox_OpensTheBoxPanelWithItsDraw_AndTheClaimKeepsTheTokens()
         {
             PlayerRecord record = OpenHangar();
-            Tap("MainMenuController.ShowSCIapPanel");
-            Tap("IapPanelScript.BoxTabClick");
-            Assert.Contains(Shop + "Name: Small box\n" + Shop + "Price: 30\n", Screen());
+            _game.Tap("MainMenuController.ShowSCIapPanel");
+            _game.Tap("IapPanelScript.BoxTabClick");
+            Assert.Contains(Shop + "Name: Small box\n" + Shop + "Price: 30\n", _game.Screen());
 
-            Tap("IapShopItemScript.BuyClick");
+            _game.Tap("IapShopItemScript.BuyClick");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
             Assert.Equal(20, record.Player.HC);
-            Tap("OpenBoxPanelScript.chestTap");
+            _game.Tap("OpenBoxPanelScript.chestTap");
             Assert.Equal(2, Object.FindObjectsOfType<CardBase>().Length);
 
-            Tap("OpenBoxPanelScript.OnClaimClick");
+            _game.Tap("OpenBoxPanelScript.OnClaimClick");
             Assert.Null(Object.FindObjectOfType<OpenBoxPanelScript>());
             Assert.True(_game.WaitUntil(() => Gains(record.Player) > 1000, 5));
             Assert.Equal(5u, record.Player.Wallet.GetAvailableQuantity(SmallTokens));
-            Assert.Contains(Wallet + "HCText: 20\n", Screen());
+            Assert.Contains(Wallet + "HCText: 20\n", _game.Screen());
         }
 
         [Fact]
         public void ShopItem_ThePlayerCantPay_IsRefused_AndTheLockIsReleased()
         {
             PlayerRecord record = OpenHangar(r => SetWallet(r.Player, CurrencyType.HC, 20));
-            Tap("MainMenuController.ShowSCIapPanel");
-            Tap("IapPanelScript.BoxTabClick");
+            _game.Tap("MainMenuController.ShowSCIapPanel");
+            _game.Tap("IapPanelScript.BoxTabClick");
 
-            Tap("IapShopItemScript.BuyClick");
+            _game.Tap("IapShopItemScript.BuyClick");
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Buy error: Not enough HC: 20 of 30"), 5));
             Assert.Contains("Buy unsuccessfull", _game.Printed);
             Assert.Null(Object.FindObjectOfType<OpenBoxPanelScript>());
             Assert.False(GameContext.Instance.Purchaser.IsLocked);
             Assert.Equal(20, record.Player.HC);
-            Assert.Contains(Wallet + "HCText: 20\n", Screen());
+            Assert.Contains(Wallet + "HCText: 20\n", _game.Screen());
         }
 
         [Fact]
         public void RealMoney_TheStoreAnswersUnpaid_NothingIsGiven_AndTheLockIsReleased()
         {
             PlayerRecord record = OpenHangar();
-            Tap("MainMenuController.ShowHCIapPanel");
-            Assert.Contains(Shop + "Name: Handful of gold\n" + Shop + "Price: $0.99\n", Screen());
+            _game.Tap("MainMenuController.ShowHCIapPanel");
+            Assert.Contains(Shop + "Name: Handful of gold\n" + Shop + "Price: $0.99\n", _game.Screen());
 
-            Tap("IapShopItemScript.BuyClick");
+            _game.Tap("IapShopItemScript.BuyClick");
             Assert.Contains("[Analytics] Custom BankPurchaseFailed", _game.Printed);
             Assert.Contains("Buy error: OnPurchaseFailed: FAIL. Product: 'hc_100', PurchaseFailureReason: PaymentDeclined", _game.Printed);
             Assert.False(GameContext.Instance.Purchaser.IsLocked);
 
             // The next purchase goes through.
-            Tap("MainMenuController.ShowSCIapPanel");
-            Tap("IapShopItemScript.BuyClick");
+            _game.Tap("MainMenuController.ShowSCIapPanel");
+            _game.Tap("IapShopItemScript.BuyClick");
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Player.SC == 2000, 5));
             Assert.Equal(40, record.Player.HC);
         }
@@ -184,10 +183,10 @@ namespace WarWings.Tests
         public void RealMoney_PaidButTheReceiptIsRefused_NothingIsGiven()
         {
             PlayerRecord record = OpenHangar();
-            Tap("MainMenuController.ShowHCIapPanel");
+            _game.Tap("MainMenuController.ShowHCIapPanel");
 
             StandInStore.NextPurchasePaid = true;
-            Tap("IapShopItemScript.BuyClick");
+            _game.Tap("IapShopItemScript.BuyClick");
             _game.Runner.Execute("wait 1");
             Assert.False(StandInStore.NextPurchasePaid);
             Assert.Contains("IAP error: bad receipt for receipt stand-in receipt for hc_100", _game.Printed);
@@ -195,7 +194,7 @@ namespace WarWings.Tests
             Assert.Empty(StandInStore.ConfirmedPurchases);
             Assert.False(GameContext.Instance.Purchaser.IsLocked);
             Assert.Equal(50, GameContext.Instance.Player.HC);
-            Assert.Contains(Wallet + "HCText: 50\n", Screen());
+            Assert.Contains(Wallet + "HCText: 50\n", _game.Screen());
 
             // Nor does the server give it for a store token and transaction it can't check.
             BuyResponse refused = null;
@@ -210,8 +209,8 @@ namespace WarWings.Tests
         {
             PlayerRecord record = OpenHangar(r => r.DailyGoals[0].CurrentGoalValue = 3);
 
-            Tap("MainMenuController.ShowGoalsPanel");
-            string screen = Screen();
+            _game.Tap("MainMenuController.ShowGoalsPanel");
+            string screen = _game.Screen();
             Assert.Contains(Goal + "Name: Play 3 matches\n" + Goal + "Button/Text: Take\n" + Goal + "GiftValue: 100\n" + Goal + "ExpValue: 50\n", screen);
             Assert.Contains(Goal + "Name: Shoot down 10 planes\n" + Goal + "Button/Text: 0 / 10\n", screen);
             Assert.Contains("[Analytics] Custom MainScreenGoalsOpened", _game.Printed);
@@ -219,8 +218,8 @@ namespace WarWings.Tests
             // The row's button, as the scene's button calls it: its handler is the listener.
             Object.FindObjectsOfType<GoalsItemScript>()[0].Btn.onClick.Invoke();
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Player.SC == 1100, 5));
-            Tap("MainMenuController.ShowGoalsPanel");
-            screen = Screen();
+            _game.Tap("MainMenuController.ShowGoalsPanel");
+            screen = _game.Screen();
             Assert.Contains(Goal + "Name: Play 3 matches\n" + Goal + "GiftValue: 100\n" + Goal + "ExpValue: 50\n" + Goal + "Claimed/Text: CLAIMED\n", screen);
             Assert.Contains(Wallet + "SCText: 1100\n", screen);
             Assert.Contains("Canvas/PlayerPanel/ExperienceText: 50 / 500\n", screen);
@@ -232,31 +231,31 @@ namespace WarWings.Tests
         public void AGoalNotYetDone_CantBeClaimed()
         {
             PlayerRecord record = OpenHangar();
-            Tap("MainMenuController.ShowGoalsPanel");
+            _game.Tap("MainMenuController.ShowGoalsPanel");
             GoalsItemScript row = Object.FindObjectsOfType<GoalsItemScript>()[1];
             Assert.False(row.Btn.interactable);
 
             // The claim box keeps the goal it is given, even one it doesn't show.
             var mediator = Object.FindObjectOfType<WarWings.Mediators.MainMenuMediator>();
             mediator.ClaimGoalMessage.UpdatePanel(mediator, GameContext.Instance.DailyGoals[1]);
-            Tap("ClaimGoalMessageBoxScript.GetPrizes");
+            _game.Tap("ClaimGoalMessageBoxScript.GetPrizes");
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Claim daily goal gift response error: Daily goal 2 is at 0 of 10"), 5));
             Assert.False(record.DailyGoals[1].Completed);
             Assert.Equal(50, record.Player.HC);
-            Assert.DoesNotContain("Canvas/ClaimGoalMessage/Panel/", Screen());
+            Assert.DoesNotContain("Canvas/ClaimGoalMessage/Panel/", _game.Screen());
         }
 
         [Fact]
         public void NewGoals_ForAVideo_ReplaceTheClaimedOnes()
         {
             PlayerRecord record = OpenHangar(r => r.DailyGoals.ForEach(g => { g.CurrentGoalValue = g.DailyGoal.GoalValue; g.Completed = true; }));
-            Tap("MainMenuController.ShowGoalsPanel");
-            Assert.Contains("Canvas/Panels/GoalsPanel/GetNewGoals/Text: NEW GOALS\n", Screen());
+            _game.Tap("MainMenuController.ShowGoalsPanel");
+            Assert.Contains("Canvas/Panels/GoalsPanel/GetNewGoals/Text: NEW GOALS\n", _game.Screen());
 
-            Tap("GoalsPanelScript.GetNewGoalsClick");
+            _game.Tap("GoalsPanelScript.GetNewGoalsClick");
             Assert.True(_game.WaitUntil(() => GameContext.Instance.DailyGoals[0].Id == 4, 5));
             _game.Runner.RunFrame();
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains(Goal + "Name: Deal 5000 damage\n" + Goal + "Button/Text: 0 / 5000\n", screen);
             Assert.Contains(Goal + "Name: Play 3 matches\n" + Goal + "Button/Text: 0 / 3\n", screen);
             Assert.DoesNotContain("CLAIMED", screen);
@@ -274,11 +273,11 @@ namespace WarWings.Tests
                 r.Player.Experience = 480;
                 r.DailyGoals[0].CurrentGoalValue = 3;
             });
-            Assert.Contains("Canvas/ClaimGoalMessage/Panel/GoalText: Play 3 matches\n", Screen());
+            Assert.Contains("Canvas/ClaimGoalMessage/Panel/GoalText: Play 3 matches\n", _game.Screen());
 
-            Tap("ClaimGoalMessageBoxScript.GetPrizes");
+            _game.Tap("ClaimGoalMessageBoxScript.GetPrizes");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<NewLevelPanelScript>() != null, 5));
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains("Canvas/Panels/NewLevelPanel/NewLevelText: 2\n", screen);
             Assert.Contains("Canvas/Panels/NewLevelPanel/SC/Count: 500\n", screen);
             Assert.Contains("Canvas/Panels/NewLevelPanel/HC/Count: 5\n", screen);
@@ -287,9 +286,9 @@ namespace WarWings.Tests
             Assert.Equal(1600, record.Player.SC);
             Assert.Equal(55, record.Player.HC);
 
-            Tap("NewLevelPanelScript.OnClaimClick");
+            _game.Tap("NewLevelPanelScript.OnClaimClick");
             Assert.Null(Object.FindObjectOfType<NewLevelPanelScript>());
-            Assert.Contains(Wallet + "SCText: 1600\n", Screen());
+            Assert.Contains(Wallet + "SCText: 1600\n", _game.Screen());
         }
 
         /// <summary>
@@ -297,13 +296,11 @@ namespace WarWings.Tests
         /// </summary>
         private PlayerRecord OpenHangar(Action<PlayerRecord> setUp = null)
         {
-            PlayerRecord record = _game.Server.Players.GetOrCreate(GameStart.PresetGuest);
-            record.Player.TutorialStatus = (TutorialStep)uint.MaxValue;
-            setUp?.Invoke(record);
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-            _game.Runner.RunFrame();
-            return record;
+            return _game.OpenHangar(r =>
+            {
+                r.Player.TutorialStatus = (TutorialStep)uint.MaxValue;
+                setUp?.Invoke(r);
+            });
         }
 
         /// <summary>
@@ -322,22 +319,6 @@ namespace WarWings.Tests
             player.Wallet.Items.First(i => i.CurrencyId == (int)currency).Quantity = quantity;
             if (currency == CurrencyType.HC)
                 player.HC = (int)quantity;
-        }
-
-        /// <summary>
-        /// Taps as the button would, then runs a frame, so a panel that opens has started.
-        /// </summary>
-        private void Tap(string line)
-        {
-            _game.Runner.Execute("tap " + line);
-            _game.Runner.RunFrame();
-        }
-
-        private string Screen()
-        {
-            int start = _game.Printed.Length;
-            _game.Runner.Execute("screen");
-            return _game.Printed.Substring(start);
         }
     }
 }

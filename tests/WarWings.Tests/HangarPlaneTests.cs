@@ -38,13 +38,13 @@ namespace WarWings.Tests
                 p.Planes[0].CardsCollected = 4;
                 StartRepair(p.Planes[1], 60);
             });
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains("Canvas/PlaneName: Sparrow\n", screen);
             Assert.Contains("Canvas/CardsPanel/CardsText: Cards 4/20\n", screen);
             Assert.DoesNotContain("Canvas/RepairPanel/", screen);
 
-            Tap("MainMenuController.MoveTo " + Hawk);
-            screen = Screen();
+            _game.Tap("MainMenuController.MoveTo " + Hawk);
+            screen = _game.Screen();
             Assert.Contains("Canvas/PlaneName: Hawk\n", screen);
             Assert.Contains("Canvas/CardsPanel/CardsText: Cards 0/20\n", screen);
             Assert.Contains("Canvas/RepairPanel/TimerText: 00:0", screen);
@@ -55,8 +55,8 @@ namespace WarWings.Tests
             Assert.Equal(mediator.StarsPanel.ActiveColor, mediator.StarsPanel.Star5.color);
             Assert.Equal(mediator.StarsPanel.InactiveColor, mediator.StarsPanel.Star4.color);
 
-            Tap("CarouselItem.OnToggleValueChanged True");
-            Assert.Contains("Canvas/PlaneName: Sparrow\n", Screen());
+            _game.Tap("CarouselItem.OnToggleValueChanged True");
+            Assert.Contains("Canvas/PlaneName: Sparrow\n", _game.Screen());
         }
 
         [Fact]
@@ -64,7 +64,7 @@ namespace WarWings.Tests
         {
             OpenHangar(p => StartRepair(p.Planes[1], 0));
             _game.Runner.Execute("wait 1.1");
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains("Canvas/PlayerPanel/IdText: ID: " + _player.Id + "\n", screen);
             Assert.Contains("Canvas/PlayerPanel/ExperienceText: 0 / 500\n", screen);
             Assert.Contains("Canvas/ProgressPanel/SmallBoxText: 5/10\n", screen);
@@ -75,10 +75,10 @@ namespace WarWings.Tests
             _player.Experience = 120;
             _player.Rating = 25;
             _player.Wallet.Items[2].Quantity = 7;
-            Tap("MainMenuController.MoveTo " + Hawk);
-            Tap("MainMenuController.RepairClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/PlayerPanel/NameText: Ace\n"), 5));
-            screen = Screen();
+            _game.Tap("MainMenuController.MoveTo " + Hawk);
+            _game.Tap("MainMenuController.RepairClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/PlayerPanel/NameText: Ace\n"), 5));
+            screen = _game.Screen();
             Assert.Contains("Canvas/PlayerPanel/RatingText: 25\n", screen);
             Assert.Contains("Canvas/PlayerPanel/ExperienceText: 120 / 500\n", screen);
             Assert.Contains("Canvas/ProgressPanel/HCText: 45\n", screen);
@@ -89,12 +89,12 @@ namespace WarWings.Tests
         public void RepairClick_TakesTheProratedPrice_AndHidesTheRepairPanel()
         {
             OpenHangar(p => StartRepair(p.Planes[1], 60));
-            Tap("MainMenuController.MoveTo " + Hawk);
-            Assert.Contains("Canvas/RepairPanel/PriceText: 4\n", Screen());
+            _game.Tap("MainMenuController.MoveTo " + Hawk);
+            Assert.Contains("Canvas/RepairPanel/PriceText: 4\n", _game.Screen());
 
-            Tap("MainMenuController.RepairClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/ProgressPanel/HCText: 46\n"), 5));
-            Assert.DoesNotContain("Canvas/RepairPanel/", Screen());
+            _game.Tap("MainMenuController.RepairClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/HCText: 46\n"), 5));
+            Assert.DoesNotContain("Canvas/RepairPanel/", _game.Screen());
             Assert.Equal(46, _player.HC);
             Assert.Equal(46u, _player.Wallet.Items[0].Quantity);
             Assert.False(_player.Planes[1].IsUnderRepair());
@@ -104,10 +104,10 @@ namespace WarWings.Tests
         public void FreeRepair_AfterTheRewardedVideo_RepairsThePlane_ForNothing()
         {
             OpenHangar(p => StartRepair(p.Planes[1], 0));
-            Tap("MainMenuController.MoveTo " + Hawk);
+            _game.Tap("MainMenuController.MoveTo " + Hawk);
 
-            Tap("RepairPanelScript.FreeRepairClick");
-            Assert.True(_game.WaitUntil(() => !Screen().Contains("Canvas/RepairPanel/"), 5));
+            _game.Tap("RepairPanelScript.FreeRepairClick");
+            Assert.True(_game.WaitUntil(() => !_game.Screen().Contains("Canvas/RepairPanel/"), 5));
             Assert.Contains("AD rewarded", _game.Printed);
             Assert.False(_player.Planes[1].IsUnderRepair());
             // The counter starts at 1.
@@ -119,18 +119,18 @@ namespace WarWings.Tests
         public void EvolveButton_OnTheSecondTap_EvolvesThePlane_AndOpensTheEvolvedPlanePanel()
         {
             OpenHangar(p => p.Planes[0].CardsCollected = 25);
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains("Canvas/CardsPanel/CardsText: Cards 25/20\n", screen);
             Assert.Contains("Canvas/CardsPanel/EvolveButton/ValueText: 1000\n", screen);
             Assert.Contains("Canvas/CardsPanel/EvolveButton/ButtonText: Evolve to level 2\n", screen);
 
-            Tap("CurrencyButton.OnClick");
-            Assert.Contains("Canvas/CardsPanel/EvolveButton/ButtonText: Tap to confirm\n", Screen());
+            _game.Tap("CurrencyButton.OnClick");
+            Assert.Contains("Canvas/CardsPanel/EvolveButton/ButtonText: Tap to confirm\n", _game.Screen());
             Assert.Equal(1, _player.Planes[0].PlaneLevel);
 
-            Tap("CurrencyButton.OnClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/ProgressPanel/SCText: 0\n"), 5));
-            screen = Screen();
+            _game.Tap("CurrencyButton.OnClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/SCText: 0\n"), 5));
+            screen = _game.Screen();
             Assert.Contains("Canvas/Panels/EvolvePlanePanel/PlaneLevel: Level 2\n", screen);
             Assert.Contains("Canvas/Panels/EvolvePlanePanel/PlaneName: Sparrow\n", screen);
             Assert.Contains("Canvas/CardsPanel/CardsText: Cards 5/40\n", screen);
@@ -148,29 +148,29 @@ namespace WarWings.Tests
                 p.Experience = 7000;
                 p.UpgradeCards.Add(new PlayerUpgradeCard { Id = 1, UpgradeCardId = 1 });
             });
-            Tap("MainMenuController.MoveTo " + Hawk);
-            Tap("MainMenuController.OnUpgradeClick");
-            string screen = Screen();
+            _game.Tap("MainMenuController.MoveTo " + Hawk);
+            _game.Tap("MainMenuController.OnUpgradeClick");
+            string screen = _game.Screen();
             Assert.Contains(Upgrade + "PlaneName: Hawk\n", screen);
             Assert.Contains(Upgrade + "CardsContent/New Game Object/UpgradeCard(Clone)/Name: Quick Trigger\n", screen);
             Assert.Contains(Upgrade + "Specifications/Damage: 100\n", screen);
 
-            Tap("UpgradeCardsPanelScript.SlotClick 1");
-            Tap("UpgradeCardsPanelScript.CardClick 1");
-            Assert.Contains(Upgrade + "InstallButton/ValueText: 200\n", Screen());
-            Tap("UpgradeCardsPanelScript.InstallUpgrade");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/ProgressPanel/SCText: 800\n"), 5));
-            screen = Screen();
+            _game.Tap("UpgradeCardsPanelScript.SlotClick 1");
+            _game.Tap("UpgradeCardsPanelScript.CardClick 1");
+            Assert.Contains(Upgrade + "InstallButton/ValueText: 200\n", _game.Screen());
+            _game.Tap("UpgradeCardsPanelScript.InstallUpgrade");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/SCText: 800\n"), 5));
+            screen = _game.Screen();
             Assert.Contains(Upgrade + "SlotsContent/AvailableSlot(Clone)/UpgradeCard(Clone)/Name: Quick Trigger\n", screen);
             Assert.DoesNotContain(Upgrade + "CardsContent/", screen);
             Assert.Contains(Upgrade + "Specifications/Damage: 100<color=#FFFFFFFF>+5</color>\n", screen);
             Assert.Equal((Hawk, (byte)1), (_player.UpgradeCards[0].PlayerPlaneId, _player.UpgradeCards[0].Slot));
 
-            Tap("UpgradeCardsPanelScript.SlotClick 1");
-            Assert.Contains(Upgrade + "RemoveButton/ValueText: 4\n", Screen());
-            Tap("UpgradeCardsPanelScript.RemoveUpgrade");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/ProgressPanel/HCText: 46\n"), 5));
-            Assert.Contains(Upgrade + "Specifications/Damage: 100\n", Screen());
+            _game.Tap("UpgradeCardsPanelScript.SlotClick 1");
+            Assert.Contains(Upgrade + "RemoveButton/ValueText: 4\n", _game.Screen());
+            _game.Tap("UpgradeCardsPanelScript.RemoveUpgrade");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/HCText: 46\n"), 5));
+            Assert.Contains(Upgrade + "Specifications/Damage: 100\n", _game.Screen());
             Assert.Equal(0, _player.UpgradeCards[0].PlayerPlaneId);
         }
 
@@ -178,20 +178,20 @@ namespace WarWings.Tests
         public void FuseCards_MakeOneCardOfTheNextRarity_ForTheFusePrice()
         {
             OpenHangar(p => AddCards(p, 1, 1, 2, 3));
-            Tap("MainMenuController.OnFuseClick");
-            Assert.Equal(4, Screen().Split('\n').Count(l => l.StartsWith("Canvas/Panels/FuseCards/CardCollection/UpgradeCard(Clone)/Name: ")));
+            _game.Tap("MainMenuController.OnFuseClick");
+            Assert.Equal(4, _game.Screen().Split('\n').Count(l => l.StartsWith("Canvas/Panels/FuseCards/CardCollection/UpgradeCard(Clone)/Name: ")));
 
-            Tap("CardCollection.CardClick 1");
-            Tap("CardCollection.CardClick 2");
-            Assert.DoesNotContain("Canvas/Panels/FuseCards/FuseButton/", Screen());
-            Tap("CardCollection.CardClick 3");
-            string screen = Screen();
+            _game.Tap("CardCollection.CardClick 1");
+            _game.Tap("CardCollection.CardClick 2");
+            Assert.DoesNotContain("Canvas/Panels/FuseCards/FuseButton/", _game.Screen());
+            _game.Tap("CardCollection.CardClick 3");
+            string screen = _game.Screen();
             Assert.Contains("Canvas/Panels/FuseCards/FuseSlots/UpgradeCard(Clone)/Name: Armor Plates\n", screen);
             Assert.Contains("Canvas/Panels/FuseCards/FuseButton/ValueText: 100\n", screen);
 
-            Tap("FuseSlotsCollection.FuseCards");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/ProgressPanel/SCText: 900\n"), 5));
-            Assert.DoesNotContain("Canvas/Panels/FuseCards/FuseSlots/UpgradeCard(Clone)/", Screen());
+            _game.Tap("FuseSlotsCollection.FuseCards");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/SCText: 900\n"), 5));
+            Assert.DoesNotContain("Canvas/Panels/FuseCards/FuseSlots/UpgradeCard(Clone)/", _game.Screen());
             Assert.Equal(new[] { 4, 5 }, _player.UpgradeCards.Select(c => c.Id));
             Assert.Contains(_player.UpgradeCards[1].UpgradeCardId, new[] { 3, 4 });
             Assert.Equal(2, Object.FindObjectOfType<CardCollection>().transform.childCount);
@@ -201,19 +201,19 @@ namespace WarWings.Tests
         public void BoxClaim_BringingANewPlane_ShowsItUnlocked_AndTheCarouselMovesToIt()
         {
             OpenHangar(p => p.Wallet.Items[2].Quantity = 10);
-            Tap("MainMenuController.ShowOpenChestPanel");
+            _game.Tap("MainMenuController.ShowOpenChestPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
             // The box's draw is random, so the plane that the claim brings is given on the server.
             PlayerPlane bison = _game.Server.Data.Storage.AssemblePlayerPlane(_player.Id, 2, true);
             bison.Id = 103;
             _player.Planes.Add(bison);
 
-            Tap("OpenBoxPanelScript.OnClaimClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/Panels/UnlockPlanePanel/PlaneName: Bison\n"), 5));
-            Assert.Contains("Canvas/Panels/UnlockPlanePanel/AbilityName: Cloud\n", Screen());
+            _game.Tap("OpenBoxPanelScript.OnClaimClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/UnlockPlanePanel/PlaneName: Bison\n"), 5));
+            Assert.Contains("Canvas/Panels/UnlockPlanePanel/AbilityName: Cloud\n", _game.Screen());
 
-            Tap("UnlockPlanePanelScript.OnClaimClick");
-            string screen = Screen();
+            _game.Tap("UnlockPlanePanelScript.OnClaimClick");
+            string screen = _game.Screen();
             Assert.DoesNotContain("Canvas/Panels/UnlockPlanePanel/", screen);
             Assert.Contains("Canvas/PlaneName: Bison\n", screen);
             Assert.Equal(-300, Object.FindObjectOfType<MainMenuMediator>().rotator.Content.anchoredPosition.x);
@@ -223,20 +223,20 @@ namespace WarWings.Tests
         public void Catalogue_ListsOwnedAndOtherPlanesByRarity_GivesInfo_AndOpensAnOwnedPlanesCards()
         {
             OpenHangar();
-            Tap("MainMenuController.OpenPlanesCollectionClick");
-            string screen = Screen();
+            _game.Tap("MainMenuController.OpenPlanesCollectionClick");
+            string screen = _game.Screen();
             const string groups = "Canvas/Panels/PlanesCollection/Content/PlanesGroup(Clone)/";
             Assert.Contains(groups + "PlanesGroupName: My planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: hawk\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: sparrow\n" +
                 groups + "PlanesGroupName: Uncommon planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: bison\n" +
                 groups + "PlanesGroupName: Ace planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: falcon\n", screen);
 
-            Tap("PlanesCollectionItemMainScreen#4.PlaneOnClick");
-            Assert.Contains("Canvas/PlanesGroupInfoPanel/Panel/Text: Found in large boxes.\n", Screen());
+            _game.Tap("PlanesCollectionItemMainScreen#4.PlaneOnClick");
+            Assert.Contains("Canvas/PlanesGroupInfoPanel/Panel/Text: Found in large boxes.\n", _game.Screen());
 
-            Tap("PlanesCollectionItemMainScreen.PlaneOnClick");
-            Assert.Contains(Upgrade + "PlaneName: Hawk\n", Screen());
-            Tap("UpgradeCardsPanelScript.ClosePanel");
-            Assert.Contains(groups + "PlanesGroupName: My planes\n", Screen());
+            _game.Tap("PlanesCollectionItemMainScreen.PlaneOnClick");
+            Assert.Contains(Upgrade + "PlaneName: Hawk\n", _game.Screen());
+            _game.Tap("UpgradeCardsPanelScript.ClosePanel");
+            Assert.Contains(groups + "PlanesGroupName: My planes\n", _game.Screen());
         }
 
         [Fact]
@@ -249,7 +249,7 @@ namespace WarWings.Tests
                 p.Wallet.Items[1].Quantity = 500;
             });
 
-            Tap("MainMenuController.EvolveClick");
+            _game.Tap("MainMenuController.EvolveClick");
             Assert.True(Object.FindObjectOfType<MainMenuMediator>().PanelController.IsOpen(MyPanelType.IapBank));
             _game.Runner.Execute("wait 0.5");
             Assert.Equal(3, _player.Planes[0].PlaneId);
@@ -262,10 +262,10 @@ namespace WarWings.Tests
             // EvolveClick checks the money only; the server counts the cards.
             OpenHangar();
 
-            Tap("MainMenuController.EvolveClick");
+            _game.Tap("MainMenuController.EvolveClick");
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains($"Evolve failed :Plane {Sparrow} has 0 of 20 cards"), 5));
             _game.Runner.RunFrame();
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains("Canvas/ProgressPanel/SCText: 1000\n", screen);
             Assert.DoesNotContain("Canvas/Panels/EvolvePlanePanel/", screen);
             Assert.Equal(1000, _player.SC);
@@ -277,47 +277,47 @@ namespace WarWings.Tests
         {
             const string fuse = "Canvas/Panels/FuseCards/";
             OpenHangar(p => AddCards(p, 1, 1, 3, 5, 5, 5));
-            Tap("MainMenuController.OnFuseClick");
+            _game.Tap("MainMenuController.OnFuseClick");
 
-            Tap("CardCollection.CardClick 1");
-            Tap("CardCollection.CardClick 2");
-            Tap("CardCollection.CardClick 3");
-            string screen = Screen();
+            _game.Tap("CardCollection.CardClick 1");
+            _game.Tap("CardCollection.CardClick 2");
+            _game.Tap("CardCollection.CardClick 3");
+            string screen = _game.Screen();
             Assert.Contains(fuse + "DisclaimerText: <color=white>Only cards of one rarity can be fused</color>\n", screen);
             Assert.DoesNotContain(fuse + "FuseButton/", screen);
             // The button is hidden; were it pressed, the server refuses the mixed set.
-            Tap("FuseSlotsCollection.FuseCards");
+            _game.Tap("FuseSlotsCollection.FuseCards");
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Fuse upgrade card error: Only common or uncommon cards of one rarity can be fused"), 5));
             Assert.Equal(6, _player.UpgradeCards.Count);
             Assert.Equal(1000, _player.SC);
 
             // Two cards are too few: the button stays hidden and nothing goes out.
-            Tap("FuseSlotsCollection.CardClick 3");
-            screen = Screen();
+            _game.Tap("FuseSlotsCollection.CardClick 3");
+            screen = _game.Screen();
             Assert.DoesNotContain(fuse + "DisclaimerText", screen);
             Assert.DoesNotContain(fuse + "FuseButton/", screen);
-            Tap("FuseSlotsCollection.FuseCards");
+            _game.Tap("FuseSlotsCollection.FuseCards");
             _game.Runner.Execute("wait 0.5");
             Assert.Single(_game.Printed.Split("Fuse upgrade card error").Skip(1));
 
-            Tap("FuseSlotsCollection.CardClick 1");
-            Tap("FuseSlotsCollection.CardClick 2");
-            Tap("CardCollection.CardClick 4");
-            Tap("CardCollection.CardClick 5");
-            Tap("CardCollection.CardClick 6");
-            screen = Screen();
+            _game.Tap("FuseSlotsCollection.CardClick 1");
+            _game.Tap("FuseSlotsCollection.CardClick 2");
+            _game.Tap("CardCollection.CardClick 4");
+            _game.Tap("CardCollection.CardClick 5");
+            _game.Tap("CardCollection.CardClick 6");
+            screen = _game.Screen();
             Assert.Contains(fuse + "DisclaimerText: <color=white>Rare cards cannot be fused</color>\n", screen);
             Assert.DoesNotContain(fuse + "FuseButton/", screen);
         }
 
         private void OpenHangar(Action<Player> setUp = null)
         {
-            _player = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player;
-            _player.TutorialStatus = (TutorialStep)uint.MaxValue;
-            setUp?.Invoke(_player);
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-            _game.Runner.RunFrame();
+            _game.OpenHangar(r =>
+            {
+                _player = r.Player;
+                _player.TutorialStatus = (TutorialStep)uint.MaxValue;
+                setUp?.Invoke(_player);
+            });
         }
 
         /// <summary>
@@ -336,22 +336,6 @@ namespace WarWings.Tests
         {
             for (int i = 0; i < upgradeCardIds.Length; i++)
                 player.UpgradeCards.Add(new PlayerUpgradeCard { Id = i + 1, UpgradeCardId = upgradeCardIds[i] });
-        }
-
-        /// <summary>
-        /// Taps as the button would, then runs a frame, so that what it starts has begun.
-        /// </summary>
-        private void Tap(string line)
-        {
-            _game.Runner.Execute("tap " + line);
-            _game.Runner.RunFrame();
-        }
-
-        private string Screen()
-        {
-            int start = _game.Printed.Length;
-            _game.Runner.Execute("screen");
-            return _game.Printed.Substring(start);
         }
     }
 }

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Net.Sockets;
 using ExitGames.Client.Photon;
 using GameServer;
-using MS.Data;
 using MS.Data.DTO.Request;
-using MS.Data.DTO.Response;
 using MS.Data.Entity;
 using UnityEngine;
 using WarWings.Context;
@@ -39,13 +37,13 @@ namespace WarWings.Tests
         public void ChooseMode_ShowsATileAMap_AndATileSetsTheModeAndMap()
         {
             OpenHangar();
-            Tap("MainMenuController.OpenChooseModePanel");
-            string screen = Screen();
+            _game.Tap("MainMenuController.OpenChooseModePanel");
+            string screen = _game.Screen();
             Assert.Contains(Chooser + "GameModeName: Team battle\n" + Chooser + "MapName: Desert\n" + Chooser + "GameModeName: Deathmatch\n", screen);
             Assert.Contains("Canvas/GameModeName: Team battle\n", screen);
 
-            Tap("ChooseLevelItemScript#2.GameModeClick");
-            screen = Screen();
+            _game.Tap("ChooseLevelItemScript#2.GameModeClick");
+            screen = _game.Screen();
             Assert.Contains("Canvas/GameModeName: Deathmatch\n", screen);
             Assert.DoesNotContain(Chooser, screen);
             Assert.Equal(GameMode.DeathMatch, GameContext.Instance.GameMode);
@@ -57,19 +55,19 @@ namespace WarWings.Tests
         public void CollectIncome_PaysTheTokens_RestartsTheTimer_AndIsRefusedUntilItHasBuiltUp()
         {
             OpenHangar(p => p.Level = 3);
-            Tap("MainMenuController.OpenChooseModePanel");
-            Assert.Contains(Chooser + "GetCurrencyPanel/PriceText: 5\n", Screen());
+            _game.Tap("MainMenuController.OpenChooseModePanel");
+            Assert.Contains(Chooser + "GetCurrencyPanel/PriceText: 5\n", _game.Screen());
 
-            Tap("ChooseLevelItemScript.GetCurrencyClick");
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/ProgressPanel/SmallBoxText: 10/10\n"), 5));
+            _game.Tap("ChooseLevelItemScript.GetCurrencyClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/SmallBoxText: 10/10\n"), 5));
             _game.Runner.Execute("wait 1.1");
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains(Chooser + "TimerText: 00:59:59\n", screen);
             Assert.Equal(1, screen.Split('\n').Count(l => l.StartsWith(Chooser + "GetCurrencyPanel/")));
             Assert.Equal(3600, GameContext.Instance.GameModeIncomes[0].RemainingSeconds);
             Assert.Equal(0, GameContext.Instance.GameModeIncomes[1].RemainingSeconds);
 
-            Tap("ChooseLevelItemScript.GetCurrencyClick");
+            _game.Tap("ChooseLevelItemScript.GetCurrencyClick");
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("GetGameModeIncomeResponse error: The income of game parameters 1 is still building up"), 5));
             Assert.Equal(10u, _player.Wallet.GetAvailableQuantity(3));
         }
@@ -78,18 +76,18 @@ namespace WarWings.Tests
         public void SquadPanel_PicksThePlane_AndGoLoadsTheLobby()
         {
             OpenHangar(p => p.TutorialStatus = TutorialStep.CreateSecondBase);
-            Tap("MainMenuController.onGoClicked");
-            string screen = Screen();
+            _game.Tap("MainMenuController.onGoClicked");
+            string screen = _game.Screen();
             Assert.Contains(Squad + "ButtonGo/Text: Go!\n", screen);
             Assert.Contains(Squad + "PlayerPlanes/PlaneItem(Clone)/PlaneName: sparrow\n", screen);
             Assert.Contains(Squad + "SelectedPlanes/EmptySlot(Clone)/Label: EMPTY\n", screen);
 
-            Tap("PlanesCollectionItem.OnClick");
-            screen = Screen();
+            _game.Tap("PlanesCollectionItem.OnClick");
+            screen = _game.Screen();
             Assert.Contains(Squad + "SelectedPlanes/SelectedPlane(Clone)/Label: PLANE\n", screen);
             Assert.DoesNotContain(Squad + "SelectedPlanes/EmptySlot", screen);
 
-            Tap("SquadPanelScript.OnGoClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
             Assert.Equal("LobbyScreen", GameStart.ActiveScene);
             Assert.Equal(new[] { 101 }, GameContext.Instance.MatchContext.PlanesSelectedForFight.Select(p => p.Id));
         }
@@ -98,14 +96,14 @@ namespace WarWings.Tests
         public void AMode_AsksForItsMaxPlanesCount_OrEveryPlaneOwnedBelowIt()
         {
             OpenHangar();
-            Tap("MainMenuController.OnDmButtonClick");
-            Tap("PlanesCollectionItem.OnClick");
-            Tap("SquadPanelScript.OnGoClick");
-            Assert.Contains(Squad + "BadPlanesCount/Panel/Text: Choose 2 planes for the battle\n", Screen());
+            _game.Tap("MainMenuController.OnDmButtonClick");
+            _game.Tap("PlanesCollectionItem.OnClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
+            Assert.Contains(Squad + "BadPlanesCount/Panel/Text: Choose 2 planes for the battle\n", _game.Screen());
             Assert.Equal("MainScreen", GameStart.ActiveScene);
 
-            Tap("PlanesCollectionItem#2.OnClick");
-            Tap("SquadPanelScript.OnGoClick");
+            _game.Tap("PlanesCollectionItem#2.OnClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
             Assert.Equal("LobbyScreen", GameStart.ActiveScene);
             Assert.Equal(GameMode.DeathMatch, GameContext.Instance.GameMode);
         }
@@ -114,9 +112,9 @@ namespace WarWings.Tests
         public void APlaneUnderRepair_IsNotPicked_AndShowsTheRepairMessage()
         {
             OpenHangar(p => p.Planes[1].RepairSecondsRemaining = 300);
-            Tap("MainMenuController.onGoClicked");
-            Tap("PlanesCollectionItem#2.OnClick");
-            string screen = Screen();
+            _game.Tap("MainMenuController.onGoClicked");
+            _game.Tap("PlanesCollectionItem#2.OnClick");
+            string screen = _game.Screen();
             Assert.Contains("Canvas/PlaneIsRepairingMessage/Panel/PlaneName: Hawk\n", screen);
             Assert.Contains("Canvas/PlaneIsRepairingMessage/Panel/TimerText: 00:0", screen);
             Assert.DoesNotContain(Squad + "SelectedPlanes/SelectedPlane", screen);
@@ -127,14 +125,14 @@ namespace WarWings.Tests
         {
             OpenHangar(p => p.Planes.Add(PlayerPlane(p, 4)));
             _game.Runner.Execute("scene SquadScreen");
-            Tap("PlanesCollectionItem.OnClick");
-            Tap("PlanesCollectionItem#2.OnClick");
-            Tap("SquadScreenController.OnGoClick");
-            Assert.Contains("Canvas/BadPlanesCount/Panel/Text: SELECT 3 PLANES\n", Screen());
+            _game.Tap("PlanesCollectionItem.OnClick");
+            _game.Tap("PlanesCollectionItem#2.OnClick");
+            _game.Tap("SquadScreenController.OnGoClick");
+            Assert.Contains("Canvas/BadPlanesCount/Panel/Text: SELECT 3 PLANES\n", _game.Screen());
 
-            Tap("PlanesCollectionItem#3.OnClick");
-            Assert.Equal(3, Screen().Split('\n').Count(l => l == "Canvas/SelectedPlanes/SelectedPlane(Clone)/Label: PLANE"));
-            Tap("SquadScreenController.OnGoClick");
+            _game.Tap("PlanesCollectionItem#3.OnClick");
+            Assert.Equal(3, _game.Screen().Split('\n').Count(l => l == "Canvas/SelectedPlanes/SelectedPlane(Clone)/Label: PLANE"));
+            _game.Tap("SquadScreenController.OnGoClick");
             Assert.Equal("LobbyScreen", GameStart.ActiveScene);
             Assert.Equal(3, GameContext.Instance.MatchContext.PlanesSelectedForFight.Count);
         }
@@ -146,7 +144,7 @@ namespace WarWings.Tests
             foreach (var (button, scene) in new[] { ("OnBackClick", "MainScreen"), ("OnBanksClicked", "BankScreen"), ("OnSettingsClicked", "SettingsScreen"), ("OnPlayWithFriendsClick", "CreateJoinRoomScreen") })
             {
                 _game.Runner.Execute("scene SquadScreen");
-                Tap("SquadScreenController." + button);
+                _game.Tap("SquadScreenController." + button);
                 Assert.Equal(scene, GameStart.ActiveScene);
             }
         }
@@ -156,12 +154,12 @@ namespace WarWings.Tests
         {
             OpenHangar();
             GoToTheLobby();
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
-            string screen = Screen();
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
+            string screen = _game.Screen();
             Assert.Equal(new[] { "Pilot1", "Bot2", "Bot3" }, Rows(screen, Lobby + "TeamMatchPanel/MyTeamPanel/"));
             Assert.Equal(new[] { "Bot4", "Bot5", "Bot6" }, Rows(screen, Lobby + "TeamMatchPanel/TheirTeamPanel/"));
 
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/SpawnGUI/SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/PlaneName: Sparrow\n"), 30));
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/SpawnGUI/SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/PlaneName: Sparrow\n"), 30));
             Assert.Equal("desert", GameStart.ActiveScene);
             Assert.NotNull(GameObject.Find("GamePlayMediator").GetComponent<TeamMatchController>());
             Assert.Equal(2, GameObject.Find("HangarsTeamA").transform.childCount);
@@ -172,12 +170,12 @@ namespace WarWings.Tests
         public void DeathMatch_ListsEveryoneInOnePanel_AndLoadsItsMapAndScreen()
         {
             OpenHangar();
-            Tap("MainMenuController.OnDmButtonClick");
+            _game.Tap("MainMenuController.OnDmButtonClick");
             GoToTheLobby(2);
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
-            Assert.Equal(new[] { "Pilot1", "Bot2", "Bot3", "Bot4", "Bot5", "Bot6" }, Rows(Screen(), Lobby + "DeathMatchPanel/AllPlayerPanel/"));
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
+            Assert.Equal(new[] { "Pilot1", "Bot2", "Bot3", "Bot4", "Bot5", "Bot6" }, Rows(_game.Screen(), Lobby + "DeathMatchPanel/AllPlayerPanel/"));
 
-            Assert.True(_game.WaitUntil(() => Screen().Contains("Canvas/SpawnGUI/SpawnPlanePanel/"), 30));
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/SpawnGUI/SpawnPlanePanel/"), 30));
             Assert.Equal("desertdm", GameStart.ActiveScene);
             Assert.NotNull(GameObject.Find("GamePlayMediator").GetComponent<DeathmatchController>());
             Assert.DoesNotContain("Exception", _game.Printed);
@@ -188,9 +186,9 @@ namespace WarWings.Tests
         {
             OpenHangar();
             GoToTheLobby();
-            Assert.True(_game.WaitUntil(() => Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
 
-            Tap("LobbyScreenController.OnBackClick");
+            _game.Tap("LobbyScreenController.OnBackClick");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 5));
             Assert.Equal(PlayerStatus.InHangar, _game.Server.Photon.StatusOf("1"));
         }
@@ -200,29 +198,28 @@ namespace WarWings.Tests
         {
             OpenHangar();
             PlayerRecord leader = _game.Server.Players.GetOrCreate("leader-guest");
-            using (TcpClient link = SignIn(leader))
+            using (TcpClient link = _game.SignIn(leader))
             {
-                Assert.True(Send(leader, new FireteamInviteRequest { UserId = "2", TargetUserId = "1" }).Success);
-                Assert.True(Send(_game.Server.Players.GetOrCreate(GameStart.PresetGuest), new FireteamJoinRequest { FireteamId = _game.Server.Social.FireteamOf("2").Id, PlayerInfo = _player.GetShortPlayerInfo() }).Success);
+                _game.JoinTheSquadOf(leader, _game.Server.Players.GetOrCreate(GameStart.PresetGuest));
                 Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
 
-                Tap("MainMenuController.onGoClicked");
-                Assert.Contains(Squad + "ButtonGo/Text: Ready\n", Screen());
-                Tap("PlanesCollectionItem.OnClick");
-                Tap("PlanesCollectionItem#2.OnClick");
-                Tap("SquadPanelScript.OnGoClick");
+                _game.Tap("MainMenuController.onGoClicked");
+                Assert.Contains(Squad + "ButtonGo/Text: Ready\n", _game.Screen());
+                _game.Tap("PlanesCollectionItem.OnClick");
+                _game.Tap("PlanesCollectionItem#2.OnClick");
+                _game.Tap("SquadPanelScript.OnGoClick");
                 Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Single(m => m.CurrentPhotonUserId == "1").IsReady, 5));
                 _game.Runner.Execute("wait 1");
-                Assert.Contains(Squad + "ButtonGo/Text: Waiting for 1 more\n", Screen());
+                Assert.Contains(Squad + "ButtonGo/Text: Waiting for 1 more\n", _game.Screen());
                 Assert.Equal("MainScreen", GameStart.ActiveScene);
 
                 new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { "1", "2", "Pilot2", "leader-guest", "1", "201", "1" } }.Write(link.GetStream());
-                Assert.True(Send(leader, new PlayerIsReadyToStartMatchRequest { UserId = "2", GameMode = GameMode.TeamPlay }).Success);
+                Assert.True(_game.Send(leader, new PlayerIsReadyToStartMatchRequest { UserId = "2", GameMode = GameMode.TeamPlay }).Success);
                 Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "LobbyScreen", 5));
-                Assert.True(_game.WaitUntil(() => Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
-                Assert.Equal(new[] { "Pilot2", "Pilot1", "Bot3" }, Rows(Screen(), Lobby + "TeamMatchPanel/MyTeamPanel/"));
+                Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
+                Assert.Equal(new[] { "Pilot2", "Pilot1", "Bot3" }, Rows(_game.Screen(), Lobby + "TeamMatchPanel/MyTeamPanel/"));
 
-                Tap("LobbyScreenController.OnBackClick");
+                _game.Tap("LobbyScreenController.OnBackClick");
                 Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "AppStart", 5));
             }
         }
@@ -232,28 +229,27 @@ namespace WarWings.Tests
         {
             OpenHangar();
             PlayerRecord member = _game.Server.Players.GetOrCreate("member-guest");
-            using (TcpClient link = SignIn(member))
+            using (TcpClient link = _game.SignIn(member))
             {
-                Assert.True(Send(_game.Server.Players.GetOrCreate(GameStart.PresetGuest), new FireteamInviteRequest { UserId = "1", TargetUserId = "2" }).Success);
-                Assert.True(Send(member, new FireteamJoinRequest { FireteamId = _game.Server.Social.FireteamOf("1").Id, PlayerInfo = member.Player.GetShortPlayerInfo() }).Success);
-                Assert.True(Send(member, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
+                _game.JoinTheSquadOf(_game.Server.Players.GetOrCreate(GameStart.PresetGuest), member);
+                Assert.True(_game.Send(member, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
                 Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count(m => m.IsReady) == 1, 5));
 
-                Tap("MainMenuController.onGoClicked");
-                Tap("PlanesCollectionItem.OnClick");
-                Tap("PlanesCollectionItem#2.OnClick");
-                Tap("SquadPanelScript.OnGoClick");
+                _game.Tap("MainMenuController.onGoClicked");
+                _game.Tap("PlanesCollectionItem.OnClick");
+                _game.Tap("PlanesCollectionItem#2.OnClick");
+                _game.Tap("SquadPanelScript.OnGoClick");
                 Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "LobbyScreen", 5));
-                Assert.True(_game.WaitUntil(() => Screen().Contains(Lobby + "TeamMatchPanel/MyTeamPanel/"), 10));
-                string screen = Screen();
+                Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "TeamMatchPanel/MyTeamPanel/"), 10));
+                string screen = _game.Screen();
                 Assert.Contains(Lobby + "CountdownTimer: Searching for players...\n", screen);
                 Assert.Equal(new[] { "Pilot1" }, Rows(screen, Lobby + "TeamMatchPanel/MyTeamPanel/"));
 
                 new PhotonFrame { Kind = PhotonFrame.FindFriends, Params = new[] { "1" } }.Write(link.GetStream());
                 string room = NextFrame(link, PhotonFrame.FindFriends).Params[2];
                 new PhotonFrame { Kind = PhotonFrame.JoinRoom, Params = new[] { room, "1", "Pilot2", "member-guest", "1", "201" } }.Write(link.GetStream());
-                Assert.True(_game.WaitUntil(() => Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
-                Assert.Equal(new[] { "Pilot1", "Pilot2", "Bot3" }, Rows(Screen(), Lobby + "TeamMatchPanel/MyTeamPanel/"));
+                Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
+                Assert.Equal(new[] { "Pilot1", "Pilot2", "Bot3" }, Rows(_game.Screen(), Lobby + "TeamMatchPanel/MyTeamPanel/"));
             }
         }
 
@@ -263,12 +259,12 @@ namespace WarWings.Tests
         private void OpenHangar(Action<Player> setUp = null)
         {
             ResetTheMode();
-            _player = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player;
-            _player.TutorialStatus = (TutorialStep)uint.MaxValue;
-            setUp?.Invoke(_player);
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-            _game.Runner.RunFrame();
+            _game.OpenHangar(r =>
+            {
+                _player = r.Player;
+                _player.TutorialStatus = (TutorialStep)uint.MaxValue;
+                setUp?.Invoke(_player);
+            });
         }
 
         /// <summary>
@@ -285,11 +281,11 @@ namespace WarWings.Tests
         /// </summary>
         private void GoToTheLobby(int planes = 2)
         {
-            if (!Screen().Contains(Squad))
-                Tap("MainMenuController.onGoClicked");
+            if (!_game.Screen().Contains(Squad))
+                _game.Tap("MainMenuController.onGoClicked");
             for (int i = 1; i <= planes; i++)
-                Tap("PlanesCollectionItem#" + i + ".OnClick");
-            Tap("SquadPanelScript.OnGoClick");
+                _game.Tap("PlanesCollectionItem#" + i + ".OnClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
             Assert.Equal("LobbyScreen", GameStart.ActiveScene);
         }
 
@@ -307,41 +303,6 @@ namespace WarWings.Tests
         {
             const string Row = "LobbyPlayerLine(Clone)/PlayerNickname: ";
             return screen.Split('\n').Where(l => l.StartsWith(path + Row)).Select(l => l.Substring(path.Length + Row.Length)).ToArray();
-        }
-
-        /// <summary>
-        /// Taps as the button would, then runs a frame, so that what it starts has begun.
-        /// </summary>
-        private void Tap(string line)
-        {
-            _game.Runner.Execute("tap " + line);
-            _game.Runner.RunFrame();
-        }
-
-        private string Screen()
-        {
-            int start = _game.Printed.Length;
-            _game.Runner.Execute("screen");
-            return _game.Printed.Substring(start);
-        }
-
-        /// <summary>
-        /// The request as the player's own game would send it, straight to the server's handlers.
-        /// </summary>
-        private MsOperationResponse Send(PlayerRecord player, MsOperationRequest request)
-        {
-            return MsOperationResponse.Deserialize(_game.Server.Photon.Requests.Handle(request.OperationSubCode, request.Serialize(), player, request.OperationCode, request.OperationSubCode));
-        }
-
-        /// <summary>
-        /// A Photon link signed in as the player: the other member of the squad.
-        /// </summary>
-        private TcpClient SignIn(PlayerRecord player)
-        {
-            var link = new TcpClient("127.0.0.1", _game.Server.PhotonPort) { ReceiveTimeout = 5000 };
-            new PhotonFrame { Kind = PhotonFrame.Authenticate, Params = new[] { player.Player.GuestId, _game.Server.Sessions.Open(player) } }.Write(link.GetStream());
-            Assert.Equal(PhotonFrame.Authenticate, PhotonFrame.Read(link.GetStream()).Kind);
-            return link;
         }
 
         private static PhotonFrame NextFrame(TcpClient link, byte kind)

@@ -1,7 +1,6 @@
 using System;
 using MS.Data.Entity;
 using UnityEngine;
-using UnityEngine.UI;
 using WarWings.Context;
 using WarWings.Mediators;
 using Xunit;
@@ -39,14 +38,14 @@ namespace WarWings.Tests
         [Fact]
         public void SoundAndFx_FlipTheirLabels_TheMusicStops_AndPrefsKeepThemInverted()
         {
-            OpenHangar();
-            Tap("MainMenuController.onSettingsClicked");
+            _game.OpenHangar();
+            _game.Tap("MainMenuController.onSettingsClicked");
             var music = GameObject.Find("MusicAudioSource").GetComponent<AudioSource>();
-            Assert.Contains(Settings + "Sound/Value: On\n", Screen());
+            Assert.Contains(Settings + "Sound/Value: On\n", _game.Screen());
             Assert.True(music.isPlaying);
 
-            Tap("SinglePrpertyScript.OnClicked");
-            string screen = Screen();
+            _game.Tap("SinglePrpertyScript.OnClicked");
+            string screen = _game.Screen();
             Assert.Contains(Settings + "Sound/Value: Off\n", screen);
             Assert.Contains(Settings + "Fx/Value: On\n", screen);
             Assert.False(music.isPlaying);
@@ -54,11 +53,11 @@ namespace WarWings.Tests
 
             // The second toggle's button; tap reaches only the first.
             GameObject.Find("Fx").GetComponent<SinglePrpertyScript>().OnClicked();
-            Assert.Contains(Settings + "Fx/Value: Off\n", Screen());
+            Assert.Contains(Settings + "Fx/Value: Off\n", _game.Screen());
             Assert.Equal(1, PlayerPrefs.GetInt("fx"));
 
-            Tap("SinglePrpertyScript.OnClicked");
-            Assert.Contains(Settings + "Sound/Value: On\n", Screen());
+            _game.Tap("SinglePrpertyScript.OnClicked");
+            Assert.Contains(Settings + "Sound/Value: On\n", _game.Screen());
             Assert.True(music.isPlaying);
             Assert.Equal(0, PlayerPrefs.GetInt("sound"));
         }
@@ -66,15 +65,15 @@ namespace WarWings.Tests
         [Fact]
         public void Language_RetranslatesTheTexts_AndIsStoredAsALocaleName()
         {
-            OpenHangar();
+            _game.OpenHangar();
             // The stepper's list is made on every open; it must still end at English.
-            Tap("MainMenuController.onSettingsClicked");
-            Tap("MainMenuController.onSettingsClicked");
-            Tap("LanguagePanel.RightClicked");
-            Assert.Contains(Settings + "LocaleText: English\n", Screen());
+            _game.Tap("MainMenuController.onSettingsClicked");
+            _game.Tap("MainMenuController.onSettingsClicked");
+            _game.Tap("LanguagePanel.RightClicked");
+            Assert.Contains(Settings + "LocaleText: English\n", _game.Screen());
 
-            Tap("LanguagePanel.LeftClicked");
-            string screen = Screen();
+            _game.Tap("LanguagePanel.LeftClicked");
+            string screen = _game.Screen();
             Assert.Contains(Settings + "Title: Настройки\n", screen);
             Assert.Contains(Settings + "Sound/Label: Музыка\n", screen);
             Assert.Contains(Settings + "Sound/Value: Вкл\n", screen);
@@ -82,39 +81,39 @@ namespace WarWings.Tests
             // As the context reads it back when the game starts again.
             Assert.Equal(Locales.Russian, Enum.Parse<Locales>(PlayerPrefs.GetString("locale")));
 
-            Tap("LanguagePanel.RightClicked");
-            Assert.Contains(Settings + "Title: Settings\n", Screen());
+            _game.Tap("LanguagePanel.RightClicked");
+            Assert.Contains(Settings + "Title: Settings\n", _game.Screen());
 
             // The first row is Russian's.
-            Tap("LanguageLineItem.OnClick");
-            Assert.Contains(Settings + "Fx/Label: Эффекты\n", Screen());
+            _game.Tap("LanguageLineItem.OnClick");
+            Assert.Contains(Settings + "Fx/Label: Эффекты\n", _game.Screen());
             Assert.Equal(Locales.Russian, Enum.Parse<Locales>(PlayerPrefs.GetString("locale")));
         }
 
         [Fact]
         public void Credits_OpenAndClose_AndFeedbackOpensTheForm()
         {
-            OpenHangar();
-            Tap("MainMenuController.onSettingsClicked");
+            _game.OpenHangar();
+            _game.Tap("MainMenuController.onSettingsClicked");
 
-            Tap("SettingsPanelScript.OpenCredits");
-            Assert.Contains(Settings + "CreditsPanel/Title: Credits\n", Screen());
-            Tap("SettingsPanelScript.CloseCredits");
-            Assert.DoesNotContain("CreditsPanel", Screen());
+            _game.Tap("SettingsPanelScript.OpenCredits");
+            Assert.Contains(Settings + "CreditsPanel/Title: Credits\n", _game.Screen());
+            _game.Tap("SettingsPanelScript.CloseCredits");
+            Assert.DoesNotContain("CreditsPanel", _game.Screen());
 
-            Tap("SettingsPanelScript.OpenFeedbackForm");
+            _game.Tap("SettingsPanelScript.OpenFeedbackForm");
             Assert.Contains("OpenURL: https://docs.google.com/forms/d/e/FEEDBACK_FORM_ID/viewform\n", _game.Printed);
         }
 
         [Fact]
         public void SpinWheel_OpensAndCloses_WithItsButtonKeptDisabled()
         {
-            OpenHangar();
+            _game.OpenHangar();
             var panels = Object.FindObjectOfType<PanelController>();
 
-            Tap("MainMenuController.onSpinClicked");
+            _game.Tap("MainMenuController.onSpinClicked");
             Assert.True(panels.IsOpen(MyPanelType.SpinPanel));
-            Tap("PanelController.ClosePanel SpinPanel");
+            _game.Tap("PanelController.ClosePanel SpinPanel");
             Assert.False(panels.IsOpen(MyPanelType.SpinPanel));
             Assert.True(panels.IsOpen(MyPanelType.MainPanel));
 
@@ -128,18 +127,18 @@ namespace WarWings.Tests
             _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.Level = 3;
             PlayerPrefs.SetInt("RanksBCount", 3);
             PlayerPrefs.SetInt("LastReceivedRank", (int)Rank.B);
-            OpenHangar();
-            Assert.Contains(RateUsTitle, Screen());
+            _game.OpenHangar();
+            Assert.Contains(RateUsTitle, _game.Screen());
 
-            Tap("RateUsPanel.Star2Click");
+            _game.Tap("RateUsPanel.Star2Click");
             var stars = Object.FindObjectOfType<RateUsPanel>().StarImages;
             Assert.Equal(new[] { true, true, false, false, false }, stars.ConvertAll(s => s.enabled));
-            Tap("RateUsPanel.SubmitClick");
+            _game.Tap("RateUsPanel.SubmitClick");
             Assert.Contains(FeedbackAddress + "\n", _game.Printed);
-            Assert.DoesNotContain(RateUsTitle, Screen());
+            Assert.DoesNotContain(RateUsTitle, _game.Screen());
 
             ReloadHangar();
-            Assert.DoesNotContain(RateUsTitle, Screen());
+            Assert.DoesNotContain(RateUsTitle, _game.Screen());
         }
 
         [Fact]
@@ -148,68 +147,42 @@ namespace WarWings.Tests
             PlayerPrefs.SetInt("RanksBCount", 3);
             PlayerPrefs.SetInt("LastReceivedRank", (int)Rank.B);
             _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.Level = 2;
-            OpenHangar();
-            Assert.DoesNotContain(RateUsTitle, Screen());
+            _game.OpenHangar();
+            Assert.DoesNotContain(RateUsTitle, _game.Screen());
 
             // As a level-up leaves it.
             GameContext.Instance.Player.Level = 3;
             ReloadHangar();
-            Assert.Contains(RateUsTitle, Screen());
+            Assert.Contains(RateUsTitle, _game.Screen());
 
             // Closing starts the count again.
-            Tap("RateUsPanel.CloseClick");
+            _game.Tap("RateUsPanel.CloseClick");
             Assert.Equal(0, PlayerPrefs.GetInt("RanksBCount"));
             ReloadHangar();
-            Assert.DoesNotContain(RateUsTitle, Screen());
+            Assert.DoesNotContain(RateUsTitle, _game.Screen());
 
             PlayerPrefs.SetInt("RanksBCount", 4);
             ReloadHangar();
-            Assert.DoesNotContain(RateUsTitle, Screen());
+            Assert.DoesNotContain(RateUsTitle, _game.Screen());
 
             PlayerPrefs.SetInt("RanksBCount", 3);
             PlayerPrefs.SetInt("LastReceivedRank", (int)Rank.C);
             ReloadHangar();
-            Assert.DoesNotContain(RateUsTitle, Screen());
+            Assert.DoesNotContain(RateUsTitle, _game.Screen());
 
             PlayerPrefs.SetInt("LastReceivedRank", (int)Rank.S);
             ReloadHangar();
-            Assert.Contains(RateUsTitle, Screen());
-            Tap("RateUsPanel.Star4Click");
-            Tap("RateUsPanel.SubmitClick");
+            Assert.Contains(RateUsTitle, _game.Screen());
+            _game.Tap("RateUsPanel.Star4Click");
+            _game.Tap("RateUsPanel.SubmitClick");
             Assert.Contains(StoreAddress + "\n", _game.Printed);
             Assert.Equal(1, PlayerPrefs.GetInt("RateUsWasShown"));
-        }
-
-        private void OpenHangar()
-        {
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-            _game.Runner.RunFrame();
         }
 
         private void ReloadHangar()
         {
             _game.Runner.Execute("scene MainScreen");
             _game.Runner.RunFrame();
-        }
-
-        /// <summary>
-        /// Taps as the button would, then runs a frame, so a panel that opens has started.
-        /// </summary>
-        private void Tap(string line)
-        {
-            _game.Runner.Execute("tap " + line);
-            _game.Runner.RunFrame();
-        }
-
-        /// <summary>
-        /// What the screen command prints now.
-        /// </summary>
-        private string Screen()
-        {
-            int start = _game.Printed.Length;
-            _game.Runner.Execute("screen");
-            return _game.Printed.Substring(start);
         }
     }
 }

@@ -36,7 +36,7 @@ namespace WarWings.Tests
         [Fact]
         public void ChangeName_RenamesThePlayer_AndTheNewNameShows()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
 
             _game.Runner.Execute("tap MainMenuController.ShowChangeNamePanel");
             _game.Runner.Execute("tap InputField.set_text Ace_Pilot!");
@@ -44,25 +44,25 @@ namespace WarWings.Tests
 
             Assert.True(_game.WaitUntil(() => GameObject.Find("ChangeNamePanel") == null, 5));
             _game.Runner.RunFrame();
-            Assert.Contains("Canvas/PlayerPanel/NameText: Ace_Pilot\n", Screen());
+            Assert.Contains("Canvas/PlayerPanel/NameText: Ace_Pilot\n", _game.Screen());
             Assert.Equal("Ace_Pilot", me.Player.NickName);
         }
 
         [Fact]
         public void ChangeName_TooShortOrUnchanged_ShowsTheError_AndSendsNothing()
         {
-            StartInTheHangar();
+            _game.OpenHangar();
             _game.Runner.Execute("tap MainMenuController.ShowChangeNamePanel");
 
             _game.Runner.Execute("tap InputField.set_text a!b#c");
             _game.Runner.Execute("tap MainMenuController.ChangeNameClick");
-            Assert.Contains("Canvas/ChangeNamePanel/ChangeNameError: Minimum 4 symbols\n", Screen());
+            Assert.Contains("Canvas/ChangeNamePanel/ChangeNameError: Minimum 4 symbols\n", _game.Screen());
 
             _game.Runner.Execute("tap InputField.set_text Pilot1");
             _game.Runner.Execute("tap MainMenuController.ChangeNameClick");
             // An answer would close the panel or show "Change name error".
             _game.Runner.Execute("wait 1");
-            Assert.Contains("Canvas/ChangeNamePanel/ChangeNameError: Change name first\n", Screen());
+            Assert.Contains("Canvas/ChangeNamePanel/ChangeNameError: Change name first\n", _game.Screen());
         }
 
         [Fact]
@@ -70,29 +70,29 @@ namespace WarWings.Tests
         {
             PlayerRecord me = _game.Server.Players.GetOrCreate(GameStart.PresetGuest);
 
-            Assert.True(Send(me, new ChangeNameRequest("") { NewName = " <Red> Baron! " }).Success);
+            Assert.True(_game.Send(me, new ChangeNameRequest("") { NewName = " <Red> Baron! " }).Success);
             Assert.Equal("Red Baron", me.Player.NickName);
-            Assert.False(Send(me, new ChangeNameRequest("") { NewName = "R.e.d" }).Success);
-            Assert.False(Send(me, new ChangeNameRequest("") { NewName = new string('a', 21) }).Success);
+            Assert.False(_game.Send(me, new ChangeNameRequest("") { NewName = "R.e.d" }).Success);
+            Assert.False(_game.Send(me, new ChangeNameRequest("") { NewName = new string('a', 21) }).Success);
             Assert.Equal("Red Baron", me.Player.NickName);
         }
 
         [Fact]
         public void FriendsPanel_ListsTheFriends_WithNameRatingLevelAndStatus()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             PlayerRecord friend = Player("friend-guest");
             friend.Player.Rating = 1234;
             friend.Player.Level = 5;
             lock (_game.Server.Social)
                 _game.Server.Social.AddFriends(me.Player.Id, friend.Player.Id);
 
-            using (SignIn(friend))
+            using (_game.SignIn(friend))
             {
                 _game.Runner.Execute("tap MainMenuController.ShowFriendsPanel");
                 Assert.True(_game.WaitUntil(() => GameObject.Find("FriendListLine(Clone)") != null, 5));
 
-                string screen = Screen();
+                string screen = _game.Screen();
                 const string Row = "Canvas/Panels/FriendsPanel/FriendList/FriendListLine(Clone)/";
                 Assert.Contains(Row + "NickName: Pilot2\n", screen);
                 Assert.Contains(Row + "Rating: 1234\n", screen);
@@ -104,17 +104,17 @@ namespace WarWings.Tests
         [Fact]
         public void FindPlayers_PutsAFriendRequestInTheOthersMail_AndANonNumericIdShowsTheError()
         {
-            StartInTheHangar();
+            _game.OpenHangar();
             PlayerRecord other = Player("other-guest");
             _game.Runner.Execute("tap MainMenuController.ShowFriendsPanel");
 
             _game.Runner.Execute("tap InputField.set_text abc");
             _game.Runner.Execute("tap FriendsPanelScript.FindPlayersClick");
-            Assert.Contains("Canvas/EnterPlayerIDError/Text: Enter the player's ID\n", Screen());
+            Assert.Contains("Canvas/EnterPlayerIDError/Text: Enter the player's ID\n", _game.Screen());
 
             _game.Runner.Execute("tap InputField.set_text " + other.Player.Id);
             _game.Runner.Execute("tap FriendsPanelScript.FindPlayersClick");
-            Assert.Contains("Canvas/FriendRequestSended/Text: Friend request sent\n", Screen());
+            Assert.Contains("Canvas/FriendRequestSended/Text: Friend request sent\n", _game.Screen());
             Assert.True(_game.WaitUntil(() => Mail(other).Count == 1, 5));
             MailMessage request = Mail(other)[0];
             Assert.Equal(NotificationType.FriendRequest, request.Type);
@@ -125,13 +125,13 @@ namespace WarWings.Tests
         [Fact]
         public void Mail_ShowsAFriendRequest_AndAcceptingMakesFriends()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             PlayerRecord other = Player("other-guest");
-            Assert.True(Send(other, new FriendRequest { PlayerId = other.Player.Id, FriendId = me.Player.Id }).Success);
+            Assert.True(_game.Send(other, new FriendRequest { PlayerId = other.Player.Id, FriendId = me.Player.Id }).Success);
 
             _game.Runner.Execute("tap MainMenuController.ShowMailPanel");
             Assert.True(_game.WaitUntil(() => GameObject.Find("MailListLine(Clone)") != null, 5));
-            string screen = Screen();
+            string screen = _game.Screen();
             const string Row = "Canvas/Panels/MailPanel/MailList/MailListLine(Clone)/";
             Assert.Contains(Row + "MessageText: Pilot2 wants to be your friend\n", screen);
             Assert.Contains(Row + "CreateOnText: " + DateTime.UtcNow.ToString("dd.MM.yyyy") + "\n", screen);
@@ -150,9 +150,9 @@ namespace WarWings.Tests
         [Fact]
         public void RejectingAFriendRequest_DropsIt_WithoutMakingFriends()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             PlayerRecord other = Player("other-guest");
-            Send(other, new FriendRequest { PlayerId = other.Player.Id, FriendId = me.Player.Id });
+            _game.Send(other, new FriendRequest { PlayerId = other.Player.Id, FriendId = me.Player.Id });
             _game.Runner.Execute("tap MainMenuController.ShowMailPanel");
             Assert.True(_game.WaitUntil(() => GameObject.Find("MailListLine(Clone)") != null, 5));
 
@@ -168,25 +168,25 @@ namespace WarWings.Tests
         {
             PlayerRecord me = _game.Server.Players.GetOrCreate(GameStart.PresetGuest);
 
-            Assert.False(Send(me, new FriendRequest { PlayerId = me.Player.Id, FriendId = 99 }).Success);
-            Assert.False(Send(me, new FireteamInviteRequest { UserId = "1", TargetUserId = "99" }).Success);
+            Assert.False(_game.Send(me, new FriendRequest { PlayerId = me.Player.Id, FriendId = 99 }).Success);
+            Assert.False(_game.Send(me, new FireteamInviteRequest { UserId = "1", TargetUserId = "99" }).Success);
         }
 
         [Fact]
         public void InvitingAFriend_MarksHimInvited_AndPushesHimTheInvite()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             PlayerRecord friend = Player("friend-guest");
             lock (_game.Server.Social)
                 _game.Server.Social.AddFriends(me.Player.Id, friend.Player.Id);
 
-            using (TcpClient link = SignIn(friend))
+            using (TcpClient link = _game.SignIn(friend))
             {
                 _game.Runner.Execute("tap MainMenuController.ShowFriendsPanel");
                 Assert.True(_game.WaitUntil(() => GameObject.Find("FriendListLine(Clone)") != null, 5));
                 _game.Runner.Execute("tap FriendListLineScript.AddToFireteam " + friend.Player.Id);
 
-                Assert.Contains("FriendListLine(Clone)/Status: Invited\n", Screen());
+                Assert.Contains("FriendListLine(Clone)/Status: Invited\n", _game.Screen());
                 Notification invite = NotificationEvent.Deserialize(NextEvent(link, MsProgressOperationSubCode.SendNotoficationToPlayer)).Notification;
                 Fireteam team = _game.Server.Social.FireteamOf("1");
                 Assert.Equal(NotificationType.FireteamInvite, invite.Type);
@@ -199,12 +199,12 @@ namespace WarWings.Tests
         [Fact]
         public void AnInvite_ShowsAsANotification_AndAcceptingJoinsTheSquad()
         {
-            StartInTheHangar();
+            _game.OpenHangar();
             PlayerRecord friend = Player("friend-guest");
 
-            Assert.True(Send(friend, new FireteamInviteRequest { UserId = "2", TargetUserId = "1" }).Success);
+            Assert.True(_game.Send(friend, new FireteamInviteRequest { UserId = "2", TargetUserId = "1" }).Success);
             Assert.True(_game.WaitUntil(() => GameObject.Find("LastFireteamInvite") != null, 5));
-            string screen = Screen();
+            string screen = _game.Screen();
             Assert.Contains("Canvas/NotificationsPanel/NotificationList/NotificationLine(Clone): You are invited to a squad\n", screen);
             Assert.Contains("Canvas/LastFireteamInvite/PlayerNickname: Pilot2\n", screen);
 
@@ -218,20 +218,20 @@ namespace WarWings.Tests
         [Fact]
         public void InASquad_ThePanelShowsTheOthers_TheLeaderAndTheReadyMarks_UntilTheyLeave()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             PlayerRecord friend = Player("friend-guest");
-            using (TcpClient link = SignIn(friend))
+            using (TcpClient link = _game.SignIn(friend))
             {
-                JoinTheSquadOf(friend, me);
+                _game.JoinTheSquadOf(friend, me);
                 Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
-                string screen = Screen();
+                string screen = _game.Screen();
                 Assert.Contains("Canvas/FireteamPanel/Slot1/PlayerPanel/NicknameText: Pilot2 (L)\n", screen);
                 Assert.Contains("Canvas/FireteamPanel/Slot1/PlayerPanel/LevelText: 1\n", screen);
                 Assert.DoesNotContain("Canvas/FireteamPanel/Slot2/PlayerPanel", screen);
                 var slot = GameObject.Find("Slot1").GetComponent<FireteamSlotScript>();
                 Assert.Same(slot.NotReadySprite, slot.ReadyImage.sprite);
 
-                Assert.True(Send(friend, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
+                Assert.True(_game.Send(friend, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
                 Assert.True(_game.WaitUntil(() => slot.ReadyImage.sprite == slot.ReadySprite, 5));
 
                 link.Close();
@@ -244,11 +244,11 @@ namespace WarWings.Tests
         [Fact]
         public void LeavingTheSquad_StartsOver_AndTheServerTakesThePlayerOut()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             PlayerRecord friend = Player("friend-guest");
-            using (TcpClient link = SignIn(friend))
+            using (TcpClient link = _game.SignIn(friend))
             {
-                JoinTheSquadOf(friend, me);
+                _game.JoinTheSquadOf(friend, me);
                 Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
 
                 _game.Runner.Execute("tap FireteamPanelScript.LeaveFireteamClick");
@@ -268,11 +268,10 @@ namespace WarWings.Tests
             foreach (string guest in new[] { "wing-guest", "tail-guest" })
             {
                 PlayerRecord member = Player(guest);
-                Assert.True(Send(leader, new FireteamInviteRequest { UserId = leader.Player.Id.ToString(), TargetUserId = member.Player.Id.ToString() }).Success);
-                Assert.True(Send(member, new FireteamJoinRequest { FireteamId = _game.Server.Social.FireteamOf(leader.Player.Id.ToString()).Id, PlayerInfo = member.Player.GetShortPlayerInfo() }).Success);
+                _game.JoinTheSquadOf(leader, member);
             }
 
-            MsOperationResponse refused = Send(leader, new FireteamInviteRequest { UserId = leader.Player.Id.ToString(), TargetUserId = Player("late-guest").Player.Id.ToString() });
+            MsOperationResponse refused = _game.Send(leader, new FireteamInviteRequest { UserId = leader.Player.Id.ToString(), TargetUserId = Player("late-guest").Player.Id.ToString() });
 
             Assert.False(refused.Success);
             Assert.Equal("The squad is full", refused.Message);
@@ -282,8 +281,8 @@ namespace WarWings.Tests
         [Fact]
         public void Chat_ShowsTheSquadsMessages_AndTheGlobalOnes()
         {
-            PlayerRecord me = StartInTheHangar();
-            Fireteam team = JoinTheSquadOf(Player("friend-guest"), me);
+            PlayerRecord me = _game.OpenHangar();
+            Fireteam team = _game.JoinTheSquadOf(Player("friend-guest"), me);
             lock (_game.Server.Social)
             {
                 _game.Server.Social.Chats[team.Id.ToString()] = new List<(DateTime, ChatMessage)> { (DateTime.UtcNow.AddSeconds(-150), new ChatMessage { Id = Guid.NewGuid(), PlayerName = "Pilot2", Message = "Ready?" }) };
@@ -293,7 +292,7 @@ namespace WarWings.Tests
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
             _game.Runner.Execute("tap FireteamPanelScript.ChatButtonClick");
             Assert.True(_game.WaitUntil(() => GameObject.Find("ChatItem(Clone)") != null, 5));
-            string screen = Screen();
+            string screen = _game.Screen();
             const string Row = "Canvas/Panels/ChatPanel/Content/ChatItem(Clone)/";
             Assert.Contains(Row + "PlayerName: Pilot2\n", screen);
             Assert.Contains(Row + "Time: 2 min ago\n", screen);
@@ -302,7 +301,7 @@ namespace WarWings.Tests
             _game.Runner.Execute("tap MainMenuController.ShowChatPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<ChatItemScript>().Any(i => i.Message.text == "Hello all"), 5));
             _game.Runner.RunFrame();
-            screen = Screen();
+            screen = _game.Screen();
             Assert.Contains(Row + "PlayerName: Pilot3\n", screen);
             Assert.Contains(Row + "Time: just now\n", screen);
             Assert.DoesNotContain("Ready?", screen);
@@ -311,7 +310,7 @@ namespace WarWings.Tests
         [Fact]
         public void Rating_RanksThePlayersByRating_AndMarksTheOwnRow()
         {
-            PlayerRecord me = StartInTheHangar();
+            PlayerRecord me = _game.OpenHangar();
             Player("best-guest").Player.Rating = me.Player.Rating + 100;
             Player("worst-guest").Player.Rating = me.Player.Rating - 100;
 
@@ -325,18 +324,10 @@ namespace WarWings.Tests
                 "PlaceText: 1", "NameText: Pilot2", "LevelText: 1", "RatingText: " + (rating + 100),
                 "PlaceText: 2", "NameText: Pilot1", "LevelText: " + me.Player.Level, "RatingText: " + rating,
                 "PlaceText: 3", "NameText: Pilot3", "LevelText: 1", "RatingText: " + (rating - 100)
-            }, Screen().Split('\n').Where(l => l.StartsWith(Row)).Select(l => l.Substring(Row.Length)));
+            }, _game.Screen().Split('\n').Where(l => l.StartsWith(Row)).Select(l => l.Substring(Row.Length)));
             PlayerRatingLine own = Object.FindObjectsOfType<PlayerRatingLine>().Single(l => l.NameText.text == "Pilot1");
             Assert.Equal((Color)new Color32(252, 174, 0, 255), own.NameText.color);
             Assert.Equal(Color.white, Object.FindObjectsOfType<PlayerRatingLine>().Single(l => l.NameText.text == "Pilot3").NameText.color);
-        }
-
-        private PlayerRecord StartInTheHangar()
-        {
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-            _game.Runner.RunFrame();
-            return _game.Server.Players.GetOrCreate(GameStart.PresetGuest);
         }
 
         private PlayerRecord Player(string guestId)
@@ -348,52 +339,6 @@ namespace WarWings.Tests
         {
             lock (_game.Server.Social)
                 return _game.Server.Social.MailOf(player.Player.Id).ToList();
-        }
-
-        /// <summary>
-        /// What the screen command prints now.
-        /// </summary>
-        private string Screen()
-        {
-            int start = _game.Printed.Length;
-            _game.Runner.Execute("screen");
-            return _game.Printed.Substring(start);
-        }
-
-        /// <summary>
-        /// The request as the player's own game would send it, straight to the server's handlers;
-        /// the answer read as the base response.
-        /// </summary>
-        private MsOperationResponse Send(PlayerRecord player, MsOperationRequest request)
-        {
-            byte[] data = request.Serialize();
-            byte[] reply = request.Destination == RequestDestination.BackEnd
-                ? _game.Server.Http.Routes.Handle(request.EndPoint, data, player, request.OperationCode, request.OperationSubCode)
-                : _game.Server.Photon.Requests.Handle(request.OperationSubCode, data, player, request.OperationCode, request.OperationSubCode);
-            return MsOperationResponse.Deserialize(reply);
-        }
-
-        /// <summary>
-        /// The leader invites the member, who accepts.
-        /// </summary>
-        private Fireteam JoinTheSquadOf(PlayerRecord leader, PlayerRecord member)
-        {
-            Assert.True(Send(leader, new FireteamInviteRequest { UserId = leader.Player.Id.ToString(), TargetUserId = member.Player.Id.ToString() }).Success);
-            Fireteam team = _game.Server.Social.FireteamOf(leader.Player.Id.ToString());
-            Assert.True(Send(member, new FireteamJoinRequest { FireteamId = team.Id, PlayerInfo = member.Player.GetShortPlayerInfo() }).Success);
-            return team;
-        }
-
-        /// <summary>
-        /// A Photon link signed in as the player, which makes him online and gets what the server
-        /// pushes to him.
-        /// </summary>
-        private TcpClient SignIn(PlayerRecord player)
-        {
-            var link = new TcpClient("127.0.0.1", _game.Server.PhotonPort) { ReceiveTimeout = 5000 };
-            new PhotonFrame { Kind = PhotonFrame.Authenticate, Params = new[] { player.Player.GuestId, _game.Server.Sessions.Open(player) } }.Write(link.GetStream());
-            Assert.Equal(PhotonFrame.Authenticate, PhotonFrame.Read(link.GetStream()).Kind);
-            return link;
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace WarWings.Tests
         [Fact]
         public void BombTraining_HitsTheRocks_RecordsTheStep_AndReturnsToTheHangar()
         {
-            GoToMainScreen();
+            _game.OpenHangar();
             Tap("MainMenuController.OnStartTrainingClick");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Drop bombs on the targets below.", 5));
             Assert.Equal("BombTutorial", GameStart.ActiveScene);
@@ -82,7 +82,7 @@ namespace WarWings.Tests
         public void HangarHints_MarkTheirStepsOnTheServer()
         {
             Player player = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player;
-            GoToMainScreen();
+            _game.OpenHangar();
             StaticTutorialPanel hint = Object.FindObjectOfType<MainMenuMediator>().LeftUpperTutorialPanel;
             Assert.True(_game.WaitUntil(() => hint.gameObject.activeSelf, 2));
             Assert.Equal("Welcome to the hangar, pilot!", hint.TutorialText.text);
@@ -120,7 +120,7 @@ namespace WarWings.Tests
         public void CompletedStep_SkipsItsHint()
         {
             _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.IntroductionTutorial | TutorialStep.FlightCourseTutorial;
-            GoToMainScreen();
+            _game.OpenHangar();
             _game.Runner.Execute("wait 2.5");
 
             Assert.False(Object.FindObjectOfType<MainMenuMediator>().LeftUpperTutorialPanel.gameObject.activeSelf);
@@ -130,7 +130,7 @@ namespace WarWings.Tests
         public void StepFlags_Combine_AndAirCombatIsTheStepTheStartChecks()
         {
             Player player = _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player;
-            GoToMainScreen();
+            _game.OpenHangar();
             TutorialManager tutorial = Object.FindObjectOfType<MainMenuMediator>().TutorialManager;
 
             tutorial.SetTutorialStep(TutorialStep.Bomb | TutorialStep.OpenSquadTutorial);
@@ -143,7 +143,7 @@ namespace WarWings.Tests
         public void BombStep_IsRecordedOnce()
         {
             _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.Bomb;
-            GoToMainScreen();
+            _game.OpenHangar();
             Tap("MainMenuController.OnStartTrainingClick");
             Assert.True(_game.WaitUntil(() => GameObject.Find("BombTutorialPanel") != null, 5));
             Assert.Null(GameObject.Find("NpcTalkingArea"));
@@ -155,12 +155,6 @@ namespace WarWings.Tests
 
             Assert.Equal("Well done! All targets hit.", TextOf("NpcText"));
             Assert.DoesNotContain("Tutorial updated successfully", _game.Printed);
-        }
-
-        private void GoToMainScreen()
-        {
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
         }
 
         private void Tap(string target, params string[] args)

@@ -1,5 +1,4 @@
 // Stand-in for Unity's Component and Behaviour: what every part of a GameObject shares.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

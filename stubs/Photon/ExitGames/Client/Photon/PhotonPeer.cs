@@ -19,6 +19,7 @@ namespace ExitGames.Client.Photon
         private TcpClient client;
         private readonly Stopwatch clock = Stopwatch.StartNew();
         private long requestSentAt = -1;
+        private readonly object sending = new object();
 
         /// <summary>
         /// Milliseconds from the oldest unanswered request to the next answer, as last measured.
@@ -38,15 +39,17 @@ namespace ExitGames.Client.Photon
         }
 
         /// <summary>
-        /// Called from the frame loop only after the first frame has been answered, so the receive
-        /// thread's single write never overlaps these. A broken link is left for the reader to report.
+        /// Called after the first frame has been answered, so the receive thread's single write never
+        /// overlaps these; the game also sends from its weapon timers' threads, so writes take turns.
+        /// A broken link is left for the reader to report.
         /// </summary>
         internal void Send(PhotonFrame frame)
         {
             try
             {
                 Stamp(frame);
-                frame.Write(client.GetStream());
+                lock (sending)
+                    frame.Write(client.GetStream());
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException)
             {
