@@ -15,14 +15,25 @@ using UnityEngine.UI;
 namespace WarWings.Host
 {
     /// <summary>
-    /// Runs frames of 1/30 s of game time, sleeping a little after each so that network replies
-    /// keep up, and carries out the commands between them.
+    /// Runs frames of 1/30 s, kept in pace with the wall clock, and carries out the commands
+    /// between them.
     /// </summary>
     public class CommandRunner
     {
         const float FrameTime = 1f / 30f;
+        const float MaxFrameTime = 0.1f;
 
         readonly TextWriter output;
+        readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        double lastFrame;
+        double gameTime;
+
+        /// <summary>
+        /// A frame lasts as long on the wall clock as in game time, as the game's timers that run
+        /// on real time (guns, abilities, the server's rounds) need. Off, each frame is 1/30 s of
+        /// game time followed by a short sleep so that network replies keep up.
+        /// </summary>
+        public bool KeepPace { get; set; } = true;
 
         public CommandRunner(TextWriter output)
         {
@@ -72,6 +83,9 @@ namespace WarWings.Host
                     break;
                 case "scene":
                     LoadScene(words[1]);
+                    break;
+                case "click":
+                    Click(words[1]);
                     break;
                 case "wait":
                     Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
@@ -129,6 +143,24 @@ namespace WarWings.Host
         }
 
         /// <summary>
+        /// Presses the Button at that object path, as "screen" prints it, through its onClick, if
+        /// it is interactable. "PATH#N" presses the N-th of the rows at the same path.
+        /// </summary>
+        public void Click(string target)
+        {
+            int hash = target.LastIndexOf('#');
+            int skip = hash < 0 ? 0 : int.Parse(target.Substring(hash + 1)) - 1;
+            string path = hash < 0 ? target : target.Substring(0, hash);
+            var button = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => PathOf(b.transform) == path).Skip(skip).FirstOrDefault();
+            if (button == null)
+                output.WriteLine("click: no active button " + target);
+            else if (!button.interactable)
+                output.WriteLine("click: " + target + " is not interactable");
+            else
+                button.onClick.Invoke();
+        }
+
+        /// <summary>
         /// Every enabled Text on an active object, as "object path: text".
         /// </summary>
         public void Screen()
@@ -148,14 +180,30 @@ namespace WarWings.Host
         /// </summary>
         public void Wait(float seconds)
         {
-            for (int frames = (int)Math.Round(seconds / FrameTime); frames > 0; frames--)
+            for (double end = gameTime + seconds - FrameTime / 2; gameTime < end;)
                 RunFrame();
         }
 
+        /// <summary>
+        /// Keeping pace, a frame waits for its 1/30 s on the wall clock and lasts as long as has
+        /// passed since the last one, up to 0.1 s.
+        /// </summary>
         public void RunFrame()
         {
-            EngineLoop.RunFrame(FrameTime);
-            Thread.Sleep(5);
+            float frameTime = FrameTime;
+            if (KeepPace)
+            {
+                double wait = lastFrame + FrameTime - clock.Elapsed.TotalSeconds;
+                if (wait > 0)
+                    Thread.Sleep(TimeSpan.FromSeconds(wait));
+                double now = clock.Elapsed.TotalSeconds;
+                frameTime = (float)Math.Min(now - lastFrame, MaxFrameTime);
+                lastFrame = now;
+            }
+            gameTime += frameTime;
+            EngineLoop.RunFrame(frameTime);
+            if (!KeepPace)
+                Thread.Sleep(5);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace WarWings.Host.Scenes
     /// The field the battle screens find by name: three spawn points a team, team A's on the left
     /// and team B's on the right, 30 to 50 units up; each team's hangar point on the ground; the
     /// terminator at the bottom; the battle camera, tagged MainCamera for the labels that follow
-    /// objects on screen; the stalling border, the level borders and a cloud. Its ControlsLoader
+    /// objects on screen, 100 units in front of the plane it follows; the stalling border, the level borders and a cloud. Its ControlsLoader
     /// adds the screen of the match's mode.
     /// </summary>
     public static class MapScene
@@ -29,7 +29,9 @@ namespace WarWings.Host.Scenes
             SceneParts.Point("HangarsTeamA", null, -100, 0);
             SceneParts.Point("HangarsTeamB", null, 100, 0);
             SceneParts.Point("bottomTerminator", null, 0, 0);
-            SceneParts.Make("planeMainCamera", null, typeof(Camera), typeof(CameraController), typeof(CloudMover), typeof(AudioListener)).tag = "MainCamera";
+            var camera = SceneParts.Make("planeMainCamera", null, typeof(Camera), typeof(CameraController), typeof(CloudMover), typeof(AudioListener));
+            camera.tag = "MainCamera";
+            camera.GetComponent<CameraController>().positionOffset = new Vector3(0, 0, -100);
             SceneParts.Make<StallingBorderController>("StallingBorder");
 
             var borders = SceneParts.Make<LevelBorders>("LevelBorders");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -97,6 +98,29 @@ namespace WarWings.Tests
             Assert.True(_game.WaitUntil(() => bots.Any(b => b.PlaneParameters.IsFiring), 10));
             Assert.All(bots.Where(b => b != null), b => Assert.NotEqual(Mediator.GetSpawnPointGO(b.Team, SpawnPoint.SP1).transform.position, b.transform.position));
             Assert.DoesNotContain("Exception", _game.Printed);
+        }
+
+        [Fact]
+        public void Fire_HeldAtTheNearestBot_ShootsAtTheGunsRate_AndAHitShowsItsDamage()
+        {
+            EnterTheMatch();
+            // The gun's timer runs on the wall clock, as the start's frames do.
+            _game.Runner.KeepPace = true;
+            _game.Tap("TeamMatchController.OnSpawnClick");
+            PlaneController me = Controller.GetMe();
+            var hits = new List<byte>();
+            me.OnDamageEnemyEvent.Subscribe((index, weapon, distance) => hits.Add(index));
+            _game.Tap("JoyStickController.OnPointerDown 200,200");
+            _game.Tap("FireButton.OnPointerDown 0,0");
+            AimAtTheNearestEnemy(me, 2, () => false);
+            // Sparrow's clip of 35 empties at 8 rounds a second.
+            int fired = 35 - int.Parse(_game.Screen().Split('\n').First(l => l.StartsWith(Hud + "GunCapacity/AmmoCount: ")).Split(' ')[1]);
+            Assert.InRange(fired, 12, 20);
+
+            Assert.True(AimAtTheNearestEnemy(me, 20, () => hits.Count > 0));
+            PlaneController bot = Controller.AllPlanes.First(p => p != null && p.PlayerUniqueIndex == hits[0]);
+            Assert.True(_game.WaitUntil(() => bot.CurrentHealth < bot.PlaneParameters.Health, 2));
+            Assert.Contains("Canvas/FlyingNumbers_(Enabled)/Value: ", _game.Screen());
         }
 
         [Fact]
@@ -314,6 +338,25 @@ namespace WarWings.Tests
             _game.Tap("SquadPanelScript.OnGoClick");
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Spawn + "SpawnPlanePanel/SpawnPlaneItem(Clone)/PlaneNamePanel/"), 30));
             _game.Runner.RunFrame();
+        }
+
+        /// <summary>
+        /// Holds the joystick toward the nearest enemy plane, as a player steers at what he sees,
+        /// until done or for so many seconds; false when not done by then.
+        /// </summary>
+        private bool AimAtTheNearestEnemy(PlaneController me, float seconds, Func<bool> done)
+        {
+            for (int frames = (int)(seconds * 30); !done(); frames--)
+            {
+                if (frames <= 0)
+                    return false;
+                PlaneController enemy = Controller.AllPlanes.Where(p => p != null && p.Team != me.Team)
+                    .OrderBy(p => Vector3.Distance(p.transform.position, me.transform.position)).First();
+                Vector3 toward = (enemy.transform.position - me.transform.position).normalized * 50;
+                _game.Runner.Execute(FormattableString.Invariant($"tap JoyStickController.OnDrag {200 + toward.x:0},{200 + toward.y:0}"));
+                _game.Runner.RunFrame();
+            }
+            return true;
         }
 
         /// <summary>

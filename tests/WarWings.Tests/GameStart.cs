@@ -17,7 +17,8 @@ namespace WarWings.Tests
 {
     /// <summary>
     /// The game joined as the start joins it, against the server stand-in on free ports, in a fresh
-    /// engine and data folder. Standard output is kept in Printed while it lives.
+    /// engine and data folder. Standard output is kept in Printed while it lives. Its frames don't
+    /// keep pace with the wall clock unless a test turns Runner.KeepPace on.
     /// </summary>
     public sealed class GameStart : IDisposable
     {
@@ -37,7 +38,7 @@ namespace WarWings.Tests
             Settings = HostSettings.Parse(new[] { "--router", "http://127.0.0.1:" + Server.HttpPort, "--data", _dataPath });
             Settings.Apply();
             HostTables.Fill();
-            Runner = new CommandRunner(Output);
+            Runner = new CommandRunner(Output) { KeepPace = false };
 
             // The context outlives a test and can't be made again; ResetGame would also load AppStart.
             GameContext.Instance.Player = null;

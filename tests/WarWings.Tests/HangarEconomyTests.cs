@@ -215,8 +215,8 @@ namespace WarWings.Tests
             Assert.Contains(Goal + "Name: Shoot down 10 planes\n" + Goal + "Button/Text: 0 / 10\n", screen);
             Assert.Contains("[Analytics] Custom MainScreenGoalsOpened", _game.Printed);
 
-            // The row's button, as the scene's button calls it: its handler is the listener.
-            Object.FindObjectsOfType<GoalsItemScript>()[0].Btn.onClick.Invoke();
+            // The first row's button, whose handler is its listener.
+            _game.Runner.Execute("click " + Goal + "Button#1");
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Player.SC == 1100, 5));
             _game.Tap("MainMenuController.ShowGoalsPanel");
             screen = _game.Screen();
@@ -232,8 +232,8 @@ namespace WarWings.Tests
         {
             PlayerRecord record = OpenHangar();
             _game.Tap("MainMenuController.ShowGoalsPanel");
-            GoalsItemScript row = Object.FindObjectsOfType<GoalsItemScript>()[1];
-            Assert.False(row.Btn.interactable);
+            _game.Runner.Execute("click " + Goal + "Button#2");
+            Assert.Contains("click: " + Goal + "Button#2 is not interactable", _game.Printed);
 
             // The claim box keeps the goal it is given, even one it doesn't show.
             var mediator = Object.FindObjectOfType<WarWings.Mediators.MainMenuMediator>();
