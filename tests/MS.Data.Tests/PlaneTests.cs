@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using MS.Data.Entity;
 using MS.Data.Entity.Upgrades;
@@ -97,6 +98,35 @@ namespace MS.Data.Tests
             Assert.False(plane.IsFiring);
             Assert.Equal(2, plane.CurrentClipSize);
             Assert.Equal(new[] { "empty", "reload" }, events.ToArray());
+        }
+
+        [Fact]
+        public void StartAbility_UsesEachChargeAfterTheLastEnds_ThenReloads()
+        {
+            PlayerPlane plane = _storage.AssemblePlayerPlane(7, 1);
+            var events = new ConcurrentQueue<string>();
+            var reloaded = new ManualResetEventSlim();
+            plane.OnAbilityStartedEvent.Subscribe(() => events.Enqueue("started"));
+            plane.OnAbilityUseEvent.Subscribe((duration, left, clip) => events.Enqueue($"use {left}/{clip}"));
+            plane.OnAbilityUseEndedEvent.Subscribe(() => events.Enqueue("use ended"));
+            plane.OnEmptyAbilityClipEvent.Subscribe(() => events.Enqueue("empty"));
+            plane.OnAbilityEndedEvent.Subscribe(() => events.Enqueue("ended"));
+            plane.OnReloadAbilityStartedEvent.Subscribe((time, clip) => events.Enqueue($"reload {clip}"));
+            plane.OnReloadAbilityEndedEvent.Subscribe(clip =>
+            {
+                events.Enqueue($"reloaded {clip}");
+                reloaded.Set();
+            });
+
+            plane.LoadAbility();
+            plane.StartAbility();
+            Assert.True(reloaded.Wait(TimeSpan.FromSeconds(10)));
+            plane.StopAbility();
+
+            string[] log = events.ToArray();
+            Assert.Equal(new[] { "started", "use 1/2", "use ended", "use 0/2", "empty", "ended", "reload 2" }, log[..7]);
+            // The last use's timer and the reload's run side by side, so its end may come first.
+            Assert.Equal("reloaded 2", log[7..].First(e => e != "use ended"));
         }
     }
 }

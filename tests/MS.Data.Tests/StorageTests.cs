@@ -1,6 +1,9 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using MS.Data.DTO.Request;
+using MS.Data.DTO.Response.PlayerUpdate;
 using MS.Data.Entity;
 using Xunit;
 
@@ -62,6 +65,31 @@ namespace MS.Data.Tests
         }
 
         [Fact]
+        public void Buy_CallsBackUnlocked_WithASuccessToMergeOrAFailure()
+        {
+            var sender = new TestSender();
+            Player player = TestData.Player();
+            var storage = new MsStorage(sender, player);
+            var calls = new List<(bool, bool)>();
+            Action<BuyResponse> callback = r =>
+            {
+                calls.Add((r.Success, storage.IsLocked()));
+                if (r.Success) storage.SetPlayer(r.Player, r.SerializationRules);
+            };
+
+            sender.Bought = new BuyResponse(new BuyRequest(), SerializationRules.BalanceInfo, new Player { Id = 7, HC = 90, SC = 400 }) { Success = true };
+            storage.Buy(1, callback, "token");
+            sender.Bought = new BuyResponse { Message = "No funds" };
+            storage.Buy(1, callback);
+
+            var request = (BuyRequest)sender.Sent[0];
+            Assert.Equal((1, 1, "token"), (request.shopItemId, request.Quantity, request.VendorToken));
+            Assert.Equal(new[] { (true, false), (false, false) }, calls);
+            Assert.Equal((90, 400), (player.HC, player.SC));
+            Assert.False(storage.IsLocked());
+        }
+
+        [Fact]
         public void Serialize_ThenDeserialize_GivesBackEveryList()
         {
             MsStorage source = TestData.Storage("v7");
@@ -71,10 +99,9 @@ namespace MS.Data.Tests
             Assert.Equal("v7", copy.DatabaseVersion);
             foreach (var property in typeof(MsStorage).GetProperties().Where(p => typeof(IList).IsAssignableFrom(p.PropertyType)))
             {
-                var expected = ((IList)property.GetValue(source)).Cast<SerializableEntity>().Select(e => e.Serialize()).ToList();
-                var actual = ((IList)property.GetValue(copy)).Cast<SerializableEntity>().Select(e => e.Serialize()).ToList();
+                var expected = (IList)property.GetValue(source);
                 Assert.NotEmpty(expected);
-                Assert.Equal(expected, actual);
+                Assert.Equivalent(expected, property.GetValue(copy), strict: true);
             }
         }
     }

@@ -51,7 +51,9 @@ namespace MS.Data.Tests
                 Currencies = new List<CurrencyNew>
                 {
                     new CurrencyNew { Id = 1, Type = CurrencyType.HC },
-                    new CurrencyNew { Id = 3, Type = CurrencyType.SmallBoxTokens }
+                    new CurrencyNew { Id = 2, Type = CurrencyType.SC },
+                    new CurrencyNew { Id = 3, Type = CurrencyType.SmallBoxTokens },
+                    new CurrencyNew { Id = 4, Type = CurrencyType.LargeBoxTokens }
                 },
                 SandboxPoints = new List<SandboxPoints> { new SandboxPoints { Id = 1 } },
                 SandboxModifiers = new List<SandboxModifiers> { new SandboxModifiers { Id = 1 } }
@@ -60,7 +62,7 @@ namespace MS.Data.Tests
 
         /// <summary>
         /// Gun: 50 damage, 2 rounds at 50 shots a second, 0.05 s reload. The FireBuff ability swaps
-        /// in an 80-damage gun while active.
+        /// in an 80-damage gun while active: 2 uses at 5 a second, 0.05 s each, 0.05 s reload.
         /// </summary>
         public static Plane Plane()
         {
@@ -72,8 +74,8 @@ namespace MS.Data.Tests
                 WeaponParameters = new WeaponParameters { Id = 1, WeaponClass = WeaponClass.MachineGun, Damage = 50, ClipSize = 2, FireRate = 50, ReloadTime = 0.05f },
                 AbilityParameters = new AbilityParameters
                 {
-                    Id = 1, AbilityType = AbilityType.FireBuff, ClipSize = 1, FireRate = 1, Duration = 5,
-                    PlaneParameters1 = new WeaponParameters { Id = 2, WeaponClass = WeaponClass.Flame, Damage = 80, ClipSize = 10, FireRate = 5 },
+                    Id = 1, AbilityType = AbilityType.FireBuff, ClipSize = 1, FireRate = 1, Duration = 0.05f, ReloadTime = 0.05f,
+                    PlaneParameters1 = new WeaponParameters { Id = 2, WeaponClass = WeaponClass.Flame, Damage = 80, ClipSize = 2, FireRate = 5 },
                     PlaneParameters2 = new FlightParameters { Id = 2, MaxSpeed = 150 }
                 }
             };

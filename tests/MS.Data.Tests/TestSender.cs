@@ -4,12 +4,14 @@ using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.BackEnd;
 using MS.Data.DTO.Response;
 using MS.Data.DTO.Response.BackEnd;
+using MS.Data.DTO.Response.PlayerUpdate;
 
 namespace MS.Data.Tests
 {
     /// <summary>
-    /// Answers the storage requests at once, as a backend would. A failed version answer goes to
-    /// the error handler registered for its sub code, as a transport routes failures.
+    /// Answers the storage requests at once, as a backend would, and a buy with Bought. A failed
+    /// version answer goes to the error handler registered for its sub code, as a transport routes
+    /// failures.
     /// </summary>
     internal class TestSender : IServerRequestSender
     {
@@ -18,6 +20,7 @@ namespace MS.Data.Tests
         public bool Answer = true;
         public bool FailVersion;
         public bool FailStorage;
+        public BuyResponse Bought;
         public readonly List<string> Calls = new List<string>();
         public readonly List<MsOperationRequest> Sent = new List<MsOperationRequest>();
         private readonly Dictionary<short, Action<MsOperationResponse>> _errorHandlers = new Dictionary<short, Action<MsOperationResponse>>();
@@ -31,6 +34,12 @@ namespace MS.Data.Tests
                 var response = new GetCurrentStorageVersionResponse(request) { Success = !FailVersion, CurrentVersion = Version };
                 if (FailVersion) _errorHandlers[request.OperationSubCode](response);
                 else callback(response);
+                return;
+            }
+
+            if (request is BuyRequest)
+            {
+                callback(Bought);
                 return;
             }
 
