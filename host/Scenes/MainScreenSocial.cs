@@ -74,6 +74,7 @@ namespace WarWings.Host.Scenes
         {
             var panel = SceneParts.Panel<ChatPanelScript>(mediator, MyPanelType.ChatPanel);
             panel.Content = SceneParts.Make("Content", panel.transform);
+            panel.Input = SceneParts.Make<InputField>("Input", panel.transform);
             var item = Template<ChatItemScript>("ChatItem", panel.transform);
             item.PlayerName = SceneParts.Text("PlayerName", item.transform);
             item.Time = SceneParts.Text("Time", item.transform);

@@ -35,6 +35,7 @@ namespace GameServer
             Server.Http.Routes.Add<ChangeNameRequest>(BackEndEndpoints.ChangeName, ChangeName);
             Server.Http.Routes.Add<GetPlayerRatingRequest>(BackEndEndpoints.GetPlayerRating, GetPlayerRating);
             Server.Http.Routes.Add<GetChatRequest>(BackEndEndpoints.GetChat, GetChat);
+            Server.Http.Routes.Add<CreateChatMessageRequest>(BackEndEndpoints.CreateChatMessage, CreateChatMessage);
             Server.Photon.Requests.Add<GetFriendsRequest>(MsProgressOperationSubCode.GetFriendsRequest, GetFriends);
             Server.Photon.Requests.Add<FriendRequest>(MsProgressOperationSubCode.FriendRequest, Friend);
             Server.Photon.Requests.Add<GetMailRequest>(MsProgressOperationSubCode.GetMailRequest, GetMail);
@@ -95,6 +96,26 @@ namespace GameServer
             }
 
             return response;
+        }
+
+        /// <summary>
+        /// Adds the text, under the player's name and written now, to the chat that GetChat reads
+        /// with the same type and id.
+        /// </summary>
+        private MsOperationResponse CreateChatMessage(CreateChatMessageRequest request, PlayerRecord player)
+        {
+            if (string.IsNullOrWhiteSpace(request.Message))
+                throw new InvalidOperationException("The message is empty");
+            lock (Social)
+            {
+                if (request.ChatType == ChatType.Fireteam && Social.FireteamOf(player.Player.Id.ToString())?.Id.ToString() != request.FireteamId)
+                    throw new InvalidOperationException($"Not in squad {request.FireteamId}");
+                if (!Social.Chats.TryGetValue(request.FireteamId, out var messages))
+                    Social.Chats.Add(request.FireteamId, messages = new List<(DateTime, ChatMessage)>());
+                messages.Add((DateTime.UtcNow, new ChatMessage { Id = Guid.NewGuid(), PlayerName = player.Player.NickName, Message = request.Message }));
+            }
+
+            return new MsOperationResponse(request) { Success = true };
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using ExitGames.Client.Photon;
 using GameServer;
 using MS.Data;
 using MS.Data.DTO.Request;
+using MS.Data.DTO.Request.BackEnd;
 using MS.Data.DTO.Request.Events;
 using MS.Data.DTO.Response;
 using MS.Data.Entity;
@@ -305,6 +306,30 @@ namespace WarWings.Tests
             Assert.Contains(Row + "PlayerName: Pilot3\n", screen);
             Assert.Contains(Row + "Time: just now\n", screen);
             Assert.DoesNotContain("Ready?", screen);
+        }
+
+        [Fact]
+        public void Chat_ShowsTheOthersMessages_AndSendsTheOwn_ButNotAnEmptyOne()
+        {
+            PlayerRecord me = _game.OpenHangar();
+            PlayerRecord friend = Player("friend-guest");
+            Fireteam team = _game.JoinTheSquadOf(friend, me);
+            Assert.True(_game.Send(friend, new CreateChatMessageRequest(ChatType.Fireteam, team.Id.ToString(), "Ready?")).Success);
+            Assert.True(_game.Send(Player("other-guest"), new CreateChatMessageRequest(ChatType.Global, "global", "Hello")).Success);
+            Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
+
+            _game.Runner.Execute("tap FireteamPanelScript.ChatButtonClick");
+            _game.Runner.Execute("tap InputField.set_text Go!");
+            _game.Runner.Execute("tap ChatPanelScript.SendMessageClick");
+            Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<ChatItemScript>().Length == 2, 5));
+            Assert.Equal(new[] { "Pilot2: Ready?", "Pilot1: Go!" }, Object.FindObjectsOfType<ChatItemScript>().Select(i => i.PlayerName.text + ": " + i.Message.text));
+
+            _game.Runner.Execute("tap MainMenuController.ShowChatPanel");
+            Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<ChatItemScript>().Select(i => i.Message.text).SequenceEqual(new[] { "Hello" }), 5));
+            // The send cleared the input; the server would refuse the empty text, and the game log it.
+            _game.Runner.Execute("tap ChatPanelScript.SendMessageClick");
+            _game.Runner.Execute("wait 1");
+            Assert.DoesNotContain("CreateChatMessage error", _game.Printed);
         }
 
         [Fact]

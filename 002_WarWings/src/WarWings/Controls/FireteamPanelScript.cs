@@ -41,6 +41,10 @@ namespace WarWings.Controls
                 return;
             }
             gameObject.SetActive(true);
+            if (!IsChatUpdating)
+            {
+                StartCoroutine(GetChat());
+            }
 
             // Leaving is allowed only while in fireteam play.
             if (GameContext.Instance.IsFireteamPlay())
