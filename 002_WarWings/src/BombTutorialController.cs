@@ -42,7 +42,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 		tutorialPlane.AbilityClipSize = 99;
 
 		Mediator.StallingBorderController.DrawStallingLine(Mediator, tutorialPlane.StallingHeight);
-		var plane = Mediator.PlaneFactory.InstantiatePlane(tutorialPlane, Mediator.Spawn, 0, null, Team.Neutral, false, false);
+		var plane = Mediator.PlaneFactory.InstantiatePlane(tutorialPlane, Mediator.Spawn, 0, null, Team.Neutral, false, false, 0, true);
 		Mediator.CameraController.setPlaneToFollow(plane.transform);
 		plane.GetPlaneController().TrailController.EnableSmoke();
 		_myPlane = plane.GetPlaneController();

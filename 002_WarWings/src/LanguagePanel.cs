@@ -55,6 +55,12 @@ public class LanguagePanel : MonoBehaviour
         _locales.Add(Locales.EN);
         var currentLocale = GameContext.Instance.Locale;
         _chosenIndex = _locales.IndexOf(currentLocale);
+        // The rows take the list's locales in their order, so the current one is checked on both.
+        int row = 0;
+        foreach (Transform language in transform)
+        {
+            language.gameObject.GetComponent<LanguageLineItem>().UpdatePanel(_locales[row++], SetUncheckedAll);
+        }
         UpdatePanel();
     }
 

@@ -104,7 +104,8 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
             Team.Ally, 
             false,
             false,
-            0);
+            0,
+            true);
 
         Mediator.CameraController.setPlaneToFollow(planeGo.transform);
         planeGo.GetPlaneController().TrailController.EnableSmoke();

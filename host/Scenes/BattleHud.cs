@@ -10,7 +10,8 @@ namespace WarWings.Host.Scenes
     /// <summary>
     /// The top panel with the round timer, the FPS and ping counters and the icons of each side's
     /// planes and hangars; the HUD's joystick, health bar and gun and ability gauges; the spawn
-    /// screen's boosts; the kill feed; the name of the plane the camera follows; the advice panel;
+    /// screen's boosts; the kill feed; the name of the plane the camera follows; the spectator
+    /// panel shown when the player has no planes left; the advice panel;
     /// and the templates of the labels over planes and hangars and of the flying damage numbers.
     /// </summary>
     public static class BattleHud
@@ -34,10 +35,6 @@ namespace WarWings.Host.Scenes
             mediator.EnemyTeamHangars = Icons<BuildingsPanel>("EnemyTeamHangars", top, HangarIcons);
 
             var hud = mediator.GameplayHUD.transform;
-            var joystick = mediator.Joystick;
-            joystick.JoystickGameObject = joystick.gameObject;
-            joystick.JoystickOut = SceneParts.Make<Image>("JoystickOut", joystick.transform);
-            joystick.JoystickIn = SceneParts.Make<Image>("JoystickIn", joystick.JoystickOut.transform);
             mediator.PlayerHealthBar = SceneParts.Make<PlayerHealthBar>("PlayerHealthBar", hud);
             mediator.PlayerHealthBar.Filler = SceneParts.Make<Image>("Filler", mediator.PlayerHealthBar.transform);
             mediator.PlayerHealthBar.Health = SceneParts.Text("Health", mediator.PlayerHealthBar.transform);
@@ -61,6 +58,9 @@ namespace WarWings.Host.Scenes
             mediator.KillNotificationanel = feed;
 
             mediator.PlaneCameraFollowingName = SceneParts.Text("FollowingName", canvas);
+            mediator.NoPlanesRemainingPanel = SceneParts.Make("NoPlanesRemainingPanel", canvas);
+            SceneParts.Text("Text", mediator.NoPlanesRemainingPanel.transform, "NO PLANES LEFT");
+            mediator.NoPlanesRemainingPanel.SetActive(false);
             var advice = SceneParts.Make<BattleAdvicePanel>("AdvicePanel", canvas);
             advice.AdvicePanel = SceneParts.Make("Panel", advice.transform);
             advice.AdviceText = SceneParts.Text("AdviceText", advice.AdvicePanel.transform);

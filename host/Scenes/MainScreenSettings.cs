@@ -28,15 +28,12 @@ namespace WarWings.Host.Scenes
             Localized(mediator, "LanguageLabel", panel.transform, "settings_language");
             panel.Languages = SceneParts.Make<LanguagePanel>("Languages", panel.transform);
             panel.Languages.LocaleText = SceneParts.Text("LocaleText", panel.transform);
-            // No line of the game gives a row its locale and the panel's click callback; the
-            // scene does it here.
             foreach (var locale in new[] { Locales.RU, Locales.EN })
             {
                 var row = SceneParts.Make<LanguageLineItem>(locale.ToString(), panel.Languages.transform);
                 row.FlagImage = SceneParts.Make<Image>("Flag", row.transform);
                 row.LanguageName = SceneParts.Text("Name", row.transform);
                 row.CheckImage = SceneParts.Make<Image>("Check", row.transform);
-                row.UpdatePanel(locale, panel.Languages.SetUncheckedAll);
             }
 
             panel.CreditsPanel = SceneParts.Make("CreditsPanel", panel.transform);

@@ -58,7 +58,8 @@ namespace WarWings.Host.Scenes
         /// <summary>
         /// What both tutorials fly in: the plane factory, the pool manager with the weapons' pools,
         /// the battle camera, the stalling border, level borders that leave the course room along
-        /// x, and the joystick and the fire and ability buttons, hidden until a lesson shows them.
+        /// x, the ground along them, tagged "terminator", 5 units high where a diving plane levels
+        /// off, and the joystick and the fire and ability buttons, hidden until a lesson shows them.
         /// Returns the spawn point, 30 units up, where the plane starts each run heading along x.
         /// </summary>
         public static Transform Field(GamePlayScreenMediator mediator, Transform canvas, Transform prefabs)
@@ -76,8 +77,12 @@ namespace WarWings.Host.Scenes
             borders.topBorderObject = SceneParts.Point("Top", borders.transform, 0, 150);
             borders.bottomBorderObject = SceneParts.Point("Bottom", borders.transform, 0, 0);
             borders.stallingAltitudeObject = SceneParts.Point("StallingAltitude", borders.transform, 0, 60);
+            var ground = SceneParts.Make("Ground", null, typeof(BoxCollider));
+            ground.tag = "terminator";
+            ground.transform.position = new Vector3(2450, 0, 0);
+            ground.GetComponent<BoxCollider>().size = new Vector3(5200, 10, 10);
 
-            mediator.Joystick = SceneParts.Make<JoyStickController>("Joystick", canvas);
+            mediator.Joystick = SceneParts.Joystick(canvas);
             mediator.Joystick.gameObject.SetActive(false);
             mediator.FireButton = SceneParts.Make<FireButton>("FireButton", canvas);
             mediator.FireButton.gameObject.SetActive(false);

@@ -47,7 +47,7 @@ namespace WarWings.Host.Scenes
             mediator.CanvasTransform = canvas;
             mediator.WaitingForOtherPlayersText = SceneParts.Text("WaitingForOtherPlayersText", canvas, "WAITING FOR OTHER PLAYERS...");
             mediator.GameplayHUD = SceneParts.Make("GameplayHUD", canvas);
-            mediator.Joystick = SceneParts.Make<JoyStickController>("Joystick", mediator.GameplayHUD.transform);
+            mediator.Joystick = SceneParts.Joystick(mediator.GameplayHUD.transform);
             mediator.FireButton = SceneParts.Make<FireButton>("FireButton", mediator.GameplayHUD.transform);
             mediator.AbilityButton = SceneParts.Make<AbilityButton>("AbilityButton", mediator.GameplayHUD.transform);
             mediator.StallingButton = SceneParts.Make<StallingButton>("StallingButton", mediator.GameplayHUD.transform);

@@ -31,6 +31,18 @@ namespace WarWings.Host.Scenes
             return Make(name, parent, typeof(T)).GetComponent<T>();
         }
 
+        /// <summary>
+        /// The joystick with its outer image and the inner one that a drag moves.
+        /// </summary>
+        public static JoyStickController Joystick(Transform parent)
+        {
+            var joystick = Make<JoyStickController>("Joystick", parent);
+            joystick.JoystickGameObject = joystick.gameObject;
+            joystick.JoystickOut = Make<Image>("JoystickOut", joystick.transform);
+            joystick.JoystickIn = Make<Image>("JoystickIn", joystick.JoystickOut.transform);
+            return joystick;
+        }
+
         public static Text Text(string name, Transform parent, string text = "")
         {
             var result = Make<Text>(name, parent);

@@ -65,6 +65,8 @@ namespace WarWings.Tests
             Assert.Equal(1, me.PlaneParameters.PlaneId);
             Assert.InRange(me.transform.position.x, -61, -59);
             Assert.Contains("[Analytics] Custom GameplayMatchPlane2 {player_level=1, plane_id=1", _game.Printed);
+            // The boost taken at spawn works on the player's own plane too.
+            Assert.Equal(ConsumableType.SpeedBoost, me.ActiveConsumable.Type);
             Assert.True(_game.WaitUntil(() => _record.Player.Consumables.SpeedCount == 1, 5));
             Assert.Equal(1, GameContext.Instance.Player.Consumables.SpeedCount);
         }
@@ -168,21 +170,26 @@ namespace WarWings.Tests
         }
 
         [Fact]
-        public void Spectate_TheArrowsFollowTheAllies_InTurn_FromTheSecond()
+        public void Spectate_OpensWithTheLastPlaneLost_AndTheArrowsFollowTheAllies_InTurn_FromTheSecond()
         {
             EnterTheMatch();
-            _game.Tap("TeamMatchController.OnSpawnClick");
-            _game.Tap("TeamMatchController.NextPlaneClick");
-            var camera = Mediator.CameraController;
-            Assert.Contains("Canvas/FollowingName: Bot3\n", _game.Screen());
-            Assert.Equal(3, camera.targetObjectTransform.GetComponent<PlaneController>().PlayerUniqueIndex);
+            for (int plane = 0; plane < 2; plane++)
+            {
+                _game.Tap("TeamMatchController.OnSpawnClick");
+                PlaneController me = Controller.GetMe();
+                Assert.DoesNotContain("Canvas/NoPlanesRemainingPanel/", _game.Screen());
+                me.OnDamageEnemyEvent.Invoke(me.PlayerUniqueIndex, WeaponClass.Terminator, 0);
+                Assert.True(_game.WaitUntil(() => Controller.GetMe() == null, 5));
+            }
 
-            _game.Tap("TeamMatchController.NextPlaneClick");
-            Assert.Contains("Canvas/FollowingName: Pilot1\n", _game.Screen());
+            string screen = _game.Screen();
+            Assert.Contains("Canvas/NoPlanesRemainingPanel/Text: NO PLANES LEFT\n", screen);
+            Assert.Contains("Canvas/FollowingName: Bot3\n", screen);
+            Assert.Equal(3, Mediator.CameraController.targetObjectTransform.GetComponent<PlaneController>().PlayerUniqueIndex);
             _game.Tap("TeamMatchController.NextPlaneClick");
             Assert.Contains("Canvas/FollowingName: Bot2\n", _game.Screen());
             _game.Tap("TeamMatchController.PrevPlaneClick");
-            Assert.Contains("Canvas/FollowingName: Pilot1\n", _game.Screen());
+            Assert.Contains("Canvas/FollowingName: Bot3\n", _game.Screen());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using MS.Data.DTO.Response.PlayerUpdate;
 using MS.Data.Entity;
@@ -88,10 +89,14 @@ namespace WarWings.Tests
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
             _game.Tap("OpenBoxPanelScript.chestTap");
             CardBase[] first = Object.FindObjectsOfType<CardBase>();
+            Assert.Contains(Chest + "RerollButton/Text: REROLL\n", _game.Screen());
 
+            // One video, one request.
             _game.Tap("OpenBoxPanelScript.OnRerollClick");
             Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<CardBase>().Length == 2 && !Object.FindObjectsOfType<CardBase>().Intersect(first).Any(), 5));
+            _game.Runner.Execute("wait 0.5");
             Assert.Equal(2, record.Player.Ad.IncreasePrizeWatches);
+            Assert.Single(Regex.Matches(_game.Printed, "Custom EconomyADWatched"));
             Assert.Contains("[Analytics] Custom EconomyADWatched {player_level=1, reason=chest_reroll}", _game.Printed);
             Assert.Contains(Chest + "Cards/", _game.Screen());
 

@@ -88,6 +88,12 @@ namespace WarWings.Tests
             _game.Tap("LanguageLineItem.OnClick");
             Assert.Contains(Settings + "Fx/Label: Эффекты\n", _game.Screen());
             Assert.Equal(Locales.Russian, Enum.Parse<Locales>(PlayerPrefs.GetString("locale")));
+
+            // Back to English by the stepper: the rows follow it when the settings open again.
+            _game.Tap("LanguagePanel.RightClicked");
+            _game.Tap("MainMenuController.onSettingsClicked");
+            _game.Tap("LanguageLineItem#1.OnClick");
+            Assert.Contains(Settings + "Title: Настройки\n", _game.Screen());
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
+using WarWings.Controls;
 using WarWings.Mediators;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -10,7 +11,8 @@ namespace WarWings.Tests
 {
     /// <summary>
     /// The tutorials from the start, against the server stand-in: the first flight and shooting
-    /// course (J04), bomb training (J05), the hangar hints (J06) and the intro cutscene (J07); then
+    /// course (J04), bomb training (J05), the hangar hints and the tutorial box (J06, J16) and the
+    /// intro cutscene (J07); then
     /// the rules they rest on: a completed step skips its hint, step flags combine, and the bomb
     /// step is recorded once.
     /// </summary>
@@ -43,12 +45,12 @@ namespace WarWings.Tests
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Good flying!", 5));
             Tap("MainTutorialController.NextTap");
             Tap("MainTutorialController.NextTap");
-            Tap("PlaneController.StartFire");
+            Tap("FireButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Great shooting!", 30));
             _game.Runner.Execute("screen");
             Assert.Contains("Canvas/StatusText: Tanks destroyed: 3/3\n", _game.Printed);
 
-            Tap("PlaneController.StopFire");
+            Tap("FireButton.OnPointerUp 0,0");
             Tap("MainTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
             Assert.Contains("Tutorial updated successfully", _game.Printed);
@@ -65,15 +67,22 @@ namespace WarWings.Tests
             Tap("BombTutorialController.NextTap");
             Assert.NotNull(GameObject.Find("BombTutorialPanel"));
 
+            // A dive into the ground ends the run; the next starts over.
             Tap("BombTutorialController.TutorialPanelTap");
+            Tap("JoyStickController.OnPointerDown 200,200");
+            Tap("JoyStickController.OnDrag 200,150");
+            Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Your plane is down. Try again.", 10));
+            Tap("BombTutorialController.NextTap");
+            Tap("BombTutorialController.TutorialPanelTap");
+            Tap("JoyStickController.OnPointerUp 200,200");
             Assert.Equal("Targets hit: 0/3", TextOf("StatusText"));
-            Tap("PlaneController.StartAbility");
+            Tap("AbilityButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Well done! All targets hit.", 60));
             Assert.Equal("Targets hit: 3/3", TextOf("StatusText"));
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Tutorial updated successfully"), 2));
             Assert.True(_game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.IsTutorialStepCompleted(TutorialStep.Bomb));
 
-            Tap("PlaneController.StopAbility");
+            Tap("AbilityButton.OnPointerUp 0,0");
             Tap("BombTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
         }
@@ -92,8 +101,12 @@ namespace WarWings.Tests
             Assert.Equal("Tap Fight to take off.", hint.TutorialText.text);
             Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial), 2));
 
-            Tap("MainMenuController.ShowTutorial", "Complete");
-            Assert.Equal("Training is over. Good luck, pilot!", hint.TutorialText.text);
+            // The small box button opens the tutorial box, whose cards end the training.
+            Tap("MainMenuController.ShowOpenChestPanel");
+            Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
+            Tap("OpenBoxPanelScript.chestTap");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/OpenChest/Cards/PlaneCard(Clone)/Name: Hawk\n"), 5));
+            Assert.True(_game.WaitUntil(() => hint.TutorialText.text == "Training is over. Good luck, pilot!", 5));
             Assert.True(hint.LeaveButton.activeSelf);
             Tap("StaticTutorialPanel.SkipClick");
             Assert.False(hint.gameObject.activeSelf);
@@ -149,18 +162,17 @@ namespace WarWings.Tests
             Assert.Null(GameObject.Find("NpcTalkingArea"));
 
             Tap("BombTutorialController.TutorialPanelTap");
-            Tap("PlaneController.StartAbility");
+            Tap("AbilityButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("StatusText") == "Targets hit: 4/3", 90));
-            Tap("PlaneController.StopAbility");
+            Tap("AbilityButton.OnPointerUp 0,0");
 
             Assert.Equal("Well done! All targets hit.", TextOf("NpcText"));
             Assert.DoesNotContain("Tutorial updated successfully", _game.Printed);
         }
 
-        private void Tap(string target, params string[] args)
+        private void Tap(string line)
         {
-            _game.Runner.Tap(target, args);
-            _game.Runner.RunFrame();
+            _game.Tap(line);
         }
 
         /// <summary>

@@ -280,17 +280,23 @@ namespace WarWings.Context
             Adjust.start(adjustConfig);
         }
 
+        private bool adHandlersAttached;
+
         public void InitializeAds()
         {
-            // Handlers are attached before init so no early events are lost. Running this twice
-            // would attach them twice, and every ad event would then be handled twice.
-            IronSourceEvents.onRewardedVideoAdOpenedEvent += RewardedVideoAdOpenedEvent;
-            IronSourceEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
-            IronSourceEvents.onRewardedVideoAvailabilityChangedEvent += RewardedVideoAvailabilityChangedEvent;
-            IronSourceEvents.onRewardedVideoAdStartedEvent += RewardedVideoAdStartedEvent;
-            IronSourceEvents.onRewardedVideoAdEndedEvent += RewardedVideoAdEndedEvent;
-            IronSourceEvents.onRewardedVideoAdRewardedEvent += RewardedVideoAdRewardedEvent;
-            IronSourceEvents.onRewardedVideoAdShowFailedEvent += RewardedVideoAdShowFailedEvent;
+            // Handlers are attached once, before the first init, so no early events are lost and
+            // each ad event is handled once however often the services start.
+            if (!adHandlersAttached)
+            {
+                adHandlersAttached = true;
+                IronSourceEvents.onRewardedVideoAdOpenedEvent += RewardedVideoAdOpenedEvent;
+                IronSourceEvents.onRewardedVideoAdClosedEvent += RewardedVideoAdClosedEvent;
+                IronSourceEvents.onRewardedVideoAvailabilityChangedEvent += RewardedVideoAvailabilityChangedEvent;
+                IronSourceEvents.onRewardedVideoAdStartedEvent += RewardedVideoAdStartedEvent;
+                IronSourceEvents.onRewardedVideoAdEndedEvent += RewardedVideoAdEndedEvent;
+                IronSourceEvents.onRewardedVideoAdRewardedEvent += RewardedVideoAdRewardedEvent;
+                IronSourceEvents.onRewardedVideoAdShowFailedEvent += RewardedVideoAdShowFailedEvent;
+            }
 
             IronSource.Agent.init("IRONSOURCE_APP_KEY");
             IronSource.Agent.validateIntegration();
@@ -370,6 +376,9 @@ namespace WarWings.Context
                 case AdWatchType.IncreaseFriendBonus:
                     return Player.Ad.IncreasePrizeWatches <
                            mediator.NetworkManager.Storage.GetParameterValue<Int32>("MaxPrizeAdWatchesPerDay");
+                case AdWatchType.ChestReroll:
+                    return Player.Ad.GetWatches(type) <
+                           mediator.NetworkManager.Storage.GetParameterValue<Int32>(PlayerAd.GetMaxWatchParameterName(type));
                 default:
                     return false;
             }

@@ -133,8 +133,11 @@ namespace WarWings.Controllers
                 Debug.LogError("ConsumablesPanel is not initialized");
                 return;
             }
-            if (Mediator.ConsumablesPanel.chosenCons != null) 
+            if (Mediator.ConsumablesPanel.chosenCons != null)
+            {
                 planeController.OnConsumableActivatedEvent.Invoke((ConsumableType)Mediator.ConsumablesPanel.chosenCons);
+                planeController.ActivateConsumbale(Mediator.NetworkManager.Storage.Consumables.First(c => c.Type == (ConsumableType)Mediator.ConsumablesPanel.chosenCons));
+            }
             Mediator.StallingBorderController.DrawStallingLine(Mediator, planeController.PlaneParameters.StallingHeight);
             Mediator.Joystick.ResetJoystickToCenter();
             if (GameContext.Instance.GameMode == GameMode.Tutorial)
@@ -538,6 +541,9 @@ namespace WarWings.Controllers
             // Removed from AllPlanes before the object is destroyed, so later lookups by index
             // don't return a destroyed controller.
             AllPlanes.Remove(planeController);
+            // With my last plane lost, the spectator panel opens on a teammate.
+            if (planeController.IsMine && GameContext.Instance.MatchContext.PlanesSelectedForFight.Count == 0)
+                DisplayGameOverGUI();
             
             // The explosion position is read before Destroy, while the transform still exists.
             var planeExplosion =

@@ -148,7 +148,8 @@ namespace WarWings.Mediators
         }
 
         /// <summary>
-        /// SmallRare and SmallUncommon share the small gold box sprite. Any other box type throws.
+        /// SmallRare, SmallUncommon and the tutorial box, opened from the small box button, share the
+        /// small gold box sprite. Any other box type throws.
         /// </summary>
         public Sprite GetBoxSprite(BoxType boxType)
         {
@@ -158,6 +159,7 @@ namespace WarWings.Mediators
                     return ResourceController.GoldBoxSprite;
                 case BoxType.SmallRare:
                 case BoxType.SmallUncommon:
+                case BoxType.Tutorial:
                     return ResourceController.SmallGoldBoxSprite;
                 case BoxType.LargeUncommon:
                     return ResourceController.EliteBoxSprite;
