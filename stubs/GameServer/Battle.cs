@@ -394,6 +394,7 @@ namespace GameServer
                 Economy.AddCurrency(player, Storage.GetLargeBoxTokens(), rank.LargeBoxtokens);
                 Economy.AddExperience(player, given.Experience);
                 player.Rating += given.Rating;
+                player.TutorialStatus |= TutorialHandlers.MatchEnded;
                 player.DailySmallBoxTokensRemaining -= smallTokens;
                 fighter.Record.PrizeTokens = smallTokens;
             }

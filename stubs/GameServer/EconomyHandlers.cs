@@ -65,6 +65,8 @@ namespace GameServer
             {
                 if (!forTokens && player.IsTutorialStepCompleted(TutorialStep.OpenBoxPanelTutorial))
                     throw new InvalidOperationException("The tutorial box is opened already");
+                if (!forTokens)
+                    player.TutorialStatus |= TutorialHandlers.TutorialBoxOpened;
                 if (forTokens)
                 {
                     var (tokens, count) = BoxPrice(request.Type);
@@ -101,6 +103,8 @@ namespace GameServer
             Opens.TryRemove(player.Id, out _);
             foreach (BoxItem item in open.Result.Items)
                 Grant(player, item.ItemType, item.ItemId, item.DefinedQuantity);
+            if (open.Type == BoxType.FirstTutorialBox)
+                player.TutorialStatus |= TutorialHandlers.TutorialBoxClaimed;
             return new ClaimBoxItemsResponse(request, SerializationRules.AllInfo, player) { Success = true };
         }
 
@@ -146,6 +150,7 @@ namespace GameServer
                 quantity = (int)(quantity * player.Level * Storage.GetParameterValue<float>(ParameterNames.ScLevelKoeff));
             Grant(player, gift.Type, gift.GiftId, quantity);
             goal.Completed = true;
+            player.TutorialStatus |= TutorialHandlers.GoalClaimed;
             AddExperience(player, goal.DailyGoal.Experience);
             return new ClaimDailyGoalGiftResponse(request, SerializationRules.AllInfo, player) { Success = true };
         }

@@ -59,6 +59,8 @@ namespace GameServer
                 return;
 
             Player player = client.Player.Player;
+            lock (client.Player)
+                player.TutorialStatus |= TutorialHandlers.MatchJoined;
             List<int> planeIds = playerPlaneIds.Select(id => player.Planes.First(p => p.Id == id).PlaneId).ToList();
             Parameters.Players.Add(new PlayerGameData
             {

@@ -8,10 +8,34 @@ using MS.Data.Entity;
 namespace GameServer
 {
     /// <summary>
-    /// The backend request that marks tutorial steps done.
+    /// The backend request that marks tutorial steps done, and the steps that the game checks and
+    /// leaves to the server, each done at the event its hint or check points to.
     /// </summary>
     public class TutorialHandlers
     {
+        /// <summary>
+        /// The end of a match, the first one counting: the flight intro's take-off, the first
+        /// fight with its spawn intro and plane choice, and the first plane's turn in the squad.
+        /// </summary>
+        public const TutorialStep MatchEnded = TutorialStep.FlightCourseTutorial | TutorialStep.BattleTutorial | TutorialStep.FirstFightCompleted
+            | TutorialStep.TutorialCombat4 | TutorialStep.SelectPlane | TutorialStep.UpgradeForSecondPlaneClick;
+
+        /// <summary>
+        /// A match joined from the squad panel.
+        /// </summary>
+        public const TutorialStep MatchJoined = TutorialStep.OpenSquadTutorial;
+
+        /// <summary>
+        /// The tutorial box opened, then claimed with the second plane's cards.
+        /// </summary>
+        public const TutorialStep TutorialBoxOpened = TutorialStep.OpenBoxTutorial;
+        public const TutorialStep TutorialBoxClaimed = TutorialStep.OpenFirstPlane | TutorialStep.PurchaseSecondPlaneCompleted;
+
+        /// <summary>
+        /// A daily goal claimed.
+        /// </summary>
+        public const TutorialStep GoalClaimed = TutorialStep.OpenGoalsTutorial;
+
         private readonly Server Server;
 
         public TutorialHandlers(Server server)

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using MS.Data.Entity;
 using UnityEngine;
 using UnityEngine.UI;
@@ -100,17 +102,54 @@ namespace WarWings.Tests
             Tap("StaticTutorialPanel.PanelTap");
             Assert.Equal("Tap Fight to take off.", hint.TutorialText.text);
             Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial), 2));
+        }
 
-            // The small box button opens the tutorial box, whose cards end the training.
+        [Fact]
+        public void FirstMatch_ItsEnd_OpensTheTutorialBox_TheTwoPlaneSquad_AndThenTheWholeCarousel()
+        {
+            // A round of a second, from the squad that offers the first plane only.
+            _game.Server.Data.Storage.Parameters.First(p => p.Name == "RoundSeconds").Value = "1";
+            Player player = _game.OpenHangar(r => r.Player.TutorialStatus = TutorialStep.CreateSecondBase | TutorialStep.IntroductionTutorial).Player;
+            Tap("MainMenuController.onGoClicked");
+            Assert.Single(Object.FindObjectsOfType<PlanesCollectionItem>());
+            Tap("PlanesCollectionItem.OnClick");
+            Tap("SquadPanelScript.OnGoClick");
+            Assert.True(_game.WaitUntil(() => GameObject.Find("SpawnButton") != null, 30));
+            Tap("TeamMatchController.OnSpawnClick");
+            Assert.True(_game.WaitUntil(() => GameObject.Find("ContinueButton") != null, 20));
+            Tap("TeamMatchController.ResultsContinue");
+            Assert.True(_game.WaitUntil(() => GameObject.Find("ClaimButton") != null, 5));
+            Tap("TeamMatchController.ClaimmRewardOnClick");
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+
+            // The box hint, then the tutorial box from the small box button, whose cards end the
+            // training.
+            StaticTutorialPanel hint = Object.FindObjectOfType<MainMenuMediator>().LeftUpperTutorialPanel;
+            Assert.True(_game.WaitUntil(() => hint.TutorialText.text == "Open a box to get rewards.", 3));
             Tap("MainMenuController.ShowOpenChestPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
             Tap("OpenBoxPanelScript.chestTap");
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/OpenChest/Cards/PlaneCard(Clone)/Name: Hawk\n"), 5));
             Assert.True(_game.WaitUntil(() => hint.TutorialText.text == "Training is over. Good luck, pilot!", 5));
-            Assert.True(hint.LeaveButton.activeSelf);
             Tap("StaticTutorialPanel.SkipClick");
-            Assert.False(hint.gameObject.activeSelf);
-            Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.Complete), 2));
+            Tap("OpenBoxPanelScript.OnClaimClick");
+            Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.Complete | TutorialStep.OpenFirstPlane), 5));
+
+            Tap("MainMenuController.onGoClicked");
+            Tap("PlanesCollectionItem#1.OnClick");
+            Tap("PlanesCollectionItem#2.OnClick");
+            Assert.Equal(2, Regex.Matches(_game.Screen(), "SquadPanel/SelectedPlanes/SelectedPlane").Count);
+            Tap("SquadPanelScript.ClosePanel");
+            Assert.DoesNotContain("Exception", _game.Printed);
+
+            // The next entry to the hangar marks the box panel step, and the carousel shows every
+            // plane from the one after it on.
+            for (int start = 0; start < 2; start++)
+            {
+                _game.Launch(GameStart.PresetGuest);
+                Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen" && Object.FindObjectsOfType<CarouselItem>().Length > 0, 20));
+            }
+            Assert.Equal(2, Object.FindObjectsOfType<CarouselItem>().Length);
         }
 
         [Fact]

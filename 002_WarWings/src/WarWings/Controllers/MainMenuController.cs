@@ -519,13 +519,14 @@ namespace WarWings.Controllers
             // The new instance only carries the id. RefreshCurrentPlane swaps in the player's own
             // copy.
             var plane = new PlayerPlane { Id = playerPlaneId };
-            // First throws when CurrentPlane or the requested id is not in the carousel list,
-            // which under the tutorial filter holds only one plane.
+            // The requested id may be out of the carousel list, which under the tutorial filter
+            // holds only one plane.
             var currentPlaneIndex = PlanesCollection.IndexOf(PlanesCollection.First(p => p.Id == CurrentPlane.Id));
-            var targetIndex = PlanesCollection.IndexOf(PlanesCollection.First(p => p.Id == plane.Id));
+            var targetIndex = PlanesCollection.IndexOf(PlanesCollection.FirstOrDefault(p => p.Id == plane.Id));
 
-            // Same slot: nothing moves and the shown parameters are not refreshed.
-            if (targetIndex - currentPlaneIndex == 0) return;
+            // Same slot, or a plane out of the carousel: nothing moves and the shown parameters
+            // are not refreshed.
+            if (targetIndex < 0 || targetIndex - currentPlaneIndex == 0) return;
 
 
             Mediator.rotator.MoveToIndex(targetIndex);
