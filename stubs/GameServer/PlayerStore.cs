@@ -1,13 +1,12 @@
 // Part of the stand-in for the game's server: the players, kept in memory by guest id.
 using System.Collections.Generic;
-using MS.Data.Entity;
 
 namespace GameServer
 {
     /// <summary>
     /// A guest id seen for the first time gets a new player. The preset player is made at the
-    /// start and has flown the first tutorial, so AppStart takes it to the hangar. Safe to call
-    /// from the HTTP and Photon threads at once.
+    /// start, past every tutorial step, so AppStart takes it to the hangar. Safe to call from the
+    /// HTTP and Photon threads at once.
     /// </summary>
     public class PlayerStore
     {
@@ -17,7 +16,7 @@ namespace GameServer
         public PlayerStore(GameData data, string presetGuestId)
         {
             Factory = new PlayerFactory(data);
-            GetOrCreate(presetGuestId).Player.TutorialStatus = TutorialStep.CreateSecondBase;
+            Players.Add(presetGuestId, Factory.CreatePreset(1, presetGuestId));
         }
 
         public PlayerRecord GetOrCreate(string guestId)

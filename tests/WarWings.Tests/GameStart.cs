@@ -35,6 +35,11 @@ namespace WarWings.Tests
             Console.SetOut(Output);
             EngineLoop.Reset();
             StartServer();
+            // The tests' player is a new one past the first tutorial, set up further by each test;
+            // the start's preset player is tried from the start itself.
+            PlayerRecord preset = Server.Players.GetOrCreate(PresetGuest), plain = new PlayerFactory(Server.Data).Create(1, PresetGuest);
+            (preset.Player, preset.DailyGoals) = (plain.Player, plain.DailyGoals);
+            preset.Player.TutorialStatus = TutorialStep.CreateSecondBase;
             Settings = HostSettings.Parse(new[] { "--router", "http://127.0.0.1:" + Server.HttpPort, "--data", _dataPath });
             Settings.Apply();
             HostTables.Fill();

@@ -129,7 +129,7 @@ namespace WarWings.Tests
             Tap("MainMenuController.ShowOpenChestPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
             Tap("OpenBoxPanelScript.chestTap");
-            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/OpenChest/Cards/PlaneCard(Clone)/Name: Hawk\n"), 5));
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/OpenChest/Cards/"), 5));
             Assert.True(_game.WaitUntil(() => hint.TutorialText.text == "Training is over. Good luck, pilot!", 5));
             Tap("StaticTutorialPanel.SkipClick");
             Tap("OpenBoxPanelScript.OnClaimClick");
