@@ -13,13 +13,15 @@ namespace GameServer
 {
     /// <summary>
     /// Keeps the health of every plane in the air and every building (HangarHealth each, team A's
-    /// hangars numbered first), applies the hits the clients report and tells all the room the
-    /// damage done, and the planes and buildings destroyed. The bots are flown by the first client
-    /// that is ready. A clock sends the seconds left (the "RoundSeconds" parameter) every second;
-    /// the match ends when they run out, when a side has no planes left (in a death match, all but
-    /// one player) or no buildings. Then each player in the room gets his statistics and the rewards
-    /// of the data set for his result and rank, applied to the player kept here. Lock the match
-    /// while using it.
+    /// hangars numbered first), applies the hits the clients report, raised by the attacker's
+    /// damage boost and lowered by the target's shield while they last, and tells all the room the
+    /// damage done, and the planes and buildings destroyed. A player's plane destroyed goes under
+    /// repair. The bots are flown by the first client that is ready. A clock sends the seconds left
+    /// (the "RoundSeconds" parameter) every second; the match ends when they run out, when a side
+    /// has no planes left (in a death match, all but one player) or no buildings. Then each player
+    /// in the room gets his statistics and the rewards of the data set for his result and rank,
+    /// applied to the player kept here, with his daily goals' progress. Lock the match while using
+    /// it.
     /// </summary>
     public class Battle
     {
@@ -86,10 +88,12 @@ namespace GameServer
             Parameters.WinnerTeam = !teams ? Team.C
                 : reason == MatchEndReason.BuildingsDestroyed ? Winner(BuildingsLeft)
                 : Winner(PlanesLeft);
+            // A death match that runs out of time is lost by every player, as its results show it.
             foreach (Fighter fighter in ranked)
             {
                 fighter.Statistics.Place = ranked.IndexOf(fighter) + 1;
-                fighter.Statistics.IsWinner = teams ? fighter.Seat.Team == Parameters.WinnerTeam : fighter.Statistics.Place == 1;
+                fighter.Statistics.IsWinner = teams ? fighter.Seat.Team == Parameters.WinnerTeam
+                    : fighter.Statistics.Place == 1 && reason != MatchEndReason.TimeUp;
             }
 
             Match.SetStatus(GameStatus.Finished);
@@ -99,8 +103,9 @@ namespace GameServer
 
         /// <summary>
         /// Takes the events that change the fight: a player who is ready, a spawn (passed on with
-        /// the player's plane; a bot's is the battle's own), a boost (taken from the player), a
-        /// move, fire, and the hits, which the battle answers in place of passing them on.
+        /// the player's plane; a bot's is the battle's own), a boost (taken from the player, and
+        /// active from the spawn it comes with), a move, fire, and the hits, which the battle
+        /// answers in place of passing them on.
         /// </summary>
         internal void Raised(PhotonClient client, PhotonFrame frame)
         {
@@ -122,8 +127,12 @@ namespace GameServer
                     frame.Data = spawned.Serialize();
                     break;
                 case WwGameOperationSubCode.ConsumableActivatedEvent:
+                    ConsumableActivatedEvent boost = ConsumableActivatedEvent.Deserialize(frame.Data);
                     lock (client.Player)
-                        client.Player.Player.Consumables.RemoveQuantity(ConsumableActivatedEvent.Deserialize(frame.Data).Type, 1);
+                        client.Player.Player.Consumables.RemoveQuantity(boost.Type, 1);
+                    Consumable consumable = Storage.Consumables.FirstOrDefault(c => c.Type == boost.Type);
+                    if (consumable != null && Fighters.TryGetValue(boost.PlayerUniqueIndex, out Fighter boosted))
+                        boosted.Seat.ActivateConsumable(consumable);
                     break;
                 case WwGameOperationSubCode.PlaneDataEvent:
                     PlaneDataEvent moved = PlaneDataEvent.Deserialize(frame.Data);
@@ -219,7 +228,8 @@ namespace GameServer
 
         /// <summary>
         /// A plane in the air takes a hit of an enemy's, or of its own in a collision; at no health
-        /// left it is destroyed, and a bot takes its next plane.
+        /// left it is destroyed, with its boost: a player's plane goes under repair, and a bot
+        /// takes its next plane.
         /// </summary>
         private void Hit(DamageEvent hit)
         {
@@ -228,7 +238,10 @@ namespace GameServer
                 return;
             float damage = Damage(attacker.Plane, hit.WeaponClass, false, target.Health, out bool critical) * target.Plane.GetArmoredDamage(hit.WeaponClass);
             if (attacker != target)
+            {
+                damage *= (1 + Boost(attacker, ConsumableType.Damage) / 100f) * (1 - Boost(target, ConsumableType.Shield) / 100f);
                 attacker.DamageToPlanes += (int)Math.Min(damage, target.Health);
+            }
             if (hit.WeaponClass == WeaponClass.MachineGun)
                 attacker.Hits++;
             target.Health -= damage;
@@ -236,11 +249,19 @@ namespace GameServer
             if (target.Health > 0)
                 return;
 
+            if (target.Record != null)
+                lock (target.Record)
+                    PlaneHandlers.StartRepair(target.Plane);
+            if (attacker != target)
+            {
+                attacker.Statistics.Kills++;
+                attacker.Downed.Add(target.Plane.Plane.PlaneClass);
+            }
+
             target.Plane = null;
+            target.Seat.DeactivateConsumable();
             target.PlanesLost++;
             target.Statistics.Deaths++;
-            if (attacker != target)
-                attacker.Statistics.Kills++;
             Match.Send(new DestroyEvent
             {
                 PlayerUniqueIndex = hit.PlayerUniqueIndex,
@@ -259,7 +280,7 @@ namespace GameServer
             if (!Fighters.TryGetValue(hit.PlayerUniqueIndex, out Fighter attacker) || attacker.Plane == null || building >= Buildings.Length
                 || Buildings[building] <= 0 || !Enemies(attacker.Seat.Team, TeamOf(building)))
                 return;
-            float damage = Damage(attacker.Plane, hit.WeaponClass, true, Buildings[building], out bool _);
+            float damage = Damage(attacker.Plane, hit.WeaponClass, true, Buildings[building], out bool _) * (1 + Boost(attacker, ConsumableType.Damage) / 100f);
             attacker.DamageToBuildings += (int)Math.Min(damage, Buildings[building]);
             if (hit.WeaponClass == WeaponClass.MachineGun)
                 attacker.Hits++;
@@ -311,6 +332,18 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The Percent of the fighter's boost of that type while it lasts, its ActiveTime in seconds
+        /// from the spawn; 0 without one. A boost whose time is over ends here.
+        /// </summary>
+        private static int Boost(Fighter fighter, ConsumableType type)
+        {
+            PlayerGameData seat = fighter.Seat;
+            if (seat.IsConsumableActive && seat.ConsumableStartedOn.Value.AddSeconds(seat.ActiveConsumable.ActiveTime) < DateTime.UtcNow)
+                seat.DeactivateConsumable();
+            return seat.IsConsumableActive && seat.ActiveConsumable.Type == type ? seat.ActiveConsumable.Percent : 0;
+        }
+
+        /// <summary>
         /// True when the match has ended now.
         /// </summary>
         private bool CheckEnd()
@@ -347,7 +380,7 @@ namespace GameServer
         /// The player's result and rank, and the rewards they give, added to his player: the
         /// result's SC (times his level's ScCoeff), experience and rating, and the rank's box
         /// tokens, the small ones within what he may still get today. The small ones are kept for
-        /// an ad to give again.
+        /// an ad to give again. Then the match counts toward his daily goals.
         /// </summary>
         private FightRewardsEvent Reward(Fighter fighter, MatchEndReason reason)
         {
@@ -377,6 +410,7 @@ namespace GameServer
             lock (fighter.Record)
             {
                 int smallTokens = Math.Min(rank.SmallBoxTokens, player.DailySmallBoxTokensRemaining);
+                byte level = player.Level;
                 rewards.Rewards = new MatchRewards
                 {
                     Rank = rank.Rank,
@@ -396,6 +430,7 @@ namespace GameServer
                 player.Rating += given.Rating;
                 player.DailySmallBoxTokensRemaining -= smallTokens;
                 fighter.Record.PrizeTokens = smallTokens;
+                DailyGoalCounter.Count(fighter.Record, fighter, rewards.Rewards.SC, player.Level - level);
             }
 
             return rewards;

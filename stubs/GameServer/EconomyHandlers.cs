@@ -6,12 +6,14 @@ using System.Linq;
 using MS.Data;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Ad;
+using MS.Data.DTO.Request.Events;
 using MS.Data.DTO.Response;
 using MS.Data.DTO.Response.Ad;
 using MS.Data.DTO.Response.PlayerUpdate;
 using MS.Data.Entity;
 using MS.Data.Entity.Boxes;
 using MS.Data.Entity.DailyGoals;
+using MS.Data.Entity.Stats;
 using MS.Data.Entity.Upgrades;
 using MS.Data.Entity.Wallet;
 
@@ -287,13 +289,14 @@ namespace GameServer
 
         /// <summary>
         /// Each level whose Experience the total reaches is taken, with its Money (SC) and Gold
-        /// (HC).
+        /// (HC), and the player's game is sent it as an analytics event to pass on.
         /// </summary>
         internal void AddExperience(Player player, int experience)
         {
             player.Experience += experience;
             foreach (PlayerLevel level in Storage.PlayerLevels.Where(l => l.Level > player.Level && l.Experience <= player.Experience).OrderBy(l => l.Level).ToList())
             {
+                Server.Push(player.Id.ToString(), new StatEvent { Stat = Stat.GetProgressionLevelUpEvent(player, level.Level) });
                 player.Level = level.Level;
                 AddCurrency(player, Storage.GetSC(), level.Money);
                 AddCurrency(player, Storage.GetHC(), level.Gold);

@@ -1,5 +1,6 @@
 // Part of the stand-in for the game's server: one player or bot of a battle.
 using System;
+using System.Collections.Generic;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
 
@@ -23,6 +24,11 @@ namespace GameServer
         public int PlanesLost { get; set; }
         public GameStatistics Statistics { get; set; }
         public int DamageToPlanes { get; set; }
+
+        /// <summary>
+        /// The class of each plane it shot down.
+        /// </summary>
+        public List<PlaneClass> Downed { get; } = new List<PlaneClass>();
         public int DamageToBuildings { get; set; }
 
         /// <summary>

@@ -16,6 +16,12 @@ namespace GameServer
         private readonly Dictionary<TKey, (Type Request, Func<MsOperationRequest, TContext, MsOperationResponse> Handler)> Handlers =
             new Dictionary<TKey, (Type, Func<MsOperationRequest, TContext, MsOperationResponse>)>();
 
+        /// <summary>
+        /// Runs on the context, locked, before each handler: what time alone changes is brought up
+        /// to date, so that the answer gives it as of now.
+        /// </summary>
+        public Action<TContext> BeforeEach { get; set; }
+
         public void Add<T>(TKey key, Func<T, TContext, MsOperationResponse> handler) where T : MsOperationRequest
         {
             Handlers.Add(key, (typeof(T), (request, context) => handler((T)request, context)));
@@ -44,7 +50,10 @@ namespace GameServer
                 if (context == null)
                     throw new InvalidOperationException("Unknown session token");
                 lock (context)
+                {
+                    BeforeEach?.Invoke(context);
                     return entry.Handler(request, context).Serialize();
+                }
             }
             catch (Exception e)
             {

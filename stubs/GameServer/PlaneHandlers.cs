@@ -18,7 +18,9 @@ namespace GameServer
     /// <summary>
     /// Repair, evolve, fit and remove cards, fuse cards. Prices come from the data set, and each
     /// answer carries the parts of the player the request changed. A plane or card the player
-    /// doesn't have, or a price it can't pay, fails the request and changes nothing.
+    /// doesn't have, or a price it can't pay, fails the request and changes nothing. A plane
+    /// destroyed in a match is under repair from then for its plane's RepairSeconds (the
+    /// backend's DestroyedPlanes), unless repaired sooner here.
     /// </summary>
     public class PlaneHandlers
     {
@@ -156,6 +158,27 @@ namespace GameServer
             if (!plane.IsUnderRepair() || plane.GetRepairRemainingTime() <= 0)
                 throw new InvalidOperationException($"Plane {playerPlaneId} is not under repair");
             return plane;
+        }
+
+        internal static void StartRepair(PlayerPlane plane)
+        {
+            plane.RepairStartedOn = DateTime.UtcNow;
+            plane.RepairSecondsRemaining = plane.Plane.RepairSeconds;
+        }
+
+        /// <summary>
+        /// The client counts a repair down from the RepairSecondsRemaining of the answer that
+        /// brought it, so before each request they are set to the seconds left now; a repair
+        /// whose time is over ends.
+        /// </summary>
+        internal static void CountDownRepairs(PlayerRecord record)
+        {
+            foreach (PlayerPlane plane in record.Player.Planes.Where(p => p.IsUnderRepair()))
+            {
+                plane.RepairSecondsRemaining = Math.Max(0, plane.GetRepairRemainingTime());
+                if (plane.RepairSecondsRemaining == 0)
+                    EndRepair(plane);
+            }
         }
 
         private static void EndRepair(PlayerPlane plane)

@@ -34,6 +34,7 @@ namespace GameServer
             Players = new PlayerStore(data, settings.PresetGuestId);
             Http = new HttpFront(Sessions);
             Photon = new PhotonFront(Sessions);
+            Http.Routes.BeforeEach = Photon.Requests.BeforeEach = PlaneHandlers.CountDownRepairs;
             new AuthHandlers(this).Add();
             new StorageHandlers(this).Add();
             new ProgressHandlers(this).Add();

@@ -227,6 +227,7 @@ namespace WarWings.Tests
             PlayToTheResults(true);
             string screen = _game.Screen();
             Assert.Contains(Results + "Result: Defeat\n", screen);
+            Assert.Equal(MatchResult.Lose, GameContext.Instance.MatchInfo.Event.MatchResult);
             Assert.Contains(Results + "AllResults/ResultsLine(Clone)/NickName: Pilot1\n", screen);
             _game.Tap("DeathmatchController.ResultsContinue");
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Rewards + "Getx2Button/Text: x2\n"), 5));
@@ -276,6 +277,60 @@ namespace WarWings.Tests
                 me.OnDamageBuildingEvent.Invoke(2, WeaponClass.Bomb, 0);
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/KillFeed/KillLine(Clone)/Action: <color=#79E73Eff>Pilot1</color> destroyed <color=#F14141ff>Ангар</color>\n"), 5));
             Assert.Equal(1, Mediator.EnemyTeamHangars.GetComponentsInChildren<Image>().Count(i => i.enabled));
+        }
+
+        [Fact]
+        public void ADamageBoost_TakenAtTheSpawn_RaisesTheDamageOfAHit_ByItsPercent()
+        {
+            EnterTheMatch(p => p.Consumables.DamageCount = 1);
+            _game.Tap("ConsumablesPanelInteractiveScript.DamageConsClick");
+            _game.Tap("TeamMatchController.OnSpawnClick");
+            PlaneController bot = Controller.AllPlanes.First(p => p.PlayerUniqueIndex == 4);
+            Controller.GetMe().OnDamageEnemyEvent.Invoke(4, WeaponClass.MachineGun, 0);
+            Assert.True(_game.WaitUntil(() => bot.CurrentHealth < 800, 5));
+            // Sparrow's 12, 18 when critical, 20% more; Hawk takes 90% of it.
+            Assert.Contains(800 - bot.CurrentHealth, new[] { 12f, 19f });
+        }
+
+        [Fact]
+        public void APlaneCrashed_IsUnderRepairInTheHangar_WithItsCountdownAndPrice()
+        {
+            EnterTheMatch();
+            _game.Tap("TeamMatchController.OnSpawnClick");
+            PlaneController me = Controller.GetMe();
+            // What the plane says when it hits the ground.
+            me.OnDamageEnemyEvent.Invoke(me.PlayerUniqueIndex, WeaponClass.TERRAIN_COLLISION, 0);
+            Assert.True(_game.WaitUntil(() => _record.Player.Planes[0].IsUnderRepair(), 5));
+            _game.Tap("TeamMatchController.OnExitClicked");
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+            // Sparrow's repair of 300 seconds, for 5 HC.
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/RepairPanel/TimerText: 00:04:"), 5));
+            Assert.Contains("Canvas/RepairPanel/PriceText: 5\n", _game.Screen());
+        }
+
+        [Fact]
+        public void AMatchPlayed_CompletesItsDailyGoal_WhichTheHangarOffersToClaim()
+        {
+            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).DailyGoals[0].CurrentGoalValue = 2;
+            PlayToTheResults();
+            _game.Tap("TeamMatchController.ResultsContinue");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Rewards + "ClaimButton/Text: Claim\n"), 5));
+            _game.Tap("TeamMatchController.ClaimmRewardOnClick");
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ClaimGoalMessage/Panel/GoalText: Play 3 matches\n"), 20));
+
+            long sc = _record.Player.SC;
+            _game.Tap("ClaimGoalMessageBoxScript.GetPrizes");
+            Assert.True(_game.WaitUntil(() => _record.DailyGoals[0].Completed, 5));
+            Assert.Equal(sc + 100, _record.Player.SC);
+        }
+
+        [Fact]
+        public void ALevelReachedAtTheMatchsEnd_IsPushed_AndGoesOnToTheAnalytics()
+        {
+            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.Experience = 480;
+            PlayToTheResults();
+            Assert.True(_game.WaitUntil(() => _game.Printed.Contains("[Facebook] LogAppEvent ProgressionLevelUpReceived {player_level=1, player_new_level=2}"), 2));
+            Assert.Contains("[Analytics] Custom ProgressionLevelUpReceived {player_level=1, player_new_level=2}", _game.Printed);
         }
 
         [Fact]

@@ -227,10 +227,10 @@ namespace WarWings.Tests
             string screen = _game.Screen();
             const string groups = "Canvas/Panels/PlanesCollection/Content/PlanesGroup(Clone)/";
             Assert.Contains(groups + "PlanesGroupName: My planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: hawk\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: sparrow\n" +
-                groups + "PlanesGroupName: Uncommon planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: bison\n" +
+                groups + "PlanesGroupName: Paradise pilot planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: bison\n" +
                 groups + "PlanesGroupName: Ace planes\n" + groups + "Planes/PlaneItem(Clone)/PlaneName: falcon\n", screen);
 
-            _game.Tap("PlanesCollectionItemMainScreen#4.PlaneOnClick");
+            _game.Tap("PlanesCollectionItemMainScreen#3.PlaneOnClick");
             Assert.Contains("Canvas/PlanesGroupInfoPanel/Panel/Text: Found in large boxes.\n", _game.Screen());
 
             _game.Tap("PlanesCollectionItemMainScreen.PlaneOnClick");

@@ -214,6 +214,17 @@ namespace MS.Data.Entity.Stats
         }
 
         /// <summary>
+        /// A level reached, which the server tells of: the player is still at his old level, and
+        /// newLevel is the one reached.
+        /// </summary>
+        public static Stat GetProgressionLevelUpEvent(Player player, byte newLevel)
+        {
+            Stat stat = Create(player, EventClass.Progression, EventElement.LevelUp, EventAction.Received);
+            stat.Parameters[EventParametersNames.PlayerNewLevel] = newLevel;
+            return stat;
+        }
+
+        /// <summary>
         /// The results screen: the mission rank, the box won (null for none), the SC won and the
         /// make-up of the match.
         /// </summary>
