@@ -332,13 +332,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The Percent of the fighter's boost of that type while it lasts, its ActiveTime in seconds
-        /// from the spawn; 0 without one. A boost whose time is over ends here.
+        /// The Percent of the fighter's boost of that type while it lasts, its ActiveTime in
+        /// milliseconds from the spawn, as the game reads it; 0 without one. A boost whose time is
+        /// over ends here.
         /// </summary>
         private static int Boost(Fighter fighter, ConsumableType type)
         {
             PlayerGameData seat = fighter.Seat;
-            if (seat.IsConsumableActive && seat.ConsumableStartedOn.Value.AddSeconds(seat.ActiveConsumable.ActiveTime) < DateTime.UtcNow)
+            if (seat.IsConsumableActive && seat.ConsumableStartedOn.Value.AddMilliseconds(seat.ActiveConsumable.ActiveTime) < DateTime.UtcNow)
                 seat.DeactivateConsumable();
             return seat.IsConsumableActive && seat.ActiveConsumable.Type == type ? seat.ActiveConsumable.Percent : 0;
         }

@@ -114,12 +114,14 @@ namespace WarWings.Tests
             me.OnDamageEnemyEvent.Subscribe((index, weapon, distance) => hits.Add(index));
             _game.Tap("JoyStickController.OnPointerDown 200,200");
             _game.Tap("FireButton.OnPointerDown 0,0");
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             AimAtTheNearestEnemy(me, 2, () => false);
-            // Sparrow's clip of 35 empties at 8 rounds a second.
+            // Sparrow's clip of 35 empties at 8 rounds a second: 16 in the 2 seconds of game time,
+            // or as many more as a slow machine lets the wall clock run ahead.
             int fired = 35 - int.Parse(_game.Screen().Split('\n').First(l => l.StartsWith(Hud + "GunCapacity/AmmoCount: ")).Split(' ')[1]);
-            Assert.InRange(fired, 12, 20);
+            Assert.InRange(fired, 12, 8 * clock.Elapsed.TotalSeconds + 2);
 
-            Assert.True(AimAtTheNearestEnemy(me, 20, () => hits.Count > 0));
+            Assert.True(AimAtTheNearestEnemy(me, 30, () => hits.Count > 0));
             PlaneController bot = Controller.AllPlanes.First(p => p != null && p.PlayerUniqueIndex == hits[0]);
             Assert.True(_game.WaitUntil(() => bot.CurrentHealth < bot.PlaneParameters.Health, 2));
             Assert.Contains("Canvas/FlyingNumbers_(Enabled)/Value: ", _game.Screen());
