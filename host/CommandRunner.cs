@@ -102,8 +102,8 @@ namespace WarWings.Host
         /// <summary>
         /// "Type.Method": calls the public method on the first active component of that type, as a
         /// button would, with the arguments converted to its parameter types ("x,y" for a pointer
-        /// event at that screen point). "Type#N.Method" calls it on the N-th, counting from 1, for
-        /// rows of the same kind.
+        /// event at that screen point; a single text takes the rest of the line, spaces and all).
+        /// "Type#N.Method" calls it on the N-th, counting from 1, for rows of the same kind.
         /// </summary>
         public void Tap(string target, params string[] args)
         {
@@ -119,6 +119,9 @@ namespace WarWings.Host
                 output.WriteLine("tap: no active " + typeName);
                 return;
             }
+            var text = component.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string));
+            if (text != null && args.Length > 1)
+                args = new[] { string.Join(" ", args) };
             var method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
             if (method == null)
             {

@@ -319,10 +319,10 @@ namespace WarWings.Tests
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
 
             _game.Runner.Execute("tap FireteamPanelScript.ChatButtonClick");
-            _game.Runner.Execute("tap InputField.set_text Go!");
+            _game.Runner.Execute("tap InputField.set_text Go now!");
             _game.Runner.Execute("tap ChatPanelScript.SendMessageClick");
             Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<ChatItemScript>().Length == 2, 5));
-            Assert.Equal(new[] { "Pilot2: Ready?", "Pilot1: Go!" }, Object.FindObjectsOfType<ChatItemScript>().Select(i => i.PlayerName.text + ": " + i.Message.text));
+            Assert.Equal(new[] { "Pilot2: Ready?", "Pilot1: Go now!" }, Object.FindObjectsOfType<ChatItemScript>().Select(i => i.PlayerName.text + ": " + i.Message.text));
 
             _game.Runner.Execute("tap MainMenuController.ShowChatPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectsOfType<ChatItemScript>().Select(i => i.Message.text).SequenceEqual(new[] { "Hello" }), 5));
