@@ -102,27 +102,28 @@ namespace WarWings.Host
         /// <summary>
         /// "Type.Method": calls the public method on the first active component of that type, as a
         /// button would, with the arguments converted to its parameter types ("x,y" for a pointer
-        /// event at that screen point; a single text takes the rest of the line, spaces and all).
-        /// "Type#N.Method" calls it on the N-th, counting from 1, for rows of the same kind.
+        /// event at that screen point; where no method takes that many, a single text takes them
+        /// all, spaces between). "Type#N.Method" calls it on the N-th, counting from 1, for rows of
+        /// the same kind.
         /// </summary>
         public void Tap(string target, params string[] args)
         {
             int dot = target.LastIndexOf('.');
-            string typeName = target.Substring(0, dot);
+            string typeName = Nth(target.Substring(0, dot), out int skip);
             string methodName = target.Substring(dot + 1);
-            int hash = typeName.IndexOf('#');
-            int skip = hash < 0 ? 0 : int.Parse(typeName.Substring(hash + 1)) - 1;
-            typeName = hash < 0 ? typeName : typeName.Substring(0, hash);
             var component = UnityEngine.Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == typeName || c.GetType().FullName == typeName).Skip(skip).FirstOrDefault();
             if (component == null)
             {
                 output.WriteLine("tap: no active " + typeName);
                 return;
             }
-            var text = component.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string));
-            if (text != null && args.Length > 1)
-                args = new[] { string.Join(" ", args) };
-            var method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length);
+            var methods = component.GetType().GetMethods().Where(m => m.Name == methodName).ToList();
+            var method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length);
+            if (method == null && args.Length > 1)
+            {
+                method = methods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string));
+                args = method == null ? args : new[] { string.Join(" ", args) };
+            }
             if (method == null)
             {
                 output.WriteLine("tap: " + typeName + " has no public " + methodName + " taking " + args.Length + " arguments");
@@ -151,9 +152,7 @@ namespace WarWings.Host
         /// </summary>
         public void Click(string target)
         {
-            int hash = target.LastIndexOf('#');
-            int skip = hash < 0 ? 0 : int.Parse(target.Substring(hash + 1)) - 1;
-            string path = hash < 0 ? target : target.Substring(0, hash);
+            string path = Nth(target, out int skip);
             var button = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => PathOf(b.transform) == path).Skip(skip).FirstOrDefault();
             if (button == null)
                 output.WriteLine("click: no active button " + target);
@@ -207,6 +206,16 @@ namespace WarWings.Host
             EngineLoop.RunFrame(frameTime);
             if (!KeepPace)
                 Thread.Sleep(5);
+        }
+
+        /// <summary>
+        /// "NAME#N" gives NAME and the N - 1 matches before the N-th to skip; a plain NAME skips none.
+        /// </summary>
+        static string Nth(string target, out int skip)
+        {
+            int hash = target.LastIndexOf('#');
+            skip = hash < 0 ? 0 : int.Parse(target.Substring(hash + 1)) - 1;
+            return hash < 0 ? target : target.Substring(0, hash);
         }
 
         /// <summary>

@@ -9,8 +9,8 @@ namespace WarWings.Host.Scenes
     /// The field the battle screens find by name: three spawn points a team, team A's on the left
     /// and team B's on the right, 30 to 50 units up; each team's hangar point on the ground; the
     /// terminator at the bottom; the battle camera, tagged MainCamera for the labels that follow
-    /// objects on screen, 100 units in front of the plane it follows; the stalling border, the level borders and a cloud. Its ControlsLoader
-    /// adds the screen of the match's mode.
+    /// objects on screen, 100 units in front of the plane it follows; the stalling border, the
+    /// level borders and a cloud. Its ControlsLoader adds the screen of the match's mode.
     /// </summary>
     public static class MapScene
     {

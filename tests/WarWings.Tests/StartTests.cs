@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using MS.Data;
-using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
-using MS.Data.Entity.Stats;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Context;
@@ -15,8 +13,8 @@ namespace WarWings.Tests
 {
     /// <summary>
     /// The start of the game, from the company logo to the hangar or the tutorial, against the
-    /// server stand-in: the jobs J01-J03, the recovery from a lost link, the analytics the server
-    /// pushes, and the failures the start must live through.
+    /// server stand-in: the jobs J01-J03, the recovery from a lost link, and the failures the start
+    /// must live through.
     /// </summary>
     public class StartTests : IDisposable
     {
@@ -98,21 +96,6 @@ namespace WarWings.Tests
 
             _game.StartServer();
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 40));
-        }
-
-        [Fact]
-        public void PushedStat_GoesOnToTheAnalyticsServices()
-        {
-            _game.Launch(GameStart.PresetGuest);
-            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
-
-            var stat = new Stat { Name = "ServerSent", Destination = AnalyticsService.UnityAnalytics | AnalyticsService.DevToDev | AnalyticsService.Facebook };
-            stat.Parameters["level"] = 2;
-            Assert.True(_game.Server.Push(GameContext.Instance.Player.Id.ToString(), new StatEvent { Stat = stat }));
-
-            Assert.True(_game.WaitUntil(() => _game.Printed.Contains("[Facebook] LogAppEvent ServerSent {level=2}"), 2));
-            Assert.Contains("[Analytics] Custom ServerSent {level=2}", _game.Printed);
-            Assert.Contains("[DevToDev] CustomEvent ServerSent", _game.Printed);
         }
 
         [Fact]

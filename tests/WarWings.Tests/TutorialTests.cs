@@ -32,28 +32,28 @@ namespace WarWings.Tests
         {
             _game.Launch();
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainTutorial", 20));
-            Tap("MainTutorialController.StartGameAndCloseComix");
+            _game.Tap("MainTutorialController.StartGameAndCloseComix");
             Assert.Null(GameObject.Find("ComixPanel"));
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Hello, pilot! I am your instructor.", 5));
-            Tap("MainTutorialController.NextTap");
+            _game.Tap("MainTutorialController.NextTap");
             Assert.Equal("You are our new pilot.", TextOf("MeText"));
-            Tap("MainTutorialController.NextTap");
-            Tap("MainTutorialController.NextTap");
+            _game.Tap("MainTutorialController.NextTap");
+            _game.Tap("MainTutorialController.NextTap");
             _game.Runner.RunFrame();
             Assert.NotNull(GameObject.Find("FlightTutorialPanel"));
 
-            Tap("MainTutorialController.NextTap");
+            _game.Tap("MainTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => TextOf("StatusText") == "Balloons: 2/3", 15));
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Good flying!", 5));
-            Tap("MainTutorialController.NextTap");
-            Tap("MainTutorialController.NextTap");
-            Tap("FireButton.OnPointerDown 0,0");
+            _game.Tap("MainTutorialController.NextTap");
+            _game.Tap("MainTutorialController.NextTap");
+            _game.Tap("FireButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Great shooting!", 30));
             _game.Runner.Execute("screen");
             Assert.Contains("Canvas/StatusText: Tanks destroyed: 3/3\n", _game.Printed);
 
-            Tap("FireButton.OnPointerUp 0,0");
-            Tap("MainTutorialController.NextTap");
+            _game.Tap("FireButton.OnPointerUp 0,0");
+            _game.Tap("MainTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
             Assert.Contains("Tutorial updated successfully", _game.Printed);
             Assert.True(_game.Server.Players.GetOrCreate(PlayerPrefs.GetString("GuestId")).Player.IsTutorialStepCompleted(TutorialStep.CreateSecondBase));
@@ -63,29 +63,29 @@ namespace WarWings.Tests
         public void BombTraining_HitsTheRocks_RecordsTheStep_AndReturnsToTheHangar()
         {
             _game.OpenHangar();
-            Tap("MainMenuController.OnStartTrainingClick");
+            _game.Tap("MainMenuController.OnStartTrainingClick");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Drop bombs on the targets below.", 5));
             Assert.Equal("BombTutorial", GameStart.ActiveScene);
-            Tap("BombTutorialController.NextTap");
+            _game.Tap("BombTutorialController.NextTap");
             Assert.NotNull(GameObject.Find("BombTutorialPanel"));
 
             // A dive into the ground ends the run; the next starts over.
-            Tap("BombTutorialController.TutorialPanelTap");
-            Tap("JoyStickController.OnPointerDown 200,200");
-            Tap("JoyStickController.OnDrag 200,150");
+            _game.Tap("BombTutorialController.TutorialPanelTap");
+            _game.Tap("JoyStickController.OnPointerDown 200,200");
+            _game.Tap("JoyStickController.OnDrag 200,150");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Your plane is down. Try again.", 10));
-            Tap("BombTutorialController.NextTap");
-            Tap("BombTutorialController.TutorialPanelTap");
-            Tap("JoyStickController.OnPointerUp 200,200");
+            _game.Tap("BombTutorialController.NextTap");
+            _game.Tap("BombTutorialController.TutorialPanelTap");
+            _game.Tap("JoyStickController.OnPointerUp 200,200");
             Assert.Equal("Targets hit: 0/3", TextOf("StatusText"));
-            Tap("AbilityButton.OnPointerDown 0,0");
+            _game.Tap("AbilityButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Well done! All targets hit.", 60));
             Assert.Equal("Targets hit: 3/3", TextOf("StatusText"));
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Tutorial updated successfully"), 2));
             Assert.True(_game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.IsTutorialStepCompleted(TutorialStep.Bomb));
 
-            Tap("AbilityButton.OnPointerUp 0,0");
-            Tap("BombTutorialController.NextTap");
+            _game.Tap("AbilityButton.OnPointerUp 0,0");
+            _game.Tap("BombTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
         }
 
@@ -99,7 +99,7 @@ namespace WarWings.Tests
             Assert.Equal("Welcome to the hangar, pilot!", hint.TutorialText.text);
             Assert.True(hint.TapToContinueText.enabled);
 
-            Tap("StaticTutorialPanel.PanelTap");
+            _game.Tap("StaticTutorialPanel.PanelTap");
             Assert.Equal("Tap Fight to take off.", hint.TutorialText.text);
             Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial), 2));
         }
@@ -110,36 +110,36 @@ namespace WarWings.Tests
             // A round of a second, from the squad that offers the first plane only.
             _game.Server.Data.Storage.Parameters.First(p => p.Name == "RoundSeconds").Value = "1";
             Player player = _game.OpenHangar(r => r.Player.TutorialStatus = TutorialStep.CreateSecondBase | TutorialStep.IntroductionTutorial).Player;
-            Tap("MainMenuController.onGoClicked");
+            _game.Tap("MainMenuController.onGoClicked");
             Assert.Single(Object.FindObjectsOfType<PlanesCollectionItem>());
-            Tap("PlanesCollectionItem.OnClick");
-            Tap("SquadPanelScript.OnGoClick");
+            _game.Tap("PlanesCollectionItem.OnClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
             Assert.True(_game.WaitUntil(() => GameObject.Find("SpawnButton") != null, 30));
-            Tap("TeamMatchController.OnSpawnClick");
+            _game.Tap("TeamMatchController.OnSpawnClick");
             Assert.True(_game.WaitUntil(() => GameObject.Find("ContinueButton") != null, 20));
-            Tap("TeamMatchController.ResultsContinue");
+            _game.Tap("TeamMatchController.ResultsContinue");
             Assert.True(_game.WaitUntil(() => GameObject.Find("ClaimButton") != null, 5));
-            Tap("TeamMatchController.ClaimmRewardOnClick");
+            _game.Tap("TeamMatchController.ClaimmRewardOnClick");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
 
             // The box hint, then the tutorial box from the small box button, whose cards end the
             // training.
             StaticTutorialPanel hint = Object.FindObjectOfType<MainMenuMediator>().LeftUpperTutorialPanel;
             Assert.True(_game.WaitUntil(() => hint.TutorialText.text == "Open a box to get rewards.", 3));
-            Tap("MainMenuController.ShowOpenChestPanel");
+            _game.Tap("MainMenuController.ShowOpenChestPanel");
             Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
-            Tap("OpenBoxPanelScript.chestTap");
+            _game.Tap("OpenBoxPanelScript.chestTap");
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/OpenChest/Cards/"), 5));
             Assert.True(_game.WaitUntil(() => hint.TutorialText.text == "Training is over. Good luck, pilot!", 5));
-            Tap("StaticTutorialPanel.SkipClick");
-            Tap("OpenBoxPanelScript.OnClaimClick");
+            _game.Tap("StaticTutorialPanel.SkipClick");
+            _game.Tap("OpenBoxPanelScript.OnClaimClick");
             Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.Complete | TutorialStep.OpenFirstPlane), 5));
 
-            Tap("MainMenuController.onGoClicked");
-            Tap("PlanesCollectionItem#1.OnClick");
-            Tap("PlanesCollectionItem#2.OnClick");
+            _game.Tap("MainMenuController.onGoClicked");
+            _game.Tap("PlanesCollectionItem#1.OnClick");
+            _game.Tap("PlanesCollectionItem#2.OnClick");
             Assert.Equal(2, Regex.Matches(_game.Screen(), "SquadPanel/SelectedPlanes/SelectedPlane").Count);
-            Tap("SquadPanelScript.ClosePanel");
+            _game.Tap("SquadPanelScript.ClosePanel");
             Assert.DoesNotContain("Exception", _game.Printed);
 
             // The next entry to the hangar marks the box panel step, and the carousel shows every
@@ -196,22 +196,17 @@ namespace WarWings.Tests
         {
             _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.Bomb;
             _game.OpenHangar();
-            Tap("MainMenuController.OnStartTrainingClick");
+            _game.Tap("MainMenuController.OnStartTrainingClick");
             Assert.True(_game.WaitUntil(() => GameObject.Find("BombTutorialPanel") != null, 5));
             Assert.Null(GameObject.Find("NpcTalkingArea"));
 
-            Tap("BombTutorialController.TutorialPanelTap");
-            Tap("AbilityButton.OnPointerDown 0,0");
+            _game.Tap("BombTutorialController.TutorialPanelTap");
+            _game.Tap("AbilityButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("StatusText") == "Targets hit: 4/3", 90));
-            Tap("AbilityButton.OnPointerUp 0,0");
+            _game.Tap("AbilityButton.OnPointerUp 0,0");
 
             Assert.Equal("Well done! All targets hit.", TextOf("NpcText"));
             Assert.DoesNotContain("Tutorial updated successfully", _game.Printed);
-        }
-
-        private void Tap(string line)
-        {
-            _game.Tap(line);
         }
 
         /// <summary>
