@@ -198,25 +198,39 @@ namespace WarWings.Tests
         }
 
         [Fact]
-        public void BoxClaim_BringingANewPlane_ShowsItUnlocked_AndTheCarouselMovesToIt()
+        public void LargeBoxes_OpenedUntilFalconUnlocks_ShowItUnlocked_AndTheCarouselAndCatalogueHaveIt()
         {
-            OpenHangar(p => p.Wallet.Items[2].Quantity = 10);
-            _game.Tap("MainMenuController.ShowOpenChestPanel");
-            Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
-            // The box's draw is random, so the plane that the claim brings is given on the server.
-            PlayerPlane bison = _game.Server.Data.Storage.AssemblePlayerPlane(_player.Id, 2, true);
-            bison.Id = 103;
-            _player.Planes.Add(bison);
-
-            _game.Tap("OpenBoxPanelScript.OnClaimClick");
-            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/Panels/UnlockPlanePanel/PlaneName: Bison\n"), 5));
-            Assert.Contains("Canvas/Panels/UnlockPlanePanel/AbilityName: Cloud\n", _game.Screen());
+            // Four of a large box's five draws hold the 20 cards that unlock Falcon. The player owns
+            // Bison, as the preset player does, so that its cards unlock nothing.
+            OpenHangar(p =>
+            {
+                p.Wallet.Items[3].Quantity = 100;
+                PlayerPlane bison = _game.Server.Data.Storage.AssemblePlayerPlane(p.Id, 2, true);
+                bison.Id = 103;
+                p.Planes.Add(bison);
+            });
+            for (int tokens = 90; !_game.Screen().Contains("Canvas/Panels/UnlockPlanePanel/"); tokens -= 10)
+            {
+                Assert.True(tokens >= 0);
+                _game.Tap("MainMenuController.ShowOpenLargeChestPanel");
+                Assert.True(_game.WaitUntil(() => Object.FindObjectOfType<OpenBoxPanelScript>() != null, 5));
+                _game.Tap("OpenBoxPanelScript.chestTap");
+                _game.Tap("OpenBoxPanelScript.OnClaimClick");
+                Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/ProgressPanel/LargeBoxText: " + tokens + "/10\n"), 5));
+            }
+            Assert.Contains("Canvas/Panels/UnlockPlanePanel/PlaneName: Falcon\n", _game.Screen());
+            Assert.Contains("Canvas/Panels/UnlockPlanePanel/AbilityName: Barrel roll\n", _game.Screen());
 
             _game.Tap("UnlockPlanePanelScript.OnClaimClick");
             string screen = _game.Screen();
             Assert.DoesNotContain("Canvas/Panels/UnlockPlanePanel/", screen);
-            Assert.Contains("Canvas/PlaneName: Bison\n", screen);
-            Assert.Equal(-300, Object.FindObjectOfType<MainMenuMediator>().rotator.Content.anchoredPosition.x);
+            Assert.Contains("Canvas/PlaneName: Falcon\n", screen);
+            Assert.Equal(-450, Object.FindObjectOfType<MainMenuMediator>().rotator.Content.anchoredPosition.x);
+
+            _game.Tap("MainMenuController.OpenPlanesCollectionClick");
+            screen = _game.Screen();
+            Assert.Contains("Canvas/Panels/PlanesCollection/Content/PlanesGroup(Clone)/Planes/PlaneItem(Clone)/PlaneName: falcon\n", screen);
+            Assert.DoesNotContain("PlanesGroupName: Ace planes", screen);
         }
 
         [Fact]
