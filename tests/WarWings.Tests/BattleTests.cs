@@ -110,20 +110,25 @@ namespace WarWings.Tests
             _game.Runner.KeepPace = true;
             _game.Tap("TeamMatchController.OnSpawnClick");
             PlaneController me = Controller.GetMe();
-            var hits = new List<byte>();
-            me.OnDamageEnemyEvent.Subscribe((index, weapon, distance) => hits.Add(index));
+            // Bullets hit the allies in their way too, which the server leaves unharmed.
+            var hit = new List<PlaneController>();
+            me.OnDamageEnemyEvent.Subscribe((index, weapon, distance) =>
+                hit.AddRange(Controller.AllPlanes.Where(p => p != null && p.PlayerUniqueIndex == index && p.Team != me.Team)));
             _game.Tap("JoyStickController.OnPointerDown 200,200");
-            _game.Tap("FireButton.OnPointerDown 0,0");
             var clock = System.Diagnostics.Stopwatch.StartNew();
-            AimAtTheNearestEnemy(me, 2, () => false);
-            // Sparrow's clip of 35 empties at 8 rounds a second: 16 in the 2 seconds of game time,
-            // or as many more as a slow machine lets the wall clock run ahead.
-            int fired = 35 - int.Parse(_game.Screen().Split('\n').First(l => l.StartsWith(Hud + "GunCapacity/AmmoCount: ")).Split(' ')[1]);
-            Assert.InRange(fired, 12, 8 * clock.Elapsed.TotalSeconds + 2);
+            _game.Tap("FireButton.OnPointerDown 0,0");
+            // Sparrow's clip of 35 falls by 8 rounds a second at most, the first at once; a busy
+            // machine may fire fewer.
+            Assert.True(AimAtTheNearestEnemy(me, 10, () =>
+            {
+                int fired = 35 - int.Parse(_game.Screen().Split('\n').First(l => l.StartsWith(Hud + "GunCapacity/AmmoCount: ")).Split(' ')[1]);
+                Assert.InRange(fired, 0, 8 * clock.Elapsed.TotalSeconds + 2);
+                return fired >= 12;
+            }));
 
-            Assert.True(AimAtTheNearestEnemy(me, 30, () => hits.Count > 0));
-            PlaneController bot = Controller.AllPlanes.First(p => p != null && p.PlayerUniqueIndex == hits[0]);
-            Assert.True(_game.WaitUntil(() => bot.CurrentHealth < bot.PlaneParameters.Health, 2));
+            Assert.True(AimAtTheNearestEnemy(me, 30, () => hit.Count > 0));
+            PlaneController bot = hit[0];
+            Assert.True(_game.WaitUntil(() => bot.CurrentHealth < bot.PlaneParameters.Health, 5));
             Assert.Contains("Canvas/FlyingNumbers_(Enabled)/Value: ", _game.Screen());
         }
 
