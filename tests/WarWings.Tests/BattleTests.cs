@@ -89,7 +89,10 @@ namespace WarWings.Tests
             _game.Tap("FireButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => !_game.Screen().Contains(Hud + "GunCapacity/AmmoCount: 35\n"), 5));
             _game.Tap("FireButton.OnPointerUp 0,0");
-            // Held until used: the ability's timer takes its first charge on its own thread.
+            // Still nose up above StallingHeight, the plane stalls again whenever a stall ends: the
+            // press comes between two. Held until used: the ability's timer takes its first charge
+            // on its own thread.
+            Assert.True(_game.WaitUntil(() => !me.PlaneIsStalling(), 5));
             _game.Tap("AbilityButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Hud + "AbilityCapacity/AmmoCount: 2/3\n"), 5));
             _game.Tap("AbilityButton.OnPointerUp 0,0");
@@ -111,9 +114,9 @@ namespace WarWings.Tests
             _game.Tap("TeamMatchController.OnSpawnClick");
             PlaneController me = Controller.GetMe();
             // Bullets hit the allies in their way too, which the server leaves unharmed.
-            var hit = new List<PlaneController>();
+            var hit = new List<(PlaneController plane, float health)>();
             me.OnDamageEnemyEvent.Subscribe((index, weapon, distance) =>
-                hit.AddRange(Controller.AllPlanes.Where(p => p != null && p.PlayerUniqueIndex == index && p.Team != me.Team)));
+                hit.AddRange(Controller.AllPlanes.Where(p => p != null && p.PlayerUniqueIndex == index && p.Team != me.Team).Select(p => (p, p.CurrentHealth))));
             _game.Tap("JoyStickController.OnPointerDown 200,200");
             var clock = System.Diagnostics.Stopwatch.StartNew();
             _game.Tap("FireButton.OnPointerDown 0,0");
@@ -126,9 +129,11 @@ namespace WarWings.Tests
                 return fired >= 12;
             }));
 
+            // A number lasts a second, and the bots fire too: the damage of a new hit is shown.
+            hit.Clear();
             Assert.True(AimAtTheNearestEnemy(me, 30, () => hit.Count > 0));
-            PlaneController bot = hit[0];
-            Assert.True(_game.WaitUntil(() => bot.CurrentHealth < bot.PlaneParameters.Health, 5));
+            (PlaneController bot, float health) = hit[0];
+            Assert.True(_game.WaitUntil(() => bot.CurrentHealth < health, 5));
             Assert.Contains("Canvas/FlyingNumbers_(Enabled)/Value: ", _game.Screen());
         }
 

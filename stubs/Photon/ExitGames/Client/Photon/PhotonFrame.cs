@@ -62,11 +62,16 @@ namespace ExitGames.Client.Photon
         public string[] Params = new string[0];
         public byte[] Data = new byte[0];
 
+        /// <summary>
+        /// The length is filled in last, and the frame goes in one write to the stream: a closed link
+        /// throws ObjectDisposedException, which its senders expect.
+        /// </summary>
         public void Write(Stream stream)
         {
             using (MemoryStream body = new MemoryStream())
             {
                 BinaryWriter writer = new BinaryWriter(body);
+                writer.Write(0);
                 writer.Write(Kind);
                 writer.Write(OperationCode);
                 writer.Write(OperationSubCode);
@@ -77,10 +82,8 @@ namespace ExitGames.Client.Photon
                 writer.Write(Data);
                 writer.Flush();
 
-                BinaryWriter output = new BinaryWriter(stream);
-                output.Write((int)body.Length);
-                output.Write(body.ToArray());
-                output.Flush();
+                BinaryPrimitives.WriteInt32LittleEndian(body.GetBuffer(), (int)body.Length - 4);
+                stream.Write(body.GetBuffer(), 0, (int)body.Length);
             }
         }
 
