@@ -296,9 +296,29 @@ namespace MS.Data
             }
 
             // Player data can only be linked after InitStorage has replaced the lists, because
-            // SetPlayerStaticData looks cards, consumables and currencies up in them.
-            InitStorage(Deserialize(stResponse.SerializedAndCompressedStorage));
-            SetPlayerStaticData();
+            // SetPlayerStaticData looks cards, consumables and currencies up in them. A storage
+            // that can't be read or linked fails the update and releases the lock.
+            try
+            {
+                InitStorage(Deserialize(stResponse.SerializedAndCompressedStorage));
+                SetPlayerStaticData();
+            }
+            catch (Exception e)
+            {
+                Log($"Storage initialization error: {e}", true);
+                try
+                {
+                    RequestSender.OnStorageUpdateFailed(stResponse);
+                }
+                catch (Exception le)
+                {
+                    Log($"OnStorageUpdateFailed storage callback error: {le}");
+                }
+
+                Unlock();
+                return;
+            }
+
             try
             {
                 RequestSender.OnStorageUpdateSuccess();
@@ -314,6 +334,21 @@ namespace MS.Data
         public void GetCurrentStorageVersionCallback(MsOperationResponse response)
         {
             GetCurrentStorageVersionResponse resp = response as GetCurrentStorageVersionResponse;
+            if (!response.Success || resp == null)
+            {
+                try
+                {
+                    RequestSender.OnStorageUpdateFailed(response);
+                }
+                catch (Exception e)
+                {
+                    Log($"GetCurrentStorageVersion storage callback error: {e}");
+                }
+
+                Unlock();
+                return;
+            }
+
             Log($"Storage version received {resp.CurrentVersion} current version is {DatabaseVersion}");
             // An empty DatabaseVersion, as set by ResetStorage, never equals a server version
             // string, so a fresh storage always downloads. On a mismatch this returns while still

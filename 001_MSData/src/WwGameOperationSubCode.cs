@@ -72,15 +72,9 @@ namespace MS.Data
         public const Int16 StallingActivated        = 81;
 
         public const Int16 StartAbilityEvent        = 105;
-        /// <summary>
-        /// StopAbilityEvent and UseAbilityEvent are both 106; a handler keyed on 106 gets both.
-        /// </summary>
         public const Int16 StopAbilityEvent         = 106;
-        public const Int16 UseAbilityEvent          = 106;
+        public const Int16 UseAbilityEvent          = 110;
 
-        /// <summary>
-        /// 107 follows the shared 106 value.
-        /// </summary>
         public const Int16 StallingDeactivated     = 107;
     }
 }

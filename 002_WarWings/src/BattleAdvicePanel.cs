@@ -59,7 +59,9 @@ public class BattleAdvicePanel : MonoBehaviour
             AdvicePanel.SetActive(true);
         }
         AdvicePanelAnimator.SetBool("AdvicePanelShown", true);
-        StartCoroutine(HidePanel());
+        // A replaced advice's timer goes, so the new one gets its whole ShowTime.
+        StopCoroutine("HidePanel");
+        StartCoroutine("HidePanel");
     }
     
     IEnumerator HidePanel()

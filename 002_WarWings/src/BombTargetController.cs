@@ -69,6 +69,9 @@ public class BombTargetController : MonoBehaviour
     /// </summary>
     public void DestroyMe()
     {
+        // A target already hit has no active variant left, so it explodes only once.
+        if (ActiveTarget == null)
+            return;
         PoolManager.Get(_mediator.ResourceController.HangarExplosionPoolName, gameObject.transform.position, true);
         if (Label != null && Label.gameObject != null)
         {

@@ -273,6 +273,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 		GameContext.Instance.SoundOn = true;
 		_myPlane.CollisionController.CollisionEvent.Unsubscribe(Collision);
 		_myPlane.ProjectileHitEvent.Unsubscribe(ProjectileCollision);
+		_myPlane.BombHitEvent.Unsubscribe(BombHitEvent);
 	}
 	
 }

@@ -19,9 +19,9 @@ public class BoostAbilityBotController : AbilityBaseController
 	{
 		foreach (var enemy in AliveEnemyPlanes) {
 			Vector3 vectorToTarget = enemy.transform.position - gameObject.transform.position;
-			// The offset is taken in the enemy's local space, so the angle is atan2(y, x) from the
-			// enemy's local X axis. An offset along that axis gives 0°.
-			vectorToTarget = enemy.transform.InverseTransformDirection(vectorToTarget);   
+			// The offset is taken in the bot's local space, so the angle is atan2(y, x) from the
+			// bot's local X axis, its heading. An offset along that axis gives 0°.
+			vectorToTarget = gameObject.transform.InverseTransformDirection(vectorToTarget);   
 			float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg;
 
 			float distance = Vector3.Distance(gameObject.transform.position, enemy.transform.position);

@@ -72,7 +72,7 @@ public class CardsPanelWithEvolveScript : MonoBehaviour
                 CardsText.text = mediator.Localize("cards_to_unlock")
                     .Replace("{0}", plane.CardsCollected.ToString())
                     .Replace("{1}", plane.Plane.EvolveCards.ToString());
-                UpdateBarPosition(plane.CardsCollected, _nextPlane.EvolveCards);
+                UpdateBarPosition(plane.CardsCollected, plane.Plane.EvolveCards);
 
             }
             var buttonText = string.Format("{0} {1}", mediator.Localize("evolve_to_level"), _nextPlane.PlaneLevel);
@@ -112,17 +112,14 @@ public class CardsPanelWithEvolveScript : MonoBehaviour
             return;
         }
 
-        // Second tap: send the request if funds suffice, otherwise open the purchase panel. Either
-        // way, the next tap counts as a first tap again.
+        // Second tap: send the request if funds suffice, otherwise IsEnoughMoneyOpenIap opens the
+        // purchase panel on the price's currency. Either way, the next tap counts as a first tap
+        // again.
         if (_isFirstTapMade)
         {
             if (_mediator.Controller.IsEnoughMoneyOpenIap(_nextPlane.EvolveCurrency, _nextPlane.EvolvePrice))
             {
                 _mediator.NetworkManager.SendToServer(new EvolveRequest(_plane.Id), true, EvolveCompleted);
-            }
-            else
-            {
-                _mediator.Controller.ShowHCIapPanel();
             }
             _isFirstTapMade = false;
         }

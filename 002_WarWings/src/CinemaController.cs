@@ -127,9 +127,9 @@ public class CinemaController : MonoBehaviour
 			var x = Cachalot.transform.position.x + 0.5f * _slowMoFactor;
 			Cachalot.transform.position = new Vector3(x, Cachalot.transform.position.y, Cachalot.transform.position.z);
 
-			// Exact float equality, so the explosion fires only on a frame where x lands exactly
-			// 1.5 units short of the bomb.
-			if (Cachalot.transform.position.x == Bomb.transform.position.x - 1.5)
+			// The explosion fires once, on the first frame the cachalot comes within 1.5 units of
+			// the bomb.
+			if (!_exploded && Cachalot.transform.position.x >= Bomb.transform.position.x - 1.5)
 			{
 				_slowMoFactor = SlowMoFactor;
 				Explosion.SetActive(true);

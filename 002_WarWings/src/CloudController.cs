@@ -85,7 +85,7 @@ public class CloudController : MonoBehaviour
                     continue;
 
                 if (!plane.IsHit(MS.Data.Entity.WeaponClass.AltAbility))
-                    return;
+                    continue;
 
                 //Проверяем, попал ли враг в облако
                 if ((plane.transform.position - DamageSphere.transform.position).magnitude < radius)

@@ -49,6 +49,8 @@ public class CloudMover : MonoBehaviour
         if (transform != null)
         {
             targetTransform = transform;
+            // The clouds move from the spawn point on, not from the last stored position.
+            PrevPosition = transform.position;
             isPlaneAlive = true;
         }
     }

@@ -5,6 +5,7 @@ using UnityEngine;
 using WarWings.BuildingsControllers;
 using WarWings.Context;
 using WarWings.Controllers;
+using WarWings.Extensions;
 using WarWings.Helpers;
 
 public class DeathmatchController : GamePlayScreenControllerBase
@@ -41,12 +42,12 @@ public class DeathmatchController : GamePlayScreenControllerBase
                 return;
             }
 
-            // Any destroyed plane that is not mine lowers the enemy count by one.
+            // An enemy's destroyed plane lowers the enemy count by one, as only enemies were counted.
             if (eve.TargetUniqueIndex == GameContext.Instance.MatchContext.MyUniqueIndex)
             {
                 Mediator.MyTeamPlanes.DecreaseNumber(1);
             }
-            else
+            else if (GameContext.Instance.MatchContext.IsEnemy(GetPlaneGameObject(eve.TargetUniqueIndex).GetPlaneController().Team))
             {
                 Mediator.EnemyTeamPlanes.DecreaseNumber(1);
             }

@@ -64,8 +64,8 @@ public class ExistingUpgradeScript : MonoBehaviour
                 throw new ArgumentOutOfRangeException("Currency");
         }
 
-        // Listeners accumulate. A second UpdatePanel leaves the earlier listener attached too,
-        // each with its own captured values.
+        // The earlier listener goes, so a click sends only this update's values.
+        SlotButton.onClick.RemoveAllListeners();
         SlotButton.onClick.AddListener(() => Mediator.UpgradePanel.ExistingUpgradeSlotClick(SlotNo, upgrade, rerollsCount));
     }
 

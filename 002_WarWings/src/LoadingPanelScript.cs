@@ -18,16 +18,17 @@ public class LoadingPanelScript : MonoBehaviour
             case MS.Data.Entity.GameMode.TwoTeamsProBattle:
             case MS.Data.Entity.GameMode.TwoTeamsPrivate:
                 GameModeText.text = mediator.Localize("team_deathmatch");
+                GameModeText.enabled = true;
                 break;
 
             case MS.Data.Entity.GameMode.DmFreeForAll:
             case MS.Data.Entity.GameMode.DmProBattle:
             case MS.Data.Entity.GameMode.DmPrivate:
                 GameModeText.text = mediator.Localize("deathmatch");
+                GameModeText.enabled = true;
                 break;
 
             default:
-                // This method never sets enabled back to true.
                 GameModeText.enabled = false;
                 break;
         }

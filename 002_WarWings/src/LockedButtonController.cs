@@ -59,8 +59,8 @@ public class LockedButtonController : MonoBehaviour
 
     /// <summary>
     /// The checks run in order, and a later one overrides an earlier one in the same frame. The
-    /// level check always runs, so with Level 0 it unlocks unless the upgrade check follows and
-    /// locks.
+    /// level check always runs, so with Level 0 it unlocks unless the tutorial check locked or the
+    /// upgrade check follows and locks.
     /// </summary>
     void Update()
     {
@@ -80,7 +80,15 @@ public class LockedButtonController : MonoBehaviour
         // check player level dependence
         if (GameContext.Instance.Player.Level >= Level)
         {
-            UnlockButton();
+            if (!TutorialRelated || GameContext.Instance.Player.IsTutorialStepCompleted(TutorialStep))
+            {
+                UnlockButton();
+            }
+
+            if (LevelText.enabled)
+            {
+                LevelText.enabled = false;
+            }
         }
         else
         {

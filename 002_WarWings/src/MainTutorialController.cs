@@ -68,7 +68,8 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
     /// </summary>
     private void CheckAndUpdateStepStatus(string key)
     {
-        if (_obstaclesHit >= FlightObstaclesToHit)
+        int obstaclesToHit = _tutorialManager.GetCurrentStep() == MainTutorialStep.ShootTutorialItself ? ShootObstaclesToHit : FlightObstaclesToHit;
+        if (_obstaclesHit >= obstaclesToHit)
         {
             ClearObstacles();
 
@@ -84,7 +85,7 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
         }
 
         // The %1 placeholder becomes "hits/target", e.g. 3 hits toward 5 shows "3/5".
-        StatusText.text = Mediator.Localize(key).Replace("%1", $"{_obstaclesHit}/{FlightObstaclesToHit}");
+        StatusText.text = Mediator.Localize(key).Replace("%1", $"{_obstaclesHit}/{obstaclesToHit}");
     }
 
     private IEnumerator InstantiatePlane()
@@ -420,7 +421,7 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
                 ReturnPlaneToStart();
                 _myPlane.MovementController.StartPlane();
                 StartCoroutine(GenerateObbtacles());
-                SetStatusText(Mediator.Localize(ShootTutorialStatusKey).Replace("%1", $"{_obstaclesHit}/{FlightObstaclesToHit}"));
+                SetStatusText(Mediator.Localize(ShootTutorialStatusKey).Replace("%1", $"{_obstaclesHit}/{ShootObstaclesToHit}"));
                 break;
             case MainTutorialStep.ShootTutorialFailed:
                 NpcTalking();

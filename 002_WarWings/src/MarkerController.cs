@@ -21,6 +21,7 @@ public class MarkerController : MonoBehaviour
 
     private GamePlayScreenMediator _mediator;
     private GameObject _objectToFollow;
+    private bool _hasLabel;
 
 	public void Init(GamePlayScreenMediator mediator, GameObject objectToFollow, string key, bool isEnemy, bool isPlane)
     {
@@ -29,7 +30,9 @@ public class MarkerController : MonoBehaviour
 
         gameObject.transform.localScale = Vector3.one;
 
-        if(!string.IsNullOrEmpty(key))
+        // A marker with no key keeps its label hidden when it shows.
+        _hasLabel = !string.IsNullOrEmpty(key);
+        if(_hasLabel)
         {
             Label.text = mediator.Localize(key);
         }
@@ -58,7 +61,7 @@ public class MarkerController : MonoBehaviour
 
     void Show()
     {
-        Label.enabled = true;
+        Label.enabled = _hasLabel;
         Image.enabled = true;
     }
 

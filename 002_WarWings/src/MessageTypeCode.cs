@@ -2,7 +2,6 @@ using MS.Data;
 
 /// <summary>
 /// Codes of the plane events other players send, each its WwGameOperationSubCode value.
-/// StopAbility is 106, which UseAbilityEvent shares.
 /// </summary>
 public enum MessageTypeCode : short
 {
@@ -12,5 +11,6 @@ public enum MessageTypeCode : short
     StallingActivated = WwGameOperationSubCode.StallingActivated,
     StartAbility = WwGameOperationSubCode.StartAbilityEvent,
     StopAbility = WwGameOperationSubCode.StopAbilityEvent,
+    UseAbility = WwGameOperationSubCode.UseAbilityEvent,
     StallingDeactivated = WwGameOperationSubCode.StallingDeactivated
 }

@@ -18,7 +18,7 @@ public class NetworkInputController : PlaneComponent
         Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StallingActivated, StallingActivatedIncoming);
         Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StartAbility, StartAbilityIncoming);
         Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StopAbility, StopAbilityIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short) MessageTypeCode.StopAbility, UseAbilityIncoming);
+        Mediator.NetworkManager.RegisterEventHandler((short) MessageTypeCode.UseAbility, UseAbilityIncoming);
         Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StallingDeactivated, StallingDeactivatedIncoming);
     }
     

@@ -213,7 +213,7 @@ public class NewAeroGrenadeProjectileController : MonoBehaviour
 
                     var plane = go.GetPlaneController();
                     if (!plane.IsHit(MS.Data.Entity.WeaponClass.Bomb))
-                        return;
+                        continue;
 
                     if (plane != null)
                     {

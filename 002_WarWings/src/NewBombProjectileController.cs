@@ -169,10 +169,11 @@ public class NewBombProjectileController : MonoBehaviour
                     break;
             }
 
-            // Reflection projectiles deal only the direct hit. The area pass, pooling and
-            // BombHitEvent below are skipped for them.
+            // Reflection projectiles deal only the direct hit and go back to the pool. The area
+            // pass and BombHitEvent below are skipped for them.
             if (IsReflectionProjectile)
             {
+                gameObject.Put();
                 return;
             }
 

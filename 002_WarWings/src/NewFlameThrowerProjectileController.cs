@@ -116,11 +116,11 @@ public class NewFlameThrowerProjectileController : MonoBehaviour
                     return;
                 }
 
-                _planeController.OnDamageEnemyEvent.Invoke(playerIndex, WeaponClass.MachineGun, 0);
+                _planeController.OnDamageEnemyEvent.Invoke(playerIndex, WeaponClass.Fire, 0);
                 break;
             case "hangar":
                 var hangarController = target.GetComponent<HangarController>().BuildingUniqueIndex;
-                _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.MachineGun, 0);
+                _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Fire, 0);
                 break;
         }
 

@@ -53,17 +53,25 @@ public class NewLevelPanelScript : MyPanel
         BoxCountText.text = "1";
         ScImage.sprite = Mediator.ResourceController.ScSprite;
         HcImage.sprite = Mediator.ResourceController.HcSprite;
-        // The box row is always hidden. The soft and hard currency rows are only switched on here,
-        // and only when their amount is positive.
+        // The box row is always hidden. The soft and hard currency rows show only when their
+        // amount is positive.
         Box.SetActive(false);
         if (levelParameters.Money > 0)
         {
             SC.SetActive(true);
         }
+        else
+        {
+            SC.SetActive(false);
+        }
 
         if (levelParameters.Gold > 0)
         {
             HC.SetActive(true);
+        }
+        else
+        {
+            HC.SetActive(false);
         }
 
         // The panel is shown only after every field is filled.

@@ -142,7 +142,7 @@ public class NewMineProjectileController : MonoBehaviour
                 continue;
             var pc = pl.GetPlaneController();
             if (!pc.IsHit(WeaponClass.Mine))
-                return;
+                continue;
             if (pc != null)
             {
                 // Range is the trigger distance; ExplosionRadius is the separate damage distance.
@@ -224,7 +224,7 @@ public class NewMineProjectileController : MonoBehaviour
             var pc = pl.GetPlaneController();
             if (pc == null) continue;
             if (!pc.IsHit(WeaponClass.Mine))
-                return;
+                continue;
             if (pc != null)
             {
                 var distance = (gameObject.transform.position - pc.transform.position).magnitude;
@@ -249,7 +249,7 @@ public class NewMineProjectileController : MonoBehaviour
         var plane = go.GetPlaneController();
         var planeIndex = plane.PlayerUniqueIndex;
         if (planeIndex == UniqueIndex) return;
-        if (!plane.IsHit(WeaponClass.Gun))
+        if (!plane.IsHit(WeaponClass.Mine))
             return;
         
         PlaneController?.OnDamageEnemyEvent.Invoke(planeIndex, WeaponClass.Mine, distance);

@@ -124,7 +124,7 @@ public class NewRocketProjectileController : MonoBehaviour
             var pc = pl.GetPlaneController();
             if (pc == null) continue;
             if (!pc.IsHit(WeaponClass.Rocket))
-                return;
+                continue;
             if (pc != null)
             {
                 var distance = (gameObject.transform.position - pc.transform.position).magnitude;

@@ -40,7 +40,7 @@ public class PlaneFactory : MonoBehaviour
     {
         PoolUnit polledPlanePart = TryGetPlaneFromPool(plane, spawnTransform);
 
-        GameObject gameObjectPlane = polledPlanePart == null ? GetPlanePrefabFromResource(plane.PlaneId) : polledPlanePart.gameObject;
+        GameObject gameObjectPlane = polledPlanePart == null ? Instantiate(GetPlanePrefabFromResource(plane.PlaneId)) : polledPlanePart.gameObject;
 
         gameObjectPlane.transform.position = spawnTransform.position;
         gameObjectPlane.transform.rotation = spawnTransform.rotation;

@@ -22,8 +22,7 @@ public class PlanesPanel : MonoBehaviour
 
     public void DecreaseNumber(byte delta)
     {
-        // Byte subtraction wraps instead of stopping at zero: 1 - 2 gives 255, which hides no
-        // icons.
-        SetNumberOfRemainingPlanes((byte)(numberOfRemainingPlanes - delta));
+        // Stops at zero: 1 - 2 gives 0, which hides every icon.
+        SetNumberOfRemainingPlanes((byte)(numberOfRemainingPlanes > delta ? numberOfRemainingPlanes - delta : 0));
     }
 }

@@ -21,9 +21,9 @@ public class RocketAbilityBotController : AbilityBaseController
 	{
 		foreach (var enemy in AliveEnemyPlanes) {
 			Vector3 vectorToTarget = enemy.transform.position - gameObject.transform.position;
-			// Same enemy-local angle as the boost bot: atan2(y, x) in degrees, 0° along the
-			// enemy's local X.
-			vectorToTarget = enemy.transform.InverseTransformDirection(vectorToTarget);   
+			// Same bot-local angle as the boost bot: atan2(y, x) in degrees, 0° along the
+			// bot's local X.
+			vectorToTarget = gameObject.transform.InverseTransformDirection(vectorToTarget);   
 			float angle = Mathf.Atan2(vectorToTarget.y, vectorToTarget.x) * Mathf.Rad2Deg;
 
 			float distance = Vector3.Distance(gameObject.transform.position, enemy.transform.position);

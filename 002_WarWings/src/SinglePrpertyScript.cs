@@ -64,6 +64,11 @@ public class SinglePrpertyScript : MonoBehaviour
         UpdatePanel();
     }
 
+    private void OnDestroy()
+    {
+        GameContext.Instance.SettingsPropertyChanged.Unsubscribe(OnPropertyChange);
+    }
+
     private void OnPropertyChange(string property)
     {
         if ("locale" != property) return;

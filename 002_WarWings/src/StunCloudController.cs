@@ -121,27 +121,29 @@ public class StunCloudController : MonoBehaviour
                     continue;
 
                 if (!plane.IsHit(MS.Data.Entity.WeaponClass.AltAbility))
-                    return;
+                    continue;
 
                 //Проверяем, попал ли враг в облако
                 if ((plane.transform.position - DamageSphere.transform.position).magnitude < radius)
                 {
                     affectedPlanes.Add(plane);
-                    SetAffectedPlanes(affectedPlanes);
                 }
+            }
 
-                // Reflection copies keep the debuff but are never forced to stall here.
-                foreach (var affPlane in _currentAffectedPlanes.Where(p => !p.IsReflection))
+            // Reconciled once a tick with every plane inside, so planes that left lose the debuff.
+            SetAffectedPlanes(affectedPlanes);
+
+            // Reflection copies keep the debuff but are never forced to stall here.
+            foreach (var affPlane in _currentAffectedPlanes.Where(p => !p.IsReflection))
+            {
+                var debuff = affPlane.PlaneParameters.GetDebuffObject(_id.ToString());
+                if (debuff != null)
                 {
-                    var debuff = affPlane.PlaneParameters.GetDebuffObject(_id.ToString());
-                    if (debuff != null)
+                    // The roll is compared to the debuff's Percent on the scale of the bounds
+                    // passed in, so a higher Percent stalls more often.
+                    if (_rnd.GetNextFloat(0, 101) <= debuff.Percent)
                     {
-                        // The roll is compared to the debuff's Percent on the scale of the bounds
-                        // passed in, so a higher Percent stalls more often.
-                        if (_rnd.GetNextFloat(0, 101) <= debuff.Percent)
-                        {
-                            affPlane.ActivateStalling();
-                        }
+                        affPlane.ActivateStalling();
                     }
                 }
             }

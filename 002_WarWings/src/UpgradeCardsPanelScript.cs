@@ -251,10 +251,6 @@ public class UpgradeCardsPanelScript : MyPanel
             Mediator.NetworkManager.SendToServer
                 (new RemoveUpgradeCardRequest(installedCard.Id), true, OnOperationComplete);
         }
-        else if (installedCard != null)
-        {
-            Mediator.Controller.ShowHCIapPanel();
-        }
     }
 
     public PlayerUpgradeCard GetSelectedCard()
@@ -280,10 +276,6 @@ public class UpgradeCardsPanelScript : MyPanel
         {
             Mediator.NetworkManager.SendToServer
                 (new InstallUpgradeCardRequest(currentUpgradeCard.Id, _plane.Id, (byte)slotNum), true, OnOperationComplete);
-        }
-        else
-        {
-            Mediator.Controller.ShowHCIapPanel();
         }
     }
 

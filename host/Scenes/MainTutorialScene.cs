@@ -35,6 +35,7 @@ namespace WarWings.Host.Scenes
             tank.Health = 24;
             controller.ShootObstaclePrefab = tank.gameObject;
             controller.FlightObstaclesToHit = 3;
+            controller.ShootObstaclesToHit = 2;
             controller.FlightOstaclesFrequencySec = controller.ShootOstaclesFrequencySec = 1;
             controller.FlightObstaclesYDelta = 1;
             controller.FlightObstaclesStartPointX = controller.ShootObstaclesStartPointX = 40;

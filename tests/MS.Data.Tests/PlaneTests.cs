@@ -123,10 +123,8 @@ namespace MS.Data.Tests
             Assert.True(reloaded.Wait(TimeSpan.FromSeconds(10)));
             plane.StopAbility();
 
-            string[] log = events.ToArray();
-            Assert.Equal(new[] { "started", "use 1/2", "use ended", "use 0/2", "empty", "ended", "reload 2" }, log[..7]);
-            // The last use's timer and the reload's run side by side, so its end may come first.
-            Assert.Equal("reloaded 2", log[7..].First(e => e != "use ended"));
+            // The last charge empties the clip only when its use has ended.
+            Assert.Equal(new[] { "started", "use 1/2", "use ended", "use 0/2", "use ended", "empty", "ended", "reload 2", "reloaded 2" }, events.ToArray()[..9]);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace WarWings.Tests
             _game.Tap("FireButton.OnPointerDown 0,0");
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Great shooting!", 30));
             _game.Runner.Execute("screen");
-            Assert.Contains("Canvas/StatusText: Tanks destroyed: 3/3\n", _game.Printed);
+            Assert.Contains("Canvas/StatusText: Tanks destroyed: 2/2\n", _game.Printed);
 
             _game.Tap("FireButton.OnPointerUp 0,0");
             _game.Tap("MainTutorialController.NextTap");

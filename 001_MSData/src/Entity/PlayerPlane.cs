@@ -111,8 +111,8 @@ namespace MS.Data.Entity
         }
 
         /// <summary>
-        /// Rebuilds parameter sums and effects from scratch on each call. Two cards with the same
-        /// unique effect in one list throw on Add.
+        /// Rebuilds parameter sums and effects from scratch on each call. Of two cards with the same
+        /// unique effect in one list, the later one's parameters are kept.
         /// </summary>
         public void SetUpgrades(List<UpgradeCard> upgradeCards)
         {
@@ -152,7 +152,7 @@ namespace MS.Data.Entity
 
                 if (card.UniqueEffect != UpgradeUniqueEffect.None)
                 {
-                    UpgradesEffects.Add(card.UniqueEffect, card.GetEffectParameters());
+                    UpgradesEffects[card.UniqueEffect] = card.GetEffectParameters();
                 }
             }
         }
@@ -742,12 +742,10 @@ namespace MS.Data.Entity
                 }
                 else
                 {
-                    // The empty check runs here and again just below, so with a zero-duration
-                    // ability on its last charge the empty and ended events fire twice;
-                    // ReloadAbility's guard stops a second reload.
+                    // A timed ability runs the empty check when its timer ends, an instant one
+                    // here.
                     CheckAndReloadAbility();
                 }
-                CheckAndReloadAbility();
                 _lastAbilityShotOn = DateTime.UtcNow;
             }
             else

@@ -434,6 +434,9 @@ namespace WarWings.Context
             
             instance.MatchContext = null;
             instance.Fireteam = new List<FireteamMember>();
+            // The squad leader's choice goes with the squad.
+            instance.FIreteamLaderChosenGameMode = null;
+            instance.FIreteamLaderChosenMapName = "";
             instance.Player = null;
             if (SceneManager.GetActiveScene().name != SceneController.AppStartScene)
                 SceneManager.LoadScene(SceneController.AppStartScene);

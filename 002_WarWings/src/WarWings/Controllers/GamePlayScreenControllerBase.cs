@@ -522,7 +522,8 @@ namespace WarWings.Controllers
             // Analytics are sent only when my plane was downed by someone other than myself.
             if (planeController.IsMine && destroyEvent.PlayerUniqueIndex != destroyEvent.TargetUniqueIndex && planeController.PlaneParameters != null)
             {
-                var enemyPlaneId = planeController.PlaneParameters.PlaneId;
+                // The killer's plane, when it is still here.
+                var enemyPlaneId = GetPlaneGameObject(destroyEvent.PlayerUniqueIndex).GetPlaneController()?.PlaneParameters.PlaneId ?? 0;
                 GameContext.Instance.SendAnalyticsEvent(Stat.GetGamePlayPlaneDownedEvent(GameContext.Instance.Player, 
                     playerPlaneId,
                     enemyPlaneId, 
@@ -582,7 +583,8 @@ namespace WarWings.Controllers
             Mediator.KillNotificationanel.AddNotification(KillNotificationType.ObjectDestroyed,
                 destroyEvent.PlayerUniqueIndex);
             
-            if (destroyEvent.PlayerUniqueIndex == GameContext.Instance.MatchContext.MyUniqueIndex)
+            // Only while my plane is up; a bomb can land after it is lost.
+            if (destroyEvent.PlayerUniqueIndex == GameContext.Instance.MatchContext.MyUniqueIndex && GetMe() != null)
             {
                 GameContext.Instance.SendAnalyticsEvent(Stat.GetGamePlayHangarDownedEvent(GameContext.Instance.Player,
                     GetMe().PlaneParameters.PlaneId,

@@ -57,7 +57,8 @@ namespace WarWings.Controllers
                 throw new System.Exception("Friend list is empty");
             }
             // Only the first entry is read, which matches the single leader id passed to
-            // FindFriends. If the leader is offline or not yet in a room, nothing is joined here.
+            // FindFriends. If the leader is offline or not yet in a room, nothing is joined here,
+            // and the next JoinRoom tick looks him up again.
             if (friends[0].IsOnline && friends[0].IsInRoom)
             {
                 var roomName = friends[0].Room;
@@ -65,6 +66,10 @@ namespace WarWings.Controllers
                 Mediator.NetworkManager.JoinRoom(roomName, friends[0].Name, GameContext.Instance.Player.NickName,
                                                  GameContext.Instance.Player.GuestId, GameContext.Instance.Player.Level,
                                                  GameContext.Instance.MatchContext.PlanesSelectedForFight.Select(p => p.Id).ToList());
+            }
+            else
+            {
+                _isJoining = false;
             }
         }
 

@@ -848,13 +848,10 @@ namespace WarWings.Controllers
             var nextPlaneParameters = Mediator.NetworkManager.Storage.GetNextEvolution(CurrentPlane.ModelId, CurrentPlane.PlaneLevel);
             if (nextPlaneParameters != null)
             {
+                // Short of money, IsEnoughMoneyOpenIap opens the bank on the price's currency.
                 if (IsEnoughMoneyOpenIap(nextPlaneParameters.EvolveCurrency, nextPlaneParameters.EvolvePrice))
                 {
                     Mediator.NetworkManager.SendToServer(new EvolveRequest(CurrentPlane.Id), callback: EvolveCompleted);
-                }
-                else
-                {
-                    Mediator.Controller.ShowHCIapPanel();
                 }
             }
             else
@@ -1107,9 +1104,8 @@ namespace WarWings.Controllers
             // TeamDeathMatch included, throws here.
             SetChosenGameMode(GameContext.Instance.GameMode, GameContext.Instance.MapName);
 
-            // Takes the first plane of the full list, which under the tutorial filter need not be
-            // the first carousel item.
-            var plane = GameContext.Instance.Player.Planes.FirstOrDefault();
+            // Takes the first carousel item, which the tutorial filter may have left alone.
+            var plane = PlanesCollection.FirstOrDefault();
             if (plane != null)
             {
                 RefreshCurrentPlane(plane);

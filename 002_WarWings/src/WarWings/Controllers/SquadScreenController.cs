@@ -74,9 +74,9 @@ namespace WarWings.Controllers
 			foreach (Transform transform in this.Mediator.PlayerPlanesCollection.transform)
 			{
 				PlanesCollectionItem item = transform.GetComponent<PlanesCollectionItem>();
-				// Tiles are matched by Plane.Id, not by PlayerPlane reference, and only the first
-				// matching tile changes.
-				if (item.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+				// Tiles are matched by the player's plane Id, so of two planes of one model only
+				// this one's tile changes.
+				if (item.GetSelectedPlane().Id == plane.Id)
 				{
 					item.Enable();
 					break;
@@ -144,7 +144,7 @@ namespace WarWings.Controllers
 			foreach (Transform transform in this.Mediator.PlayerPlanesCollection.transform)
 			{
 				PlanesCollectionItem item = transform.GetComponent<PlanesCollectionItem>();
-				if (item.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+				if (item.GetSelectedPlane().Id == plane.Id)
 				{
 					return item.IsChecked;
 				}
@@ -163,7 +163,7 @@ namespace WarWings.Controllers
 			foreach (Transform transform in this.Mediator.PlayerPlanesCollection.transform)
 			{
 				PlanesCollectionItem item = transform.GetComponent<PlanesCollectionItem>();
-				if (item.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+				if (item.GetSelectedPlane().Id == plane.Id)
 				{
 					item.Disable();
 						

@@ -85,6 +85,8 @@ namespace WarWings.Controls
                 Filler.fillAmount = 1 - currentValue / maxValue;
                 duration = maxValue;
                 this.maxUses = maxUses;
+                // Update redraws from the field on the next frame.
+                this.currentValue = currentUse;
             }
         }
 

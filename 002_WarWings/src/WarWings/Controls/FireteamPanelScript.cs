@@ -90,10 +90,11 @@ namespace WarWings.Controls
         private void GetChatCallback(MS.Data.DTO.Response.MsOperationResponse response)
         {
             var typedResponse = response as GetChatResponse;
-            // A failed response is only logged; the chat is still read below.
+            // A failed response is logged and carries no chat to read.
             if (!typedResponse.Success)
             {
                 Debug.LogError($"GetChatResponse error: {typedResponse.Message}");
+                return;
             }
 
             var lastMessage = typedResponse.Chat.Messages.LastOrDefault();

@@ -19,8 +19,7 @@ namespace WarWings.Controls
         private FireteamMember Member;
 
         /// <summary>
-        /// Clear hides the panel but keeps Member, so a slot counts as empty only if SetMember was
-        /// never called.
+        /// A slot is empty until SetMember fills it, and again after Clear.
         /// </summary>
         public bool IsEmpty()
         {
@@ -29,6 +28,9 @@ namespace WarWings.Controls
 
         public void Clear()
         {
+            Member = null;
+            AddText.enabled = true;
+            AddText.gameObject.GetComponent<Button>().interactable = true;
             PlayerPanel.SetActive(false);
         }
 
@@ -37,8 +39,7 @@ namespace WarWings.Controls
             Member = player;
 
             AddText.enabled = false;
-            // The add button is disabled while the slot is occupied, and Clear does not re-enable
-            // it.
+            // The add button is disabled while the slot is occupied, and Clear re-enables it.
             AddText.gameObject.GetComponent<Button>().interactable = false;
 
 

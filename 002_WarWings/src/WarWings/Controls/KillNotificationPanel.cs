@@ -24,9 +24,9 @@ namespace WarWings.Controls
 
         public void AddNotification(KillNotificationType type, byte index1, byte? index2 = null)
         {
-            // The count is checked before adding, so up to MaxMessages + 1 lines stay listed. With
-            // MaxMessages 3 that is 4.
-            if (notifications.Count > MaxMessages)
+            // The oldest line goes before a new one would pass MaxMessages, so with MaxMessages 3
+            // at most 3 lines stay listed.
+            if (notifications.Count >= MaxMessages)
             {
                 Destroy(notifications[0]);
                 notifications.RemoveAt(0);

@@ -31,6 +31,10 @@ namespace WarWings.Controls
             {
                 FreeButton.SetActive(true);
             }
+            else
+            {
+                FreeButton.SetActive(false);
+            }
 
             if (!gameObject.GetActive())
             {

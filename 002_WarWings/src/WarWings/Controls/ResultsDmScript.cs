@@ -29,9 +29,8 @@ namespace WarWings.Controls
                 case MatchEndReason.AllPlanesDestroyed:
                     EndReasonText.text = mediator.Localize("planes_destroyed");
 
-                    // Only AllPlanesDestroyed looks at IsWinner, and it throws if the local row is
-                    // missing.
-                    if (me.IsWinner)
+                    // Only AllPlanesDestroyed looks at IsWinner; with no local row it is a loss.
+                    if (me != null && me.IsWinner)
                         ResultText.text = mediator.Localize("win");
                     else
                         ResultText.text = mediator.Localize("lose");

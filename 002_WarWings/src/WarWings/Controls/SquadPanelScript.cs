@@ -111,8 +111,8 @@ namespace WarWings.Controls
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
                 var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                // Only the first item whose Plane.Id matches is enabled, and the loop stops there.
-                if (comp.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+                // Only the item of this player's plane is enabled, and the loop stops there.
+                if (comp.GetSelectedPlane().Id == plane.Id)
                 {
                     comp.Enable();
                     CheckTutorialStep(plane, comp);
@@ -177,7 +177,7 @@ namespace WarWings.Controls
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
                 var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (comp.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+                if (comp.GetSelectedPlane().Id == plane.Id)
                 {
                     return comp.IsChecked;
                 }
@@ -190,7 +190,7 @@ namespace WarWings.Controls
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
                 var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (comp.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+                if (comp.GetSelectedPlane().Id == plane.Id)
                 {
                     return comp.IsRepairing;
                 }
@@ -203,7 +203,7 @@ namespace WarWings.Controls
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
                 var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (comp.GetSelectedPlane().Plane.Id == plane.Plane.Id)
+                if (comp.GetSelectedPlane().Id == plane.Id)
                 {
                     comp.Disable();
                     return;

@@ -119,7 +119,7 @@ namespace WarWings.Controls
 
         public void UpgradeClick()
         {
-            Mediator.NetworkManager.SendToServer(new UpgradeRequest(Mediator.Controller.CurrentPlane.Id, false, 1), true, onUpgradeResponse, onUpgradeResponse);
+            Mediator.NetworkManager.SendToServer(new UpgradeRequest(Mediator.Controller.CurrentPlane.Id, false, (byte)slotNo), true, onUpgradeResponse, onUpgradeResponse);
         }
 
 

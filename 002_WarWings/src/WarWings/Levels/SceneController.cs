@@ -302,15 +302,14 @@ namespace WarWings.Levels
             }
             PrevScene = currentScene;
             // Example: reading Main, Lobby, Main, Squad gives [Main, Lobby, Main], which is
-            // reduced to [Main, Lobby]. Going back then returns Lobby, not Main.
+            // reduced to [Lobby, Main]. Going back then returns Main.
             DeleteDuplicates();
         }
 
         private static void DeleteDuplicates()
         {
-            // Distinct keeps each name at its first position, so a revisited scene is not moved to
-            // the end.
-            UsedScenes = new List<string>(UsedScenes.Distinct());
+            // Each name is kept at its last position, so a revisited scene moves to the end.
+            UsedScenes = new List<string>(UsedScenes.AsEnumerable().Reverse().Distinct().Reverse());
         }
 
         /// <summary>

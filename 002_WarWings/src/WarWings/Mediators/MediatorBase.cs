@@ -338,6 +338,7 @@ namespace WarWings.Mediators
             if (plane == null)
             {
                 MyLogger.LogError("Plane was not found in storage ID = " + PlaneId);
+                return null;
             }
             return Resources.Load<Sprite>("planes/" + plane.ModelId + "/cardSprite");
         }
@@ -356,6 +357,7 @@ namespace WarWings.Mediators
             if (plane == null)
             {
                 MyLogger.LogError("Plane was not found in storage ID = " + PlaneId);
+                return null;
             }
             return Resources.Load("planes/" + plane.ModelId + "/planePrefab", typeof(GameObject)) as GameObject;
         }

@@ -297,6 +297,7 @@ namespace WarWings.Network
             // The cached config is used only when its Version matches the running app version.
             if (ServerConfig != null && Application.version == ServerConfig.Version)
             {
+                ConfigurationReceived = true;
                 SetActiveConfigurationAndConnect(ServerConfig);
             }
             else

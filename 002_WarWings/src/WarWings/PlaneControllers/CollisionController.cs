@@ -24,6 +24,9 @@ namespace WarWings.PlaneControllers {
         }
 
         void OnTriggerEnter(Collider collision) {
+            // Contacts in the first 0.3 s after the spawn are ignored.
+            if (!_collisionDetectEnabled)
+                return;
             ProcessBoxCollider(collision);
         }
 

@@ -389,11 +389,19 @@ namespace WarWings.PlaneControllers
 		}
 
 		/// <summary>
-		/// Replaces any active consumable and restarts the timer on the wall clock. PairOfBullets
-		/// shows the speed trail as well as SpeedBoost.
+		/// Replaces any active consumable, whose shield or speed trail goes with it, and restarts the
+		/// timer on the wall clock. PairOfBullets shows the speed trail as well as SpeedBoost.
 		/// </summary>
 		public void ActivateConsumbale(Consumable consumable)
 		{
+			if (ActiveConsumable != null)
+			{
+				if(ActiveConsumable.Type == ConsumableType.SpeedBoost||
+				   ActiveConsumable.Type == ConsumableType.PairOfBullets)
+					TrailController.EnableNormalTrail();
+				if (ActiveConsumable.Type == ConsumableType.Shield)
+					ShieldController.DisableShield();
+			}
 			ActiveConsumable = consumable;
 			ConsumableStartedOn = DateTime.Now;
 			if(ActiveConsumable.Type == ConsumableType.SpeedBoost||
@@ -412,7 +420,8 @@ namespace WarWings.PlaneControllers
 			// ActiveTime 5000, it is cleared on the first Update more than 5 s after activation.
 			if ((DateTime.Now - ConsumableStartedOn.Value.AddMilliseconds(ActiveConsumable.ActiveTime)).TotalMilliseconds > 0)
 			{
-				if(ActiveConsumable.Type == ConsumableType.SpeedBoost)
+				if(ActiveConsumable.Type == ConsumableType.SpeedBoost||
+				   ActiveConsumable.Type == ConsumableType.PairOfBullets)
 					TrailController.EnableNormalTrail();
 				if (ActiveConsumable.Type == ConsumableType.Shield)
 					ShieldController.DisableShield();

@@ -168,11 +168,15 @@ namespace WarWings.PlaneControllers
 
         /// <summary>
         /// Ends stalling after stallingLegth seconds wherever the plane is, then restores normal
-        /// flight parameters and speed.
+        /// flight parameters and speed. A stall that began after this one's start keeps its own
+        /// timer.
         /// </summary>
         IEnumerator DelayedStallingDeactivation()
         {
+            float start = stallingStart;
             yield return new WaitForSeconds(stallingLegth);
+            if (stallingStart != start)
+                yield break;
             PlaneIsStalling = false;
             ApplyParams();
         }
@@ -213,8 +217,8 @@ namespace WarWings.PlaneControllers
 
 
         /// <summary>
-        /// Does nothing unless stalling. Otherwise it zeroes the stall vector and resets rotation
-        /// speeds and speed through ApplyParams.
+        /// Does nothing unless stalling. Otherwise it ends the stall, zeroes the stall vector and
+        /// resets rotation speeds and speed through ApplyParams.
         /// </summary>
         public virtual void DeactivateStalling()
         {
@@ -223,6 +227,7 @@ namespace WarWings.PlaneControllers
                 return;
             }
             PlaneController.OnStallingDeactivatedEvent?.Invoke();
+            PlaneIsStalling = false;
             WipeSTLVelocityVector();
             ApplyParams();
         }

@@ -166,6 +166,7 @@ namespace WarWings.Purchasing
 			if (shopItem == null)
 			{
 				MyLogger.LogError("IAP error: shopItem with ID = " + shopItemId + "was not found");
+				this.IsLocked = false;
 				return;
 			}
 
@@ -255,6 +256,8 @@ namespace WarWings.Purchasing
 		private void buyCallback(MsOperationResponse response)
 		{
 			BuyResponse br = response as BuyResponse;
+			// Kept before ConfirmPurchase clears it, so the caller still learns the result.
+			var callback = this.purchaseCallback;
 			
 			if (!response.Success)
 			{
@@ -268,8 +271,8 @@ namespace WarWings.Purchasing
 				this.ConfirmPurchase(br.Receipt.PayedForExternalId, br.VendorReceipt);
 			}
 
-			if (this.purchaseCallback != null)
-				this.purchaseCallback.Invoke(br.Success, br.Message, br);
+			if (callback != null)
+				callback.Invoke(br.Success, br.Message, br);
 			
 			this.IsLocked = false;
 		}
@@ -515,9 +518,9 @@ namespace WarWings.Purchasing
                 	return PurchaseProcessingResult.Pending;
                 }
                 
-                // Complete is returned once the server call has been sent, before its response
-                // arrives.
-                return PurchaseProcessingResult.Complete;
+                // The purchase stays pending until the server names it paid and ConfirmPurchase
+                // finishes it; until then the store delivers it again.
+                return PurchaseProcessingResult.Pending;
             } catch (Exception e) {
                 MyLogger.LogError("IAP error: bad receipt for receipt " + receipt + ":" + e);
 
@@ -546,7 +549,10 @@ namespace WarWings.Purchasing
 			
 			string err = string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason);
 			
-			this.purchaseCallback(false, err, null);
+			if (this.purchaseCallback != null)
+			{
+				this.purchaseCallback(false, err, null);
+			}
 			
 			MyLogger.LogError(err);
 			

@@ -84,7 +84,8 @@ namespace WarWings.Utils
 				_delta = 0f;
 			}
 
-			_val = _target + _delta;
+			// The delta left is target minus value.
+			_val = _target - _delta;
 			return true;
 		}
 	}

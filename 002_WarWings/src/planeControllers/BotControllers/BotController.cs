@@ -103,7 +103,7 @@ namespace planeControllers.BotControllers
 			//экшены общих действий для самолетов
 			var fireSequenceAction = factory.CreateFireSequence(this, FireUpdateTime);
             var randomMovementOnStartAction = factory.CreateRandomMovementOnStart(this, RandomMovementOnStartTime);
-			var moveToAction = factory.CreateMoveTo(this, MoveToUpdateTime, MoveToTime);
+			var moveToAction = factory.CreateMoveTo(this, MoveToTime, MoveToUpdateTime);
 			var randomMovementIfCloseAction = factory.CreateRandomMovemenIfTooClose(this, RandomMovementMinRadius, RandomMovementIfCloseTime, RandomMovementIfCloseUpdateTime);
 			var abilityAction = factory.CreateUseAbility(this, AbilityBaseController, AbilityUpdateTime);
 			// экшены ботов-бомбардировщиков
@@ -139,8 +139,8 @@ namespace planeControllers.BotControllers
         }
         
         /// <summary>
-        /// Runs on every AI tick. The flag starts true, so a bomber's first tick with bombs goes
-        /// through SwitchFighterBehaviorToBomber and rebuilds its bombing sequences.
+        /// Runs on every AI tick. The flag starts false, as StartAi gives a bomber its bombing
+        /// sequences, so only a bomber that ran out of bombs and got them back is switched back.
         /// </summary>
         private void ChangeBombBehaviorIfNoAmmo()
         {
@@ -151,7 +151,11 @@ namespace planeControllers.BotControllers
 
             if (IsNoBombs())
             {
-                SwitchBomberBehaviorToFighter();
+                // Switched once; the fighter sequences are then already in the pipeline.
+                if (!isBomberBotIsFighterBeh)
+                {
+                    SwitchBomberBehaviorToFighter();
+                }
             }
             else if (isBomberBotIsFighterBeh)
             {
@@ -173,7 +177,7 @@ namespace planeControllers.BotControllers
             _pipeLine.RemoveSequence(typeof(OpenBombFire));
 
 			var factory = new AiActionsFactory();
-			var moveToAction = factory.CreateMoveTo(this, MoveToUpdateTime, MoveToTime);
+			var moveToAction = factory.CreateMoveTo(this, MoveToTime, MoveToUpdateTime);
 			var randomMovementIfCloseAction = factory.CreateRandomMovemenIfTooClose(this, RandomMovementMinRadius, RandomMovementIfCloseTime, RandomMovementIfCloseUpdateTime);
 
 			_pipeLine.AddSequence(moveToAction);
@@ -386,6 +390,6 @@ namespace planeControllers.BotControllers
 
         private const float AbilityUpdateTime = 0.2f;
 
-        private bool isBomberBotIsFighterBeh = true;
+        private bool isBomberBotIsFighterBeh = false;
     }
 }

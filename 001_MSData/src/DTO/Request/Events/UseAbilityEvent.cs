@@ -3,7 +3,7 @@ using System;
 namespace MS.Data.DTO.Request.Events
 {
     /// <summary>
-    /// Shares sub code 106 and its layout with StopAbilityEvent, so either reads the other's bytes.
+    /// Has StopAbilityEvent's layout under a sub code of its own.
     /// </summary>
     [Serializable]
     public class UseAbilityEvent : MsOperationRequest

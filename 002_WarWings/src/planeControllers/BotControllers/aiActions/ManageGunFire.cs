@@ -34,9 +34,8 @@ namespace planeControllers.BotControllers.aiActions
             foreach (var enemy in aliveEnemyPlanes)
             {
                 var toEnemyVector = enemy.transform.position - gameObject.transform.position;
-                // The offset is turned into the enemy's local axes, not the bot's, before the
-                // angle is taken.
-                toEnemyVector = enemy.transform.InverseTransformDirection(toEnemyVector);
+                // The offset is turned into the bot's local axes before the angle is taken.
+                toEnemyVector = gameObject.transform.InverseTransformDirection(toEnemyVector);
                 // A local offset of (10, 2) gives about 11.3° and fires; (10, 3) gives about 16.7°
                 // and does not. A negative x gives angles near ±180°.
                 float angle = Mathf.Atan2(toEnemyVector.y, toEnemyVector.x) * Mathf.Rad2Deg;

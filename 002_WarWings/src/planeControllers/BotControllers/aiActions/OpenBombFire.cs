@@ -29,9 +29,9 @@ namespace planeControllers.BotControllers.aiActions
             float currentBotPlaneY = _transform.position.y;
             float gravity = _planeController.PlaneParameters.AbilityProjectileGravity;
             float botCurrentX = _transform.position.x;
-            // Vector3.Angle is unsigned (0–180°), so climbing and diving at the same slope give
-            // the same angle.
-            float botCurrentAngle = Vector3.Angle(_planeController.MovementController.direction, Vector3.right) * Mathf.Deg2Rad;
+            // The signed angle from the x axis, so a dive gives a negative sine and a climb a
+            // positive one.
+            float botCurrentAngle = Mathf.Atan2(_planeController.MovementController.direction.y, _planeController.MovementController.direction.x);
 
             /*                  (v^2 * sin(a) * cos(a) + v * cos(a) * корень(v^2 * sin(a)^2 + 2 * g * h))
              *         x3 =   --------------------------------------- + x2                               - где х3 и есть

@@ -35,9 +35,9 @@ namespace planeControllers.BotControllers.aiActions
             foreach (var enemy in aliveEnemyPlanes)
             {
                 var toEnemyVector = enemy.transform.position - gameObject.transform.position;
-                // The angle is measured in the enemy's local axes, using the offset from the bot
+                // The angle is measured in the bot's local axes, using the offset from the bot
                 // to the enemy.
-                toEnemyVector = enemy.transform.InverseTransformDirection(toEnemyVector);
+                toEnemyVector = gameObject.transform.InverseTransformDirection(toEnemyVector);
                 // For example, (10, 2) gives about 11.3° and is in range; (10, 3) gives about
                 // 16.7° and is out.
                 float angle = Mathf.Atan2(toEnemyVector.y, toEnemyVector.x) * Mathf.Rad2Deg;

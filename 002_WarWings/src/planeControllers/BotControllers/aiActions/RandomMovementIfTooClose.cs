@@ -30,7 +30,8 @@ namespace planeControllers.BotControllers.aiActions
         {
             foreach (var bot in _botController.GetAllAlivePlanes())
             {
-                if(bot == null) continue;
+                // The bot's own plane is in the list too.
+                if(bot == null || bot.transform == _transform) continue;
                 // Compares squared lengths so no square root is needed. For example, a minRadius
                 // of 10 matches any plane within a squared distance of 100.
                 bool isTooClose = (bot.transform.position - _transform.position).sqrMagnitude <= _minRadius * _minRadius;
@@ -42,8 +43,9 @@ namespace planeControllers.BotControllers.aiActions
                     float dir = Random.Range(1,12) * 30;
                     // Mid priority, the same level the start movement uses.
                     _botController.AddMovement(dir, _time, MovementQueue.MovementPriority.Mid); 
+                    // One evasive movement a tick, for the first plane too close.
+                    break;
                 }
-                break;
             }
         }
     }
