@@ -3,8 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MS.Data.DTO.Request;
+using MS.Data.DTO.Response;
 using MS.Data.DTO.Response.PlayerUpdate;
 using MS.Data.Entity;
+using MS.Data.Entity.Upgrades;
 using Xunit;
 
 namespace MS.Data.Tests
@@ -49,6 +51,36 @@ namespace MS.Data.Tests
             Assert.Equal("Failed", sender.Calls.Last());
             Assert.False(storage.IsLocked());
             Assert.False(storage.IsInitialized);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CheckUpdates_AnswerItCantRead_ReportsFailureAndUnlocks(bool versionOfAnotherType)
+        {
+            // A version answer of another type, or a storage that doesn't decompress.
+            var sender = new TestSender { Storage = new byte[] { 1, 2, 3 } };
+            if (versionOfAnotherType) sender.VersionAnswer = new MsOperationResponse { Success = true };
+            var storage = new MsStorage(sender, TestData.Player());
+
+            storage.CheckUpdates();
+
+            Assert.Equal("Failed", sender.Calls.Last());
+            Assert.False(storage.IsLocked());
+        }
+
+        [Fact]
+        public void CheckUpdates_TwoCardsOfOneEffectOnAPlane_LinkThePlayer()
+        {
+            var sender = new TestSender { Storage = TestData.Storage("v1").Serialize() };
+            Player player = TestData.Player();
+            player.UpgradeCards.Add(new PlayerUpgradeCard { Id = 701, UpgradeCardId = 1, PlayerPlaneId = 70, Slot = 2 });
+            var storage = new MsStorage(sender, player);
+
+            storage.CheckUpdates();
+
+            Assert.Equal(new[] { "Fetch v1", "Success" }, sender.Calls);
+            Assert.True(player.Planes[0].HasEffect(UpgradeUniqueEffect.FlamingBullets));
         }
 
         [Fact]

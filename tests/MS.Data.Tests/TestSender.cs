@@ -11,7 +11,7 @@ namespace MS.Data.Tests
     /// <summary>
     /// Answers the storage requests at once, as a backend would, and a buy with Bought. A failed
     /// version answer goes to the error handler registered for its sub code, as a transport routes
-    /// failures.
+    /// failures; VersionAnswer, when set, goes to the callback instead of the version.
     /// </summary>
     internal class TestSender : IServerRequestSender
     {
@@ -20,6 +20,7 @@ namespace MS.Data.Tests
         public bool Answer = true;
         public bool FailVersion;
         public bool FailStorage;
+        public MsOperationResponse VersionAnswer;
         public BuyResponse Bought;
         public readonly List<string> Calls = new List<string>();
         public readonly List<MsOperationRequest> Sent = new List<MsOperationRequest>();
@@ -33,7 +34,7 @@ namespace MS.Data.Tests
             {
                 var response = new GetCurrentStorageVersionResponse(request) { Success = !FailVersion, CurrentVersion = Version };
                 if (FailVersion) _errorHandlers[request.OperationSubCode](response);
-                else callback(response);
+                else callback(VersionAnswer ?? response);
                 return;
             }
 
