@@ -1,6 +1,7 @@
 using System;
 using MS.Data.Entity;
 using UnityEngine;
+using UnityEngine.UI;
 using WarWings.Context;
 using WarWings.Mediators;
 using Xunit;
@@ -11,7 +12,8 @@ namespace WarWings.Tests
     /// <summary>
     /// The hangar's settings jobs from the start: sound and effects (J36), language (J37), rate the
     /// game (J39), credits and feedback (J40) and the spin wheel (J35); then the settings kept in
-    /// PlayerPrefs and the rate-us conditions.
+    /// PlayerPrefs, the toggles of an unloaded hangar left out of a language change, and the rate-us
+    /// conditions.
     /// </summary>
     public class SettingsTests : IDisposable
     {
@@ -94,6 +96,26 @@ namespace WarWings.Tests
             _game.Tap("MainMenuController.onSettingsClicked");
             _game.Tap("LanguageLineItem#1.OnClick");
             Assert.Contains(Settings + "Title: Настройки\n", _game.Screen());
+        }
+
+        [Fact]
+        public void Language_ChangedInALaterHangar_LeavesTheTogglesOfAnUnloadedOne()
+        {
+            _game.OpenHangar();
+            _game.Tap("MainMenuController.onSettingsClicked");
+            Text oldLabel = Object.FindObjectOfType<SinglePrpertyScript>().PropertyText;
+            _game.Tap("MainMenuController.onGoClicked");
+            _game.Tap("PlanesCollectionItem#1.OnClick");
+            _game.Tap("PlanesCollectionItem#2.OnClick");
+            _game.Tap("SquadPanelScript.OnGoClick");
+            _game.Tap("LobbyScreenController.OnBackClick");
+            Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 5));
+
+            _game.Tap("MainMenuController.onSettingsClicked");
+            _game.Tap("LanguagePanel.LeftClicked");
+
+            Assert.Contains(Settings + "Sound/Value: Вкл\n", _game.Screen());
+            Assert.Equal("On", oldLabel.text);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using MS.Data.Entity;
@@ -6,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Controls;
 using WarWings.Mediators;
+using WarWings.Weapons;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -15,8 +17,9 @@ namespace WarWings.Tests
     /// The tutorials from the start, against the server stand-in: the first flight and shooting
     /// course (J04), bomb training (J05), the hangar hints and the tutorial box (J06, J16) and the
     /// intro cutscene (J07); then
-    /// the rules they rest on: a completed step skips its hint, step flags combine, and the bomb
-    /// step is recorded once.
+    /// the rules they rest on: a completed step skips its hint, step flags combine, the bomb step is
+    /// recorded once, a target hit explodes once, and before the box panel step the hangar shows
+    /// the tutorial plane.
     /// </summary>
     public class TutorialTests : IDisposable
     {
@@ -87,6 +90,36 @@ namespace WarWings.Tests
             _game.Tap("AbilityButton.OnPointerUp 0,0");
             _game.Tap("BombTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+        }
+
+        [Fact]
+        public void BombTraining_ATargetHit_ExplodesOnce_ThoughItsTimeRunsOutLater()
+        {
+            _game.OpenHangar();
+            _game.Tap("MainMenuController.OnStartTrainingClick");
+            Assert.True(_game.WaitUntil(() => GameObject.Find("NpcTalkingArea") != null, 5));
+            _game.Tap("BombTutorialController.NextTap");
+            // Each explosion is put down to the target it stands at.
+            var exploded = new List<BombTargetController>();
+            Object.FindObjectsOfType<Pool>().Single(p => p.PoolName == "HangarExplosion").UnitEnabled.Subscribe(unit =>
+                exploded.Add(Object.FindObjectsOfType<BombTargetController>().Single(t => t.transform.position == unit.transform.position)));
+            _game.Tap("BombTutorialController.TutorialPanelTap");
+            _game.Tap("AbilityButton.OnPointerDown 0,0");
+            Assert.True(_game.WaitUntil(() => TextOf("StatusText") == "Targets hit: 1/3", 60));
+            _game.Tap("AbilityButton.OnPointerUp 0,0");
+
+            // Every target's 15 seconds have run out by then.
+            _game.Runner.Execute("wait 20");
+            Assert.NotEmpty(exploded);
+            Assert.Equal(exploded.Count, exploded.Distinct().Count());
+        }
+
+        [Fact]
+        public void BeforeTheBoxPanelStep_TheHangarShowsTheTutorialPlane_WhereverItIsInTheList()
+        {
+            _game.OpenHangar(r => r.Player.Planes.Reverse());
+
+            Assert.Contains("Canvas/PlaneName: Sparrow\n", _game.Screen());
         }
 
         [Fact]
