@@ -14,6 +14,7 @@ using WarWings.Context;
 using WarWings.Controllers;
 using WarWings.Mediators;
 using WarWings.PlaneControllers;
+using WarWings.Weapons;
 using Xunit;
 
 namespace WarWings.Tests
@@ -140,22 +141,8 @@ namespace WarWings.Tests
         [Fact]
         public void AnotherPlayer_IsAskedForWhenUnseen_MovesByHisData_AndHisNextPlaneComesWithHisSpawn()
         {
-            PlayerRecord other = _game.Server.Players.GetOrCreate("other-guest");
-            using (TcpClient link = _game.SignIn(other))
+            using (TcpClient link = EnterTheMatchWithTheOtherPlayer())
             {
-                // What the server sends him is read and left, however long he waits.
-                link.ReceiveTimeout = 0;
-                Task.Run(() => { while (PhotonFrame.Read(link.GetStream()) != null) { } });
-                // In a squad with this player, he is ready and waits first in the room of the mode.
-                EnterTheMatch(inHangar: () =>
-                {
-                    _game.JoinTheSquadOf(_record, other);
-                    Assert.True(_game.Send(other, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
-                    Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count(m => m.IsReady) == 1, 5));
-                    new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { ((byte)GameContext.Instance.GameMode).ToString(), "2", "Pilot2", "other-guest", "1", "201,202" } }.Write(link.GetStream());
-                });
-                Raise(link, new PlayerIsReadyEvent());
-
                 // His first spawn reaches the server only, as when this client was still loading
                 // the map: his plane data makes it ask for his plane, shown where he said he was.
                 Room room = _game.Server.Photon.RoomOf("2");
@@ -178,6 +165,51 @@ namespace WarWings.Tests
                 Assert.Equal(1, Other().PlaneParameters.PlaneId);
                 Assert.NotNull(Other().GetComponent<NetworkInputController>());
                 Assert.DoesNotContain("Exception", _game.Printed);
+            }
+        }
+
+        [Fact]
+        public void AnotherPlayer_SpendsAChargeOnHisUseNotHisStop_AndHisBombIsPooledAtItsFirstHit()
+        {
+            using (TcpClient link = EnterTheMatchWithTheOtherPlayer())
+            {
+                Raise(link, new SpawnedEvent(1, 3, 1));
+                Assert.True(_game.WaitUntil(() => Other() != null, 5));
+                PlaneController plane = Other();
+                // His stop leaves his Sparrow's three charges here, as the move he sends after it
+                // shows.
+                Raise(link, new StopAbilityEvent(1));
+                Raise(link, Moved(30, 70));
+                Assert.True(_game.WaitUntil(() => Vector3.Distance(plane.transform.position, new Vector3(30, 70, -4.64f)) < 2, 5));
+                Assert.Equal(3, plane.PlaneParameters.CurrentAbilityClipSize);
+
+                // His use, low over their first hangar, spends one: the bomb it drops here explodes
+                // on the hangar's box and goes back to its pool at once.
+                int explosions = 0;
+                UnityEngine.Object.FindObjectsOfType<Pool>().First(p => p.PoolName == Mediator.ResourceController.BombExplosionPoolName)
+                    .UnitEnabled.Subscribe(unit => explosions++);
+                Raise(link, Moved(97, 5));
+                Raise(link, new UseAbilityEvent(1));
+                Assert.True(_game.WaitUntil(() => plane.PlaneParameters.CurrentAbilityClipSize == 2, 5));
+                Assert.True(_game.WaitUntil(() => explosions > 0, 5));
+                Assert.Empty(UnityEngine.Object.FindObjectsOfType<NewBombProjectileController>());
+            }
+        }
+
+        [Fact]
+        public void AnotherPlayer_StallsOnHisEvent_AndFliesOnAtOnceOnHisStallsEnd()
+        {
+            using (TcpClient link = EnterTheMatchWithTheOtherPlayer())
+            {
+                Raise(link, new SpawnedEvent(1, 3, 1));
+                Assert.True(_game.WaitUntil(() => Other() != null, 5));
+                PlaneController plane = Other();
+                // A stall lasts its three seconds on the wall clock, as the frames do now.
+                _game.Runner.KeepPace = true;
+                Raise(link, new StallingActivatedEvent(1));
+                Assert.True(_game.WaitUntil(() => plane.PlaneIsStalling(), 5));
+                Raise(link, new StallingDeactivatedEvent(1));
+                Assert.True(_game.WaitUntil(() => !plane.PlaneIsStalling(), 1));
             }
         }
 
@@ -296,6 +328,27 @@ namespace WarWings.Tests
                 me.OnDamageBuildingEvent.Invoke(2, WeaponClass.Bomb, 0);
             Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/KillFeed/KillLine(Clone)/Action: <color=#79E73Eff>Pilot1</color> destroyed <color=#F14141ff>Ангар</color>\n"), 5));
             Assert.Equal(1, Mediator.EnemyTeamHangars.GetComponentsInChildren<Image>().Count(i => i.enabled));
+        }
+
+        [Fact]
+        public void AHangarDestroyedByMe_WhileIHaveNoPlaneUp_ShowsInTheKillFeed()
+        {
+            // Their first hangar falls to one of Sparrow's bombs of 400.
+            _game.Server.Data.Storage.GameParameters.First(p => p.Mode == GameMode.TeamPlay).HangarHealth = 400;
+            EnterTheMatch();
+            // My Sparrow's spawn and its bomb reach the server only, as a bomb that lands after
+            // its plane is lost here: the hangar falls to my index while I am at the spawn panel.
+            Room room = _game.Server.Photon.RoomOf("1");
+            PhotonClient me = room.Members.First(m => m.UserId == "1");
+            lock (room.Match)
+            {
+                room.Match.Raised(me, Frame(new SpawnedEvent(1, 3, 1)));
+                room.Match.Raised(me, Frame(new DestructibleObjectDamageEvent(1, 2, WeaponClass.Bomb, 0, 0)));
+            }
+
+            Assert.True(_game.WaitUntil(() => _game.Screen().Contains("Canvas/KillFeed/KillLine(Clone)/Action: <color=#79E73Eff>Pilot1</color> destroyed <color=#F14141ff>Ангар</color>\n"), 5));
+            Assert.Null(Controller.GetMe());
+            Assert.DoesNotContain("Exception", _game.Printed);
         }
 
         [Fact]
@@ -431,6 +484,28 @@ namespace WarWings.Tests
                 _game.Runner.RunFrame();
             }
             return true;
+        }
+
+        /// <summary>
+        /// Into the match with another player of his squad, played over the link returned: ready
+        /// first, he waits in the room of the mode, so that he takes index 1.
+        /// </summary>
+        private TcpClient EnterTheMatchWithTheOtherPlayer()
+        {
+            PlayerRecord other = _game.Server.Players.GetOrCreate("other-guest");
+            TcpClient link = _game.SignIn(other);
+            // What the server sends him is read and left, however long he waits.
+            link.ReceiveTimeout = 0;
+            Task.Run(() => { while (PhotonFrame.Read(link.GetStream()) != null) { } });
+            EnterTheMatch(inHangar: () =>
+            {
+                _game.JoinTheSquadOf(_record, other);
+                Assert.True(_game.Send(other, new PlayerIsReadyToStartMatchRequest { UserId = "2" }).Success);
+                Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count(m => m.IsReady) == 1, 5));
+                new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { ((byte)GameContext.Instance.GameMode).ToString(), "2", "Pilot2", "other-guest", "1", "201,202" } }.Write(link.GetStream());
+            });
+            Raise(link, new PlayerIsReadyEvent());
+            return link;
         }
 
         /// <summary>
