@@ -12,6 +12,7 @@ using MS.Data.DTO.Response;
 using MS.Data.Entity;
 using MS.Data.Entity.Chats;
 using UnityEngine;
+using UnityEngine.UI;
 using WarWings.Context;
 using WarWings.Controls;
 using Xunit;
@@ -243,6 +244,30 @@ namespace WarWings.Tests
         }
 
         [Fact]
+        public void WhenATeammateLeaves_HisSlotShowsTheAddTextAgain_AndIsEmpty()
+        {
+            PlayerRecord me = _game.OpenHangar();
+            PlayerRecord friend = Player("friend-guest"), wing = Player("wing-guest");
+            using (_game.SignIn(friend))
+            using (TcpClient link = _game.SignIn(wing))
+            {
+                _game.JoinTheSquadOf(friend, me);
+                _game.JoinTheSquadOf(friend, wing);
+                Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 3, 5));
+                Assert.Contains("Canvas/FireteamPanel/Slot2/PlayerPanel/NicknameText: Pilot3\n", _game.Screen());
+
+                link.Close();
+                Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
+                string screen = _game.Screen();
+                Assert.Contains("Canvas/FireteamPanel/Slot2/AddText: +\n", screen);
+                Assert.DoesNotContain("Canvas/FireteamPanel/Slot2/PlayerPanel", screen);
+                var slot = GameObject.Find("Slot2").GetComponent<FireteamSlotScript>();
+                Assert.True(slot.IsEmpty());
+                Assert.True(slot.AddText.GetComponent<Button>().interactable);
+            }
+        }
+
+        [Fact]
         public void LeavingTheSquad_StartsOver_AndTheServerTakesThePlayerOut()
         {
             PlayerRecord me = _game.OpenHangar();
@@ -259,6 +284,30 @@ namespace WarWings.Tests
                 List<FireteamMember> left = PlayerLeftFireteamEvent.Deserialize(NextEvent(link, MsProgressOperationSubCode.PlayerLeftFireteam)).FireteamMembers;
                 Assert.Equal("2", left.Single().CurrentPhotonUserId);
                 Assert.True(left.Single().IsLeader);
+            }
+        }
+
+        [Fact]
+        public void LeavingASquad_WhoseLeaderChoseTheMode_GivesThePlayerHisOwnModeAgain()
+        {
+            PlayerRecord me = _game.OpenHangar();
+            _game.Tap("MainMenuController.OpenChooseModePanel");
+            _game.Tap("ChooseLevelItemScript.GameModeClick");
+            GameMode own = GameContext.Instance.GameMode;
+            PlayerRecord friend = Player("friend-guest");
+            using (_game.SignIn(friend))
+            {
+                _game.JoinTheSquadOf(friend, me);
+                Assert.True(_game.Send(friend, new PlayerIsReadyToStartMatchRequest { UserId = "2", GameMode = GameMode.DeathMatch }).Success);
+                Assert.True(_game.WaitUntil(() => GameContext.Instance.GameMode == GameMode.DeathMatch, 5));
+
+                _game.Runner.Execute("tap FireteamPanelScript.LeaveFireteamClick");
+                Assert.Equal("AppStart", GameStart.ActiveScene);
+
+                Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
+                _game.Runner.RunFrame();
+                Assert.Contains("Canvas/GameModeName: Team battle\n", _game.Screen());
+                Assert.Equal(own, GameContext.Instance.GameMode);
             }
         }
 
