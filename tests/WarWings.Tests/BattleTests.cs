@@ -1,13 +1,17 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading.Tasks;
 using ExitGames.Client.Photon;
 using GameServer;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
+using planeControllers.BotControllers;
+using planeControllers.BotControllers.aiActions;
 using UnityEngine;
 using UnityEngine.UI;
 using WarWings.Context;
@@ -26,7 +30,10 @@ namespace WarWings.Tests
     /// on. The preset player, every tutorial step passed, takes Sparrow (index 1, team A) and Hawk
     /// into a team match on the desert with bots 2 and 3 beside him and bots 4 to 6 against him;
     /// the ad is seen after a death match, and another player of his squad, played by the test
-    /// over its own Photon link, takes index 1 before him.
+    /// over its own Photon link, takes index 1 before him. The bots' rules: a bot fires its gun and
+    /// rockets at an enemy straight ahead whichever way that enemy faces, swerves from a plane too
+    /// close wherever it is in the list and never from itself, and a bomber keeps the sequences
+    /// its start gave it; the bots are placed where a rule needs them.
     /// </summary>
     public class BattleTests : IDisposable
     {
@@ -429,6 +436,77 @@ namespace WarWings.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("RanksBCount"));
         }
 
+        [Fact]
+        public void ABot_FiresItsGunAndRockets_AtAnEnemyStraightAhead_WhicheverWayTheEnemyFaces()
+        {
+            EnterTheMatch();
+            PlaneController bot = Bot(4);
+            // The enemy it chases, held head-on 35 units ahead of it, whichever way their AI would
+            // turn them, below Hawk's stalling height and away from the others: in range of the
+            // gun (45 units, 15°) and of Hawk's rockets (40 units, 10°).
+            PlaneController enemy = bot.BotController.GetTarget().GetComponent<PlaneController>();
+            bool gun = false, rockets = false;
+            for (int frames = 0; frames < 30; frames++)
+            {
+                Place(bot, 0, 40, Vector3.right);
+                Place(enemy, 35, 40, Vector3.left);
+                _game.Runner.RunFrame();
+                gun |= bot.PlaneParameters.IsFiring;
+                rockets |= bot.PlaneParameters.IsAbilityFiring;
+            }
+
+            Assert.True(gun);
+            Assert.True(rockets);
+        }
+
+        [Fact]
+        public void ABot_SwervesFromAPlaneTooClose_WhereverItIsInTheList_AndNeverFromItself()
+        {
+            EnterTheMatch();
+            List<PlaneController> planes = Bot(4).BotController.GetAllAlivePlanes().Select(p => p.GetComponent<PlaneController>()).ToList();
+            // Every plane held at its point, the second and third of the bots' list of planes
+            // within 5 units of each other, the first alone; a swerve is checked every 2.5 seconds.
+            // The heading a bot takes at its start, which may be 30 or 330, is over within the
+            // first second and a half; 90 and 270 are also the climb and dive that keep a bot off
+            // the ground, the ceiling and the rocks.
+            var points = new[] { new Vector2(-100, 40), new Vector2(0, 45), new Vector2(2, 46), new Vector2(50, 38), new Vector2(100, 52) };
+            PlaneController first = planes[0], bot = planes[1];
+            bool swerved = false, firstSwerved = false;
+            for (int frames = 0; frames < 5 * 30; frames++)
+            {
+                for (int i = 0; i < planes.Count; i++)
+                    planes[i].transform.position = new Vector3(points[i].x, points[i].y, planes[i].transform.position.z);
+                _game.Runner.RunFrame();
+                if (frames < 45)
+                    continue;
+                swerved |= IsSwerve(bot.MovementController.targetDirectionAngle);
+                float firstAngle = first.MovementController.targetDirectionAngle;
+                firstSwerved |= IsSwerve(firstAngle) && firstAngle != 90 && firstAngle != 270;
+            }
+
+            Assert.True(swerved);
+            Assert.False(firstSwerved);
+        }
+
+        [Fact]
+        public void ABomberBot_KeepsItsBombingSequences_AndItsSwerve_AfterItsFirstTicks()
+        {
+            // The bots of the team match fly Bison, the data set's bomber, first.
+            _game.Server.Data.Storage.BotsConfigs.First(b => b.Id == 1).Plane1Id = 2;
+            EnterTheMatch();
+            PlaneController bot = Bot(4);
+            Assert.Equal(PlaneClass.Bomber, bot.PlaneParameters.PlaneClass);
+            _game.Runner.Execute("wait 1");
+
+            // The pipeline is the bot's own: no frame shows it. A start lays each sequence once, so
+            // the bombing ones and the swerve are there as often as the gun's.
+            List<Type> pipeline = Pipeline(bot);
+            int starts = pipeline.Count(t => t == typeof(ManageGunFIre));
+            Assert.Equal(starts, pipeline.Count(t => t == typeof(MoveToBombingLocation)));
+            Assert.Equal(starts, pipeline.Count(t => t == typeof(OpenBombFire)));
+            Assert.Equal(starts, pipeline.Count(t => t == typeof(RandomMovementIfTooClose)));
+        }
+
         private static TeamMatchController Controller => UnityEngine.Object.FindObjectOfType<TeamMatchController>();
 
         private static GamePlayScreenMediator Mediator => UnityEngine.Object.FindObjectOfType<GamePlayScreenMediator>();
@@ -514,6 +592,35 @@ namespace WarWings.Tests
         private static PlaneController Other()
         {
             return Controller.AllPlanes.FirstOrDefault(p => p != null && p.PlayerUniqueIndex == 1);
+        }
+
+        private static PlaneController Bot(byte index)
+        {
+            return Controller.AllPlanes.First(p => p != null && p.PlayerUniqueIndex == index);
+        }
+
+        /// <summary>
+        /// The plane at that point, heading that way.
+        /// </summary>
+        private static void Place(PlaneController plane, float x, float y, Vector3 heading)
+        {
+            plane.transform.position = new Vector3(x, y, plane.transform.position.z);
+            plane.MovementController.ForceDirection(heading);
+        }
+
+        /// <summary>
+        /// The headings a swerve takes, 30 to 330 degrees in steps of 30.
+        /// </summary>
+        private static bool IsSwerve(float angle)
+        {
+            return angle != 0 && angle % 30 == 0;
+        }
+
+        private static List<Type> Pipeline(PlaneController bot)
+        {
+            object pipeLine = typeof(BotController).GetField("_pipeLine", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bot.BotController);
+            var actions = (IEnumerable)typeof(AiPipeLine).GetField("AiActions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pipeLine);
+            return actions.Cast<AiActionContainer>().Select(c => c.AiAction.GetType()).ToList();
         }
 
         private static void Raise(TcpClient link, MsOperationRequest ev)

@@ -92,17 +92,20 @@ namespace WarWings.Tests
             Assert.Equal(new[] { 101 }, GameContext.Instance.MatchContext.PlanesSelectedForFight.Select(p => p.Id));
         }
 
-        [Fact]
-        public void SquadPanel_TwoPlanesOfOneModel_ArePickedEachOnce_EachOnItsOwnTile()
+        [Theory]
+        [InlineData("tap MainMenuController.onGoClicked", "SquadPanelScript.OnGoClick")]
+        [InlineData("scene SquadScreen", "SquadScreenController.OnGoClick")]
+        public void TwoPlanesOfOneModel_ArePickedEachOnce_EachOnItsOwnTile(string openTheSquad, string go)
         {
+            // In the hangar's squad panel and on the squad screen.
             OpenHangar(p => p.Planes.Add(PlayerPlane(p, p.Planes[0].PlaneId)));
-            _game.Tap("MainMenuController.onGoClicked");
+            _game.Runner.Execute(openTheSquad);
             _game.Tap("PlanesCollectionItem#3.OnClick");
             _game.Tap("PlanesCollectionItem.OnClick");
             _game.Tap("PlanesCollectionItem#2.OnClick");
             Assert.All(UnityEngine.Object.FindObjectsOfType<PlanesCollectionItem>(), tile => Assert.True(tile.IsChecked));
 
-            _game.Tap("SquadPanelScript.OnGoClick");
+            _game.Tap(go);
             Assert.Equal("LobbyScreen", GameStart.ActiveScene);
             Assert.Equal(new[] { 103, 101, 102 }, GameContext.Instance.MatchContext.PlanesSelectedForFight.Select(p => p.Id));
         }
@@ -150,21 +153,6 @@ namespace WarWings.Tests
             _game.Tap("SquadScreenController.OnGoClick");
             Assert.Equal("LobbyScreen", GameStart.ActiveScene);
             Assert.Equal(3, GameContext.Instance.MatchContext.PlanesSelectedForFight.Count);
-        }
-
-        [Fact]
-        public void SquadScreen_TwoPlanesOfOneModel_ArePickedEachOnce_EachOnItsOwnTile()
-        {
-            OpenHangar(p => p.Planes.Add(PlayerPlane(p, p.Planes[0].PlaneId)));
-            _game.Runner.Execute("scene SquadScreen");
-            _game.Tap("PlanesCollectionItem#3.OnClick");
-            _game.Tap("PlanesCollectionItem.OnClick");
-            _game.Tap("PlanesCollectionItem#2.OnClick");
-            Assert.All(UnityEngine.Object.FindObjectsOfType<PlanesCollectionItem>(), tile => Assert.True(tile.IsChecked));
-
-            _game.Tap("SquadScreenController.OnGoClick");
-            Assert.Equal("LobbyScreen", GameStart.ActiveScene);
-            Assert.Equal(new[] { 103, 101, 102 }, GameContext.Instance.MatchContext.PlanesSelectedForFight.Select(p => p.Id));
         }
 
         [Fact]
@@ -223,8 +211,10 @@ namespace WarWings.Tests
             Assert.Equal(PlayerStatus.InHangar, _game.Server.Photon.StatusOf("1"));
         }
 
-        [Fact]
-        public void ASquadMember_WaitsForTheLeader_ThenFollowsHimIntoHisRoom_AndLeavingStartsOver()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ASquadMember_WaitsForTheLeader_ThenFollowsHimIntoHisRoom_AndLeavingStartsOver(bool leaderInARoomFirst)
         {
             OpenHangar();
             PlayerRecord leader = _game.Server.Players.GetOrCreate("leader-guest");
@@ -243,40 +233,22 @@ namespace WarWings.Tests
                 Assert.Contains(Squad + "ButtonGo/Text: Waiting for 1 more\n", _game.Screen());
                 Assert.Equal("MainScreen", GameStart.ActiveScene);
 
-                new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { "1", "2", "Pilot2", "leader-guest", "1", "201", "1" } }.Write(link.GetStream());
+                var room = new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { "1", "2", "Pilot2", "leader-guest", "1", "201", "1" } };
+                if (leaderInARoomFirst)
+                    room.Write(link.GetStream());
                 Assert.True(_game.Send(leader, new PlayerIsReadyToStartMatchRequest { UserId = "2", GameMode = GameMode.TeamPlay }).Success);
                 Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "LobbyScreen", 5));
-                Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 10));
+                if (!leaderInARoomFirst)
+                {
+                    // Ready before he has a room, he is in none when the member's lobby looks.
+                    Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Friend list updated"), 10));
+                    room.Write(link.GetStream());
+                }
+                Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 15));
                 Assert.Equal(new[] { "Pilot2", "Pilot1", "Bot3" }, Rows(_game.Screen(), Lobby + "TeamMatchPanel/MyTeamPanel/"));
 
                 _game.Tap("LobbyScreenController.OnBackClick");
                 Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "AppStart", 5));
-            }
-        }
-
-        [Fact]
-        public void ASquadMember_InTheLobbyBeforeTheLeaderHasARoom_FollowsHimOnceHeJoinsOne()
-        {
-            OpenHangar();
-            PlayerRecord leader = _game.Server.Players.GetOrCreate("leader-guest");
-            using (TcpClient link = _game.SignIn(leader))
-            {
-                _game.JoinTheSquadOf(leader, _game.Server.Players.GetOrCreate(GameStart.PresetGuest));
-                Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
-                _game.Tap("MainMenuController.onGoClicked");
-                _game.Tap("PlanesCollectionItem.OnClick");
-                _game.Tap("PlanesCollectionItem#2.OnClick");
-                _game.Tap("SquadPanelScript.OnGoClick");
-                Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Single(m => m.CurrentPhotonUserId == "1").IsReady, 5));
-
-                // The leader says he is ready before he has a room, so the member's lobby finds him in none.
-                Assert.True(_game.Send(leader, new PlayerIsReadyToStartMatchRequest { UserId = "2", GameMode = GameMode.TeamPlay }).Success);
-                Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "LobbyScreen", 5));
-                Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Friend list updated"), 10));
-                new PhotonFrame { Kind = PhotonFrame.JoinRandomRoom, Params = new[] { "1", "2", "Pilot2", "leader-guest", "1", "201", "1" } }.Write(link.GetStream());
-
-                Assert.True(_game.WaitUntil(() => _game.Screen().Contains(Lobby + "CountdownTimer: 00:0"), 15));
-                Assert.Equal(new[] { "Pilot2", "Pilot1", "Bot3" }, Rows(_game.Screen(), Lobby + "TeamMatchPanel/MyTeamPanel/"));
             }
         }
 
