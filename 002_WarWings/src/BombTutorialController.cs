@@ -42,7 +42,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 		tutorialPlane.AbilityClipSize = 99;
 
 		Mediator.StallingBorderController.DrawStallingLine(Mediator, tutorialPlane.StallingHeight);
-		var plane = Mediator.PlaneFactory.InstantiatePlane(tutorialPlane, Mediator.Spawn, 0, null, Team.Neutral, false, false, 0, true);
+		var plane = Mediator.PlaneFactory.InstantiatePlane(tutorialPlane, Mediator.Spawn, 0, null, Team.None, false, false, 0, true);
 		Mediator.CameraController.setPlaneToFollow(plane.transform);
 		plane.GetPlaneController().TrailController.EnableSmoke();
 		_myPlane = plane.GetPlaneController();
@@ -85,7 +85,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 	private IEnumerator StartActivity()
 	{
 		yield return new WaitForSeconds(3);
-		if (!_tutorialManager.IsTutorialStepCompleted(TutorialStep.Bomb))
+		if (!_tutorialManager.IsTutorialStepCompleted(TutorialStep.BombTraining))
 		{
 			NpcTalking(Mediator.Localize("bombtutorial_intro"));
 		}
@@ -176,9 +176,9 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 	{
 		if (IsActivityEnded())
 		{
-			if (!_tutorialManager.IsTutorialStepCompleted(TutorialStep.Bomb))
+			if (!_tutorialManager.IsTutorialStepCompleted(TutorialStep.BombTraining))
 			{
-				_tutorialManager.SetTutorialStep(TutorialStep.Bomb);
+				_tutorialManager.SetTutorialStep(TutorialStep.BombTraining);
 			}
 			_myPlane.MovementController.StopPlane();
 			NpcTalking(Mediator.Localize("bombtutorial_complete"));
@@ -222,7 +222,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 		GameContext.Instance.SoundOn = false;
 		SoundManager.Instance.LoadBattleCameraListener();
 		_tutorialManager = new TutorialManager(Mediator);
-		_isTutorial = !_tutorialManager.IsTutorialStepCompleted(TutorialStep.Bomb);
+		_isTutorial = !_tutorialManager.IsTutorialStepCompleted(TutorialStep.BombTraining);
 		StartCoroutine("InstantiatePlane");
 		StartCoroutine("StartActivity");
 	}

@@ -85,8 +85,8 @@ public class CardCollectionItem : MonoBehaviour
             case Rarity.Rare:
                 BackGroundImage.sprite = _mediator.ResourceController.RareCardSprite;
                 break;
-            case Rarity.Exceptional:
-                // Exceptional uses the uncommon sprite. Any rarity not listed throws.
+            case Rarity.Legendary:
+                // Legendary uses the uncommon sprite. Any rarity not listed throws.
                 BackGroundImage.sprite = _mediator.ResourceController.UncommonCardSprite;
                 break;
             default:

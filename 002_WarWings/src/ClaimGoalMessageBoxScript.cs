@@ -96,10 +96,10 @@ public class ClaimGoalMessageBoxScript : MonoBehaviour
 
         switch (goalForPlayer.GiftForGoal.Gift.Type)
         {
-            case ShopItemType.Hc:
+            case ShopItemType.HC:
                 GiftImage.sprite = mediator.ResourceController.HcSprite;
                 break;
-            case ShopItemType.Sc:
+            case ShopItemType.SC:
                 GiftImage.sprite = mediator.ResourceController.ScSprite;
                 // Soft currency is also scaled by the float "ScLevelKoeff": 2 × 50 × 1.5 = 150. A
                 // fractional result prints with decimals.
@@ -111,7 +111,7 @@ public class ClaimGoalMessageBoxScript : MonoBehaviour
                 // Any consumable or item type not listed throws, and the panel is not shown.
                 switch ((ConsumableType) goalForPlayer.GiftForGoal.Gift.GiftId)
                 {
-                    case ConsumableType.Boost:
+                    case ConsumableType.Speed:
                         GiftImage.sprite = mediator.ResourceController.BoostConsumableSprite;
                         break;
                     case ConsumableType.Damage:

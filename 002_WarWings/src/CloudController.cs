@@ -84,12 +84,12 @@ public class CloudController : MonoBehaviour
                 if (plane == null)
                     continue;
 
-                if (!plane.IsHit(MS.Data.Entity.WeaponClass.AltAbility))
+                if (!plane.IsHit(MS.Data.Entity.WeaponClass.Cloud))
                     continue;
 
                 //Проверяем, попал ли враг в облако
                 if ((plane.transform.position - DamageSphere.transform.position).magnitude < radius)
-                    _planeController.OnDamageEnemyEvent.Invoke(plane.PlayerUniqueIndex, MS.Data.Entity.WeaponClass.AltAbility, 0);
+                    _planeController.OnDamageEnemyEvent.Invoke(plane.PlayerUniqueIndex, MS.Data.Entity.WeaponClass.Cloud, 0);
             }
 
             lastTick = Time.time;

@@ -31,7 +31,7 @@ public class CurrencyButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Hc and Sc read sprites from the mediator. Real never touches the mediator and keeps the
+    /// HC and SC read sprites from the mediator. Real never touches the mediator and keeps the
     /// current image.
     /// </summary>
     public void UpdatePanel(MediatorBase mediator, Currency currency, float value, string currencySymbol = "", Action onClickDelegate = null, string buttontext="")
@@ -43,10 +43,10 @@ public class CurrencyButton : MonoBehaviour
         ValueText.text = value.ToString();
         switch (currency)
         {
-            case Currency.Hc:
+            case Currency.HC:
                 CurrencyImage.sprite = mediator.ResourceController.HcSprite;
                 break;
-            case Currency.Sc:
+            case Currency.SC:
                 CurrencyImage.sprite = mediator.ResourceController.ScSprite;
                 break;
             case Currency.Real:

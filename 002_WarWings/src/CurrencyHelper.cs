@@ -2,7 +2,7 @@ using System;
 using MS.Data.Entity;
 
 /// <summary>
-/// Two-way mapping between shop item types and currencies. Only UROX and SKYCOIN map; anything else
+/// Two-way mapping between shop item types and currencies. Only HC and SC map; anything else
 /// throws ArgumentException naming the value.
 /// </summary>
 public static class CurrencyHelper
@@ -11,10 +11,10 @@ public static class CurrencyHelper
     {
         switch (shopItemType)
         {
-            case ShopItemType.UROX:
-                return Currency.UROX;
-            case ShopItemType.SKYCOIN:
-                return Currency.SKY_COIN;
+            case ShopItemType.HC:
+                return Currency.HC;
+            case ShopItemType.SC:
+                return Currency.SC;
         }
 
         throw new ArgumentException(shopItemType.ToString());
@@ -24,10 +24,10 @@ public static class CurrencyHelper
     {
         switch (currency)
         {
-            case Currency.UROX:
-                return ShopItemType.UROX;
-            case Currency.SKY_COIN:
-                return ShopItemType.SKYCOIN;
+            case Currency.HC:
+                return ShopItemType.HC;
+            case Currency.SC:
+                return ShopItemType.SC;
         }
 
         throw new ArgumentException(currency.ToString());

@@ -13,10 +13,10 @@ public class DeathmatchController : GamePlayScreenControllerBase
         protected override void RoomData(byte[] data)
         {
             var eve = RoomDataEvent.Deserialize(data);
-            // Counts are set only on the step from WaitingForPlayers into Countdown.
+            // Counts are set only on the step from InLobby into Countdown.
             // CurrentGameStatus is checked before base.RoomData runs, so repeated countdown
             // packets do not reset them.
-            if (eve.GameParameters.GameStatus == GameStatus.Countdown && eve.GameParameters.PrevGameStatus == GameStatus.WaitingForPlayers && CurrentGameStatus != GameStatus.Countdown)
+            if (eve.GameParameters.GameStatus == GameStatus.Countdown && eve.GameParameters.PrevGameStatus == GameStatus.InLobby && CurrentGameStatus != GameStatus.Countdown)
             {
                 byte myNumberOfPlanes = (byte)GameContext.Instance.MatchContext.PlanesSelectedForFight.Count();
                 var gameParameters = Mediator.NetworkManager.Storage.GameParameters.FirstOrDefault(g => g.Id == eve.GameParameters.Id);

@@ -35,13 +35,13 @@ public class ExistingUpgradeScript : MonoBehaviour
         SlotNo = slotNo;
         switch (upgrade.Rarity)
         {
-            case Rarity.COMMON:
+            case Rarity.Common:
                 PanelToColor.color = CommonColor;
                 break;
-            case Rarity.UNCOMMON:
+            case Rarity.Uncommon:
                 PanelToColor.color = UncommonColor;
                 break;
-            case Rarity.RARE:
+            case Rarity.Rare:
                 PanelToColor.color = RareColor;
                 break;
             default:
@@ -53,14 +53,14 @@ public class ExistingUpgradeScript : MonoBehaviour
         PriceText.text = price.GetRerollPrice(rerollsCount).ToString();
         switch (price.RerollCurrency)
         {
-            case Currency.UROX:
+            case Currency.HC:
                 CurrencyImage.sprite = HCCurrency;
                 break;
-            case Currency.SKY_COIN:
+            case Currency.SC:
                 CurrencyImage.sprite = SCCurrency;
                 break;
             default:
-                // Only UROX and SKY_COIN have icons.
+                // Only HC and SC have icons.
                 throw new ArgumentOutOfRangeException("Currency");
         }
 

@@ -84,7 +84,7 @@ public class FuseSlotsCollection : MonoBehaviour
 		foreach (var c in _cards)
 		{
 			i++;
-			var card = Instantiate(mediator.GetCard(ShopItemType.Cards, 1, c.UpgradeCardId, CardsScale));
+			var card = Instantiate(mediator.GetCard(ShopItemType.UpgradeCard, 1, c.UpgradeCardId, CardsScale));
 			card.transform.SetParent(transform, false);
 			card.GetComponent<PlaneUpgradeCard>().UpdateCard(c.Id, CardClick, false);
 		}

@@ -22,7 +22,7 @@ public class IapPanelScript : MyPanel
         if (parameters == null || parameters.Count == 0)
         {
             MyLogger.LogError("IapPanel initialized without parameter");
-            tabType = ShopItemType.Sc;
+            tabType = ShopItemType.SC;
         }
         else
         {
@@ -31,10 +31,10 @@ public class IapPanelScript : MyPanel
 
         switch (tabType)
         {
-        case ShopItemType.Hc:
+        case ShopItemType.HC:
             HcTabClick();
             break;
-        case ShopItemType.Sc:
+        case ShopItemType.SC:
             ScTabClick();
             break;
         case ShopItemType.Box:
@@ -47,7 +47,7 @@ public class IapPanelScript : MyPanel
 
     public void ScTabClick()
     {
-        UpdateContent(GameContext.Instance.Purchaser.StoreShopItems.Where(s => s.ItemType == ShopItemType.Sc).ToList());
+        UpdateContent(GameContext.Instance.Purchaser.StoreShopItems.Where(s => s.ItemType == ShopItemType.SC).ToList());
     }
 
     public void BoxTabClick()
@@ -57,7 +57,7 @@ public class IapPanelScript : MyPanel
 
     public void HcTabClick()
     {
-        UpdateContent(GameContext.Instance.Purchaser.StoreShopItems.Where(s => s.ItemType == ShopItemType.Hc).ToList());
+        UpdateContent(GameContext.Instance.Purchaser.StoreShopItems.Where(s => s.ItemType == ShopItemType.HC).ToList());
     }
 
     public void ConsumablesTabClick()

@@ -50,14 +50,14 @@ public class IapShopItemScript : MonoBehaviour
 
 
     /// <summary>
-    /// For Hc and Sc, only steps 1 to 5 have a sprite. Any other step, and any other item type,
+    /// For HC and SC, only steps 1 to 5 have a sprite. Any other step, and any other item type,
     /// returns null.
     /// </summary>
     Sprite GetSprite(ShopItemType type, int step, int itemId = 0)
     {
         switch (type)
         {
-            case ShopItemType.Hc:
+            case ShopItemType.HC:
                 switch (step)
                 {
                     case 1:
@@ -73,7 +73,7 @@ public class IapShopItemScript : MonoBehaviour
                 }
 
                 break;
-            case ShopItemType.Sc:
+            case ShopItemType.SC:
                 switch (step)
                 {
                     case 1:
@@ -107,12 +107,12 @@ public class IapShopItemScript : MonoBehaviour
         // Unknown item types throw before any price or image is set.
         switch (shopItem.ItemType)
         {
-            case ShopItemType.Hc:
+            case ShopItemType.HC:
                 ShopItemName.text = $"{shopItem.ItemType} X {shopItem.ItemQuantity}";
                 ItemAvatar.sprite = Mediator.ResourceController.HcSprite;
 
                 break;
-            case ShopItemType.Sc:
+            case ShopItemType.SC:
                 ShopItemName.text = $"{shopItem.ItemType} X {shopItem.ItemQuantity}";
                 ItemAvatar.sprite = Mediator.ResourceController.ScSprite;
                 break;
@@ -136,10 +136,10 @@ public class IapShopItemScript : MonoBehaviour
         // instead of the numeric price. Other currency values leave the icon as it was.
         switch (shopItem.Currency)
         {
-            case Currency.Hc:
+            case Currency.HC:
                 CurrencyImage.sprite = Mediator.ResourceController.HcSprite;
                 break;
-            case Currency.Sc:
+            case Currency.SC:
                 CurrencyImage.sprite = mediator.ResourceController.ScSprite;
                 break;
             case Currency.Real:

@@ -30,11 +30,11 @@ public class LanguageLineItem : MonoBehaviour
         parentClickCallback = clickCallback;
         switch (locale)
         {
-            case Locales.EN:
+            case Locales.English:
                 FlagImage.sprite = EnglishFlag;
                 LanguageName.text = "English";
                 break;
-            case Locales.RU:
+            case Locales.Russian:
                 FlagImage.sprite = RussianFlag;
                 LanguageName.text = "Русский";
                 break;

@@ -51,8 +51,8 @@ public class LanguagePanel : MonoBehaviour
     public void Init()
     {
         _locales.Clear();
-        _locales.Add(Locales.RU);
-        _locales.Add(Locales.EN);
+        _locales.Add(Locales.Russian);
+        _locales.Add(Locales.English);
         var currentLocale = GameContext.Instance.Locale;
         _chosenIndex = _locales.IndexOf(currentLocale);
         // The rows take the list's locales in their order, so the current one is checked on both.

@@ -14,14 +14,14 @@ public class LoadingPanelScript : MonoBehaviour
     {
         switch (GameContext.Instance.GameMode)
         {
-            case MS.Data.Entity.GameMode.TwoTeams:
+            case MS.Data.Entity.GameMode.TeamPlay:
             case MS.Data.Entity.GameMode.TwoTeamsProBattle:
             case MS.Data.Entity.GameMode.TwoTeamsPrivate:
                 GameModeText.text = mediator.Localize("team_deathmatch");
                 GameModeText.enabled = true;
                 break;
 
-            case MS.Data.Entity.GameMode.DmFreeForAll:
+            case MS.Data.Entity.GameMode.DeathMatch:
             case MS.Data.Entity.GameMode.DmProBattle:
             case MS.Data.Entity.GameMode.DmPrivate:
                 GameModeText.text = mediator.Localize("deathmatch");

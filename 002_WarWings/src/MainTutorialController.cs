@@ -102,7 +102,7 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
             Mediator.Spawn,
             0,
             null,
-            Team.Ally, 
+            Team.TeamA, 
             false,
             false,
             0,
@@ -317,11 +317,11 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
 
     public void NextTap()
     {
-        // After the shoot step is complete, a tap records the AirCombat tutorial step and resets
+        // After the shoot step is complete, a tap records the Main tutorial step and resets
         // the game instead of advancing.
         if (_tutorialManager.GetCurrentStep() == MainTutorialStep.ShootTutorialComplete)
         {
-            _tutorialManager.SetTutorialStep(TutorialStep.AirCombat);
+            _tutorialManager.SetTutorialStep(TutorialStep.Main);
             GameContext.ResetGame();
         }
         else

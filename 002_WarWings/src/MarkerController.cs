@@ -73,7 +73,7 @@ public class MarkerController : MonoBehaviour
         }
 
         // In free-for-all, markers for planes stay hidden.
-        if (GameContext.Instance.GameMode == GameMode.DmFreeForAll && IsPlane)
+        if (GameContext.Instance.GameMode == GameMode.DeathMatch && IsPlane)
         {
             Hide();
             return;

@@ -204,9 +204,9 @@ public class NewBombProjectileController : MonoBehaviour
                     }
 
                     var planeController = targetedEnemy.GetPlaneController();
-                    // Planes that refuse an Elemental hit are dropped before the team and distance
+                    // Planes that refuse a Bomb hit are dropped before the team and distance
                     // checks.
-                    if (planeController != null && !planeController.IsHit(WeaponClass.Elemental))
+                    if (planeController != null && !planeController.IsHit(WeaponClass.Bomb))
                     {
                         continue;
                     }
@@ -251,12 +251,12 @@ public class NewBombProjectileController : MonoBehaviour
                 return;
             }
 
-            if (!planeController.IsHit(WeaponClass.Elemental))
+            if (!planeController.IsHit(WeaponClass.Bomb))
             {
                 return;
             }
 
-            PlaneController.OnDamageEnemyEvent.Invoke(planeUniqueIndex, WeaponClass.Elemental, distance);
+            PlaneController.OnDamageEnemyEvent.Invoke(planeUniqueIndex, WeaponClass.Bomb, distance);
         }
     }
 
@@ -265,7 +265,7 @@ public class NewBombProjectileController : MonoBehaviour
         if (hangar != null && hangar.gameObject != null)
         {
                 var hangarController = hangar.BuildingUniqueIndex;
-                PlaneController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Elemental, distance);
+                PlaneController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Bomb, distance);
         }
     }
 }

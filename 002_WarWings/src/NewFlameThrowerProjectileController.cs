@@ -111,16 +111,16 @@ public class NewFlameThrowerProjectileController : MonoBehaviour
                     return;
                 }
 
-                if (!targetController.IsHit(WeaponClass.Fire))
+                if (!targetController.IsHit(WeaponClass.FlameThrower))
                 {
                     return;
                 }
 
-                _planeController.OnDamageEnemyEvent.Invoke(playerIndex, WeaponClass.Fire, 0);
+                _planeController.OnDamageEnemyEvent.Invoke(playerIndex, WeaponClass.FlameThrower, 0);
                 break;
             case "hangar":
                 var hangarController = target.GetComponent<HangarController>().BuildingUniqueIndex;
-                _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Fire, 0);
+                _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.FlameThrower, 0);
                 break;
         }
 

@@ -83,7 +83,7 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
                 if(planeController == null)
                     continue;
 
-                if (!planeController.IsHit(WeaponClass.Fime))
+                if (!planeController.IsHit(WeaponClass.GuidedRocket))
                 {
                     continue;
                 }
@@ -93,7 +93,7 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
                     var distanseToPlane = (gameObject.transform.position - planeController.transform.position).magnitude;
                     if (distanseToPlane <= _planeController.PlaneParameters.AbilityProjectileExplosionRadius)
                     {
-                        _planeController.OnDamageEnemyEvent.Invoke(planeController.PlayerUniqueIndex, WeaponClass.Fime, distanseToPlane);
+                        _planeController.OnDamageEnemyEvent.Invoke(planeController.PlayerUniqueIndex, WeaponClass.GuidedRocket, distanseToPlane);
                     }
                 }
             }
@@ -118,7 +118,7 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
                         return;
                     }
 
-                    if (!planePlaneController.IsHit(WeaponClass.Fireworks))
+                    if (!planePlaneController.IsHit(WeaponClass.GuidedRocket))
                     {
                         return;
                     }
@@ -130,7 +130,7 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
                 // no area pass.
                 case "hangar":
                     var hangarController = collision.gameObject.GetComponent<HangarController>().BuildingUniqueIndex;
-                    _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Fireworks, 0);
+                    _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.GuidedRocket, 0);
                     var boom = PoolManager.Get(Mediator.ResourceController.SuperRocketExplosionPoolName, gameObject.transform.position);
                     gameObject.Put();
                     break;

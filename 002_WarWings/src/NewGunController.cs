@@ -42,9 +42,9 @@ public class NewGunController : PlaneComponent
         var obj = PoolManager.Get("BulletProjectile", GunsTransform.position);
         var projectile = obj.gameObject.GetComponent<NewMachineGunProjectileController>();
         // Bullet layer follows the owner's team; any team other than A or B uses TeamNone.
-        if(PlaneController.Team == Team.A)
+        if(PlaneController.Team == Team.TeamA)
             obj.gameObject.SetLayer(LayerMask.NameToLayer("TeamA"));
-        else if(PlaneController.Team == Team.B)
+        else if(PlaneController.Team == Team.TeamB)
             obj.gameObject.SetLayer(LayerMask.NameToLayer("TeamB"));
         else
             obj.gameObject.SetLayer(LayerMask.NameToLayer("TeamNone"));
@@ -53,7 +53,7 @@ public class NewGunController : PlaneComponent
         // E.g. cone 10 gives -5 to 5.
         Vector3 newFir = Quaternion.AngleAxis(rand.Next(-PlaneController.PlaneParameters.GunProjectileCone / 2, PlaneController.PlaneParameters.GunProjectileCone / 2 + 1), Vector3.forward) * GunsTransform.forward;
         PlaneController.PlaneSoundController.playMachineGun();
-        projectile.Init(Mediator, PlaneController, newFir, PlaneController.PlaneParameters.HasEffect(UpgradeUniqueEffect.FlameBullets));
+        projectile.Init(Mediator, PlaneController, newFir, PlaneController.PlaneParameters.HasEffect(UpgradeUniqueEffect.FlamingBullets));
     }
 
     protected override void AdditionalInit()

@@ -106,7 +106,7 @@ public class NewKeroseneCanisterController : MonoBehaviour
                     continue;
                 }
 
-                if (!plane.IsHit(WeaponClass.Oil))
+                if (!plane.IsHit(WeaponClass.KeroseneBlow))
                 {
                     continue;
                 }
@@ -141,12 +141,12 @@ public class NewKeroseneCanisterController : MonoBehaviour
                 return;
             }
 
-            if (!planeController.IsHit(WeaponClass.Oil))
+            if (!planeController.IsHit(WeaponClass.KeroseneBlow))
             {
                 return;
             }
 
-            PlaneController.OnDamageEnemyEvent.Invoke(planeUniqueIndex, WeaponClass.Oil, distance);
+            PlaneController.OnDamageEnemyEvent.Invoke(planeUniqueIndex, WeaponClass.KeroseneBlow, distance);
         }
     }
 
@@ -155,7 +155,7 @@ public class NewKeroseneCanisterController : MonoBehaviour
         if (hangar != null && hangar.gameObject != null)
         {
             var hangarController = hangar.BuildingUniqueIndex;
-            PlaneController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Oil, distance);
+            PlaneController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.KeroseneBlow, distance);
         }
     }
 }

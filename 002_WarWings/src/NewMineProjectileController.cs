@@ -141,7 +141,7 @@ public class NewMineProjectileController : MonoBehaviour
             if (pl == null)
                 continue;
             var pc = pl.GetPlaneController();
-            if (!pc.IsHit(WeaponClass.Mine))
+            if (!pc.IsHit(WeaponClass.AeroMine))
                 continue;
             if (pc != null)
             {
@@ -223,7 +223,7 @@ public class NewMineProjectileController : MonoBehaviour
         {
             var pc = pl.GetPlaneController();
             if (pc == null) continue;
-            if (!pc.IsHit(WeaponClass.Mine))
+            if (!pc.IsHit(WeaponClass.AeroMine))
                 continue;
             if (pc != null)
             {
@@ -249,10 +249,10 @@ public class NewMineProjectileController : MonoBehaviour
         var plane = go.GetPlaneController();
         var planeIndex = plane.PlayerUniqueIndex;
         if (planeIndex == UniqueIndex) return;
-        if (!plane.IsHit(WeaponClass.Mine))
+        if (!plane.IsHit(WeaponClass.AeroMine))
             return;
         
-        PlaneController?.OnDamageEnemyEvent.Invoke(planeIndex, WeaponClass.Mine, distance);
+        PlaneController?.OnDamageEnemyEvent.Invoke(planeIndex, WeaponClass.AeroMine, distance);
     }
 
     /// <summary>
@@ -265,6 +265,6 @@ public class NewMineProjectileController : MonoBehaviour
         // No owner or team check here; DealDamage filters enemy hangars before calling.
         if (hangar == null || hangar.gameObject == null) return;
         var hangarIndex = hangar.BuildingUniqueIndex;
-        PlaneController?.OnDamageBuildingEvent.Invoke(hangarIndex, WeaponClass.Mine, distance);
+        PlaneController?.OnDamageBuildingEvent.Invoke(hangarIndex, WeaponClass.AeroMine, distance);
     }
 }

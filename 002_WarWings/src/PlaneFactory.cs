@@ -48,15 +48,15 @@ public class PlaneFactory : MonoBehaviour
         // The layer is chosen by team name; any other Team value keeps the prefab's layer.
         switch (team)
         {
-            case Team.NONE:
+            case Team.None:
                 gameObjectPlane.SetLayer(LayerMask.NameToLayer("TeamNone"));
                 break;
 
-            case Team.A:
+            case Team.TeamA:
                 gameObjectPlane.SetLayer(LayerMask.NameToLayer("TeamA"));
                 break;
 
-            case Team.B:
+            case Team.TeamB:
                 gameObjectPlane.SetLayer(LayerMask.NameToLayer("TeamB"));
                 break;
         }
@@ -147,67 +147,67 @@ public class PlaneFactory : MonoBehaviour
         // above are already attached.
         switch (plane.AbilityType)
         {
-            case AbilityType.RAM:
+            case AbilityType.Ram:
                 gameObjectPlane.AddComponent<NewRamAbilityController>().Init();
                 break;
-            case AbilityType.CLOUD:
+            case AbilityType.Cloud:
                 gameObjectPlane.AddComponent<NewCloudController>().Init();
                 break;
-            case AbilityType.BOMB:
+            case AbilityType.Bombs:
                 var bombController = gameObjectPlane.AddComponent<NewBombController>();
                 bombController.BombDropperTransform = _setupController.BombDropper.transform;
                 bombController.Init();
                 break;
-            case AbilityType.ROCKET:
+            case AbilityType.Rocket:
                 var rocketController = gameObjectPlane.AddComponent<NewRocketController>();
                 rocketController.Gun = _setupController.Gun.transform;
                 rocketController.Init();
                 break;
-            case AbilityType.BARREL_ROLL:
+            case AbilityType.BarrelRoll:
                 var abilityController = gameObjectPlane.AddComponent<BarrelRollAbilityController>();
                 abilityController.AnimatedPart = _setupController.AnimatedPart.transform;
                 abilityController.Animation = animation;
                 abilityController.Init();
                 break;
-            case AbilityType.FLAMETHROWER:
+            case AbilityType.Flamethrower:
                 var flameThrowerController = gameObjectPlane.AddComponent<NewFlameThrowerController>();
                 // Fires from every container the setup lists.
                 flameThrowerController.GunTransforms.AddRange(_setupController.FlameContainers.Select(l => l.transform).ToList());
                 flameThrowerController.Init();
                 break;
-            case AbilityType.LASER:
+            case AbilityType.Laser:
                 var laserController = gameObjectPlane.AddComponent<NewLaserController>();
                 laserController.GunTransforms.AddRange(_setupController.LaserContainers.Select(l => l.transform).ToList());
                 laserController.Init();
                 break;
-            case AbilityType.KEROSENE_BLOW:
+            case AbilityType.KeroseneBlow:
                 var keroseneController = gameObjectPlane.AddComponent<NewKeroseneBlowController>();
                 keroseneController.BombTransform = _setupController.BombDropper.transform;
                 keroseneController.Init();
                 break;
-            case AbilityType.AERO_GRENADE:
+            case AbilityType.AeroGrenades:
                 var aeroGrenadeController = gameObjectPlane.AddComponent<NewAeroGrenadeController>();
                 aeroGrenadeController.BombDropperTransform = _setupController.BombDropper.transform;
                 aeroGrenadeController.Init();
                 break;
-            case AbilityType.FIRE_BUFF:
+            case AbilityType.FireBuff:
                 var fireBuffAbilityController = gameObjectPlane.AddComponent<NewFireBuffAbilityController>();
                 fireBuffAbilityController.speedTrail = _setupController.WalrusSpeedTrail.GetComponent<TrailRenderer>();
                 fireBuffAbilityController.tubeFlames = _setupController.WalrusTubeFlames;
                 fireBuffAbilityController.tubeSmoke = _setupController.WalrusTubeSmoke;
                 fireBuffAbilityController.Init();
                 break;
-            case AbilityType.GUIDED_ROCKET:
+            case AbilityType.GuidedMissiles:
                 var rocketControllerTwo = gameObjectPlane.AddComponent<NewGuidedRocketController>();
                 rocketControllerTwo.Gun = _setupController.Gun.transform;
                 rocketControllerTwo.Init();
                 break;
-            case AbilityType.MINE:
+            case AbilityType.AeroMines:
                 var bombMineController = gameObjectPlane.AddComponent<NewMineController>();
                 bombMineController.BombTransform = _setupController.BombDropper.transform;
                 bombMineController.Init();
                 break;
-            case AbilityType.STUN_CLOUD:
+            case AbilityType.StunCloud:
                 gameObjectPlane.AddComponent<NewStunCloudController>().Init();
                 break;
             default:

@@ -57,15 +57,15 @@ public class PlayerLabel : MonoBehaviour
     }
 
     /// <summary>
-    /// Boosted and Booster share one sprite. Any other type keeps the previous sprite but still
+    /// Speed and PermanentSpeed share one sprite. Any other type keeps the previous sprite but still
     /// turns the icon on.
     /// </summary>
     public void SetActiveConsumable(ConsumableType type)
     {
         switch(type)
         {
-            case ConsumableType.Boosted:
-            case ConsumableType.Booster:
+            case ConsumableType.Speed:
+            case ConsumableType.PermanentSpeed:
                 ActiveConsumableImage.sprite = _mediator.ResourceController.BoostConsumableSprite;
                 break;
             case ConsumableType.Damage:

@@ -91,7 +91,7 @@ public class SpecificationsPanelScript : MonoBehaviour
         // Accuracy is 100 minus the projectile cone, so a narrower cone scores higher.
         var accuracyValue = mediator.NetworkManager.Storage.Planes.Max(p => 100 - p.WeaponParameters.ProjectileCone);
         // Only bullet and flame weapons count, rated as damage times fire rate.
-        var damageValue = mediator.NetworkManager.Storage.Planes.Where(p => p.WeaponParameters.WeaponClass == WeaponClass.BULLET || p.WeaponParameters.WeaponClass == WeaponClass.FLAME).Max(p => p.WeaponParameters.Damage * p.WeaponParameters.FireRate);
+        var damageValue = mediator.NetworkManager.Storage.Planes.Where(p => p.WeaponParameters.WeaponClass == WeaponClass.MachineGun || p.WeaponParameters.WeaponClass == WeaponClass.Flame).Max(p => p.WeaponParameters.Damage * p.WeaponParameters.FireRate);
 
 
 

@@ -120,7 +120,7 @@ public class StunCloudController : MonoBehaviour
                 if (plane == null)
                     continue;
 
-                if (!plane.IsHit(MS.Data.Entity.WeaponClass.AltAbility))
+                if (!plane.IsHit(MS.Data.Entity.WeaponClass.Cloud))
                     continue;
 
                 //Проверяем, попал ли враг в облако

@@ -12,7 +12,7 @@ public class TeamMatchController : GamePlayScreenControllerBase
     protected override void RoomData(byte[] data)
     {
         var eve = RoomDataEvent.Deserialize(data);
-        if (eve.GameParameters.GameStatus == GameStatus.Countdown && eve.GameParameters.PrevGameStatus == GameStatus.WaitingForPlayers && CurrentGameStatus != GameStatus.Countdown)
+        if (eve.GameParameters.GameStatus == GameStatus.Countdown && eve.GameParameters.PrevGameStatus == GameStatus.InLobby && CurrentGameStatus != GameStatus.Countdown)
         {
             // Three planes per player, taken from neither the event nor the game parameters. Two
             // players on my side gives 6.
@@ -32,9 +32,9 @@ public class TeamMatchController : GamePlayScreenControllerBase
             return;
         }
 
-        if (GameContext.Instance.MatchContext.MyTeam == Team.A)
+        if (GameContext.Instance.MatchContext.MyTeam == Team.TeamA)
         {
-            if (destroyedPlane.GetPlaneController().Team == Team.A)
+            if (destroyedPlane.GetPlaneController().Team == Team.TeamA)
             {
                 Mediator.MyTeamPlanes.SetNumberOfRemainingPlanes(eve.TeamAPlanes);
             }
@@ -45,7 +45,7 @@ public class TeamMatchController : GamePlayScreenControllerBase
         }
         else
         {
-            if (destroyedPlane.GetPlaneController().Team == Team.A)
+            if (destroyedPlane.GetPlaneController().Team == Team.TeamA)
             {
                 Mediator.EnemyTeamPlanes.SetNumberOfRemainingPlanes(eve.TeamAPlanes);
             }
@@ -64,7 +64,7 @@ public class TeamMatchController : GamePlayScreenControllerBase
         var targetTeam = hangar.Team;
         if (targetTeam == GameContext.Instance.MatchContext.MyTeam)
         {
-            if (targetTeam == Team.A)
+            if (targetTeam == Team.TeamA)
             {
                 Mediator.MyTeamHangars.SetNumberOfHangarsRemaining(eve.TeamABuildings);
             }
@@ -75,7 +75,7 @@ public class TeamMatchController : GamePlayScreenControllerBase
         }
         else
         {
-            if (targetTeam == Team.A)
+            if (targetTeam == Team.TeamA)
             {
                 Mediator.EnemyTeamHangars.SetNumberOfHangarsRemaining(eve.TeamABuildings);
             }
@@ -89,7 +89,7 @@ public class TeamMatchController : GamePlayScreenControllerBase
     protected override int GetOpponentTotalHealth()
     {
         // The opponent's health is the other team's total.
-        return GameContext.Instance.MatchContext.MyTeam == Team.A 
+        return GameContext.Instance.MatchContext.MyTeam == Team.TeamA 
             ? GameContext.Instance.MatchContext.GameParameters.TeamBHealth 
             : GameContext.Instance.MatchContext.GameParameters.TeamAHealth;
     }

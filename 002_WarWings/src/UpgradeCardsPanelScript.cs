@@ -117,7 +117,7 @@ public class UpgradeCardsPanelScript : MyPanel
             container.AddComponent<RectTransform>();
             container.transform.SetParent(CardsContent.transform, false);
         
-            var card = Instantiate(Mediator.GetCard(ShopItemType.Equipment, 1, c.UpgradeCardId, CardsScale));
+            var card = Instantiate(Mediator.GetCard(ShopItemType.UpgradeCard, 1, c.UpgradeCardId, CardsScale));
             card.transform.SetParent(container.transform, false);
             
             var cellSize = CardsContent.GetComponent<GridLayoutGroup>().cellSize;
@@ -403,7 +403,7 @@ public class UpgradeCardsPanelScript : MyPanel
                 var container = Instantiate(AvailableSlot);
                 container.transform.SetParent(SlotsContent.transform, false);
                 
-                var card = Instantiate(Mediator.GetCard(ShopItemType.Equipment, 1, installedCard.UpgradeCardId, CardsScale));
+                var card = Instantiate(Mediator.GetCard(ShopItemType.UpgradeCard, 1, installedCard.UpgradeCardId, CardsScale));
                 card.transform.SetParent(container.transform, false);
                 card.GetComponent<PlaneUpgradeCard>().UpdateCard(i, SlotClick, _selectedSlot == i);
                 // Kept hidden until it has been scaled to its slot after layout.

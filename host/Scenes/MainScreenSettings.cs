@@ -28,7 +28,7 @@ namespace WarWings.Host.Scenes
             Localized(mediator, "LanguageLabel", panel.transform, "settings_language");
             panel.Languages = SceneParts.Make<LanguagePanel>("Languages", panel.transform);
             panel.Languages.LocaleText = SceneParts.Text("LocaleText", panel.transform);
-            foreach (var locale in new[] { Locales.RU, Locales.EN })
+            foreach (var locale in new[] { Locales.Russian, Locales.English })
             {
                 var row = SceneParts.Make<LanguageLineItem>(locale.ToString(), panel.Languages.transform);
                 row.FlagImage = SceneParts.Make<Image>("Flag", row.transform);

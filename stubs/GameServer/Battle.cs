@@ -48,8 +48,8 @@ namespace GameServer
             });
             Buildings = Enumerable.Repeat(Parameters.HangarHealth, Parameters.HangarsCount * 2).ToArray();
             Parameters.Statistics = Fighters.Values.Select(f => f.Statistics).ToList();
-            Parameters.TeamAHealth = HealthOf(Team.A);
-            Parameters.TeamBHealth = HealthOf(Team.B);
+            Parameters.TeamAHealth = HealthOf(Team.TeamA);
+            Parameters.TeamBHealth = HealthOf(Team.TeamB);
             Parameters.TotalPlayersHealth = Fighters.Values.Sum(PlanesHealth);
             SecondsLeft = Storage.GetParameterValue<int>("RoundSeconds");
             new Thread(Clock) { IsBackground = true }.Start();
@@ -194,7 +194,7 @@ namespace GameServer
             GameStatus status = Parameters.GameStatus;
             GameStatus previous = Parameters.PrevGameStatus;
             Parameters.GameStatus = GameStatus.Countdown;
-            Parameters.PrevGameStatus = GameStatus.WaitingForPlayers;
+            Parameters.PrevGameStatus = GameStatus.InLobby;
             Server.Push(client.UserId, new RoomDataEvent { GameParameters = Parameters });
             Parameters.GameStatus = status;
             Parameters.PrevGameStatus = previous;
@@ -267,8 +267,8 @@ namespace GameServer
                 PlayerUniqueIndex = hit.PlayerUniqueIndex,
                 TargetUniqueIndex = hit.TargetUniqueIndex,
                 WeaponClass = hit.WeaponClass,
-                TeamAPlanes = (byte)PlanesLeft(Team.A),
-                TeamBPlanes = (byte)PlanesLeft(Team.B)
+                TeamAPlanes = (byte)PlanesLeft(Team.TeamA),
+                TeamBPlanes = (byte)PlanesLeft(Team.TeamB)
             });
             if (!CheckEnd() && target.Record == null && target.PlanesLeft > 0)
                 Spawn(target);
@@ -295,8 +295,8 @@ namespace GameServer
                 PlayerUniqueIndex = hit.PlayerUniqueIndex,
                 TargetUniqueIndex = hit.TargetUniqueIndex,
                 WeaponClass = hit.WeaponClass,
-                TeamABuildings = (byte)BuildingsLeft(Team.A),
-                TeamBBuildings = (byte)BuildingsLeft(Team.B)
+                TeamABuildings = (byte)BuildingsLeft(Team.TeamA),
+                TeamBBuildings = (byte)BuildingsLeft(Team.TeamB)
             });
             CheckEnd();
         }
@@ -351,9 +351,9 @@ namespace GameServer
         {
             if (Over)
                 return false;
-            if (Parameters.Mode != GameMode.TeamPlay ? Fighters.Values.Count(f => f.PlanesLeft > 0) <= 1 : PlanesLeft(Team.A) == 0 || PlanesLeft(Team.B) == 0)
+            if (Parameters.Mode != GameMode.TeamPlay ? Fighters.Values.Count(f => f.PlanesLeft > 0) <= 1 : PlanesLeft(Team.TeamA) == 0 || PlanesLeft(Team.TeamB) == 0)
                 End(MatchEndReason.PlanesDestroyed);
-            else if (Buildings.Length > 0 && (BuildingsLeft(Team.A) == 0 || BuildingsLeft(Team.B) == 0))
+            else if (Buildings.Length > 0 && (BuildingsLeft(Team.TeamA) == 0 || BuildingsLeft(Team.TeamB) == 0))
                 End(MatchEndReason.BuildingsDestroyed);
             return Over;
         }
@@ -389,7 +389,7 @@ namespace GameServer
             MatchResult result = team == Team.C ? (fighter.Statistics.IsWinner ? MatchResult.Win : MatchResult.Lose)
                 : Parameters.WinnerTeam == Team.None ? MatchResult.Tie
                 : Parameters.WinnerTeam == team ? MatchResult.Win : MatchResult.Lose;
-            int enemyHealth = team == Team.C ? Parameters.TotalPlayersHealth : team == Team.A ? Parameters.TeamBHealth : Parameters.TeamAHealth;
+            int enemyHealth = team == Team.C ? Parameters.TotalPlayersHealth : team == Team.TeamA ? Parameters.TeamBHealth : Parameters.TeamAHealth;
             float enemyBase = Parameters.HangarHealth * Parameters.HangarsCount;
             float planesRate = enemyHealth == 0 ? 0 : fighter.DamageToPlanes / (float)enemyHealth;
             float baseRate = enemyBase == 0 ? 0 : fighter.DamageToBuildings / enemyBase;
@@ -448,7 +448,7 @@ namespace GameServer
         /// </summary>
         private static Team Winner(Func<Team, int> left)
         {
-            return left(Team.A) > left(Team.B) ? Team.A : left(Team.B) > left(Team.A) ? Team.B : Team.None;
+            return left(Team.TeamA) > left(Team.TeamB) ? Team.TeamA : left(Team.TeamB) > left(Team.TeamA) ? Team.TeamB : Team.None;
         }
 
         private int PlanesLeft(Team team)
@@ -463,7 +463,7 @@ namespace GameServer
 
         private Team TeamOf(int building)
         {
-            return building < Parameters.HangarsCount ? Team.A : Team.B;
+            return building < Parameters.HangarsCount ? Team.TeamA : Team.TeamB;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace GameServer
             bool forTokens = request.Type != BoxType.FirstTutorialBox;
             if (string.IsNullOrEmpty(request.BoxOpenId))
             {
-                if (!forTokens && player.IsTutorialStepCompleted(TutorialStep.OpenBoxPanelTutorial))
+                if (!forTokens && player.IsTutorialStepCompleted(TutorialStep.BoxOpen))
                     throw new InvalidOperationException("The tutorial box is opened already");
                 if (!forTokens)
                     player.TutorialStatus |= TutorialHandlers.TutorialBoxOpened;

@@ -55,7 +55,7 @@ namespace GameServer
         public void Join(PhotonClient client, string nickName, byte level, IEnumerable<int> playerPlaneIds)
         {
             Present.Add(client.UserId);
-            if (Parameters.GameStatus != GameStatus.WaitingForPlayers)
+            if (Parameters.GameStatus != GameStatus.InLobby)
                 return;
 
             Player player = client.Player.Player;
@@ -74,7 +74,7 @@ namespace GameServer
             });
             if (Parameters.Players.Count < ExpectedPlayers)
             {
-                SetStatus(GameStatus.WaitingForPlayers);
+                SetStatus(GameStatus.InLobby);
                 return;
             }
 
@@ -103,10 +103,10 @@ namespace GameServer
         {
             Present.Remove(client.UserId);
             Battle?.Leave(client);
-            if (Parameters.GameStatus != GameStatus.WaitingForPlayers)
+            if (Parameters.GameStatus != GameStatus.InLobby)
                 return;
             Parameters.Players.RemoveAll(p => p.PlayerGameId == client.UserId);
-            SetStatus(GameStatus.WaitingForPlayers);
+            SetStatus(GameStatus.InLobby);
         }
 
         public void Raised(PhotonClient client, PhotonFrame frame)
@@ -133,7 +133,7 @@ namespace GameServer
 
             lock (this)
             {
-                SetStatus(GameStatus.Ready);
+                SetStatus(GameStatus.WaitingForFirstPlayerLoaded);
                 Battle = new Battle(Server, this);
                 SetStatus(GameStatus.Started);
             }
@@ -149,7 +149,7 @@ namespace GameServer
             {
                 PlayerGameData seated = Parameters.Players[slot];
                 seated.PlayerUniqueIndex = (byte)(slot + 1);
-                seated.Team = teams ? (slot < 3 ? Team.A : Team.B) : Team.C;
+                seated.Team = teams ? (slot < 3 ? Team.TeamA : Team.TeamB) : Team.C;
                 seated.SpawnPoint = (SpawnPoint)(teams ? slot % 3 + 1 : slot + 1);
             }
 

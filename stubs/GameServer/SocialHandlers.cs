@@ -86,7 +86,7 @@ namespace GameServer
             response.Chat.Type = request.ChatType;
             lock (Social)
             {
-                if (request.ChatType == ChatType.Fireteam && Social.FireteamOf(player.Player.Id.ToString())?.Id.ToString() != request.FireteamId)
+                if (request.ChatType == ChatType.FireteamChat && Social.FireteamOf(player.Player.Id.ToString())?.Id.ToString() != request.FireteamId)
                     throw new InvalidOperationException($"Not in squad {request.FireteamId}");
                 if (Social.Chats.TryGetValue(request.FireteamId, out var messages))
                 {
@@ -108,7 +108,7 @@ namespace GameServer
                 throw new InvalidOperationException("The message is empty");
             lock (Social)
             {
-                if (request.ChatType == ChatType.Fireteam && Social.FireteamOf(player.Player.Id.ToString())?.Id.ToString() != request.FireteamId)
+                if (request.ChatType == ChatType.FireteamChat && Social.FireteamOf(player.Player.Id.ToString())?.Id.ToString() != request.FireteamId)
                     throw new InvalidOperationException($"Not in squad {request.FireteamId}");
                 if (!Social.Chats.TryGetValue(request.FireteamId, out var messages))
                     Social.Chats.Add(request.FireteamId, messages = new List<(DateTime, ChatMessage)>());

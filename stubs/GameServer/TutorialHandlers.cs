@@ -17,24 +17,24 @@ namespace GameServer
         /// The end of a match, the first one counting: the flight intro's take-off, the first
         /// fight with its spawn intro and plane choice, and the first plane's turn in the squad.
         /// </summary>
-        public const TutorialStep MatchEnded = TutorialStep.FlightCourseTutorial | TutorialStep.BattleTutorial | TutorialStep.FirstFightCompleted
+        public const TutorialStep MatchEnded = TutorialStep.FirstFlightIntro | TutorialStep.FirstFlight | TutorialStep.FirstFightCompleted
             | TutorialStep.TutorialCombat4 | TutorialStep.SelectPlane | TutorialStep.UpgradeForSecondPlaneClick;
 
         /// <summary>
         /// A match joined from the squad panel.
         /// </summary>
-        public const TutorialStep MatchJoined = TutorialStep.OpenSquadTutorial;
+        public const TutorialStep MatchJoined = TutorialStep.Squad;
 
         /// <summary>
         /// The tutorial box opened, then claimed with the second plane's cards.
         /// </summary>
-        public const TutorialStep TutorialBoxOpened = TutorialStep.OpenBoxTutorial;
+        public const TutorialStep TutorialBoxOpened = TutorialStep.BoxIntro;
         public const TutorialStep TutorialBoxClaimed = TutorialStep.OpenFirstPlane | TutorialStep.PurchaseSecondPlaneCompleted;
 
         /// <summary>
         /// A daily goal claimed.
         /// </summary>
-        public const TutorialStep GoalClaimed = TutorialStep.OpenGoalsTutorial;
+        public const TutorialStep GoalClaimed = TutorialStep.Goals;
 
         private readonly Server Server;
 

@@ -28,7 +28,7 @@ namespace MS.Data.Tests
             var goal = new GoalForPlayer { Id = 2, GiftForGoal = new GiftForGoal { Quantity = 2, Gift = new Gift { Type = ShopItemType.Box, GiftId = 1, Quantity = 3 } } };
             var goals = new WatchAdForDailyGoalsResponse(request, SerializationRules.BalanceInfo, TestData.Player()) { Success = true, DailyGoals = { goal } };
             var friends = new GetFriendsResponse(request) { Friends = { new ShortPlayerInfo { Id = 9, NickName = "Bee", CurrentPhotonUserId = "u9" } } };
-            var chat = new GetChatResponse(request) { Chat = { Type = ChatType.Fireteam, Messages = { new ChatMessage { Id = Guid.NewGuid(), PlayerName = "Bee", Message = "hi" } } } };
+            var chat = new GetChatResponse(request) { Chat = { Type = ChatType.FireteamChat, Messages = { new ChatMessage { Id = Guid.NewGuid(), PlayerName = "Bee", Message = "hi" } } } };
             var plane = new GetPlayerPlaneResponse(request) { PlayerPlane = new PlayerPlane { Id = 70, PlaneId = 1, PlanePosition = new Position(1, 2, 3) } };
             var buy = new BuyResponse(request, SerializationRules.BalanceInfo, TestData.Player()) { BoxOpenResult = new BoxOpenResult { OpenId = "o1", Items = { new BoxItem { ItemId = 4 } } } };
 
@@ -43,7 +43,7 @@ namespace MS.Data.Tests
             Assert.Equal((2, 2, ShopItemType.Box, 3), (goalsRead.DailyGoals[0].Id, goalsRead.DailyGoals[0].GiftForGoal.Quantity,
                 goalsRead.DailyGoals[0].GiftForGoal.Gift.Type, goalsRead.DailyGoals[0].GiftForGoal.Gift.Quantity));
             Assert.Equal((9, "Bee"), (friendsRead.Friends[0].Id, friendsRead.Friends[0].NickName));
-            Assert.Equal((ChatType.Fireteam, chat.Chat.Messages[0].Id, "hi"), (chatRead.Chat.Type, chatRead.Chat.Messages[0].Id, chatRead.Chat.Messages[0].Message));
+            Assert.Equal((ChatType.FireteamChat, chat.Chat.Messages[0].Id, "hi"), (chatRead.Chat.Type, chatRead.Chat.Messages[0].Id, chatRead.Chat.Messages[0].Message));
             Assert.Equal((70, 3f), (planeRead.PlayerPlane.Id, planeRead.GetPosition().Z));
             Assert.Null(new GetPlayerPlaneResponse(request).GetPosition());
             Assert.Equal(("o1", 4, 500), (buyRead.BoxOpenResult.OpenId, buyRead.BoxOpenResult.Items[0].ItemId, buyRead.Player.SC));
@@ -54,12 +54,12 @@ namespace MS.Data.Tests
         {
             var parameters = new GameParameters
             {
-                Mode = GameMode.tdm_kills, GameStatus = GameStatus.Starting, MapData = new Map { Name = "Coast" },
+                Mode = GameMode.TeamPlay, GameStatus = GameStatus.Countdown, MapData = new Map { Name = "Coast" },
                 Players = { new PlayerGameData { PlayerGameId = "p1", NickName = "Ace", PlayerUniqueIndex = 2 } },
-                Statistics = { new GameStatistics { PlayerUniqueIndex = 2, Team = Team.B, Kills = 4 } },
+                Statistics = { new GameStatistics { PlayerUniqueIndex = 2, Team = Team.TeamB, Kills = 4 } },
                 Schedules = { new Schedule { StartDateUtc = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc) } }
             };
-            var rewards = new FightRewardsEvent { MatchResult = MatchResult.MyTeamWins, Rewards = new MatchRewards { Rank = Rank.B, SC = 30, Currencies = { new CurrencyValue { CurrencyId = 3, Value = 2 } } } };
+            var rewards = new FightRewardsEvent { MatchResult = MatchResult.Win, Rewards = new MatchRewards { Rank = Rank.B, SC = 30, Currencies = { new CurrencyValue { CurrencyId = 3, Value = 2 } } } };
             var ready = new PlayerIsReadyToStartMatchEvent { FireteamId = "f1", GameMode = GameMode.DeathMatch, FireteamMembers = { new FireteamMember { NickName = "Ace", CurrentPhotonUserId = "u7", IsLeader = true } } };
             var move = new PlaneDataEvent(2, null, new Position(1, 2, 3), null, 1, 1, null) { Velocity = 5 };
             var stat = new StatEvent { Stat = Stat.GetBankPurchaseCompleteEvent(TestData.Player(), "gold_1", 0.99f, "USD", "receipt") };
@@ -77,8 +77,8 @@ namespace MS.Data.Tests
             Assert.Equal((true, false, 3f, 5f), (moveRead.IsPositionSet, moveRead.IsRotationSet, moveRead.GetPosition().Z, moveRead.Velocity));
             Assert.Null(moveRead.GetDirection());
             Assert.Equal(("BankPurchaseCompleted", "USD", (byte)3), (statRead.Name, statRead.Parameters[EventParametersNames.Currency], statRead.Parameters[EventParametersNames.PlayerLevel]));
-            Assert.Equal(AnalyticsService.UnityAnalytics, statRead.Destination & AnalyticsService.UnityAnalytics);
-            Assert.Equal(EventParameterType.currency, statRead.GetParameterType(EventParametersNames.Currency));
+            Assert.Equal(StatDestination.UnityAnalitycs, statRead.Destination & StatDestination.UnityAnalitycs);
+            Assert.Equal(EventParameterType.String, statRead.GetParameterType(EventParametersNames.Currency));
         }
     }
 }

@@ -47,7 +47,7 @@ namespace WarWings.Tests
 
         public void Dispose()
         {
-            GameContext.Instance.GameMode = GameMode.Tdm;
+            GameContext.Instance.GameMode = GameMode.TeamPlay;
             GameContext.Instance.MapName = "desert";
             GameContext.Instance.MatchInfo = null;
             _game.Dispose();
@@ -74,7 +74,7 @@ namespace WarWings.Tests
             Assert.InRange(me.transform.position.x, -61, -59);
             Assert.Contains("[Analytics] Custom GameplayMatchPlane2 {player_level=1, plane_id=1", _game.Printed);
             // The boost taken at spawn works on the player's own plane too.
-            Assert.Equal(ConsumableType.SpeedBoost, me.ActiveConsumable.Type);
+            Assert.Equal(ConsumableType.Speed, me.ActiveConsumable.Type);
             Assert.True(_game.WaitUntil(() => _record.Player.Consumables.SpeedCount == 1, 5));
             Assert.Equal(1, GameContext.Instance.Player.Consumables.SpeedCount);
         }
@@ -109,7 +109,7 @@ namespace WarWings.Tests
             var bots = Controller.GetBots();
             Assert.True(_game.WaitUntil(() => (bots = Controller.GetBots()).Count == 5, 5));
             Assert.True(_game.WaitUntil(() => bots.Any(b => b.PlaneParameters.IsFiring), 10));
-            Assert.All(bots.Where(b => b != null), b => Assert.NotEqual(Mediator.GetSpawnPointGO(b.Team, SpawnPoint.SP1).transform.position, b.transform.position));
+            Assert.All(bots.Where(b => b != null), b => Assert.NotEqual(Mediator.GetSpawnPointGO(b.Team, SpawnPoint.SpawnPoint1).transform.position, b.transform.position));
             Assert.DoesNotContain("Exception", _game.Printed);
         }
 
@@ -378,7 +378,7 @@ namespace WarWings.Tests
             _game.Tap("TeamMatchController.OnSpawnClick");
             PlaneController me = Controller.GetMe();
             // What the plane says when it hits the ground.
-            me.OnDamageEnemyEvent.Invoke(me.PlayerUniqueIndex, WeaponClass.TERRAIN_COLLISION, 0);
+            me.OnDamageEnemyEvent.Invoke(me.PlayerUniqueIndex, WeaponClass.Terminator, 0);
             Assert.True(_game.WaitUntil(() => _record.Player.Planes[0].IsUnderRepair(), 5));
             _game.Tap("TeamMatchController.OnExitClicked");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
@@ -528,7 +528,7 @@ namespace WarWings.Tests
         /// </summary>
         private void EnterTheMatch(Action<Player> setUp = null, Action inHangar = null, bool deathMatch = false)
         {
-            GameContext.Instance.GameMode = GameMode.Tdm;
+            GameContext.Instance.GameMode = GameMode.TeamPlay;
             GameContext.Instance.MapName = "desert";
             GameContext.Instance.MatchInfo = null;
             _record = _game.OpenHangar(r =>

@@ -39,7 +39,7 @@ namespace WarWings.Tests
             // the start's preset player is tried from the start itself.
             PlayerRecord preset = Server.Players.GetOrCreate(PresetGuest), plain = new PlayerFactory(Server.Data).Create(1, PresetGuest);
             (preset.Player, preset.DailyGoals) = (plain.Player, plain.DailyGoals);
-            preset.Player.TutorialStatus = TutorialStep.CreateSecondBase;
+            preset.Player.TutorialStatus = TutorialStep.Main;
             Settings = HostSettings.Parse(new[] { "--router", "http://127.0.0.1:" + Server.HttpPort, "--data", _dataPath });
             Settings.Apply();
             HostTables.Fill();

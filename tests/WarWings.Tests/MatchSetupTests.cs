@@ -16,7 +16,7 @@ namespace WarWings.Tests
     /// mode's income (J33), picking the squad of planes (J34), the squad screen (J41, J42), finding
     /// a match (J43) and leaving the lobby (J44); then the rules they rest on. The preset player
     /// has Sparrow (player plane 101) and Hawk (102); unless a test says otherwise, every tutorial
-    /// step is passed, so the team match tile plays SandboxWithTraining and asks for both planes.
+    /// step is passed, so the team match tile plays SinglePlay and asks for both planes.
     /// </summary>
     public class MatchSetupTests : IDisposable
     {
@@ -75,7 +75,7 @@ namespace WarWings.Tests
         [Fact]
         public void SquadPanel_PicksThePlane_AndGoLoadsTheLobby()
         {
-            OpenHangar(p => p.TutorialStatus = TutorialStep.CreateSecondBase);
+            OpenHangar(p => p.TutorialStatus = TutorialStep.Main);
             _game.Tap("MainMenuController.onGoClicked");
             string screen = _game.Screen();
             Assert.Contains(Squad + "ButtonGo/Text: Go!\n", screen);
@@ -300,7 +300,7 @@ namespace WarWings.Tests
         /// </summary>
         private static void ResetTheMode()
         {
-            GameContext.Instance.GameMode = GameMode.Tdm;
+            GameContext.Instance.GameMode = GameMode.TeamPlay;
             GameContext.Instance.MapName = "desert";
         }
 

@@ -363,8 +363,8 @@ namespace WarWings.Tests
             PlayerRecord me = _game.OpenHangar();
             PlayerRecord friend = Player("friend-guest");
             Fireteam team = _game.JoinTheSquadOf(friend, me);
-            Assert.True(_game.Send(friend, new CreateChatMessageRequest(ChatType.Fireteam, team.Id.ToString(), "Ready?")).Success);
-            Assert.True(_game.Send(Player("other-guest"), new CreateChatMessageRequest(ChatType.Global, "global", "Hello")).Success);
+            Assert.True(_game.Send(friend, new CreateChatMessageRequest(ChatType.FireteamChat, team.Id.ToString(), "Ready?")).Success);
+            Assert.True(_game.Send(Player("other-guest"), new CreateChatMessageRequest(ChatType.GlobalChat, "global", "Hello")).Success);
             Assert.True(_game.WaitUntil(() => GameContext.Instance.Fireteam.Count == 2, 5));
 
             _game.Runner.Execute("tap FireteamPanelScript.ChatButtonClick");

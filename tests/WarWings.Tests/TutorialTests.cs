@@ -59,7 +59,7 @@ namespace WarWings.Tests
             _game.Tap("MainTutorialController.NextTap");
             Assert.True(_game.WaitUntil(() => GameStart.ActiveScene == "MainScreen", 20));
             Assert.Contains("Tutorial updated successfully", _game.Printed);
-            Assert.True(_game.Server.Players.GetOrCreate(PlayerPrefs.GetString("GuestId")).Player.IsTutorialStepCompleted(TutorialStep.CreateSecondBase));
+            Assert.True(_game.Server.Players.GetOrCreate(PlayerPrefs.GetString("GuestId")).Player.IsTutorialStepCompleted(TutorialStep.Main));
         }
 
         [Fact]
@@ -85,7 +85,7 @@ namespace WarWings.Tests
             Assert.True(_game.WaitUntil(() => TextOf("NpcText") == "Well done! All targets hit.", 60));
             Assert.Equal("Targets hit: 3/3", TextOf("StatusText"));
             Assert.True(_game.WaitUntil(() => _game.Printed.Contains("Tutorial updated successfully"), 2));
-            Assert.True(_game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.IsTutorialStepCompleted(TutorialStep.Bomb));
+            Assert.True(_game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.IsTutorialStepCompleted(TutorialStep.BombTraining));
 
             _game.Tap("AbilityButton.OnPointerUp 0,0");
             _game.Tap("BombTutorialController.NextTap");
@@ -134,7 +134,7 @@ namespace WarWings.Tests
 
             _game.Tap("StaticTutorialPanel.PanelTap");
             Assert.Equal("Tap Fight to take off.", hint.TutorialText.text);
-            Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial), 2));
+            Assert.True(_game.WaitUntil(() => player.IsTutorialStepCompleted(TutorialStep.HangarIntro), 2));
         }
 
         [Fact]
@@ -142,7 +142,7 @@ namespace WarWings.Tests
         {
             // A round of a second, from the squad that offers the first plane only.
             _game.Server.Data.Storage.Parameters.First(p => p.Name == "RoundSeconds").Value = "1";
-            Player player = _game.OpenHangar(r => r.Player.TutorialStatus = TutorialStep.CreateSecondBase | TutorialStep.IntroductionTutorial).Player;
+            Player player = _game.OpenHangar(r => r.Player.TutorialStatus = TutorialStep.Main | TutorialStep.HangarIntro).Player;
             _game.Tap("MainMenuController.onGoClicked");
             Assert.Single(Object.FindObjectsOfType<PlanesCollectionItem>());
             _game.Tap("PlanesCollectionItem.OnClick");
@@ -204,7 +204,7 @@ namespace WarWings.Tests
         [Fact]
         public void CompletedStep_SkipsItsHint()
         {
-            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.IntroductionTutorial | TutorialStep.FlightCourseTutorial;
+            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.HangarIntro | TutorialStep.FirstFlightIntro;
             _game.OpenHangar();
             _game.Runner.Execute("wait 2.5");
 
@@ -218,16 +218,16 @@ namespace WarWings.Tests
             _game.OpenHangar();
             TutorialManager tutorial = Object.FindObjectOfType<MainMenuMediator>().TutorialManager;
 
-            tutorial.SetTutorialStep(TutorialStep.Bomb | TutorialStep.OpenSquadTutorial);
-            tutorial.SetTutorialStep(TutorialStep.AirCombat);
+            tutorial.SetTutorialStep(TutorialStep.BombTraining | TutorialStep.Squad);
+            tutorial.SetTutorialStep(TutorialStep.Main);
 
-            Assert.True(_game.WaitUntil(() => player.TutorialStatus == (TutorialStep.CreateSecondBase | TutorialStep.Bomb | TutorialStep.OpenSquadTutorial), 2));
+            Assert.True(_game.WaitUntil(() => player.TutorialStatus == (TutorialStep.Main | TutorialStep.BombTraining | TutorialStep.Squad), 2));
         }
 
         [Fact]
         public void BombStep_IsRecordedOnce()
         {
-            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.Bomb;
+            _game.Server.Players.GetOrCreate(GameStart.PresetGuest).Player.TutorialStatus |= TutorialStep.BombTraining;
             _game.OpenHangar();
             _game.Tap("MainMenuController.OnStartTrainingClick");
             Assert.True(_game.WaitUntil(() => GameObject.Find("BombTutorialPanel") != null, 5));

@@ -13,13 +13,6 @@ namespace MS.Data.Entity
         RefreshDailyGoalWatch = 2,
         IncreasePrizeWatch = 3,
         BoxReroll = 4,
-        WatchAdForRepair = RepairWatch,
-        RepairHangar = RepairWatch,
-        DailyGoalsAd = RefreshDailyGoalWatch,
-        RefreshDailyGoal = RefreshDailyGoalWatch,
-        ArenaRewards = IncreasePrizeWatch,
-        IncreaseFriendBonus = IncreasePrizeWatch,
-        ChestReroll = BoxReroll,
         Makeup = 5,
         Unknown = 6
     }

@@ -11,13 +11,6 @@ namespace MS.Data.Entity
         Speed               = 1,
         Damage              = 2,
         Shield              = 3,
-        PermanentSpeed      = 4,
-        Boost = Speed,
-        Boosted = Speed,
-        Boosters = Speed,
-        SpeedBoost = Speed,
-        Booster = PermanentSpeed,
-        Plane = PermanentSpeed,
-        PairOfBullets = Damage
+        PermanentSpeed      = 4
     }
 }

@@ -10,13 +10,6 @@ namespace MS.Data.Entity
     {
         HC = 1,
         SC = 2,
-        Real = 3,
-        Hc = HC,
-        HardCurrency = HC,
-        UROX = HC,
-        Sc = SC,
-        SoftCurrency = SC,
-        SKY_COIN = SC,
-        RealMoney = Real
+        Real = 3
     }
 }

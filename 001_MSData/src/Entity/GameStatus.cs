@@ -13,9 +13,5 @@ namespace MS.Data.Entity
         WaitingForFirstPlayerLoaded = 2,
         Started             = 3,
         Finished            = 4,
-        Waiting = InLobby,
-        WaitingForPlayers = InLobby,
-        Starting = Countdown,
-        Ready = WaitingForFirstPlayerLoaded
     }
 }

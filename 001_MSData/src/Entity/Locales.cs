@@ -9,10 +9,6 @@ namespace MS.Data.Entity
     public enum Locales
     {
         English = 0,
-        Russian = 1,
-        EN = English,
-        En = English,
-        RU = Russian,
-        Ru = Russian
+        Russian = 1
     }
 }

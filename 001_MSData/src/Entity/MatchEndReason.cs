@@ -12,11 +12,6 @@ namespace MS.Data.Entity
         BuildingsDestroyed  = 2,
         TimeUp              = 3,
         None                = 4,
-        AllPlanesDestroyed = PlanesDestroyed,
-        AllPlanesDie = PlanesDestroyed,
-        AllBuildingsDestroyed = BuildingsDestroyed,
-        AllBuildingsDie = BuildingsDestroyed,
-        TimeOut = TimeUp,
         PlayerHanged = 5,
         Surrender = 6
     }

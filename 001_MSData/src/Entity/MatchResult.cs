@@ -11,8 +11,6 @@ namespace MS.Data.Entity
         Win     = 1,
         Lose    = 2,
         Tie     = 3,
-        Unknown = 4,
-        MyTeamWins = Win,
-        EnemyTeamWins = Lose
+        Unknown = 4
     }
 }

@@ -10,8 +10,6 @@ namespace MS.Data.Entity
     {
         InHangar    = 1,
         InFight     = 2,
-        Offline     = 3,
-        FireteamInvite = InHangar,
-        Fight = InFight
+        Offline     = 3
     }
 }

@@ -12,8 +12,6 @@ namespace MS.Data.Entity
         Experience  = 2,
         HC          = 3,
         Chest       = 4,
-        Rating      = 5,
-        Currency_SC = SC,
-        Currency_HC = HC
+        Rating      = 5
     }
 }

@@ -23,22 +23,6 @@ namespace MS.Data.Entity
 
         SmallBoxTokens = 12,
         LargeBoxTokens = 13,
-        NewRandomUpgradeCard = 14,
-        Hc = HC,
-        HardCash = HC,
-        UROX = HC,
-        Sc = SC,
-        SoftCash = SC,
-        SKYCOIN = SC,
-        Plane = PlaneCard,
-        Cards = UpgradeCard,
-        Equipment = UpgradeCard,
-        Upgrade = UpgradeCard,
-        SmallTokenBox = SmallBoxTokens,
-        BoxTokensHi100 = SmallBoxTokens,
-        LargeTokenBox = LargeBoxTokens,
-        BoxTokensHi200 = LargeBoxTokens,
-        CurrencyStarCredits = SC,
-        CurrencyDuelTokens = Rating
+        NewRandomUpgradeCard = 14
     }
 }

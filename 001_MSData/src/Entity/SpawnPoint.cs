@@ -12,12 +12,6 @@ namespace MS.Data.Entity
         SpawnPoint3 = 3,
         SpawnPoint4 = 4,
         SpawnPoint5 = 5,
-        SpawnPoint6 = 6,
-        SP1 = SpawnPoint1,
-        SP2 = SpawnPoint2,
-        SP3 = SpawnPoint3,
-        SP4 = SpawnPoint4,
-        SP5 = SpawnPoint5,
-        SP6 = SpawnPoint6
+        SpawnPoint6 = 6
     }
 }

@@ -11,13 +11,6 @@ namespace MS.Data.Entity
         TeamA = 1,
         TeamB = 2,
         None = 3,
-        A = TeamA,
-        Ally = TeamA,
-        Blue = TeamA,
-        B = TeamB,
-        Red = TeamB,
-        NONE = None,
-        Neutral = None,
         C = 4
     }
 }

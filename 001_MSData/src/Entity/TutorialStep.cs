@@ -34,27 +34,8 @@ namespace MS.Data.Entity
         DeathmatchGameMode = 1 << 18,
         DeathmatchSquad = 1 << 19,
         /// <summary>
-        /// The main tutorial: the tutorial marks it as AirCombat and the start checks it as
-        /// CreateSecondBase. The names below it are the client's names for the steps above, then
-        /// the client's own steps.
+        /// The client's own steps.
         /// </summary>
-        AirCombat = Main,
-        CreateSecondBase = AirCombat,
-        Bomb = BombTraining,
-        IntroductionTutorial = HangarIntro,
-        WelcomeTutorial = HangarIntro,
-        FlightCourseTutorial = FirstFlightIntro,
-        BattleTutorial = FirstFlight,
-        OpenSquadTutorial = Squad,
-        OpenBoxTutorial = BoxIntro,
-        OpenBoxPanelTutorial = BoxOpen,
-        OpenGoalsTutorial = Goals,
-        OpenDeathMatchTraining = DeathmatchGameMode,
-        RepairPlaneTutorial = Repair,
-        PlaneUpgradesTutorial = Upgrade,
-        PlaneUnlockTutorial = NewPlaneUnlocked,
-        OpenFriendsTutorial = SocialOpened,
-        TutorialCombat1 = Spawn,
         AfterFirstRewardLootbox = 1 << 20,
         FirstFightCompleted = 1 << 21,
         OpenFirstPlane = 1 << 22,

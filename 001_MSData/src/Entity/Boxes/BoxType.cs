@@ -12,10 +12,6 @@ namespace MS.Data.Entity.Boxes
         Large = 2,
         Elite = 3,
         FirstTutorialBox = 4,
-        Tutorial = FirstTutorialBox,
-        SmallRare = Small,
-        LargeRare = Large,
-        LargeUncommon = Elite,
         SmallUncommon = 5
     }
 }

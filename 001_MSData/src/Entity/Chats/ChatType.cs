@@ -9,8 +9,6 @@ namespace MS.Data.Entity.Chats
     {
         FireteamChat    = 1,
         ClanChat        = 2,
-        GlobalChat      = 3,
-        Fireteam = FireteamChat,
-        Global = GlobalChat
+        GlobalChat      = 3
     }
 }

@@ -13,11 +13,6 @@ namespace MS.Data.Entity.Stats
         Int = 3,
         Ushort = 4,
         DateTime = 5,
-        Byte = 6,
-        currency = String,
-        number = Float,
-        first = Int,
-        second = Ushort,
-        level = Byte
+        Byte = 6
     }
 }

@@ -15,7 +15,7 @@ namespace MS.Data.Entity.Stats
         public string Name { get; set; } = "";
         public string AdjustToken { get; set; } = "";
         public Dictionary<string, object> Parameters { get; set; } = new Dictionary<string, object>();
-        public AnalyticsService Destination { get; set; }
+        public StatDestination Destination { get; set; }
 
         /// <summary>
         /// Throws for a value of a type that EventParameterType does not list.
@@ -36,8 +36,8 @@ namespace MS.Data.Entity.Stats
         /// Where the events that the client makes itself go. Adjust is left out: it needs an
         /// event token, which only the server's stats carry.
         /// </summary>
-        private const AnalyticsService ClientDestination =
-            AnalyticsService.UnityAnalytics | AnalyticsService.DevToDev | AnalyticsService.Facebook;
+        private const StatDestination ClientDestination =
+            StatDestination.UnityAnalitycs | StatDestination.DevToDev | StatDestination.Facebook;
 
         /// <summary>
         /// Names the event after its class, element and action, for example BankPurchaseCompleted,
@@ -292,7 +292,7 @@ namespace MS.Data.Entity.Stats
                 {
                     target.Name = reader.ReadString();
                     target.AdjustToken = reader.ReadString();
-                    target.Destination = (AnalyticsService)reader.ReadInt32();
+                    target.Destination = (StatDestination)reader.ReadInt32();
                     int count = reader.ReadInt32();
                     for (int i = 0; i < count; i++)
                     {

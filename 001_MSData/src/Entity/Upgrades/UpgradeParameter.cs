@@ -26,10 +26,5 @@ namespace MS.Data.Entity.Upgrades
         CannonArmor = 14,
         RocketArmor = 15,
         CloudArmor = 16,
-        Empty = None,
-        PlaneSpeed = Speed,
-        PlaneMaxHealth = Health,
-        ProjectileDamage = Damage,
-        ProjectileSpread = ProjectileCone
     }
 }

@@ -9,7 +9,6 @@ namespace MS.Data.Entity.Upgrades
     public enum UpgradeUniqueEffect : byte
     {
         None = 0,
-        FlamingBullets = 1,
-        FlameBullets = FlamingBullets
+        FlamingBullets = 1
     }
 }

@@ -87,7 +87,7 @@ namespace WarWings.Context
 
         public Purchaser Purchaser = new Purchaser();
 
-        private GameMode _gameMode = GameMode.Tdm;
+        private GameMode _gameMode = GameMode.TeamPlay;
         private string _mapName = "desert";
         #endregion
 
@@ -134,7 +134,7 @@ namespace WarWings.Context
             if (!string.IsNullOrEmpty(gameModePref))
                 ChangeProperty("gameMode", (GameMode)Enum.Parse(typeof(GameMode), gameModePref));
             else
-                ChangeProperty("gameMode", GameMode.Tdm);
+                ChangeProperty("gameMode", GameMode.TeamPlay);
 
 
             var mapName = PlayerPrefs.GetString("mapName");
@@ -365,18 +365,18 @@ namespace WarWings.Context
                     return true;
                 case AdWatchType.Unknown:
                     return false;
-                case AdWatchType.RepairHangar:
+                case AdWatchType.RepairWatch:
                 {
                     return Player.Ad.RepairWatches <
                            mediator.NetworkManager.Storage.GetParameterValue<Int32>("MaxRepairAdWatchesPerDay");
                 }
-                case AdWatchType.RefreshDailyGoal:
+                case AdWatchType.RefreshDailyGoalWatch:
                     return Player.Ad.RefreshDailyGoalWatches <
                            mediator.NetworkManager.Storage.GetParameterValue<Int32>("MaxDailyGoalsAdWatchesPerDay");
-                case AdWatchType.IncreaseFriendBonus:
+                case AdWatchType.IncreasePrizeWatch:
                     return Player.Ad.IncreasePrizeWatches <
                            mediator.NetworkManager.Storage.GetParameterValue<Int32>("MaxPrizeAdWatchesPerDay");
-                case AdWatchType.ChestReroll:
+                case AdWatchType.BoxReroll:
                     return Player.Ad.GetWatches(type) <
                            mediator.NetworkManager.Storage.GetParameterValue<Int32>(PlayerAd.GetMaxWatchParameterName(type));
                 default:
@@ -479,7 +479,7 @@ namespace WarWings.Context
 
             try
             {
-                if ((stat.Destination & AnalyticsService.UnityAnalytics) == AnalyticsService.UnityAnalytics)
+                if ((stat.Destination & StatDestination.UnityAnalitycs) == StatDestination.UnityAnalitycs)
                     UnityEngine.Analytics.AnalyticsEvent.Custom(stat.Name, (Dictionary<string, object>) stat.Parameters);
             }
             catch (Exception e)
@@ -489,7 +489,7 @@ namespace WarWings.Context
 
             try
             {
-                if ((stat.Destination & AnalyticsService.AdJust) == AnalyticsService.AdJust)
+                if ((stat.Destination & StatDestination.Adjust) == StatDestination.Adjust)
                 {
                     var ev = new AdjustEvent(stat.AdjustToken);
                     // Purchases carry revenue and a transaction id. If price, currency or
@@ -514,7 +514,7 @@ namespace WarWings.Context
 
             try
             {
-                if ((stat.Destination & AnalyticsService.DevToDev) == AnalyticsService.DevToDev)
+                if ((stat.Destination & StatDestination.DevToDev) == StatDestination.DevToDev)
                 {
                     var ev = new CustomEventParams();
 
@@ -523,19 +523,19 @@ namespace WarWings.Context
                     foreach (KeyValuePair<string, object> kvp in (Dictionary<string, object>) stat.Parameters)
                         switch (stat.GetParameterType(kvp.Key))
                         {
-                            case EventParameterType.currency:
+                            case EventParameterType.String:
                                 ev.AddParam(kvp.Key, kvp.Value.ToString());
                                 break;
-                            case EventParameterType.first:
+                            case EventParameterType.Int:
                                 ev.AddParam(kvp.Key, Convert.ToInt32(kvp.Value));
                                 break;
-                            case EventParameterType.second:
+                            case EventParameterType.Ushort:
                                 ev.AddParam(kvp.Key, Convert.ToInt32(kvp.Value));
                                 break;
-                            case EventParameterType.number:
+                            case EventParameterType.Float:
                                 ev.AddParam(kvp.Key, Convert.ToSingle(kvp.Value));
                                 break;
-                            case EventParameterType.level:
+                            case EventParameterType.Byte:
                                 ev.AddParam(kvp.Key, Convert.ToInt32(kvp.Value));
                                 break;
                         }
@@ -563,7 +563,7 @@ namespace WarWings.Context
 
             try
             {
-                if ((stat.Destination & AnalyticsService.Facebook) == AnalyticsService.Facebook)
+                if ((stat.Destination & StatDestination.Facebook) == StatDestination.Facebook)
                 {
                     Facebook.Unity.FB.LogAppEvent(stat.Name, null,
                         (Dictionary<string, object>) stat.Parameters);

@@ -24,12 +24,12 @@ namespace WarWings.Context
         public GameParameters GameParameters { get; set; }
 
         /// <summary>
-        /// In Tdm, Assault and TdmBr a same-team player is an ally; in all other modes everyone
+        /// In TeamPlay, Assault and TdmBr a same-team player is an ally; in all other modes everyone
         /// counts as an enemy. GameParameters must be set first.
         /// </summary>
         public bool IsEnemy(Team otherTeam)
         {
-            if ((GameParameters.Mode == GameMode.Tdm ||
+            if ((GameParameters.Mode == GameMode.TeamPlay ||
                  GameParameters.Mode == GameMode.Assault ||
                  GameParameters.Mode == GameMode.TdmBr) &&
                 MyTeam == otherTeam)
@@ -43,7 +43,7 @@ namespace WarWings.Context
         /// </summary>
         public bool IsEnemy(Team myTeam, Team otherTeam)
         {
-            if ((GameParameters.Mode == GameMode.Tdm || 
+            if ((GameParameters.Mode == GameMode.TeamPlay || 
                 GameParameters.Mode == GameMode.Assault ||
                 GameParameters.Mode == GameMode.TdmBr) &&
                 myTeam == otherTeam)

@@ -173,9 +173,9 @@ namespace WarWings.Controllers
         private void loadMainScene()
         {
             Mediator.ConnectionManager.PurchasesInitialized = true;
-            // Players who have not completed the CreateSecondBase tutorial step go to the tutorial
+            // Players who have not completed the Main tutorial step go to the tutorial
             // scene.
-            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.CreateSecondBase))
+            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Main))
             {
                 SceneManager.LoadScene(SceneController.MainScreenScene);
             }

@@ -145,7 +145,7 @@ namespace WarWings.Controllers
                 StartCoroutine(ShowAdvice1());
             }
 
-            if (GameContext.Instance.MatchContext.GameParameters.Mode == GameMode.TeamMatch)
+            if (GameContext.Instance.MatchContext.GameParameters.Mode == GameMode.TeamPlay)
             {
                 StartCoroutine(Mediator.AdvicePanel.Init(Mediator,"tm_battle_advice_1", 2f));
             }
@@ -304,7 +304,7 @@ namespace WarWings.Controllers
             // The spawn GUI opens only on the Ready→Started transition and only once. Repeated
             // room data with Started status does not reopen it.
             if (roomDataEvent.GameParameters.GameStatus == GameStatus.Started &&
-                roomDataEvent.GameParameters.PrevGameStatus == GameStatus.Ready &&
+                roomDataEvent.GameParameters.PrevGameStatus == GameStatus.WaitingForFirstPlayerLoaded &&
                 CurrentGameStatus != GameStatus.Started)
             {
                 Mediator.WaitingForOtherPlayersText.enabled = false;
@@ -532,7 +532,7 @@ namespace WarWings.Controllers
 
             // Deaths from these weapon classes are shown as suicides naming only the attacker. All
             // other deaths show both attacker and target.
-            if (destroyEvent.WeaponClass == WeaponClass.ContactMissile || destroyEvent.WeaponClass == WeaponClass.Mine ||
+            if (destroyEvent.WeaponClass == WeaponClass.ContactMissile || destroyEvent.WeaponClass == WeaponClass.AeroMine ||
                 destroyEvent.WeaponClass == WeaponClass.StarMine)
                 Mediator.KillNotificationanel.AddNotification(KillNotificationType.Suicide, destroyEvent.PlayerUniqueIndex);
             else
@@ -800,9 +800,9 @@ namespace WarWings.Controllers
             }
 
             var hangarController = go.GetComponent<HangarController>();
-            // Only the opposing team's hangars get this flag, and only in Tutorial and TeamMatch.
+            // Only the opposing team's hangars get this flag, and only in Tutorial and TeamPlay.
             var toEnemy = team != GameContext.Instance.MatchContext.MyTeam &&
-                          (GameContext.Instance.MatchContext.GameParameters.Mode == GameMode.Tutorial || GameContext.Instance.MatchContext.GameParameters.Mode == GameMode.TeamMatch);
+                          (GameContext.Instance.MatchContext.GameParameters.Mode == GameMode.Tutorial || GameContext.Instance.MatchContext.GameParameters.Mode == GameMode.TeamPlay);
             hangarController.Init(Mediator, index, GameContext.Instance.MatchContext.GameParameters.HangarHealth, team, toEnemy);
             Mediator.Hangars.Add(hangarController);
             return go;
@@ -1052,7 +1052,7 @@ namespace WarWings.Controllers
         protected override void AdditionalAwake()
         {
             SoundManager.Instance.SwitchToBattlePlaylist();
-            CurrentGameStatus = GameStatus.Ready;
+            CurrentGameStatus = GameStatus.WaitingForFirstPlayerLoaded;
             // Hangars exist before the building event handlers are registered, so damage and
             // destroy events can find them.
             InitHangars();
@@ -1084,7 +1084,7 @@ namespace WarWings.Controllers
             {
                 Mediator.NpcTalkingPanel.Init(Mediator,"fighttutorial_spawn",() =>
                 {
-                    Mediator.TutorialManager.SetTutorialStep(TutorialStep.TutorialCombat1);
+                    Mediator.TutorialManager.SetTutorialStep(TutorialStep.Spawn);
                 },false);
             }
 

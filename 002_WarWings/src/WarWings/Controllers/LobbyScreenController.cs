@@ -201,8 +201,8 @@ namespace WarWings.Controllers
             // so does the roster switch below.
             switch (roomData.GameParameters.Mode)
             {
-                case GameMode.ffa_kills:
-                case GameMode.ffa_kills_boosters:
+                case GameMode.DeathMatch:
+                case GameMode.DeathMatchWithBoosters:
                 case GameMode.ffa_rounds:
                     if (!Mediator.DeathMatchPanel.GetActive())
                     {
@@ -213,7 +213,7 @@ namespace WarWings.Controllers
                         Mediator.TeamMatchPanel.SetActive(false);
                     }
                     break;
-                case GameMode.tdm_kills:
+                case GameMode.TeamPlay:
                 case GameMode.tdm_rounds:
                 case GameMode.tdm_tickets:
                     if (Mediator.DeathMatchPanel.GetActive())
@@ -240,7 +240,7 @@ namespace WarWings.Controllers
                 }
             }
 
-            if (roomData.GameParameters.GameStatus == GameStatus.Waiting || roomData.GameParameters.GameStatus == GameStatus.Starting)
+            if (roomData.GameParameters.GameStatus == GameStatus.InLobby || roomData.GameParameters.GameStatus == GameStatus.Countdown)
             {
                 var me = roomData.GameParameters.Players.FirstOrDefault(p => p.PlayerGameId == Mediator.NetworkManager.PhotonUserId);
 
@@ -248,8 +248,8 @@ namespace WarWings.Controllers
                 {
                     switch (roomData.GameParameters.Mode)
                     {
-                        case GameMode.ffa_kills:
-                        case GameMode.ffa_kills_boosters:
+                        case GameMode.DeathMatch:
+                        case GameMode.DeathMatchWithBoosters:
                         case GameMode.ffa_rounds:
                             // On every Waiting or Starting update, the old rows are destroyed and
                             // new ones created from the current player list.
@@ -275,7 +275,7 @@ namespace WarWings.Controllers
                                 }
                             }
                             break;
-                        case GameMode.tdm_kills:
+                        case GameMode.TeamPlay:
                         case GameMode.tdm_rounds:
                         case GameMode.tdm_tickets:
                             // Teams are split relative to this client. Players on my team go to
@@ -317,12 +317,12 @@ namespace WarWings.Controllers
 
             // Starting leaves the timer text as CountDownData last set it, so the countdown stays
             // visible.
-            if (roomData.GameParameters.GameStatus == GameStatus.Waiting)
+            if (roomData.GameParameters.GameStatus == GameStatus.InLobby)
             {
                 Mediator.CountdownTimer.text = Mediator.Localize("searching_for_players");
                 Mediator.CountdownTimer.enabled = true;
             }
-            else if (roomData.GameParameters.GameStatus == GameStatus.Starting)
+            else if (roomData.GameParameters.GameStatus == GameStatus.Countdown)
             {
             }
             else
@@ -355,15 +355,15 @@ namespace WarWings.Controllers
             {
                 switch (GameContext.Instance.GameMode)
                 {
-                    case GameMode.tdm_kills:
+                    case GameMode.TeamPlay:
                     case GameMode.tdm_rounds:
                     case GameMode.tdm_tickets:
                         Mediator.TeamPlayLoader.SetActive(true);
                         break;
-                    case GameMode.ffa_kills_boosters:
+                    case GameMode.DeathMatchWithBoosters:
                         Mediator.BoostersDeathMatchLoader.SetActive(true);
                         break;
-                    case GameMode.ffa_kills:
+                    case GameMode.DeathMatch:
                     case GameMode.ffa_rounds:
                         Mediator.DeathMatchLoader.SetActive(true);
                         break;

@@ -43,7 +43,7 @@ namespace WarWings.Controllers
             {
                 return;
             }
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial))
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.HangarIntro))
             {
                 _isTutorialShown = true;
                 Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_intro",
@@ -52,8 +52,8 @@ namespace WarWings.Controllers
                         _isTutorialShown = true;
                         // Marks both steps at once, then chains straight into the flight intro
                         // when that course is still open.
-                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.WelcomeTutorial | TutorialStep.IntroductionTutorial);
-                        if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FlightCourseTutorial))
+                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.HangarIntro | TutorialStep.HangarIntro);
+                        if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.HangarIntro) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FirstFlightIntro))
                         {
                             _isTutorialShown = false;
                             Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_flightintro",
@@ -64,8 +64,8 @@ namespace WarWings.Controllers
                     }, false, true);
             }
             // Clears the flag so the next pass comes back here. This keeps being offered until
-            // FlightCourseTutorial is completed somewhere else.
-            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.IntroductionTutorial) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FlightCourseTutorial))
+            // FirstFlightIntro is completed somewhere else.
+            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.HangarIntro) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FirstFlightIntro))
             {
                 _isTutorialShown = false;
                 Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_flightintro",
@@ -73,7 +73,7 @@ namespace WarWings.Controllers
                     {
                     }, wingmanShow: true);
             }
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenSquadTutorial)
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Squad)
                 && Mediator.PanelController.IsOpen(MyPanelType.SquadPanel))
             {
                 _isTutorialShown = true;
@@ -83,8 +83,8 @@ namespace WarWings.Controllers
                     }, leaveShow: true);
             }
 
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenBoxTutorial) &&
-                Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BattleTutorial)
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BoxIntro) &&
+                Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FirstFlight)
                 && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
             {
 
@@ -95,8 +95,8 @@ namespace WarWings.Controllers
                     }, boxesShow: true);
             }
 
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenGoalsTutorial) &&
-                Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenBoxPanelTutorial) && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Goals) &&
+                Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BoxOpen) && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
             {
 
                 _isTutorialShown = true;
@@ -106,8 +106,8 @@ namespace WarWings.Controllers
                     }, goalsShow: true);
             }
 
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenDeathMatchTraining) &&
-                Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenGoalsTutorial) && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.DeathmatchGameMode) &&
+                Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Goals) && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
             {
 
                 _isTutorialShown = true;
@@ -115,13 +115,13 @@ namespace WarWings.Controllers
                     () =>
                     {
                         _isTutorialShown = false;
-                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.OpenDeathMatchTraining);
+                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.DeathmatchGameMode);
                     }, true, deathmatchShow: true
                     );
             }
 
             if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenPlayerMenuTutorial)
-                && Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenDeathMatchTraining) && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
+                && Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.DeathmatchGameMode) && Mediator.PanelController.IsOpen(MyPanelType.MainPanel))
             {
 
                 _isTutorialShown = true;
@@ -137,7 +137,7 @@ namespace WarWings.Controllers
 
             // _isRepairPanelShown is set by CheckRepair, which runs just before this in each timer
             // pass.
-            if (_isRepairPanelShown && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.RepairPlaneTutorial))
+            if (_isRepairPanelShown && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Repair))
             {
 
                 _isTutorialShown = true;
@@ -145,38 +145,38 @@ namespace WarWings.Controllers
                     () =>
                     {
                         _isTutorialShown = false;
-                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.RepairPlaneTutorial);
+                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.Repair);
                     }, leaveShow: true);
 
             }
-            if (Mediator.PanelController.IsOpen(MyPanelType.UpgradeCards) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.PlaneUpgradesTutorial))
+            if (Mediator.PanelController.IsOpen(MyPanelType.UpgradeCards) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Upgrade))
             {
                 _isTutorialShown = true;
                 Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_upgrade",
                     () =>
                     {
                         _isTutorialShown = false;
-                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.PlaneUpgradesTutorial);
+                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.Upgrade);
                     }, leaveShow: true);
             }
-            if (Mediator.PanelController.IsOpen(MyPanelType.UnlockPlanePanel) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.PlaneUnlockTutorial))
+            if (Mediator.PanelController.IsOpen(MyPanelType.UnlockPlanePanel) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.NewPlaneUnlocked))
             {
                 _isTutorialShown = true;
                 Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_planeunlocked",
                     () =>
                     {
                         _isTutorialShown = false;
-                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.PlaneUnlockTutorial);
+                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.NewPlaneUnlocked);
                     }, leaveShow: true);
             }
-            if (Mediator.PanelController.IsOpen(MyPanelType.FriendsPanel) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenFriendsTutorial))
+            if (Mediator.PanelController.IsOpen(MyPanelType.FriendsPanel) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.SocialOpened))
             {
                 _isTutorialShown = true;
                 Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_socialopened",
                     () =>
                     {
                         _isTutorialShown = false;
-                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.OpenFriendsTutorial);
+                        Mediator.TutorialManager.SetTutorialStep(TutorialStep.SocialOpened);
                     }, leaveShow: true);
             }
         }
@@ -185,8 +185,8 @@ namespace WarWings.Controllers
         {
             _isTutorialShown = true;
             
-            // The text key is the step's enum name in lower case, e.g. OpenSquadTutorial gives
-            // "hangartutorial_opensquadtutorial". Closing the hint marks that step completed.
+            // The text key is the step's enum name in lower case, e.g. Squad gives
+            // "hangartutorial_squad". Closing the hint marks that step completed.
             Mediator.LeftUpperTutorialPanel.Init(Mediator, "hangartutorial_" + tutorialStep.ToString().ToLower(),
                 () =>
                 {
@@ -244,7 +244,7 @@ namespace WarWings.Controllers
         {
             PlanesCollection.Clear();
             PlanesCollection.AddRange(GameContext.Instance.Player.Planes);
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenBoxPanelTutorial))
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BoxOpen))
             {
                 // Until the box panel tutorial is done, the carousel shows only the plane with
                 // PlaneId 3.
@@ -497,8 +497,8 @@ namespace WarWings.Controllers
             GameContext.Instance.Fireteam = request.FireteamMembers;
             GameContext.Instance.FIreteamId = request.FireteamId;
 
-            // A null mode or TeamDeathMatch leaves the leader's last chosen mode as it was.
-            if (request.GameMode != null && request.GameMode != GameMode.TeamDeathMatch)
+            // A null mode or TeamPlay leaves the leader's last chosen mode as it was.
+            if (request.GameMode != null && request.GameMode != GameMode.TeamPlay)
                 GameContext.Instance.FIreteamLaderChosenGameMode = request.GameMode;
 
             Mediator.FireteamPanel.UpdatePanel(Mediator, request.FireteamMembers, request.FireteamId);
@@ -597,7 +597,7 @@ namespace WarWings.Controllers
 
         public void ShowChatPanel()
         {
-            Mediator.PanelController.OpenPanel(MyPanelType.GlobalChatPanel, new List<object> { ChatType.Global, "global" });
+            Mediator.PanelController.OpenPanel(MyPanelType.GlobalChatPanel, new List<object> { ChatType.GlobalChat, "global" });
         }
 
         public void ShowGoalsPanel()
@@ -615,9 +615,9 @@ namespace WarWings.Controllers
 
             // Before the box panel tutorial is done, the tutorial box opens whatever tokens the
             // player holds.
-            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenBoxPanelTutorial))
+            if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BoxOpen))
             {
-                Mediator.PanelController.OpenPanel(MyPanelType.OpenChest, new List<object> { BoxType.Tutorial });
+                Mediator.PanelController.OpenPanel(MyPanelType.OpenChest, new List<object> { BoxType.FirstTutorialBox });
             }
             else
             {
@@ -818,7 +818,7 @@ namespace WarWings.Controllers
         {
             switch (currency)
             {
-                case Currency.HardCurrency:
+                case Currency.HC:
                     if (GameContext.Instance.Player.HC < price)
                     {
                         Mediator.PanelController.OpenPanel(MyPanelType.IapBank, new List<object> { ShopItemType.HC });
@@ -826,7 +826,7 @@ namespace WarWings.Controllers
                     }
 
                     break;
-                case Currency.SoftCurrency:
+                case Currency.SC:
                     if (GameContext.Instance.Player.SC < price)
                     {
                         Mediator.PanelController.OpenPanel(MyPanelType.IapBank, new List<object> { ShopItemType.SC });
@@ -884,22 +884,22 @@ namespace WarWings.Controllers
             Mediator.LevelButtonImage.sprite = Mediator.ResourceController.ArizonaBillboard;
             Mediator.GameModeName.text = Mediator.Localize("team_deathmatch");
 
-            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BattleTutorial))
+            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FirstFlight))
             {
                 // Picks the sandbox variant by player level, while SetChosenGameMode picks it by
                 // sandbox points.
                 if (GameContext.Instance.Player.Level > 1)
                 {
-                    GameContext.Instance.GameMode = GameMode.Sandbox;
+                    GameContext.Instance.GameMode = GameMode.TeamPlay;
                 }
                 else
                 {
-                    GameContext.Instance.GameMode = GameMode.SandboxWithTraining;
+                    GameContext.Instance.GameMode = GameMode.SinglePlay;
                 }
             }
             else
             {
-                GameContext.Instance.GameMode = GameMode.SandboxWithTutorial;
+                GameContext.Instance.GameMode = GameMode.Tutorial;
             }
         }
 
@@ -966,37 +966,37 @@ namespace WarWings.Controllers
             var sandboxFinish = Mediator.NetworkManager.Storage.GetParameterValue<int>("SandboxFinish");
             switch (mode)
             {
-                // Sandbox has no statements of its own and shares the block below. With
-                // SandboxFinish at 100, a player with 99 points gets SandboxWithTraining and one
-                // with 100 gets Sandbox, whichever of the three came in.
-                case GameMode.Sandbox:
+                // TeamPlay has no statements of its own and shares the block below. With
+                // SandboxFinish at 100, a player with 99 points gets SinglePlay and one
+                // with 100 gets TeamPlay, whichever of the three came in.
+                case GameMode.TeamPlay:
 
-                case GameMode.SandboxWithTraining:
-                case GameMode.SandboxWithTutorial:
+                case GameMode.SinglePlay:
+                case GameMode.Tutorial:
 
 
                     Mediator.GameModeName.text = Mediator.Localize("team_deathmatch");
 
-                    if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BattleTutorial))
+                    if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.FirstFlight))
                     {
                         if (GameContext.Instance.Player.SandboxPoints >= sandboxFinish)
                         {
-                            mode = GameMode.Sandbox;
+                            mode = GameMode.TeamPlay;
                         }
                         else
                         {
-                            mode = GameMode.SandboxWithTraining;
+                            mode = GameMode.SinglePlay;
                         }
                     }
                     else
                     {
-                        mode = GameMode.SandboxWithTutorial;
+                        mode = GameMode.Tutorial;
                     }
 
                     break;
 
                 case GameMode.FreeDeathMatch:
-                case GameMode.Training:
+                case GameMode.SinglePlayDeathMatch:
                     Mediator.GameModeName.text = Mediator.Localize("deathmatch");
                     // Training and FreeDeathMatch swap the same way on SandboxFinish, so asking
                     // for FreeDeathMatch below the threshold publishes Training.
@@ -1006,7 +1006,7 @@ namespace WarWings.Controllers
                     }
                     else
                     {
-                        mode = GameMode.Training;
+                        mode = GameMode.SinglePlayDeathMatch;
                     }
 
                     break;
@@ -1051,7 +1051,7 @@ namespace WarWings.Controllers
 
 
             // Throws when the player has no planes, and then nothing below runs, the timer
-            // included. It also runs before the OpenBoxPanelTutorial step is marked further down,
+            // included. It also runs before the BoxOpen step is marked further down,
             // so the tutorial filter still applies on this visit.
             InitPlayerPlaneCollection();
 
@@ -1074,7 +1074,7 @@ namespace WarWings.Controllers
 
             // The claim message appears only for the first finished, unclaimed goal, and only
             // after the goals tutorial.
-            if (goalForPlayerForClaim != null && Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenGoalsTutorial))
+            if (goalForPlayerForClaim != null && Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.Goals))
             {
                 Mediator.ClaimGoalMessage.UpdatePanel(Mediator, goalForPlayerForClaim);
             }
@@ -1095,13 +1095,13 @@ namespace WarWings.Controllers
 
             // Entering the hangar with the box tutorial done marks the box panel step, which lifts
             // the single-plane filter from the next carousel build on.
-            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenBoxTutorial) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenBoxPanelTutorial))
+            if (Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BoxIntro) && !Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.BoxOpen))
             {
-                Mediator.TutorialManager.SetTutorialStep(TutorialStep.OpenBoxPanelTutorial);
+                Mediator.TutorialManager.SetTutorialStep(TutorialStep.BoxOpen);
             }
             // Stores the mode as it came in, then resolves the sandbox and training variants.
             // GameContext.GameMode must hold one of the modes listed there; any other,
-            // TeamDeathMatch included, throws here.
+            // TeamPlay included, throws here.
             SetChosenGameMode(GameContext.Instance.GameMode, GameContext.Instance.MapName);
 
             // Takes the first carousel item, which the tutorial filter may have left alone.

@@ -19,13 +19,13 @@ namespace WarWings.Controls
         {
             switch (rewardType)
             {
-                case RewardType.Currency_SC:
+                case RewardType.SC:
                     RewardText.text = string.Format("SC: {0}", value);
                     break;
                 case RewardType.Experience:
                     RewardText.text = string.Format("Exp: {0}", value);
                     break;
-                case RewardType.Currency_HC:
+                case RewardType.HC:
                     RewardText.text = string.Format("HC: {0}", value);
                     break;
                 case RewardType.Chest:

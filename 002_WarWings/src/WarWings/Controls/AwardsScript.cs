@@ -26,7 +26,7 @@ namespace WarWings.Controls
             //  Win Lose Text
             switch (mode)
             {
-                case GameMode.OnlineTeam:
+                case GameMode.TeamPlay:
                 case GameMode.OnlineDuel:
                 case GameMode.SpaceTeam:
                     // In team modes, any winner that is not an enemy counts as a win. "Tie"
@@ -47,7 +47,7 @@ namespace WarWings.Controls
                         }
                     }
                     break;
-                case GameMode.OnlineDeathMatch:
+                case GameMode.DeathMatch:
                 case GameMode.SpaceDeath:
                 case GameMode.SpaceLimitedRespawn:
                     // In free-for-all modes, the result comes from the local player's own entry in
@@ -68,13 +68,13 @@ namespace WarWings.Controls
             //  End Reason
             switch (endReason)
             {
-                case MatchEndReason.AllPlanesDie:
+                case MatchEndReason.PlanesDestroyed:
                     EndReasonText.text = "All planes were destroyed";
                     break;
-                case MatchEndReason.AllBuildingsDie:
+                case MatchEndReason.BuildingsDestroyed:
                     EndReasonText.text = "All buildings were destroyed";
                     break;
-                case MatchEndReason.TimeOut:
+                case MatchEndReason.TimeUp:
                     EndReasonText.text = "Time was up, wins the largest squadron";
                     break;
                 // Surrender shows no reason text.
@@ -108,11 +108,11 @@ namespace WarWings.Controls
             // never listed here.
             if (rewards.SC != 0)
             {
-                InstantiateLine(RewardType.Currency_SC, rewards.SC);
+                InstantiateLine(RewardType.SC, rewards.SC);
             }
             if (rewards.HC != 0)
             {
-                InstantiateLine(RewardType.Currency_HC, rewards.HC);
+                InstantiateLine(RewardType.HC, rewards.HC);
             }
             if (rewards.Experience != 0)
             {

@@ -82,7 +82,7 @@ namespace WarWings.Controls
 
         public void ChatButtonClick()
         {
-            Mediator.PanelController.OpenPanel(MyPanelType.Chat, new List<object>{ChatType.Fireteam, FireteamId});
+            Mediator.PanelController.OpenPanel(MyPanelType.Chat, new List<object>{ChatType.FireteamChat, FireteamId});
             // Opening the chat counts as reading it, so the new-message mark is cleared.
             NewMessagesImage.enabled = false;;
         }
@@ -129,7 +129,7 @@ namespace WarWings.Controls
             while (true)
             {
                 yield return new WaitForSeconds(10);
-                Mediator.NetworkManager.SendToServer(new GetChatRequest(ChatType.Fireteam, FireteamId), true, GetChatCallback);
+                Mediator.NetworkManager.SendToServer(new GetChatRequest(ChatType.FireteamChat, FireteamId), true, GetChatCallback);
             }
         }
     }

@@ -44,10 +44,10 @@ namespace WarWings.Controls
             // up.
             switch (player.Status)
             {
-                case PlayerStatus.FireteamInvite:
+                case PlayerStatus.InHangar:
                     Status.text = Mediator.Localize("status_invite_to_ft");
                     break;
-                case PlayerStatus.Fight:
+                case PlayerStatus.InFight:
                     Status.text = Mediator.Localize("status_fighting");
                     break;
                 case PlayerStatus.Offline:
@@ -63,7 +63,7 @@ namespace WarWings.Controls
                     ToFTButton.interactable = false;
                     break;
 
-                case PlayerStatus.FireteamInvite:
+                case PlayerStatus.InHangar:
                     // Invites are allowed only to another user who is not already in the fireteam,
                     // and only while the fireteam has fewer than 3 members.
                     if (player.CurrentPhotonUserId != Mediator.NetworkManager.PhotonUserId
@@ -80,7 +80,7 @@ namespace WarWings.Controls
                     }
                     break;
 
-                case PlayerStatus.Fight:
+                case PlayerStatus.InFight:
                     ToFTButton.interactable = false;
                     break;
             }

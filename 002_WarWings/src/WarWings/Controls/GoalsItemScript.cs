@@ -112,10 +112,10 @@ namespace WarWings.Controls
             }
             switch (goal.GiftForGoal.Gift.Type)
             {
-                case ShopItemType.HardCash:
+                case ShopItemType.HC:
                     GiftImage.sprite = Mediator.ResourceController.HcSprite;
                     break;
-                case ShopItemType.SoftCash:
+                case ShopItemType.SC:
                     GiftImage.sprite = Mediator.ResourceController.ScSprite;
                     // Soft cash also scales with player level and the server parameter
                     // "ScLevelKoeff", e.g. 2 × 50 × 3 × 1.5 = 450. The result is a float, so the
@@ -127,7 +127,7 @@ namespace WarWings.Controls
                     // For consumables, GiftId holds the ConsumableType. Unknown values throw.
                     switch ((ConsumableType)goal.GiftForGoal.Gift.GiftId)
                     {
-                        case ConsumableType.Boost:
+                        case ConsumableType.Speed:
                             GiftImage.sprite = Mediator.ResourceController.BoostConsumableSprite;
                             break;
                         case ConsumableType.Damage:

@@ -59,7 +59,7 @@ namespace WarWings.Controls
             // The refresh button appears only when every goal is claimed and the ad is available.
             // It is never hidden here.
             if (!GameContext.Instance.DailyGoals.Any(g => !g.Completed) &&
-                GameContext.Instance.IsAdAvailable(AdWatchType.DailyGoalsAd, Mediator))
+                GameContext.Instance.IsAdAvailable(AdWatchType.RefreshDailyGoalWatch, Mediator))
             {
                 GetNewGoals.gameObject.SetActive(true);
             }

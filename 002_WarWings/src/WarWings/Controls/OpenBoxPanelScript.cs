@@ -151,7 +151,7 @@ namespace WarWings.Controls
             gameObject.SetActive(true);
 
             // Reroll is hidden when no ad is available or the tutorial is not complete.
-            if (!GameContext.Instance.IsAdAvailable(AdWatchType.ChestReroll, Mediator))
+            if (!GameContext.Instance.IsAdAvailable(AdWatchType.BoxReroll, Mediator))
             {
                 RerollButton.gameObject.SetActive(false);
             }

@@ -27,7 +27,7 @@ namespace WarWings.Controls
         {
             this.Mediator = mediator;
             
-            if (GameContext.Instance.IsAdAvailable(AdWatchType.WatchAdForRepair, mediator))
+            if (GameContext.Instance.IsAdAvailable(AdWatchType.RepairWatch, mediator))
             {
                 FreeButton.SetActive(true);
             }

@@ -26,22 +26,22 @@ namespace WarWings.Controls
 
             switch (matchInfo.EndReason)
             {
-                case MatchEndReason.AllPlanesDestroyed:
+                case MatchEndReason.PlanesDestroyed:
                     EndReasonText.text = mediator.Localize("planes_destroyed");
 
-                    // Only AllPlanesDestroyed looks at IsWinner; with no local row it is a loss.
+                    // Only PlanesDestroyed looks at IsWinner; with no local row it is a loss.
                     if (me != null && me.IsWinner)
                         ResultText.text = mediator.Localize("win");
                     else
                         ResultText.text = mediator.Localize("lose");
                     break;
 
-                case MatchEndReason.AllBuildingsDestroyed:
+                case MatchEndReason.BuildingsDestroyed:
                     EndReasonText.text = mediator.Localize("builds_destroyed");
                     // ResultText is left unchanged for this reason.
                     break;
                 
-                case MatchEndReason.TimeOut:
+                case MatchEndReason.TimeUp:
                     EndReasonText.text = mediator.Localize("time_is_up");
                     // Timeout always shows a loss in this mode.
                     ResultText.text = mediator.Localize("lose");

@@ -27,10 +27,10 @@ namespace WarWings.Controls
 
             switch (matchInfo.MatchResult)
             {
-                case MatchResult.MyTeamWins:
+                case MatchResult.Win:
                     ResultText.text = mediator.Localize("win");
                     break;
-                case MatchResult.EnemyTeamWins:
+                case MatchResult.Lose:
                     ResultText.text = mediator.Localize("lose");
                     break;
                 case MatchResult.Tie:
@@ -47,13 +47,13 @@ namespace WarWings.Controls
 
             switch (matchInfo.EndReason)
             {
-                case MatchEndReason.AllPlanesDestroyed:
+                case MatchEndReason.PlanesDestroyed:
                     EndReasonText.text = mediator.Localize("planes_destroyed");
                     break;
-                case MatchEndReason.AllBuildingsDestroyed:
+                case MatchEndReason.BuildingsDestroyed:
                     EndReasonText.text = mediator.Localize("builds_destroyed");
                     break;
-                case MatchEndReason.TimeOut:
+                case MatchEndReason.TimeUp:
                     EndReasonText.text = mediator.Localize("time_is_up");
                     break;
                 case MatchEndReason.PlayerHanged:

@@ -51,7 +51,7 @@ namespace WarWings.Controls
             // With tokens but zero SC, it keeps its previous state.
             if (smallTokens != null && smallTokens.Value > 0)
             {
-                Instantiate(mediator.GetCard(ShopItemType.BoxTokensHi100, (int) smallTokens.Value, 0, CardsScale), RewardsContent.transform);
+                Instantiate(mediator.GetCard(ShopItemType.SmallBoxTokens, (int) smallTokens.Value, 0, CardsScale), RewardsContent.transform);
                 isAny = true;
 
                 if (matchInfo.Event.Rewards.SC > 0)
@@ -66,20 +66,20 @@ namespace WarWings.Controls
             
             if (largeTokens != null && largeTokens.Value > 0)
             {
-                Instantiate(mediator.GetCard(ShopItemType.BoxTokensHi200, (int) largeTokens.Value, 0, CardsScale), RewardsContent.transform);
+                Instantiate(mediator.GetCard(ShopItemType.LargeBoxTokens, (int) largeTokens.Value, 0, CardsScale), RewardsContent.transform);
                 isAny = true;
             }
 
             if (matchInfo.Event.Rewards.SC > 0)
             {
-                Instantiate(mediator.GetCard(ShopItemType.CurrencyStarCredits, matchInfo.Event.Rewards.SC, 0, CardsScale), RewardsContent.transform);
+                Instantiate(mediator.GetCard(ShopItemType.SC, matchInfo.Event.Rewards.SC, 0, CardsScale), RewardsContent.transform);
                 isAny = true;
             }
 
             // A negative rating is also shown as a card.
             if (matchInfo.Event.Rewards.Rating != 0)
             {
-                Instantiate(mediator.GetCard(ShopItemType.CurrencyDuelTokens, matchInfo.Event.Rewards.Rating, 0, CardsScale), RewardsContent.transform);
+                Instantiate(mediator.GetCard(ShopItemType.Rating, matchInfo.Event.Rewards.Rating, 0, CardsScale), RewardsContent.transform);
                 isAny = true;
             }
 
@@ -98,7 +98,7 @@ namespace WarWings.Controls
 
             // Runs last, so when no ad is available x2 stays hidden whatever the branches above
             // did.
-            if (!GameContext.Instance.IsAdAvailable(AdWatchType.ArenaRewards, mediator))
+            if (!GameContext.Instance.IsAdAvailable(AdWatchType.IncreasePrizeWatch, mediator))
             {
                 Getx2Button.SetActive(false);
             }
@@ -110,7 +110,7 @@ namespace WarWings.Controls
             this.matchInfo = matchInfo;
 
             // Shows the button early. UpdateRewardsPanel may still hide it.
-            if (GameContext.Instance.IsAdAvailable(AdWatchType.ArenaRewards, mediator)) 
+            if (GameContext.Instance.IsAdAvailable(AdWatchType.IncreasePrizeWatch, mediator)) 
             {
                 Getx2Button.SetActive(true);
             }

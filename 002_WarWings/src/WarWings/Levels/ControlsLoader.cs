@@ -18,7 +18,7 @@ namespace WarWings.Levels
             // Any mode not listed below throws, so each new game mode needs a case here.
             switch (GameContext.Instance.MatchContext.GameParameters.Mode)
             {
-                case MS.Data.Entity.GameMode.OnlineTeam:
+                case MS.Data.Entity.GameMode.TeamPlay:
                 case MS.Data.Entity.GameMode.OnlineDuel:
                 case MS.Data.Entity.GameMode.SpaceTeam:
                     // Additive loading keeps the level scene and lays the controls on top of it.
@@ -27,7 +27,7 @@ namespace WarWings.Levels
                     SceneManager.LoadScene(SceneController.TeamMatchScene, LoadSceneMode.Additive);
                     break;
 
-                case MS.Data.Entity.GameMode.OnlineDeathMatch:
+                case MS.Data.Entity.GameMode.DeathMatch:
                 case MS.Data.Entity.GameMode.SpaceDeath:
                 case MS.Data.Entity.GameMode.SpaceLimitedRespawn:
                     SceneManager.LoadScene(SceneController.DeathMatchScene, LoadSceneMode.Additive);

@@ -178,37 +178,37 @@ namespace WarWings.Mediators
 		public float Factor = 0.065f;
 
 		/// <summary>
-		/// Maps a team and a spawn slot to its scene object. Teams A and B accept only SP1 to SP3.
-		/// Team C uses all six points: SP1 to SP3 map to team A's objects and SP4 to SP6 to team
-		/// B's. Any other combination throws.
+		/// Maps a team and a spawn slot to its scene object. TeamA and TeamB accept only
+		/// SpawnPoint1 to SpawnPoint3. Team C uses all six points: SpawnPoint1 to SpawnPoint3 map to
+		/// TeamA's objects and SpawnPoint4 to SpawnPoint6 to TeamB's. Any other combination throws.
 		/// </summary>
 		public GameObject GetSpawnPointGO(Team team, SpawnPoint spawn)
 		{
 			switch (team)
 			{
-				case Team.A:
+				case Team.TeamA:
 				{
 					switch (spawn)
 					{
-						case SpawnPoint.SP1:
+						case SpawnPoint.SpawnPoint1:
 							return TeamASP1;
-						case SpawnPoint.SP2:
+						case SpawnPoint.SpawnPoint2:
 							return TeamASP2;
-						case SpawnPoint.SP3:
+						case SpawnPoint.SpawnPoint3:
 							return TeamASP3;
 						default:
 							throw new Exception("Unknow spawn type " + spawn);
 					}
 				}
-				case Team.B:
+				case Team.TeamB:
 				{
 					switch (spawn)
 					{
-						case SpawnPoint.SP1:
+						case SpawnPoint.SpawnPoint1:
 							return TeamBSP1;
-						case SpawnPoint.SP2:
+						case SpawnPoint.SpawnPoint2:
 							return TeamBSP2;
-						case SpawnPoint.SP3:
+						case SpawnPoint.SpawnPoint3:
 							return TeamBSP3;
 						default:
 							throw new Exception("Unknow spawn type " + spawn);
@@ -218,17 +218,17 @@ namespace WarWings.Mediators
 				{
 					switch (spawn)
 					{
-						case SpawnPoint.SP1:
+						case SpawnPoint.SpawnPoint1:
 							return TeamASP1;
-						case SpawnPoint.SP2:
+						case SpawnPoint.SpawnPoint2:
 							return TeamASP2;
-						case SpawnPoint.SP3:
+						case SpawnPoint.SpawnPoint3:
 							return TeamASP3;
-						case SpawnPoint.SP4:
+						case SpawnPoint.SpawnPoint4:
 							return TeamBSP1;
-						case SpawnPoint.SP5:
+						case SpawnPoint.SpawnPoint5:
 							return TeamBSP2;
-						case SpawnPoint.SP6:
+						case SpawnPoint.SpawnPoint6:
 							return TeamBSP3;
 						default:
 							throw new Exception("Unknow spawn type " + spawn);

@@ -93,7 +93,7 @@ namespace WarWings.Mediators
         {
             switch (type)
             {
-                case ConsumableType.Boost:
+                case ConsumableType.Speed:
                     return ResourceController.BoostConsumableSprite;
                 case ConsumableType.Damage:
                     return  ResourceController.DamageConsumableSprite;
@@ -114,31 +114,31 @@ namespace WarWings.Mediators
             {
                 case AbilityType.Boost:
                     return ResourceController.BoostSprite;
-                case AbilityType.Barel:
+                case AbilityType.BarrelRoll:
                     return  ResourceController.BarellRollSprite;
                 case AbilityType.Rocket:
                     return  ResourceController.RocketSprite;
                 case AbilityType.Cloud:
                     return  ResourceController.CloudSprite;
                 case AbilityType.Mine:
-                case AbilityType.Bomb:
+                case AbilityType.Bombs:
                     return  ResourceController.BombSprite;
                 case AbilityType.Hover:
                     return  ResourceController.HoverSprite;
                 case AbilityType.Laser:
                     return  ResourceController.LaserSprite;
 
-                case AbilityType.KerosineBlow:
+                case AbilityType.KeroseneBlow:
                     return ResourceController.KerosineBlowSprite;
-                case AbilityType.Grenade:
+                case AbilityType.AeroGrenades:
                    return ResourceController.GrenadeSprite;
                 case AbilityType.FireBuff:
                     return ResourceController.FireBuffSprite;
-                case AbilityType.Missile:
+                case AbilityType.GuidedMissiles:
                    return ResourceController.RocketSprite;
                 case AbilityType.StunCloud:
                     return ResourceController.StunCloudSprite;
-                case AbilityType.MineLayer:
+                case AbilityType.AeroMines:
                     return ResourceController.MineSprite;
                 case AbilityType.Flamethrower:
                     return ResourceController.FlamethrowerSprite;
@@ -148,20 +148,20 @@ namespace WarWings.Mediators
         }
 
         /// <summary>
-        /// SmallRare, SmallUncommon and the tutorial box, opened from the small box button, share the
+        /// Small, SmallUncommon and the tutorial box, opened from the small box button, share the
         /// small gold box sprite. Any other box type throws.
         /// </summary>
         public Sprite GetBoxSprite(BoxType boxType)
         {
             switch (boxType)
             {
-                case BoxType.LargeRare:
+                case BoxType.Large:
                     return ResourceController.GoldBoxSprite;
-                case BoxType.SmallRare:
+                case BoxType.Small:
                 case BoxType.SmallUncommon:
-                case BoxType.Tutorial:
+                case BoxType.FirstTutorialBox:
                     return ResourceController.SmallGoldBoxSprite;
-                case BoxType.LargeUncommon:
+                case BoxType.Elite:
                     return ResourceController.EliteBoxSprite;
                 default:
                     throw new ArgumentOutOfRangeException("Box Type");
@@ -384,9 +384,9 @@ namespace WarWings.Mediators
 
             switch (currentLocale)
             {
-                case Locales.En:
+                case Locales.English:
                     return localization.En;
-                case Locales.Ru:
+                case Locales.Russian:
                     return localization.Ru;
                 default:
                     return "no_loc_" + currentLocale+ ":" + key;
@@ -400,9 +400,9 @@ namespace WarWings.Mediators
         {
             switch (upgradeParameter)
             {
-                case UpgradeParameter.Empty:
+                case UpgradeParameter.None:
                     return null;
-                case UpgradeParameter.PlaneSpeed:
+                case UpgradeParameter.Speed:
                     return ResourceController.SpeedSprite;
                 case UpgradeParameter.CriticalChance:
                     return ResourceController.CriticalChanceSprite;
@@ -412,7 +412,7 @@ namespace WarWings.Mediators
                     return ResourceController.FireRateSprite;
                 case UpgradeParameter.ReloadTime:
                     return ResourceController.ReloadTimeSprite;
-                case UpgradeParameter.ProjectileSpread:
+                case UpgradeParameter.ProjectileCone:
                     return ResourceController.ProjectileConeSprite;
                 case UpgradeParameter.StallingHeight:
                     return ResourceController.StallingHeightSprite;
@@ -422,9 +422,9 @@ namespace WarWings.Mediators
                     return ResourceController.AbilityEffectValueSprite;
                 case UpgradeParameter.AbilityNumberOfUses:
                     return ResourceController.AbilityNumberOfUsesSprite;
-                case UpgradeParameter.PlaneMaxHealth:
+                case UpgradeParameter.Health:
                     return ResourceController.HealthSprite;
-                case UpgradeParameter.ProjectileDamage:
+                case UpgradeParameter.Damage:
                     return ResourceController.DamageSprite;
                 case UpgradeParameter.GunArmor:
                     return ResourceController.GunArmorSprite;
@@ -456,25 +456,25 @@ namespace WarWings.Mediators
             var card = prefab.gameObject;
             switch (itemType)
             {
-                case ShopItemType.SmallTokenBox:
+                case ShopItemType.SmallBoxTokens:
                     card.GetComponent<TokensCard>()
                         .Init(Localize("small_box_tokens"), 
                             quantity, 
                             ResourceController.SmallBoxTokenSprite);
                     break;
-                case ShopItemType.LargeTokenBox:
+                case ShopItemType.LargeBoxTokens:
                     card.GetComponent<TokensCard>()
                         .Init(Localize("large_box_tokens"), 
                             quantity, 
                             ResourceController.LargeBoxTokenSprite);
                     break;
-                case ShopItemType.Hc:
+                case ShopItemType.HC:
                     card.GetComponent<CurrencyCard>()
                         .Init(Localize("hc_name"), 
                             quantity,
                             ResourceController.HcSprite);
                     break;
-                case ShopItemType.Sc:
+                case ShopItemType.SC:
                     card.GetComponent<CurrencyCard>()
                         .Init(Localize("sc_name"),
                             quantity, 
@@ -492,7 +492,7 @@ namespace WarWings.Mediators
                     }
                     switch (cons.Type)
                     {
-                        case ConsumableType.Boost:
+                        case ConsumableType.Speed:
                             card.GetComponent<BoosterCard>()
                                 .Init(Localize("consumable_speed_name"), 
                                     Localize("consumable_speed_description"), 
@@ -524,7 +524,7 @@ namespace WarWings.Mediators
                     }
 
                     break;
-                case ShopItemType.Plane:
+                case ShopItemType.PlaneCard:
                     // For planes, itemId is a model id, matched against ModelId.
                     var plane = NetworkManager.Storage.Planes.FirstOrDefault(b => b.ModelId == itemId);
                     if (plane == null)
@@ -577,7 +577,7 @@ namespace WarWings.Mediators
                     
                     card.GetComponent<FlyingStuffSpawner>().Init(this, count, total, quantity);
                     break;
-                case ShopItemType.Upgrade:
+                case ShopItemType.UpgradeCard:
                     var entity = NetworkManager.Storage.UpgradeCards.FirstOrDefault(b => b.Id == itemId);
 
                     if (entity == null)

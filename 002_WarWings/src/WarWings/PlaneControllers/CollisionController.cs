@@ -51,21 +51,21 @@ namespace WarWings.PlaneControllers {
                 // Otherwise, and when the target is immune through IsHit, the method returns
                 // before CollisionEvent fires.
                 case "plane":
-	                if (abilityActive && PlaneController.PlaneParameters.AbilityParameters.AbilityType == AbilityType.RAM) {
+	                if (abilityActive && PlaneController.PlaneParameters.AbilityParameters.AbilityType == AbilityType.Ram) {
 		                var targetTeamId = collision.gameObject.GetComponentInChildren<PlaneController>().PlayerUniqueIndex;
 		                var targetPlane = collision.gameObject.GetPlaneController();
 		                if (targetPlane == null)
 			                return;
-		                if (!targetPlane.IsHit(WeaponClass.RAM))
+		                if (!targetPlane.IsHit(WeaponClass.Ram))
 			                return;
 		                // Matching the target index against our own still raises CollisionEvent,
 		                // but sends no damage.
 		                if (targetTeamId == PlaneController.PlayerUniqueIndex)
 			                break;
-		                // The target is reported for RAM damage, and this plane for RAM_COLLISION.
+		                // The target is reported for Ram damage, and this plane for RamSelfFoe.
 		                // Both calls pass 0 as the amount.
-		                PlaneController.OnDamageEnemyEvent.Invoke(targetTeamId, WeaponClass.RAM, 0);
-	                    PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.RAM_COLLISION, 0);
+		                PlaneController.OnDamageEnemyEvent.Invoke(targetTeamId, WeaponClass.Ram, 0);
+	                    PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.RamSelfFoe, 0);
 	                    // The collision effect is flipped 180 degrees around the plane's forward
 	                    // axis.
 	                    var rotation = Quaternion.AngleAxis(-180, transform.forward);
@@ -76,14 +76,14 @@ namespace WarWings.PlaneControllers {
                     return;
                 case "hangar":
                     // The hangar's BuildingUniqueIndex goes through the enemy damage event, and
-                    // the plane takes HANGAR_COLLISION itself.
+                    // the plane takes RamSelfBuilding itself.
                     var targetTeamPlayerIndex = collision.gameObject.GetComponent<BuildingsControllers.HangarController>().BuildingUniqueIndex;
-                    PlaneController.OnDamageEnemyEvent.Invoke(targetTeamPlayerIndex, WeaponClass.RAM, 0);
-					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.HANGAR_COLLISION, 0);
+                    PlaneController.OnDamageEnemyEvent.Invoke(targetTeamPlayerIndex, WeaponClass.Ram, 0);
+					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.RamSelfBuilding, 0);
                     PoolManager.Get(Mediator.ResourceController.CollisionPoolName, gameObject.transform.position, true);
                     break;
                 case "terminator":
-					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.TERRAIN_COLLISION, 0);
+					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.Terminator, 0);
 					PoolManager.Get(Mediator.ResourceController.CollisionPoolName, gameObject.transform.position, true);
 					break;
             }

@@ -77,12 +77,12 @@ namespace WarWings.PlaneControllers
 		{
 			if (IsAbilityActive && AbilityType == AbilityType.PHANTOM)
 			{
-				if (weaponClass == WeaponClass.MISSILE ||
-				    weaponClass == WeaponClass.BULLET ||
-				    weaponClass == WeaponClass.GRENADE ||
-				    weaponClass == WeaponClass.RAM ||
-				    weaponClass == WeaponClass.MINE ||
-				    weaponClass == WeaponClass.LASER)
+				if (weaponClass == WeaponClass.Rocket ||
+				    weaponClass == WeaponClass.MachineGun ||
+				    weaponClass == WeaponClass.AeroGrenades ||
+				    weaponClass == WeaponClass.Ram ||
+				    weaponClass == WeaponClass.AeroMine ||
+				    weaponClass == WeaponClass.Laser)
 				{
 					return false;
 				}
@@ -390,22 +390,22 @@ namespace WarWings.PlaneControllers
 
 		/// <summary>
 		/// Replaces any active consumable, whose shield or speed trail goes with it, and restarts the
-		/// timer on the wall clock. PairOfBullets shows the speed trail as well as SpeedBoost.
+		/// timer on the wall clock. Damage shows the speed trail as well as Speed.
 		/// </summary>
 		public void ActivateConsumbale(Consumable consumable)
 		{
 			if (ActiveConsumable != null)
 			{
-				if(ActiveConsumable.Type == ConsumableType.SpeedBoost||
-				   ActiveConsumable.Type == ConsumableType.PairOfBullets)
+				if(ActiveConsumable.Type == ConsumableType.Speed||
+				   ActiveConsumable.Type == ConsumableType.Damage)
 					TrailController.EnableNormalTrail();
 				if (ActiveConsumable.Type == ConsumableType.Shield)
 					ShieldController.DisableShield();
 			}
 			ActiveConsumable = consumable;
 			ConsumableStartedOn = DateTime.Now;
-			if(ActiveConsumable.Type == ConsumableType.SpeedBoost||
-			   ActiveConsumable.Type == ConsumableType.PairOfBullets)
+			if(ActiveConsumable.Type == ConsumableType.Speed||
+			   ActiveConsumable.Type == ConsumableType.Damage)
 				TrailController.EnableSpeedTrail();
 			if (ActiveConsumable.Type == ConsumableType.Shield)
 				ShieldController.EnableShield();
@@ -420,8 +420,8 @@ namespace WarWings.PlaneControllers
 			// ActiveTime 5000, it is cleared on the first Update more than 5 s after activation.
 			if ((DateTime.Now - ConsumableStartedOn.Value.AddMilliseconds(ActiveConsumable.ActiveTime)).TotalMilliseconds > 0)
 			{
-				if(ActiveConsumable.Type == ConsumableType.SpeedBoost||
-				   ActiveConsumable.Type == ConsumableType.PairOfBullets)
+				if(ActiveConsumable.Type == ConsumableType.Speed||
+				   ActiveConsumable.Type == ConsumableType.Damage)
 					TrailController.EnableNormalTrail();
 				if (ActiveConsumable.Type == ConsumableType.Shield)
 					ShieldController.DisableShield();

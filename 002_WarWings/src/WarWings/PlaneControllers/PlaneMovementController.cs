@@ -428,7 +428,7 @@ namespace WarWings.PlaneControllers
             }
             if (PlaneController.ActiveConsumable != null)
             {
-                if (PlaneController.ActiveConsumable.Type == ConsumableType.Boosters || PlaneController.ActiveConsumable.Type == ConsumableType.Plane)
+                if (PlaneController.ActiveConsumable.Type == ConsumableType.Speed || PlaneController.ActiveConsumable.Type == ConsumableType.PermanentSpeed)
                 {
                     _velosity *= (100 + PlaneController.ActiveConsumable.Percent) / 100f;
                 }

@@ -174,7 +174,7 @@ namespace WarWings.Purchasing
 			// Real-money items go through the store, and the result arrives in ProcessPurchase or
 			// OnPurchaseFailed. Other items go straight to the server with an empty token and
 			// receipt.
-			if (shopItem.Currency == Currency.RealMoney)
+			if (shopItem.Currency == Currency.Real)
 			{	
 				this.BuyProductID(shopItem.ExternalId);
 				
@@ -306,7 +306,7 @@ namespace WarWings.Purchasing
 			ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()); //mobile platforms
 
 			// Only real-money items are registered with the store, all as consumables.
-			foreach (ShopItem shopItem in shopItems.Where(s => s.Currency == Currency.RealMoney)) //Add products only for items purchased for real money
+			foreach (ShopItem shopItem in shopItems.Where(s => s.Currency == Currency.Real)) //Add products only for items purchased for real money
 			{
 				if (string.IsNullOrEmpty(shopItem.ExternalId))
 				{
@@ -342,7 +342,7 @@ namespace WarWings.Purchasing
 			foreach (ShopItem item in this._shopItems)
 			{
 				//for products purchased for real money
-				if (item.Currency == Currency.RealMoney)
+				if (item.Currency == Currency.Real)
 				{
 					Product storeProduct = controller.products.WithID(item.ExternalId);
 					

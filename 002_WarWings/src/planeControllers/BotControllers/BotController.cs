@@ -244,7 +244,7 @@ namespace planeControllers.BotControllers
         }
 
         /// <summary>
-        /// Enemy planes of the bot's team, without the bot itself. In DeathMatch and TeamDeathMatch
+        /// Enemy planes of the bot's team, without the bot itself. In DeathMatch and TeamPlay
         /// the local player is also dropped unless BotsTargetPlayer is set.
         /// </summary>
         public List<GameObject> GetAliveEnemyWarplanes()
@@ -252,7 +252,7 @@ namespace planeControllers.BotControllers
             var planes = new List<GameObject>();
             var enemies = Mediator.Controller.GetEnemyPlanes(PlaneController.Team).Where(p => p.GetPlaneController().PlayerUniqueIndex != BotPlaneController.PlayerUniqueIndex).ToList();
 
-            if (GameContext.Instance.GameMode == GameMode.DeathMatch || GameContext.Instance.GameMode == GameMode.TeamDeathMatch)
+            if (GameContext.Instance.GameMode == GameMode.DeathMatch || GameContext.Instance.GameMode == GameMode.TeamPlay)
             {
                 if (!GameContext.Instance.MatchContext.GameParameters.BotsTargetPlayer)
                 {
@@ -279,7 +279,7 @@ namespace planeControllers.BotControllers
         {
             var planes = new List<GameObject>();
 
-            foreach (var p in Mediator.Controller.GetEnemyPlanes(Team.Blue))
+            foreach (var p in Mediator.Controller.GetEnemyPlanes(Team.TeamA))
             {
                 if (p != null)
                 {
@@ -287,7 +287,7 @@ namespace planeControllers.BotControllers
                 }
             }
 
-            foreach (var p in Mediator.Controller.GetEnemyPlanes(Team.Red))
+            foreach (var p in Mediator.Controller.GetEnemyPlanes(Team.TeamB))
             {
                 if (p != null)
                 {
