@@ -588,8 +588,8 @@ namespace MS.Data
             var rnd = new Random();
             // Next(0, 101) yields 0 to 100 inclusive, and the check uses <=. So a chance of 30
             // succeeds on 31 of 101 values, and a chance of 0 still succeeds on 0.
-            int thmb = rnd.Next(0, 101);
-            if (thmb <= GetParameterValue<int>("RepairForAdChance")) return true;
+            int roll = rnd.Next(0, 101);
+            if (roll <= GetParameterValue<int>("RepairForAdChance")) return true;
             return false;
         }
 

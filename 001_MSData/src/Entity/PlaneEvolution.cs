@@ -57,26 +57,26 @@ namespace MS.Data.Entity
         /// </summary>
         public static PlaneEvolution Deserialize(byte[] param)
         {
-            var offer = new PlaneEvolution();
+            var evolution = new PlaneEvolution();
 
             using (var reader = new BinaryReader(new MemoryStream(param)))
             {
-                offer.Id = reader.ReadInt32();
-                offer.PlaneId = reader.ReadInt32();
-                offer.PlaneLevel = reader.ReadByte();
-                offer.HealthMult = reader.ReadSingle();
-                offer.SpeedMult = reader.ReadSingle();
-                offer.DamageMult = reader.ReadSingle();
-                offer.UpgradeSlots = reader.ReadByte();
-                offer.NextEvolveCards = (ushort)reader.ReadInt16();
-                offer.Currency = (Currency)reader.ReadByte();
-                offer.Price = reader.ReadInt32();
-                offer.RepairCurrency = (Currency)reader.ReadByte();
-                offer.RepairPrice = reader.ReadInt32();
-                offer.RepairSeconds = reader.ReadInt32();
+                evolution.Id = reader.ReadInt32();
+                evolution.PlaneId = reader.ReadInt32();
+                evolution.PlaneLevel = reader.ReadByte();
+                evolution.HealthMult = reader.ReadSingle();
+                evolution.SpeedMult = reader.ReadSingle();
+                evolution.DamageMult = reader.ReadSingle();
+                evolution.UpgradeSlots = reader.ReadByte();
+                evolution.NextEvolveCards = (ushort)reader.ReadInt16();
+                evolution.Currency = (Currency)reader.ReadByte();
+                evolution.Price = reader.ReadInt32();
+                evolution.RepairCurrency = (Currency)reader.ReadByte();
+                evolution.RepairPrice = reader.ReadInt32();
+                evolution.RepairSeconds = reader.ReadInt32();
             }
 
-            return offer;
+            return evolution;
         }
     }
 }

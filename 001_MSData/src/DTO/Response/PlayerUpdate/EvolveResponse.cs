@@ -92,9 +92,9 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 							continue;
 						}
 
-						var DailyGoalArray = Stats[i].Serialize();
-						writer.Write(DailyGoalArray.Length);
-						writer.Write(DailyGoalArray, 0, DailyGoalArray.Length);
+						var statByteArray = Stats[i].Serialize();
+						writer.Write(statByteArray.Length);
+						writer.Write(statByteArray, 0, statByteArray.Length);
 					}
 				}
 				else
@@ -160,8 +160,8 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 						var value = reader.ReadInt32();
 						if (value != 0)
 						{
-							var dailyGoalByteArray = reader.ReadBytes(value);
-							r.Stats.Add(Stat.Deserialize(dailyGoalByteArray));
+							var statByteArray = reader.ReadBytes(value);
+							r.Stats.Add(Stat.Deserialize(statByteArray));
 						}
 					}
 				}

@@ -102,9 +102,9 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 							continue;
 						}
 
-						var array = GameModeIncomes[i].Serialize();
-						writer.Write(array.Length);
-						writer.Write(array, 0, array.Length);
+						var incomeByteArray = GameModeIncomes[i].Serialize();
+						writer.Write(incomeByteArray.Length);
+						writer.Write(incomeByteArray, 0, incomeByteArray.Length);
 					}
 				}
 				else
@@ -176,8 +176,8 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 						var value = reader.ReadInt32();
 						if (value != 0)
 						{
-							var dailyGoalByteArray = reader.ReadBytes(value);
-							r.GameModeIncomes.Add(GameModeIncome.Deserialize(dailyGoalByteArray));
+							var incomeByteArray = reader.ReadBytes(value);
+							r.GameModeIncomes.Add(GameModeIncome.Deserialize(incomeByteArray));
 						}
 					}
 				}

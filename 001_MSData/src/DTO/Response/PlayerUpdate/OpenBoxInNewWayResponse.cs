@@ -102,9 +102,9 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 							writer.Write(0);
 							continue;
 						}
-						var goalArray = Stats[i].Serialize();
-						writer.Write(goalArray.Length);
-						writer.Write(goalArray, 0, goalArray.Length);
+						var statByteArray = Stats[i].Serialize();
+						writer.Write(statByteArray.Length);
+						writer.Write(statByteArray, 0, statByteArray.Length);
 					}
 				}
 				else
@@ -178,8 +178,8 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 						var value = reader.ReadInt32();
 						if (value != 0)
 						{
-							var dailyGoalByteArray = reader.ReadBytes(value);
-							r.Stats.Add(Stat.Deserialize(dailyGoalByteArray));
+							var statByteArray = reader.ReadBytes(value);
+							r.Stats.Add(Stat.Deserialize(statByteArray));
 						}
 					}
 				}

@@ -107,9 +107,9 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 							continue;
 						}
 
-						var goalArray = Stats[i].Serialize();
-						writer.Write(goalArray.Length);
-						writer.Write(goalArray, 0, goalArray.Length);
+						var statByteArray = Stats[i].Serialize();
+						writer.Write(statByteArray.Length);
+						writer.Write(statByteArray, 0, statByteArray.Length);
 					}
 				}
 				else
@@ -182,8 +182,8 @@ namespace MS.Data.DTO.Response.PlayerUpdate
 						var value = reader.ReadInt32();
 						if (value != 0)
 						{
-							var dailyGoalByteArray = reader.ReadBytes(value);
-							r.Stats.Add(Stat.Deserialize(dailyGoalByteArray));
+							var statByteArray = reader.ReadBytes(value);
+							r.Stats.Add(Stat.Deserialize(statByteArray));
 						}
 					}
 				}
