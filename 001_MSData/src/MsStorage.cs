@@ -405,7 +405,7 @@ namespace MS.Data
             if (flightParameters == null) throw new Exception($"Flight parameters were not found for plane {planeId}");
             if (weaponParameters == null) throw new Exception($"Gun parameters were not found for plane {planeId}");
             if (abilityParameters == null) throw new Exception($"Ability parameters were not found for plane {planeId}");
-            PlayerPlane ret = new PlayerPlane
+            return new PlayerPlane
               {
                   Plane = plane,
                   PlaneId = plane.Id,
@@ -413,7 +413,6 @@ namespace MS.Data
                   CardsCollected = 0,
                   Unlocked = unlocked
               };
-            return ret;
         }
 
         public PlayerPlane AssembleBotPlane(int planeId)

@@ -106,8 +106,7 @@ namespace MS.Data.Entity
                 debuffSum = Debuffs.Where(d => d.Parameter == parameter).Sum(d => d.Value);
             }
 
-            float resultDebuff = (100f - debuffSum) / 100f;
-            return resultDebuff;
+            return (100f - debuffSum) / 100f;
         }
 
         /// <summary>
