@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using MS.Data;
 using MS.Data.DTO.Request.Events;
 using UnityEngine;
 using WarWings.PlaneControllers;
@@ -12,14 +13,14 @@ public class NetworkInputController : PlaneComponent
 {
     protected override void AdditionalInit()
     {
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.PlaneData, PlaneDataIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StartFire, StartFireIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StopFire, StopFireIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StallingActivated, StallingActivatedIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StartAbility, StartAbilityIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StopAbility, StopAbilityIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short) MessageTypeCode.UseAbility, UseAbilityIncoming);
-        Mediator.NetworkManager.RegisterEventHandler((short)MessageTypeCode.StallingDeactivated, StallingDeactivatedIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.PlaneDataEvent, PlaneDataIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.StartFireEvent, StartFireIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.StopFireEvent, StopFireIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.StallingActivated, StallingActivatedIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.StartAbilityEvent, StartAbilityIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.StopAbilityEvent, StopAbilityIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.UseAbilityEvent, UseAbilityIncoming);
+        Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.StallingDeactivated, StallingDeactivatedIncoming);
     }
     
     public void PlaneDataIncoming(byte[] data)

@@ -155,7 +155,7 @@ namespace WarWings.Controllers
                 // Unregister first so a repeated initialization leaves the stat handler registered
                 // only once.
                 Mediator.NetworkManager.UnregisterEventHandler(GameContext.Instance.StatEventReceived);
-                Mediator.NetworkManager.RegisterEventHandler((short)PhotonOperationCode.StatReceivedEvent, GameContext.Instance.StatEventReceived);
+                Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.SendStat, GameContext.Instance.StatEventReceived);
 
                 // The storage needs the player set above. Its update outcome arrives through the
                 // events subscribed in AdditionalAwake.

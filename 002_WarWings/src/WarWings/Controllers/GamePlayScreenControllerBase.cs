@@ -1061,18 +1061,18 @@ namespace WarWings.Controllers
             Mediator.NetworkManager.OnLeftRoomEvent.Subscribe(OnLeftRoom);
             // Handlers are registered before PlayerIsReadyEvent is sent, so events that readiness
             // triggers already have a receiver.
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.RoomData, RoomData);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.PlayerSpawnedEvent, OtherPlayerSpawned);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.PlaneDamageEvent, PlaneDamaged);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.BuildingDamagedEvent, BuildingDamaged);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.PlaneDestroyEvent, PlaneDestroyed);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.BuildingDestroyedEvent, BuildingDestroyed);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.RoundTimer, RoundTimer);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.SpawnBotEvent, SpawnBot);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.LinkBotEvent, OnBotLinked);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.PlayerLeftEvent, OnPlayerLeft);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.FightRewardsEvent, FightRewardsReceived);
-            Mediator.NetworkManager.RegisterEventHandler(OpCodes.PlaneDataEvent, PlaneDataIncoming);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.GetGameDataEvent, RoomData);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.SpawnedEvent, OtherPlayerSpawned);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.DamageEvent, PlaneDamaged);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.DestructibleObjectDamageEvent, BuildingDamaged);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.DestroyEvent, PlaneDestroyed);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.DestructibleObjectDestroyedEvent, BuildingDestroyed);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.RoundTimerEvent, RoundTimer);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.SpawnBotEvent, SpawnBot);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.LinkBotEvent, OnBotLinked);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.PlayerLeftEvent, OnPlayerLeft);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.FightRewardsEvent, FightRewardsReceived);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.PlaneDataEvent, PlaneDataIncoming);
             Mediator.ConnectionManager.OnReconnect.Subscribe(Reconnect);
 
             Mediator.NetworkManager.SendToOthers(new PlayerIsReadyEvent(), false,true);

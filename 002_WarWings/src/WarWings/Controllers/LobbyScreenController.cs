@@ -1,3 +1,4 @@
+using MS.Data;
 using MS.Data.Entity;
 using MS.Data.Entity.Stats;
 using System.Collections;
@@ -33,8 +34,8 @@ namespace WarWings.Controllers
             Mediator.NetworkManager.OnFriendListUpdatedEvent.Subscribe(FriendListUpdated);
 
             // Incoming event code 4 is handled as room data and code 5 as countdown.
-            Mediator.NetworkManager.RegisterEventHandler(4, RoomData);
-            Mediator.NetworkManager.RegisterEventHandler(5, CountDownData);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.GetGameDataEvent, RoomData);
+            Mediator.NetworkManager.RegisterEventHandler(WwGameOperationSubCode.CountdownEvent, CountDownData);
 
             Mediator.CountdownTimer.text = Mediator.Localize("searching_for_players");
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using MS.Data;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Events;
 using MS.Data.DTO.Response;
@@ -1028,10 +1029,10 @@ namespace WarWings.Controllers
         {
             // Each handler is bound to the event code it is registered with here. OnDestroy
             // removes the same four and the master-connect subscription.
-            Mediator.NetworkManager.RegisterEventHandler(33, NotificationReceived);
-            Mediator.NetworkManager.RegisterEventHandler(38, PlayerJoinedFireteamReceived);
-            Mediator.NetworkManager.RegisterEventHandler(39, PlayerLeftFireteamReceived);
-            Mediator.NetworkManager.RegisterEventHandler(42, PlayerIsReadyToStartMatch);
+            Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.SendNotoficationToPlayer, NotificationReceived);
+            Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.PlayerJoinedFireteam, PlayerJoinedFireteamReceived);
+            Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.PlayerLeftFireteam, PlayerLeftFireteamReceived);
+            Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.PlayerIsReadyToStartMatch, PlayerIsReadyToStartMatch);
 
 
             Mediator.NetworkManager.OnConnectToMasterEvent.Subscribe(onconnectedToMaster);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MS.Data;
 using MS.Data.DTO.Request;
 using MS.Data.DTO.Request.Events;
 using MS.Data.Entity;
@@ -362,9 +363,9 @@ namespace WarWings.Controllers
 		{
 			// Handlers are registered before the grid is built and removed in OnDestroy, so events
 			// after leaving the scene don't reach this controller.
-			this.Mediator.NetworkManager.RegisterEventHandler((short)EventType.PlayerJoinedFireteam, this.PlayerJoinedFireteamReceived);
-			this.Mediator.NetworkManager.RegisterEventHandler((short)EventType.PlayerLeftFireteam, this.PlayerLeftFireteamReceived);
-			this.Mediator.NetworkManager.RegisterEventHandler((short)EventType.PlayerIsReadyToStartMatch, this.PlayerIsReadyToStartMatch);
+			this.Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.PlayerJoinedFireteam, this.PlayerJoinedFireteamReceived);
+			this.Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.PlayerLeftFireteam, this.PlayerLeftFireteamReceived);
+			this.Mediator.NetworkManager.RegisterEventHandler(MsProgressOperationSubCode.PlayerIsReadyToStartMatch, this.PlayerIsReadyToStartMatch);
 			
 			this.InitSquadGrid();
 			// With an empty selection this shows three placeholders.
