@@ -56,14 +56,14 @@ public class BalloonMovementController : PlaneMovementController
 
                 if (this.PlaneIsStalling)
                 {
-                    if (!this.Mediator.StallingText.gameObject.GetActive())
+                    if (!this.Mediator.StallingText.gameObject.activeSelf)
                     {
                         this.Mediator.StallingText.gameObject.SetActive(true);
                     }
                 }
                 else
                 {
-                    if (this.Mediator.StallingText.gameObject.GetActive())
+                    if (this.Mediator.StallingText.gameObject.activeSelf)
                     {
                         this.Mediator.StallingText.gameObject.SetActive(false);
                     }

@@ -54,7 +54,7 @@ public class BattleAdvicePanel : MonoBehaviour
         _isShown = true;
         
         AdviceText.text = mediator.Localize(text);
-        if (!AdvicePanel.GetActive())
+        if (!AdvicePanel.activeSelf)
         {
             AdvicePanel.SetActive(true);
         }
@@ -68,7 +68,7 @@ public class BattleAdvicePanel : MonoBehaviour
     {
         yield return new WaitForSeconds(ShowTime);
         _isShown = false;
-        if (AdvicePanel.GetActive())
+        if (AdvicePanel.activeSelf)
         {
             AdvicePanel.SetActive(false);
         }

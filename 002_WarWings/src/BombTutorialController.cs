@@ -54,7 +54,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 
 	private void NpcTalking(string text)
 	{
-		if (!Mediator.NpcTalkingArea.GetActive())
+		if (!Mediator.NpcTalkingArea.activeSelf)
 		{
 			Mediator.NpcTalkingArea.SetActive(true);
 		}
@@ -69,7 +69,7 @@ public class BombTutorialController : ControllerBase<BombTutorialMediator>
 	private void NobodyTalking()
 	{
 		Mediator.NpcText.text = string.Empty;
-		if (Mediator.NpcTalkingArea.GetActive())
+		if (Mediator.NpcTalkingArea.activeSelf)
 		{
 			Mediator.NpcTalkingArea.SetActive(false);
 		}

@@ -107,7 +107,7 @@ public class CinemaController : MonoBehaviour
 
 		// The cachalot is placed once, when the bomb is within 135.7 units of FreezeBombHeight. It
 		// starts 100 units behind the bomb's spawn x, half a unit below the freeze height.
-		if (Bomb.transform.position.y <= FreezeBombHeight + 135.7f && !Cachalot.GetActive())
+		if (Bomb.transform.position.y <= FreezeBombHeight + 135.7f && !Cachalot.activeSelf)
 		{
 			Cachalot.transform.position = new Vector3(_initialBombX - 100, FreezeBombHeight - 0.5f, Bomb.transform.position.z);
 			Cachalot.SetActive(true);
@@ -119,7 +119,7 @@ public class CinemaController : MonoBehaviour
 			Bomb.GetComponent<Rigidbody>().isKinematic = true;
 		}
 
-		if (Cachalot.GetActive())
+		if (Cachalot.activeSelf)
 		{
 			// With factor 1 the cachalot moves 0.5 units per frame, so covering its 100-unit
 			// offset takes about 200 frames. During the slow-motion window it moves SlowMoFactor

@@ -33,7 +33,7 @@ public class LockedButtonController : MonoBehaviour
     /// </summary>
     private void LockButton()
     {
-        if (!LockedPanel.GetActive())
+        if (!LockedPanel.activeSelf)
         {
             LockedPanel.SetActive(true);        
         }
@@ -46,7 +46,7 @@ public class LockedButtonController : MonoBehaviour
 
     private void UnlockButton()
     {
-        if (LockedPanel.GetActive())
+        if (LockedPanel.activeSelf)
         {
             LockedPanel.SetActive(false);        
         }

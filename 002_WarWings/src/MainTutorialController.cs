@@ -137,10 +137,10 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
     private void ImTalking()
     {
         Mediator.NpcText.text = string.Empty;
-        if (Mediator.NpcTalkingArea.GetActive())
+        if (Mediator.NpcTalkingArea.activeSelf)
             Mediator.NpcTalkingArea.SetActive(false);
 
-        if (!Mediator.MeTalkingArea.GetActive())
+        if (!Mediator.MeTalkingArea.activeSelf)
             Mediator.MeTalkingArea.SetActive(true);
 
         if (string.IsNullOrWhiteSpace(Mediator.MeText.text))
@@ -149,11 +149,11 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
     
     private void NpcTalking()
     {
-        if (!Mediator.NpcTalkingArea.GetActive())
+        if (!Mediator.NpcTalkingArea.activeSelf)
             Mediator.NpcTalkingArea.SetActive(true);
         
         Mediator.MeText.text = string.Empty;
-        if (Mediator.MeTalkingArea.GetActive())
+        if (Mediator.MeTalkingArea.activeSelf)
             Mediator.MeTalkingArea.SetActive(false);
 
         if (string.IsNullOrWhiteSpace(Mediator.NpcText.text))
@@ -164,9 +164,9 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
     {
         Mediator.NpcText.text = string.Empty;
         Mediator.MeText.text = string.Empty;
-        if (Mediator.NpcTalkingArea.GetActive())
+        if (Mediator.NpcTalkingArea.activeSelf)
             Mediator.NpcTalkingArea.SetActive(false);
-        if (Mediator.MeTalkingArea.GetActive())
+        if (Mediator.MeTalkingArea.activeSelf)
             Mediator.MeTalkingArea.SetActive(false);
     }
 

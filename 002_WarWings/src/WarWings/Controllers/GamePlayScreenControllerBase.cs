@@ -85,13 +85,13 @@ namespace WarWings.Controllers
                 yield return new WaitForSeconds(1);
                 if (PhotonNetwork.networkingPeer.RoundTripTime > 300)
                 {
-                    if (!Mediator.BadInternet.GetActive())
+                    if (!Mediator.BadInternet.activeSelf)
                         Mediator.BadInternet.SetActive(true);
                     BadInternetCounter += 1;
                 }
                 else
                 {
-                    if (Mediator.BadInternet.GetActive())
+                    if (Mediator.BadInternet.activeSelf)
                         Mediator.BadInternet.SetActive(false);
                     BadInternetCounter = 0;
                 }

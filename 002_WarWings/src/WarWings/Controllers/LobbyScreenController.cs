@@ -205,11 +205,11 @@ namespace WarWings.Controllers
                 case GameMode.DeathMatch:
                 case GameMode.DeathMatchWithBoosters:
                 case GameMode.ffa_rounds:
-                    if (!Mediator.DeathMatchPanel.GetActive())
+                    if (!Mediator.DeathMatchPanel.activeSelf)
                     {
                         Mediator.DeathMatchPanel.SetActive(true);
                     }
-                    if (Mediator.TeamMatchPanel.GetActive())
+                    if (Mediator.TeamMatchPanel.activeSelf)
                     {
                         Mediator.TeamMatchPanel.SetActive(false);
                     }
@@ -217,11 +217,11 @@ namespace WarWings.Controllers
                 case GameMode.TeamPlay:
                 case GameMode.tdm_rounds:
                 case GameMode.tdm_tickets:
-                    if (Mediator.DeathMatchPanel.GetActive())
+                    if (Mediator.DeathMatchPanel.activeSelf)
                     {
                         Mediator.DeathMatchPanel.SetActive(false);
                     }
-                    if (!Mediator.TeamMatchPanel.GetActive())
+                    if (!Mediator.TeamMatchPanel.activeSelf)
                     {
                         Mediator.TeamMatchPanel.SetActive(true);
                     }

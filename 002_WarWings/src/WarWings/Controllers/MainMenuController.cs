@@ -566,7 +566,7 @@ namespace WarWings.Controllers
 
         public void ShowPlayerSubPanel()
         {
-            if (Mediator.PlayerSubPanel.GetActive())
+            if (Mediator.PlayerSubPanel.activeSelf)
             {
                 Mediator.PlayerSubPanel.SetActive(false);
             }

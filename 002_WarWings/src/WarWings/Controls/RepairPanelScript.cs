@@ -36,7 +36,7 @@ namespace WarWings.Controls
                 FreeButton.SetActive(false);
             }
 
-            if (!gameObject.GetActive())
+            if (!gameObject.activeSelf)
             {
                 gameObject.SetActive(true);
             }
@@ -66,7 +66,7 @@ namespace WarWings.Controls
 
         public void HidePanel()
         {
-            if (gameObject.GetActive())
+            if (gameObject.activeSelf)
             {
                 gameObject.SetActive(false);
             }

@@ -606,10 +606,6 @@ namespace WarWings.PlaneControllers
             }
 
             ApplyParams();
-            if (PlaneController.IsPlayer)
-            {
-                Mediator.Joystick.gameObject.GetActive();
-            }
 
             latestCorrectPosition = transform.position;
             latestCorrectRotation = transform.rotation;
@@ -638,14 +634,14 @@ namespace WarWings.PlaneControllers
                         // Remaining stall seconds with two decimals, e.g. start 10, length 3, now
                         // 11.5 gives "1.50".
                         Mediator.StallingText.text = String.Format("{0} {1}", Mediator.Localize("stalling"), (stallingStart + stallingLegth - Time.time).ToString("F"));
-                        if (!Mediator.StallingText.gameObject.GetActive())
+                        if (!Mediator.StallingText.gameObject.activeSelf)
                         {
                             Mediator.StallingText.gameObject.SetActive(true);
                         }
                         // Nothing else runs in this frame while stalling.
                         return;
                     }
-                    if (Mediator.StallingText.gameObject.GetActive())
+                    if (Mediator.StallingText.gameObject.activeSelf)
                     {
                         Mediator.StallingText.gameObject.SetActive(false);
                     }
