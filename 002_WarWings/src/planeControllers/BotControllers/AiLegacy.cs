@@ -61,14 +61,14 @@ namespace planeControllers.BotControllers
             GameObject nearestPlane = null;
             // A plane whose squared distance is not below this start value is never picked; empty
             // input returns null.
-            float distance = 9999999f;
+            float nearestSqrDistance = 9999999f;
             foreach (GameObject plane in planes)
             {
                 float sqrDistance = (transform.position - plane.transform.position).sqrMagnitude;
-                if (sqrDistance < distance)
+                if (sqrDistance < nearestSqrDistance)
                 {
                     nearestPlane = plane;
-                    distance = sqrDistance;
+                    nearestSqrDistance = sqrDistance;
                 }
             }
             return nearestPlane;

@@ -108,10 +108,10 @@ namespace planeControllers.BotControllers
 			var abilityAction = factory.CreateUseAbility(this, AbilityBaseController, AbilityUpdateTime);
 			// экшены ботов-бомбардировщиков
 			var moveToBombingPoint = factory.CreateMoveToBombintPoint(this, MoveToBombUpdateTime, MoveToBombTime);
-			var onDropBomb = factory.CreateOpenBombFire(this, BombDropUpdateTime);
+			var openBombFireAction = factory.CreateOpenBombFire(this, BombDropUpdateTime);
             //экшены ботам - не дать улететь за экран
             var preventCrashAction = factory.CreatePreventCrash(this, PreventCrashTime, PreventCrashUpdateTime);
-            var preventCrashFromRockAction = factory.CreatePreventCrashFromRock(this, PreventCrashNewTime, PreventCrashNewUpdateTime);
+            var preventCrashFromRockAction = factory.CreatePreventCrashFromRock(this, PreventCrashFromRockTime, PreventCrashFromRockUpdateTime);
 
 			//добавляем всем самолетам общие экшены
 			_pipeLine.AddSequence(fireSequenceAction);
@@ -123,7 +123,7 @@ namespace planeControllers.BotControllers
             if (_planeClass == PlaneClass.Bomber)
             {
                 _pipeLine.AddSequence(moveToBombingPoint);
-                _pipeLine.AddSequence(onDropBomb);
+                _pipeLine.AddSequence(openBombFireAction);
             }
             else
             {
@@ -195,10 +195,10 @@ namespace planeControllers.BotControllers
             // MoveToUpdateTime and MoveToTime hold the same values as the MoveToBomb constants
             // used in StartAi (0.075 and 0).
             var moveToBombingPoint = factory.CreateMoveToBombintPoint(this, MoveToUpdateTime, MoveToTime);
-			var onDropBomb = factory.CreateOpenBombFire(this, BombDropUpdateTime);
+			var openBombFireAction = factory.CreateOpenBombFire(this, BombDropUpdateTime);
 
             _pipeLine.AddSequence(moveToBombingPoint);
-			_pipeLine.AddSequence(onDropBomb);
+			_pipeLine.AddSequence(openBombFireAction);
 
             isBomberBotIsFighterBeh = false;
         }
@@ -308,16 +308,16 @@ namespace planeControllers.BotControllers
         /// </summary>
         private GameObject GetNearestEnemyPlane(List<GameObject> enemiesList)
         {
-            float distance = BotController.MinDist;
+            float nearestSqrDistance = BotController.MinDist;
             GameObject result = null;
 
             foreach (var enemy in enemiesList)
             {
                 float currentSqrMagnitude = (BotTransform.position - enemy.transform.position).sqrMagnitude;
-                if (currentSqrMagnitude < distance)
+                if (currentSqrMagnitude < nearestSqrDistance)
                 {
                     result = enemy;
-                    distance = currentSqrMagnitude;
+                    nearestSqrDistance = currentSqrMagnitude;
                 }
             }
 
@@ -329,22 +329,22 @@ namespace planeControllers.BotControllers
             var enemies = GetAliveEnemyWarplanes();
             // The bot prefers enemies of its own plane class and falls back to all enemies when
             // none match.
-            var enemiesListConcClass = enemies.Where(p => p.GetComponent<PlaneController>().PlaneParameters.Plane.PlaneClass == _planeClass).ToList();
-            return GetNearestEnemyPlane(enemiesListConcClass.Count == 0 ? enemies : enemiesListConcClass);
+            var sameClassEnemies = enemies.Where(p => p.GetComponent<PlaneController>().PlaneParameters.Plane.PlaneClass == _planeClass).ToList();
+            return GetNearestEnemyPlane(sameClassEnemies.Count == 0 ? enemies : sameClassEnemies);
         }
 
         private GameObject GetNearestLandTarget()
         {
-            float distance = BotController.MinDist;
+            float nearestSqrDistance = BotController.MinDist;
             GameObject result = null;
             // Only hangars of other teams count, within the same squared cap as planes.
             foreach (HangarController enemy in Mediator.Hangars.Where(b => b != null && b.gameObject != null && b.Team != PlaneController.Team))
             {
                 float currentSqrMagnitude = (enemy.gameObject.transform.position - BotTransform.position).sqrMagnitude;
-                if (currentSqrMagnitude < distance)
+                if (currentSqrMagnitude < nearestSqrDistance)
                 {
                     result = enemy.gameObject;
-                    distance = currentSqrMagnitude;
+                    nearestSqrDistance = currentSqrMagnitude;
                 }
             }
             return result;
@@ -385,8 +385,8 @@ namespace planeControllers.BotControllers
         /// </summary>
         private const float PreventCrashUpdateTime = 0.05f;
 
-        private const float PreventCrashNewTime = 0.5f;
-        private const float PreventCrashNewUpdateTime = 0.1f;
+        private const float PreventCrashFromRockTime = 0.5f;
+        private const float PreventCrashFromRockUpdateTime = 0.1f;
 
         private const float AbilityUpdateTime = 0.2f;
 

@@ -32,13 +32,12 @@ namespace planeControllers.BotControllers
 
         public void Add(float angle, float time, MovementPriority priority)//время отрабатывает
         {
-            var command = new MovementCommand()
+            _movements.Add(new MovementCommand()
             {
                 Angle = angle,
                 Time = time,
                 Priority = priority
-            };
-            _movements.Add(command);
+            });
         }
 
         public void Update(float time)
@@ -84,7 +83,6 @@ namespace planeControllers.BotControllers
 
         private MovementCommand GetCommand()
         {
-            command = null;
             command = FindHighPriority();
             if (command == null) command = FindMidPriority();
             if (command == null) command = FindLowPriority();

@@ -30,8 +30,8 @@ namespace planeControllers.BotControllers.aiActions
             var target = _botController.GetLandTarget().transform.position;
             // A climb bias of 0.25 applies only while the bot is below BombingHeight. Otherwise it
             // flies level toward the target's side.
-            float randomAngle = _botConfig.BombingHeight > _transform.position.y ? 0.25f : 0;
-            Vector3 direction = new Vector3((target - _transform.position).normalized.x, randomAngle, 0.0f);
+            float climbBias = _botConfig.BombingHeight > _transform.position.y ? 0.25f : 0;
+            Vector3 direction = new Vector3((target - _transform.position).normalized.x, climbBias, 0.0f);
             // Time 0 at Low priority lasts one tick, and any other request overrides it.
             _botController.AddMovement(direction, 0f, MovementQueue.MovementPriority.Low);
         }

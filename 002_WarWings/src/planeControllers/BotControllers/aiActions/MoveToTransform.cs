@@ -21,9 +21,9 @@ namespace planeControllers.BotControllers.aiActions {
             // With no target, nothing is queued this step.
             if(_botController.GetTarget() != null) {
                 // The offset is not normalized, so its length equals the distance to the target.
-                Vector3 pos = _botController.GetTarget().transform.position - _transform.position;
+                Vector3 toTarget = _botController.GetTarget().transform.position - _transform.position;
                 // Low priority, below the Mid priority that the random movements use.
-                _botController.AddMovement(pos, _time, MovementQueue.MovementPriority.Low);               
+                _botController.AddMovement(toTarget, _time, MovementQueue.MovementPriority.Low);               
             }
         }
     }

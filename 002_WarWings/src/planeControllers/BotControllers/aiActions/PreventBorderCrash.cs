@@ -42,9 +42,9 @@ namespace planeControllers.BotControllers.aiActions
 
         private bool CheckBottomBorder(Vector3 direction, PlaneController planeController)
         {
-            var velocity = direction.normalized;
+            var unitDirection = direction.normalized;
             var currentPosition = planeController.MovementController.currentPosition;
-            var currentAngularSpeed = (float)planeController.MovementController.currentAngularSpeed;
+            var currentAngularSpeed = planeController.MovementController.currentAngularSpeed;
             // The lookahead is the distance flown while turning 90°. At speed 20 and 180°/s it is
             // 20 × 0.5 = 10 units. An angular speed of zero makes the ratio infinite.
             float rationAngleSpeed = 90.0f / currentAngularSpeed;
@@ -52,19 +52,19 @@ namespace planeControllers.BotControllers.aiActions
             float bottomBorder = LevelBorders.instance.GetBottomBorder();
             
             // The bottom margin is 15 units, wider than the top margin of 5.
-            return (currentPosition + speedRadius * velocity).y <= bottomBorder + 15f;
+            return (currentPosition + speedRadius * unitDirection).y <= bottomBorder + 15f;
         }
 
         private bool CheckTopBorder(Vector3 direction, PlaneController planeController)
         {
-            var velocity = direction.normalized;
+            var unitDirection = direction.normalized;
             var currentPosition = planeController.MovementController.currentPosition;
-            var currentAngularSpeed = (float)planeController.MovementController.currentAngularSpeed;
+            var currentAngularSpeed = planeController.MovementController.currentAngularSpeed;
             float rationAngleSpeed = 90.0f / currentAngularSpeed;
             float speedRadius = planeController.MovementController.velosity * rationAngleSpeed;
             float topBorder = LevelBorders.instance.GetTopBorder();
 
-            return (currentPosition + speedRadius * velocity).y >= topBorder - 5f;
+            return (currentPosition + speedRadius * unitDirection).y >= topBorder - 5f;
         }
 
         private void RotatePlaneToPreventCrash(float angle)

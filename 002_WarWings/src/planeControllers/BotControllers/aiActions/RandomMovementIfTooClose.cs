@@ -28,13 +28,13 @@ namespace planeControllers.BotControllers.aiActions
 
         private void RandomMovement()
         {
-            foreach (var bot in _botController.GetAllAlivePlanes())
+            foreach (var plane in _botController.GetAllAlivePlanes())
             {
                 // The bot's own plane is in the list too.
-                if(bot == null || bot.transform == _transform) continue;
+                if(plane == null || plane.transform == _transform) continue;
                 // Compares squared lengths so no square root is needed. For example, a minRadius
                 // of 10 matches any plane within a squared distance of 100.
-                bool isTooClose = (bot.transform.position - _transform.position).sqrMagnitude <= _minRadius * _minRadius;
+                bool isTooClose = (plane.transform.position - _transform.position).sqrMagnitude <= _minRadius * _minRadius;
                 if (isTooClose)
                 {
                     // Random.Range with integer bounds excludes the upper bound, so this yields 1
