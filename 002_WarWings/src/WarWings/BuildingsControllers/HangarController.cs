@@ -62,8 +62,8 @@ namespace WarWings.BuildingsControllers
            
             if (showBombMeMarker)
             {
-                var o = Instantiate(mediator.BombTargetPrefab, mediator.CanvasTransform, false);
-                Marker = o.GetComponent<MarkerController>();
+                var bombTarget = Instantiate(mediator.BombTargetPrefab, mediator.CanvasTransform, false);
+                Marker = bombTarget.GetComponent<MarkerController>();
                 Marker.Init(mediator, NameTextPointer, "bomb_me", true, false);
             }
         }

@@ -51,10 +51,10 @@ namespace WarWings.CameraControllers
 			_fov = cam.fieldOfView;
 		}
 		
-		void playerSpawned(Transform transform)
+		void playerSpawned(Transform planeTransform)
 		{
-			if (transform != null) {
-				targetObjectTransform = transform;
+			if (planeTransform != null) {
+				targetObjectTransform = planeTransform;
 			}
 		}
 		
@@ -108,8 +108,8 @@ namespace WarWings.CameraControllers
 			var speed = (_transform.position - _prevPos).magnitude / Time.fixedDeltaTime;
 			// Linear map from speed to FOV, clamped at both ends. With the defaults, 7 gives 30,
 			// 30 gives 50, and 18.5 gives 40.
-			var DeltaY = (maxFov - minFov) / (maxSpeedToFOV - minSpeedToFOV);
-			var newFov = minFov + (speed - minSpeedToFOV) * DeltaY;
+			var fovPerSpeed = (maxFov - minFov) / (maxSpeedToFOV - minSpeedToFOV);
+			var newFov = minFov + (speed - minSpeedToFOV) * fovPerSpeed;
 			newFov = Mathf.Clamp(newFov, minFov, maxFov);
 			// FOV moves toward the target by at most fovSpeed degrees per second and snaps when
 			// within one step, so it never overshoots.
@@ -130,7 +130,7 @@ namespace WarWings.CameraControllers
 				_fov = newFov;
 			}
 			
-			cam.fieldOfView = _fov*1.0f;
+			cam.fieldOfView = _fov;
 			_prevPos = _transform.position;
 		}
 		
@@ -141,13 +141,13 @@ namespace WarWings.CameraControllers
 			
 			// The camera sits at target plus positionOffset and looks at target plus targetOffset.
 			// flatOffset then moves it without changing the view direction.
-			Vector3 cameraPosition = _targetObjectTransform.position;
-			Vector3 myPosition = cameraPosition + positionOffset;
-			cameraPosition = cameraPosition + targetOffset;
+			Vector3 targetPoint = _targetObjectTransform.position;
+			Vector3 myPosition = targetPoint + positionOffset;
+			targetPoint = targetPoint + targetOffset;
 		
 			_transform.position = myPosition;
 
-			_transform.forward = cameraPosition - myPosition;
+			_transform.forward = targetPoint - myPosition;
 
 			_transform.position = _transform.position + flatOffset;
 		}

@@ -175,21 +175,21 @@ namespace WarWings.Mediators
         /// </summary>
         public void ForceAwake()
         {
-            var goNw = GameObject.Find("StaticResourceController");
+            var goRc = GameObject.Find("StaticResourceController");
+            if (goRc == null)
+            {
+                goRc = Instantiate(Resources.Load("StaticResourceController", typeof(GameObject))) as GameObject;
+                 goRc.name = "StaticResourceController";
+            }
+            ResourceController = goRc.GetComponent<StaticResourceController>();
+            
+            GameObject goNw = GameObject.Find("NetworkManager");
             if (goNw == null)
             {
-                goNw = Instantiate(Resources.Load("StaticResourceController", typeof(GameObject))) as GameObject;
-                 goNw.name = "StaticResourceController";
+                goNw = Instantiate(Resources.Load("NetworkManager", typeof(GameObject))) as GameObject;
+                goNw.name = "NetworkManager";
             }
-            ResourceController = goNw.GetComponent<StaticResourceController>();
-            
-            GameObject go = GameObject.Find("NetworkManager");
-            if (go == null)
-            {
-                go = Instantiate(Resources.Load("NetworkManager", typeof(GameObject))) as GameObject;
-                go.name = "NetworkManager";
-            }
-            NetworkManager = go.GetComponent<NetworkManager>();
+            NetworkManager = goNw.GetComponent<NetworkManager>();
 
             if (NetworkManager == null)
             {
@@ -539,7 +539,7 @@ namespace WarWings.Mediators
                     string abilityName = Localize(string.Format("{0}_ability_name", plane.AbilityParameters.AbilityType));
                     string planeClass = Localize(plane.PlaneClass.ToString().ToLower());
 
-                    var planeRes = Context.GameContext.Instance.Player.Planes.FirstOrDefault(p => p.ModelId == itemId);
+                    var playerPlane = Context.GameContext.Instance.Player.Planes.FirstOrDefault(p => p.ModelId == itemId);
 
                     // Card progress: count is the cards collected. Total is the cards needed for
                     // the next evolution if one exists, otherwise the collected count, and never
@@ -550,11 +550,11 @@ namespace WarWings.Mediators
                     int total = 0;
                     byte level = 0;
 
-                    if (planeRes != null)
+                    if (playerPlane != null)
                     { 
-                        count = planeRes.CardsCollected;
-                        total = planeRes.CardsCollected;
-                        level = planeRes.PlaneLevel;
+                        count = playerPlane.CardsCollected;
+                        total = playerPlane.CardsCollected;
+                        level = playerPlane.PlaneLevel;
                     }
                     // The byte cast wraps, so level 255 checks level 0.
                     if (NetworkManager.Storage.IsNextEvolutionExists(plane.ModelId, (byte)(level + 1)))

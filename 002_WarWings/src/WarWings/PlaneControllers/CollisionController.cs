@@ -39,9 +39,9 @@ namespace WarWings.PlaneControllers {
         /// Contacts only count when the two bounding boxes actually overlap.
         /// </summary>
         void ProcessBoxCollider(Collider collision) {
-            var updBounds = collision.gameObject.GetComponent<Collider>().bounds;
+            var otherBounds = collision.gameObject.GetComponent<Collider>().bounds;
 
-            if (!updBounds.Intersects(gameObject.GetComponent<Collider>().bounds))
+            if (!otherBounds.Intersects(gameObject.GetComponent<Collider>().bounds))
                 return;
 
             bool abilityActive = PlaneController.PlaneParameters.IsAbilityActive;
@@ -52,7 +52,7 @@ namespace WarWings.PlaneControllers {
                 // before CollisionEvent fires.
                 case "plane":
 	                if (abilityActive && PlaneController.PlaneParameters.AbilityParameters.AbilityType == AbilityType.Ram) {
-		                var targetTeamId = collision.gameObject.GetComponentInChildren<PlaneController>().PlayerUniqueIndex;
+		                var targetPlayerIndex = collision.gameObject.GetComponentInChildren<PlaneController>().PlayerUniqueIndex;
 		                var targetPlane = collision.gameObject.GetPlaneController();
 		                if (targetPlane == null)
 			                return;
@@ -60,11 +60,11 @@ namespace WarWings.PlaneControllers {
 			                return;
 		                // Matching the target index against our own still raises CollisionEvent,
 		                // but sends no damage.
-		                if (targetTeamId == PlaneController.PlayerUniqueIndex)
+		                if (targetPlayerIndex == PlaneController.PlayerUniqueIndex)
 			                break;
 		                // The target is reported for Ram damage, and this plane for RamSelfFoe.
 		                // Both calls pass 0 as the amount.
-		                PlaneController.OnDamageEnemyEvent.Invoke(targetTeamId, WeaponClass.Ram, 0);
+		                PlaneController.OnDamageEnemyEvent.Invoke(targetPlayerIndex, WeaponClass.Ram, 0);
 	                    PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.RamSelfFoe, 0);
 	                    // The collision effect is flipped 180 degrees around the plane's forward
 	                    // axis.
@@ -77,8 +77,8 @@ namespace WarWings.PlaneControllers {
                 case "hangar":
                     // The hangar's BuildingUniqueIndex goes through the enemy damage event, and
                     // the plane takes RamSelfBuilding itself.
-                    var targetTeamPlayerIndex = collision.gameObject.GetComponent<BuildingsControllers.HangarController>().BuildingUniqueIndex;
-                    PlaneController.OnDamageEnemyEvent.Invoke(targetTeamPlayerIndex, WeaponClass.Ram, 0);
+                    var hangarIndex = collision.gameObject.GetComponent<BuildingsControllers.HangarController>().BuildingUniqueIndex;
+                    PlaneController.OnDamageEnemyEvent.Invoke(hangarIndex, WeaponClass.Ram, 0);
 					PlaneController.OnDamageEnemyEvent.Invoke(PlaneController.PlayerUniqueIndex, WeaponClass.RamSelfBuilding, 0);
                     PoolManager.Get(Mediator.ResourceController.CollisionPoolName, gameObject.transform.position, true);
                     break;

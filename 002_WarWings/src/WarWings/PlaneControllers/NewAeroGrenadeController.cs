@@ -20,8 +20,7 @@ namespace WarWings.PlaneControllers
 
         protected override void ActivateParticularAbility()
         {
-            float curVel = GetCurrentPlaneVelocity();
-            SpawnProjectile(curVel);
+            SpawnProjectile(GetCurrentPlaneVelocity());
         }
 
         protected virtual void SpawnProjectile(float speed)

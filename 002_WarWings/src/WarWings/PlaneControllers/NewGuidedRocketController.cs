@@ -24,8 +24,7 @@ namespace WarWings.PlaneControllers
 
         protected override void ActivateParticularAbility()
         {
-            PoolUnit newBullet = null;
-            newBullet = PoolManager.Get("SharkRocket", Gun.position);
+            PoolUnit newBullet = PoolManager.Get("SharkRocket", Gun.position);
 
             NewGuidedRocketProjectileController rocketController = newBullet.gameObject.GetComponent<NewGuidedRocketProjectileController>();
             // The rocket takes the owner's team layer; teams other than A and B get "TeamNone".

@@ -24,8 +24,7 @@ namespace WarWings.PlaneControllers
 
         protected override void ActivateParticularAbility()
         {
-            PoolUnit newBullet = null;
-            newBullet = PoolManager.Get("RocketProjectile", Gun.position);
+            PoolUnit newBullet = PoolManager.Get("RocketProjectile", Gun.position);
 
             NewRocketProjectileController rocketController = newBullet.gameObject.GetComponent<NewRocketProjectileController>();
             // The rocket takes the owner's team layer; teams other than A and B get "TeamNone".

@@ -201,7 +201,7 @@ namespace WarWings.PlaneControllers
 		{
 			get
 			{
-				PlaneMovementController movementController = PlaneParameters.ModelId == 10
+				PlaneMovementController movementController = PlaneParameters.ModelId == HardcodeHelper.BaloonModelId
 					? gameObject.GetComponent<BalloonMovementController>()
 					: gameObject.GetComponent<PlaneMovementController>();
 				if (movementController == null)

@@ -294,8 +294,7 @@ namespace WarWings.PlaneControllers
             float reversedEndAngle = 300;
             bool isNotReversed = !(transform.rotation.eulerAngles.z < reversedEndAngle && transform.rotation.eulerAngles.z > reversedStartAngle);
             bool isAboveStallingHeight = transform.position.y > PlaneController.PlaneParameters.StallingHeight;
-            bool result = isNotReversed || isAboveStallingHeight;
-            return result;
+            return isNotReversed || isAboveStallingHeight;
         }
 
         protected void STLUpdateAngles(float dt)
@@ -454,7 +453,7 @@ namespace WarWings.PlaneControllers
             if (!IsStopped)
             {
                 // _velosityMult scales only the displacement, never the stored speed.
-                transform.position = CalcNewPos(pos, (Vector3)_directionVector, _velosity * _velosityMult, dt);
+                transform.position = CalcNewPos(pos, _directionVector, _velosity * _velosityMult, dt);
             }
 
         }
@@ -504,7 +503,7 @@ namespace WarWings.PlaneControllers
                     // On a side border, turn to the horizontal side of the reflected direction.
                     targetDirectionAngle = 0;
                     // ModelId 10 replaces that target with a slight climb.
-                    if (PlaneController.PlaneParameters.ModelId == 10)
+                    if (PlaneController.PlaneParameters.ModelId == HardcodeHelper.BaloonModelId)
                     {
                         MoveBalloonByScript();
                     }
@@ -512,7 +511,7 @@ namespace WarWings.PlaneControllers
                 else
                 {
                     targetDirectionAngle = 180;
-                    if (PlaneController.PlaneParameters.ModelId == 10)
+                    if (PlaneController.PlaneParameters.ModelId == HardcodeHelper.BaloonModelId)
                     {
                         ChangeDirection();
                     }
@@ -619,7 +618,6 @@ namespace WarWings.PlaneControllers
         /// </summary>
         protected virtual void Update()
         {
-            float dt = Time.deltaTime;
             if (!PlaneController.IsReflection)
             {
                 if (!PlaneController.IsBot)
@@ -680,17 +678,17 @@ namespace WarWings.PlaneControllers
             // Reflections never send; only local planes report.
             if (!PlaneController.IsReflection && Time.time - lastSendTime > SendRateDelta)
             {
-                Position data;
+                Position directionToSend;
                 // Unity compares vectors approximately, so tiny heading changes are not resent.
                 // Null means unchanged.
                 if (targetDirection != PrevDirection)
                 {
-                    data = new Position(targetDirection.x, targetDirection.y, targetDirection.z);
+                    directionToSend = new Position(targetDirection.x, targetDirection.y, targetDirection.z);
                     PrevDirection = targetDirection;
                 }
                 else
                 {
-                    data = null;
+                    directionToSend = null;
                 }
 
                 Position position = new Position(this.transform.position.x, this.transform.position.y, this.transform.position.z);
@@ -722,7 +720,7 @@ namespace WarWings.PlaneControllers
                 }
 
                 // Target angle and speed are sent with every packet.
-                PlaneController.OnPlaneMovedEvent.Invoke(data, position, rotation, weaponRotation, _directionAngle.target, _velosity);
+                PlaneController.OnPlaneMovedEvent.Invoke(directionToSend, position, rotation, weaponRotation, _directionAngle.target, _velosity);
                 lastSendTime = Time.time;
             }
         }

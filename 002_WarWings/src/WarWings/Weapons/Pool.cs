@@ -132,7 +132,7 @@ namespace WarWings.Weapons
 		/// <returns></returns>
 		private PoolUnit CreateNewUnit()
 		{
-			var newUnit = (GameObject)Instantiate(Prefab, Vector3.zero, Quaternion.identity);
+			var newUnit = Instantiate(Prefab, Vector3.zero, Quaternion.identity);
 			
 			if (newUnit == null)
 			{

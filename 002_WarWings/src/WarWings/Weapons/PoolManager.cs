@@ -73,20 +73,20 @@ namespace WarWings.Weapons
 			
 			var distinctPlayersPlanesIds = allPlayersPlaneIds.Distinct();
 			
-			foreach (var plane in distinctPlayersPlanesIds) {
-				var modelId = mediator.NetworkManager.Storage.GetModelId(plane);
+			foreach (var planeId in distinctPlayersPlanesIds) {
+				var modelId = mediator.NetworkManager.Storage.GetModelId(planeId);
 				var poolObject = new GameObject();
 				poolObject.AddComponent<Transform>();
 				poolObject.transform.SetParent(_instance.transform);
 				var pool = (Pool) poolObject.AddComponent(typeof(Pool));
 				_pools.Add(pool);
-				pool.Prefab = mediator.GetPlanePrefabFromResource(plane);
+				pool.Prefab = mediator.GetPlanePrefabFromResource(planeId);
 				poolObject.name = modelId.ToString();
 				pool.SetPoolNameForced(modelId.ToString());
 				// Pre-creates one unit for each time the id appears across players. For example,
 				// if three players all bring plane 7, its pool starts with 3 units.
 				pool.PreInstantiateUnits = allPlayersPlaneIds
-					.Where(id => id == plane)
+					.Where(id => id == planeId)
 					.Select(id => id)
 					.Count();
 			}
