@@ -21,7 +21,7 @@ public class BalloonAnimation : MonoBehaviour
     {
         // Swings about local X within ±_swayMaxAngle degrees. One full cycle takes
         // 2π/_fullSwaySpeed seconds, about 3.1 s at 2.
-        var _swayAngle = Mathf.Sin(Time.time * _fullSwaySpeed) * _swayMaxAngle;
-        _transform.localRotation = Quaternion.Euler(_swayAngle, 0f,0f);
+        var swayAngle = Mathf.Sin(Time.time * _fullSwaySpeed) * _swayMaxAngle;
+        _transform.localRotation = Quaternion.Euler(swayAngle, 0f,0f);
     }
 }

@@ -40,8 +40,6 @@ public class BalloonMovementController : PlaneMovementController
 
     protected override void Update()
     {
-        float dt = Time.deltaTime;
-
         // Reflections only log their current position here.
         if (!this.PlaneController.IsReflection)
         {

@@ -26,11 +26,11 @@ public class BarrelRollAbilityController : NewAbilityController
         {
             // Frames the ability lasts at the current frame rate; e.g. 1 s at 0.02 s per frame is
             // 50 frames.
-            var time = PlaneController.PlaneParameters.AbilityDuration / Time.deltaTime;
+            var frameCount = PlaneController.PlaneParameters.AbilityDuration / Time.deltaTime;
             Animation.enabled = false;
             // NumberOfRolls × 360 spread over those frames: 2 rolls over 50 frames is 14.4° a
             // frame, 720° in all.
-            AnimatedPart.Rotate(new Vector3(NumberOfRolls * 360 / time, 0,0));
+            AnimatedPart.Rotate(new Vector3(NumberOfRolls * 360 / frameCount, 0,0));
         }
         else
         {

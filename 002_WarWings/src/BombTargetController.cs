@@ -36,8 +36,8 @@ public class BombTargetController : MonoBehaviour
             t.SetActive(false);
         }
         // The upper bound is exclusive, so the index runs from 0 to Count - 1.
-        var number = _rnd.Next(0, Targets.Count);
-        ActiveTarget = Targets[number];
+        var targetIndex = _rnd.Next(0, Targets.Count);
+        ActiveTarget = Targets[targetIndex];
         ActiveTarget.SetActive(true);
 
         float rotationYAngle = _rnd.GetNextFloat(0f, 360f);

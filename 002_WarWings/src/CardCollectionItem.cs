@@ -23,14 +23,14 @@ public class CardCollectionItem : MonoBehaviour
     public Text Parameter3Text;
     public Text SupportedPlaneClassesText;
 
-    private void SetParameter(Text parameterText, UpgradeParameter parameter, float val)
+    private void SetParameter(Text parameterText, UpgradeParameter parameter, float value)
     {
         if(parameter != UpgradeParameter.None)
         {
             // The enum name is followed by a signed value. A value of 5 reads "+5" in blue, -3
             // reads "-3" in red, and 0 shows red with no sign.
-            parameterText.text = string.Format("{0} {1}{2}", parameter, val > 0 ? "+" : "", val);
-            if(val>0f)
+            parameterText.text = string.Format("{0} {1}{2}", parameter, value > 0 ? "+" : "", value);
+            if(value>0f)
             {
                 parameterText.text = string.Concat("<color=blue>", parameterText.text, "</color>");
             }
@@ -97,16 +97,14 @@ public class CardCollectionItem : MonoBehaviour
         SetParameter(Parameter2Text, card.Parameter2, card.Value2);
         SetParameter(Parameter3Text, card.Parameter3, card.Value3);
 
-        var values = EnumExtensions.GetValues<SupportedPlaneClass>();
-
-        foreach (var val in values)
+        foreach (var planeClass in EnumExtensions.GetValues<SupportedPlaneClass>())
         {
             // A class counts only when all its flag bits are set. Its first letter is then
             // appended.
-            if((card.SuportedPlaneClasses & val) == val)
+            if((card.SuportedPlaneClasses & planeClass) == planeClass)
             {
                 // The text is appended and never cleared in this method.
-                SupportedPlaneClassesText.text += val.ToString()[0];
+                SupportedPlaneClassesText.text += planeClass.ToString()[0];
             }
         }
     }

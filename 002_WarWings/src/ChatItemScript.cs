@@ -39,14 +39,14 @@ public class ChatItemScript : MonoBehaviour
 
         if (secs < 3600 && secs >= 60)
         {
-            var val = secs / 60;
-            return Mediator.Localize("n_minutes").Replace("{0}",val.ToString());
+            var minutes = secs / 60;
+            return Mediator.Localize("n_minutes").Replace("{0}",minutes.ToString());
         }
 
         if (secs >= 3600 && secs < 36000)
         {
-            var val = secs / 3600;
-            return Mediator.Localize("n_hours").Replace("{0}", val.ToString());
+            var hours = secs / 3600;
+            return Mediator.Localize("n_hours").Replace("{0}", hours.ToString());
         }
 
         return Mediator.Localize("long_ago");

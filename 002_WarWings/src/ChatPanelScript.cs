@@ -74,8 +74,8 @@ public class ChatPanelScript : MyPanel
 
         foreach (var message in resp.Chat.Messages)
         {
-            var obj = Instantiate(ChatItem, Content.transform);
-            obj.GetComponent<ChatItemScript>().UpdatePanel(Mediator, message);
+            var chatItem = Instantiate(ChatItem, Content.transform);
+            chatItem.GetComponent<ChatItemScript>().UpdatePanel(Mediator, message);
         }
     }
 }

@@ -43,14 +43,14 @@ public class CloudMover : MonoBehaviour
         clouds = new List<GameObject>(GameObject.FindGameObjectsWithTag("Cloud"));
     }
 
-    void PlayerSpawned(Transform transform)
+    void PlayerSpawned(Transform planeTransform)
     {
         // A null transform is ignored, so movement stays off until a real plane spawns.
-        if (transform != null)
+        if (planeTransform != null)
         {
-            targetTransform = transform;
+            targetTransform = planeTransform;
             // The clouds move from the spawn point on, not from the last stored position.
-            PrevPosition = transform.position;
+            PrevPosition = planeTransform.position;
             isPlaneAlive = true;
         }
     }
@@ -67,16 +67,14 @@ public class CloudMover : MonoBehaviour
 
     void UpdateCloudPosition()
     {
-        var tmp = Time.deltaTime;
-
         // Example: the plane moves from x=10 to x=12 with speedModifier 1, so deltaDistance is 2
         // and every cloud moves 2 units left.
         var deltaDistance = (targetTransform.position.x - PrevPosition.x) * speedModifier;
 
-        foreach (var i in clouds)
+        foreach (var cloud in clouds)
         {
-            var currentPos = i.gameObject.transform.position;
-            i.gameObject.transform.position = new Vector3(currentPos.x - deltaDistance, currentPos.y, currentPos.z);
+            var currentPos = cloud.gameObject.transform.position;
+            cloud.gameObject.transform.position = new Vector3(currentPos.x - deltaDistance, currentPos.y, currentPos.z);
         }
 
         // The full position is stored, but only x is read on the next step.

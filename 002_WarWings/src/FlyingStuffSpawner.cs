@@ -57,10 +57,10 @@ public class FlyingStuffSpawner : MonoBehaviour
             // Each axis gets an offset from 0 to Radius-1, so cards only scatter in the positive
             // direction. Example: Radius 50 gives offsets 0..49. A negative Radius makes Next
             // throw.
-            Vector3 p = new Vector3(TokenSpawnPoint.transform.position.x + _rnd.Next(0, Radius),
-                                    TokenSpawnPoint.transform.position.y + _rnd.Next(0, Radius),
-                                    TokenSpawnPoint.transform.position.z + _rnd.Next(0, Radius));
-            card.GetComponent<FlyingCard>().Init(p, TokenArrivePoint.transform.position, FlySpeed,
+            Vector3 startPoint = new Vector3(TokenSpawnPoint.transform.position.x + _rnd.Next(0, Radius),
+                                             TokenSpawnPoint.transform.position.y + _rnd.Next(0, Radius),
+                                             TokenSpawnPoint.transform.position.z + _rnd.Next(0, Radius));
+            card.GetComponent<FlyingCard>().Init(startPoint, TokenArrivePoint.transform.position, FlySpeed,
                 () =>
                 {
                     // The count and bar advance one step per card as each card lands, not all at

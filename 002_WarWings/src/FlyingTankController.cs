@@ -22,9 +22,8 @@ public class FlyingTankController : MonoBehaviour
     {
         _mediator = mediator;
         _targetDestroyedEvent.Subscribe(onDestroyedCallback);
-        GameObject labelObj = Instantiate(_mediator.PlayerLabelPrefab, _mediator.CanvasTransform, false);
-        Label = labelObj;
-        labelObj.GetComponent<PlayerLabel>().Init(_mediator, NameTextPointer, "Ugly Tank", (UInt16)Health, (UInt16)Health, true);
+        Label = Instantiate(_mediator.PlayerLabelPrefab, _mediator.CanvasTransform, false);
+        Label.GetComponent<PlayerLabel>().Init(_mediator, NameTextPointer, "Ugly Tank", (UInt16)Health, (UInt16)Health, true);
     }
 
     public void DecreaseHealth(int value)

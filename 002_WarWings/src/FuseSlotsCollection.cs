@@ -111,19 +111,19 @@ public class FuseSlotsCollection : MonoBehaviour
 		}
 
 		var rarity = _cards.FirstOrDefault().Card.Rarity;
-		var retVal = true;
+		var allSameRarity = true;
 		foreach (var playerUpgradeCard in _cards)
 		{
 			if (rarity != playerUpgradeCard.Card.Rarity)
 			{
-				retVal = false;
+				allSameRarity = false;
 				break;
 			}
 
 			rarity = playerUpgradeCard.Card.Rarity;
 		}
 
-		return retVal;
+		return allSameRarity;
 	}
 
 	public void UpdateButton()
@@ -158,7 +158,7 @@ public class FuseSlotsCollection : MonoBehaviour
 					DisclaimerText.gameObject.SetActive(false);
 
 					int price = 0;
-					Currency currnecy;
+					Currency currency;
 					// Common cards show the uncommon marker, and uncommon cards show the rare
 					// marker. Any other rarity throws.
 					switch (rarity)
@@ -166,7 +166,7 @@ public class FuseSlotsCollection : MonoBehaviour
 						case Rarity.Common:
 							price = _mediator.NetworkManager.Storage
 								.GetParameterValue<int>("CommonCardFusePrice");
-							currnecy = (Currency) _mediator.NetworkManager.Storage
+							currency = (Currency) _mediator.NetworkManager.Storage
 								.GetParameterValue<int>("CommonCardFuseCurrency");
 							UncommonGameObject.SetActive(true);
 							RareGameObject.SetActive(false);
@@ -174,7 +174,7 @@ public class FuseSlotsCollection : MonoBehaviour
 						case Rarity.Uncommon:
 							price = _mediator.NetworkManager.Storage
 								.GetParameterValue<int>("UncommonCardFusePrice");
-							currnecy = (Currency) _mediator.NetworkManager.Storage
+							currency = (Currency) _mediator.NetworkManager.Storage
 								.GetParameterValue<int>("UncommonCardFuseCurrency");
 							UncommonGameObject.SetActive(false);
 							RareGameObject.SetActive(true);
@@ -183,7 +183,7 @@ public class FuseSlotsCollection : MonoBehaviour
 							throw new System.Exception($"Rarity {rarity} is not supported for fuse");
 					}
 
-					Button.UpdatePanel(_mediator, currnecy, price, "", null, "");
+					Button.UpdatePanel(_mediator, currency, price, "", null, "");
 					Button.gameObject.SetActive(true);
 				}
 			}

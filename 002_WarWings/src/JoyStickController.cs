@@ -49,8 +49,6 @@ public class JoyStickController : MonoBehaviour, IDragHandler, IPointerUpHandler
 
     public void OnDrag(PointerEventData data)
 	{
-        var direction = Vector3.zero;
-
         Vector2 position = Vector2.zero;
         RectTransformUtility.ScreenPointToLocalPointInRectangle(JoystickOut.rectTransform, data.position, data.pressEventCamera, out position);
         

@@ -213,15 +213,15 @@ public class MainTutorialController : ControllerBase<MainTutorialMediator>
             if (_tutorialManager.GetCurrentStep() != currentStep)
                 yield break;
             
-            var instantiatedPrefab = Instantiate(prefab, ObstaclesGroup.transform, false);
+            var obstacle = Instantiate(prefab, ObstaclesGroup.transform, false);
             // Placed startPoint units ahead of the plane on x, with y shifted by a random amount
             // between -delta and delta. For example, a plane at x=10 with startPoint 50 puts the
             // obstacle at x=60.
-            instantiatedPrefab.transform.position = new Vector3(_myPlane.gameObject.transform.position.x + startPoint,  _myPlane.gameObject.transform.position.y + _rnd.GetNextFloat(-FlightObstaclesYDelta, FlightObstaclesYDelta), _myPlane.gameObject.transform.position.z);
+            obstacle.transform.position = new Vector3(_myPlane.gameObject.transform.position.x + startPoint,  _myPlane.gameObject.transform.position.y + _rnd.GetNextFloat(-FlightObstaclesYDelta, FlightObstaclesYDelta), _myPlane.gameObject.transform.position.z);
             // Only tanks in the shoot step get a callback. Flight targets are counted through the
             // plane's collision event instead.
             if (_tutorialManager.GetCurrentStep() == MainTutorialStep.ShootTutorialItself)
-                instantiatedPrefab.GetComponent<FlyingTankController>().Init(Mediator, TargetDestroyed);
+                obstacle.GetComponent<FlyingTankController>().Init(Mediator, TargetDestroyed);
 
         }
         

@@ -33,7 +33,6 @@ public class NetworkInputController : PlaneComponent
             return;
 
         var position = eve.GetPosition();
-        var direction = eve.GetDirection();
         var rotation = eve.GetRotation();
 
         this.PlaneController.SetPlaneDirectionAngleAndVelocity(eve.TargetAngle, eve.Velocity);
@@ -117,8 +116,8 @@ public class NetworkInputController : PlaneComponent
 
     private void StartAbilityIncoming(byte[] data)
     {
-        var planeId = StartAbilityEvent.Deserialize(data).PlayerUniqueIndex;
-        if (planeId != PlaneController.PlayerUniqueIndex)
+        var playerUniqueIndex = StartAbilityEvent.Deserialize(data).PlayerUniqueIndex;
+        if (playerUniqueIndex != PlaneController.PlayerUniqueIndex)
             return;
     }
     
@@ -133,8 +132,8 @@ public class NetworkInputController : PlaneComponent
 
     private void StopAbilityIncoming(byte[] data)
     {
-        var planeId = StopAbilityEvent.Deserialize(data).PlayerUniqueIndex;
-        if (planeId != PlaneController.PlayerUniqueIndex)
+        var playerUniqueIndex = StopAbilityEvent.Deserialize(data).PlayerUniqueIndex;
+        if (playerUniqueIndex != PlaneController.PlayerUniqueIndex)
             return;
     }
     

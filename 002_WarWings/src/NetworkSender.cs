@@ -85,7 +85,7 @@ public class NetworkSender : PlaneComponent
     /// <summary>
     /// The ability's arguments are not forwarded, so receivers learn only which plane used it.
     /// </summary>
-    private void SendUseAbilityEvent(float arg1, ushort arg2, float arg3)
+    private void SendUseAbilityEvent(float abilityDuration, ushort currentAbilityClipSize, float abilityClipSize)
     {
         byte planeIndex = PlaneController.PlayerUniqueIndex;
 
@@ -110,10 +110,10 @@ public class NetworkSender : PlaneComponent
     {
         var planeIndex = PlaneController.PlayerUniqueIndex;
         // PlaneId is cast to byte below, so values above 255 wrap.
-        var type = PlaneController.PlaneParameters.PlaneId;
-        var lvl = PlaneController.PlaneParameters.PlaneLevel;
+        var planeId = PlaneController.PlaneParameters.PlaneId;
+        var planeLevel = PlaneController.PlaneParameters.PlaneLevel;
 
-        var planeDataEvent = new PlaneDataEvent(planeIndex, directionToSend, positionToSend, rotationToSend, (byte) type, lvl, weaponRotationToSend);
+        var planeDataEvent = new PlaneDataEvent(planeIndex, directionToSend, positionToSend, rotationToSend, (byte) planeId, planeLevel, weaponRotationToSend);
         planeDataEvent.TargetAngle = directionAngle;
         planeDataEvent.Velocity = velocity;
 

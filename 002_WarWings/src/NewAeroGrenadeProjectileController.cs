@@ -102,8 +102,8 @@ public class NewAeroGrenadeProjectileController : MonoBehaviour
 
     protected Vector3 ApplyGravityVector(Vector3 velV, float dt)
     {
-        float _gravity = CompensatedGravity * dt;
-        var gravityVector = new Vector3(0, -_gravity, 0);
+        float gravity = CompensatedGravity * dt;
+        var gravityVector = new Vector3(0, -gravity, 0);
         velV += gravityVector;
         return velV;
     }
@@ -169,10 +169,10 @@ public class NewAeroGrenadeProjectileController : MonoBehaviour
             if (!canDestroy)
                 return;
 
-            var p = WarWings.Weapons.PoolManager.Get(PoolName, gameObject.transform.position, true);
+            var explosion = WarWings.Weapons.PoolManager.Get(PoolName, gameObject.transform.position, true);
             if (!GameContext.Instance.FXOn)
             {
-                p.GetComponent<AudioSource>().enabled = false;
+                explosion.GetComponent<AudioSource>().enabled = false;
             }
 
             // Reflection copies still return to the pool and raise BombHitEvent, but skip area
@@ -189,18 +189,18 @@ public class NewAeroGrenadeProjectileController : MonoBehaviour
 
             // Area damage passes the measured distance. The directly hit target was already sent
             // distance 0.
-            foreach (var h in Mediator.Hangars)
+            foreach (var hangar in Mediator.Hangars)
             {
-                if (h == null ||
-                    h.gameObject == null ||
-                    h == null ||
-                    !GameContext.Instance.MatchContext.IsEnemy(h.Team))
+                if (hangar == null ||
+                    hangar.gameObject == null ||
+                    hangar == null ||
+                    !GameContext.Instance.MatchContext.IsEnemy(hangar.Team))
                     continue;
 
-                var distance = (gameObject.transform.position - h.transform.position).magnitude;
+                var distance = (gameObject.transform.position - hangar.transform.position).magnitude;
                 if (distance <= PlaneController.PlaneParameters.AbilityProjectileExplosionRadius)
                 {
-                    ProcessHangarDamageEvent(h, distance);
+                    ProcessHangarDamageEvent(hangar, distance);
                 }
             }
 

@@ -141,8 +141,7 @@ public class NewBombProjectileController : MonoBehaviour
 
     protected Vector3 CalcNewPos(Vector3 dirV, Vector3 velV, float dt)
     {
-        var newV = dirV + velV;
-        return newV * dt;
+        return (dirV + velV) * dt;
     }
 
     protected void OnTriggerEnter(Collider collision)
@@ -150,16 +149,15 @@ public class NewBombProjectileController : MonoBehaviour
         // Only box colliders detonate the bomb. Other collider types pass through.
         if (collision is BoxCollider)
         {
-            var boo = PoolManager.Get(PoolName, gameObject.transform.position);
+            var explosion = PoolManager.Get(PoolName, gameObject.transform.position);
             if (!GameContext.Instance.FXOn)
             {
-                boo.GetComponent<AudioSource>().enabled = false;
+                explosion.GetComponent<AudioSource>().enabled = false;
             }
 
             // The direct hit is sent at distance 0. A struck target inside the radius can then
             // receive a second, distance-based event from the area pass below.
-            var tag = collision.gameObject.tag;
-            switch (tag)
+            switch (collision.gameObject.tag)
             {
                 case "plane":
                     ProcessPlaneDamageEvent(collision.gameObject);
@@ -264,8 +262,8 @@ public class NewBombProjectileController : MonoBehaviour
     {
         if (hangar != null && hangar.gameObject != null)
         {
-                var hangarController = hangar.BuildingUniqueIndex;
-                PlaneController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.Bomb, distance);
+                var buildingUniqueIndex = hangar.BuildingUniqueIndex;
+                PlaneController.OnDamageBuildingEvent.Invoke(buildingUniqueIndex, WeaponClass.Bomb, distance);
         }
     }
 }

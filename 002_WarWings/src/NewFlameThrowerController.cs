@@ -38,14 +38,14 @@ public class NewFlameThrowerController : NewAbilityController
     protected override void AdditionalInit()
     {
         base.AdditionalInit();
-        foreach (var pos in GunTransforms)
+        foreach (var gunTransform in GunTransforms)
         {
-            // Created as a child of pos with worldPositionStays false, so each flame sits at and
-            // follows its muzzle.
-            var item = Object.Instantiate(
-                Resources.Load("weapons/flame/FlameThrower", typeof(GameObject)), pos, false) as GameObject;
-            item.GetComponent<NewFlameThrowerProjectileController>().Init(Mediator, PlaneController, pos);
-            _flames.Add(item.GetComponent<NewFlameThrowerProjectileController>());
+            // Created as a child of gunTransform with worldPositionStays false, so each flame sits
+            // at and follows its muzzle.
+            var flameThrower = Object.Instantiate(
+                Resources.Load("weapons/flame/FlameThrower", typeof(GameObject)), gunTransform, false) as GameObject;
+            flameThrower.GetComponent<NewFlameThrowerProjectileController>().Init(Mediator, PlaneController, gunTransform);
+            _flames.Add(flameThrower.GetComponent<NewFlameThrowerProjectileController>());
         }
     }
 

@@ -85,8 +85,7 @@ public class NewFlameThrowerProjectileController : MonoBehaviour
     {
         var target = _hit.transform.gameObject;
 
-        Quaternion rotation = new Quaternion();
-        rotation = Quaternion.AngleAxis(-180f, target.transform.forward);
+        Quaternion rotation = Quaternion.AngleAxis(-180f, target.transform.forward);
 
         // The hit effect spawns on every call before the rate check, so visuals follow the frame
         // rate while damage does not.
@@ -119,8 +118,8 @@ public class NewFlameThrowerProjectileController : MonoBehaviour
                 _planeController.OnDamageEnemyEvent.Invoke(playerIndex, WeaponClass.FlameThrower, 0);
                 break;
             case "hangar":
-                var hangarController = target.GetComponent<HangarController>().BuildingUniqueIndex;
-                _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.FlameThrower, 0);
+                var buildingUniqueIndex = target.GetComponent<HangarController>().BuildingUniqueIndex;
+                _planeController.OnDamageBuildingEvent.Invoke(buildingUniqueIndex, WeaponClass.FlameThrower, 0);
                 break;
         }
 

@@ -70,8 +70,8 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
 
     void MakeBoom()
     {
-        var fx = Quaternion.AngleAxis(-180, transform.forward);
-        var boo = PoolManager.Get(Mediator.ResourceController.RocketExplosionPoolName, gameObject.transform.position, fx);
+        var rotation = Quaternion.AngleAxis(-180, transform.forward);
+        PoolManager.Get(Mediator.ResourceController.RocketExplosionPoolName, gameObject.transform.position, rotation);
 
         if (Mediator != null && Mediator.Controller != null)
         {
@@ -104,21 +104,20 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
     {
         if (collision is BoxCollider)
         {
-            var tag = collision.gameObject.tag;
-            switch (tag)
+            switch (collision.gameObject.tag)
             {
                 // A direct plane hit sends no damage of its own; damage comes only from MakeBoom's
                 // area pass. If the plane is the owner's or refuses the hit, the rocket keeps
                 // flying.
                 case "plane":
-                    var planePlaneController = collision.gameObject.GetPlaneController();
-                    var planePlayerIndex = planePlaneController.PlayerUniqueIndex;
-                    if (planePlayerIndex == PlayerUniwueIndex)
+                    var hitPlaneController = collision.gameObject.GetPlaneController();
+                    var hitPlayerIndex = hitPlaneController.PlayerUniqueIndex;
+                    if (hitPlayerIndex == PlayerUniwueIndex)
                     {
                         return;
                     }
 
-                    if (!planePlaneController.IsHit(WeaponClass.GuidedRocket))
+                    if (!hitPlaneController.IsHit(WeaponClass.GuidedRocket))
                     {
                         return;
                     }
@@ -129,9 +128,9 @@ public class NewGuidedRocketProjectileController : MonoBehaviour
                 // A hangar hit deals direct damage at distance 0 with the super rocket effect and
                 // no area pass.
                 case "hangar":
-                    var hangarController = collision.gameObject.GetComponent<HangarController>().BuildingUniqueIndex;
-                    _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.GuidedRocket, 0);
-                    var boom = PoolManager.Get(Mediator.ResourceController.SuperRocketExplosionPoolName, gameObject.transform.position);
+                    var buildingUniqueIndex = collision.gameObject.GetComponent<HangarController>().BuildingUniqueIndex;
+                    _planeController.OnDamageBuildingEvent.Invoke(buildingUniqueIndex, WeaponClass.GuidedRocket, 0);
+                    PoolManager.Get(Mediator.ResourceController.SuperRocketExplosionPoolName, gameObject.transform.position);
                     gameObject.Put();
                     break;
             }

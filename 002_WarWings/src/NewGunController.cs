@@ -39,21 +39,21 @@ public class NewGunController : PlaneComponent
 
     private void SpawnShot()
     {
-        var obj = PoolManager.Get("BulletProjectile", GunsTransform.position);
-        var projectile = obj.gameObject.GetComponent<NewMachineGunProjectileController>();
+        var bullet = PoolManager.Get("BulletProjectile", GunsTransform.position);
+        var projectile = bullet.gameObject.GetComponent<NewMachineGunProjectileController>();
         // Bullet layer follows the owner's team; any team other than A or B uses TeamNone.
         if(PlaneController.Team == Team.TeamA)
-            obj.gameObject.SetLayer(LayerMask.NameToLayer("TeamA"));
+            bullet.gameObject.SetLayer(LayerMask.NameToLayer("TeamA"));
         else if(PlaneController.Team == Team.TeamB)
-            obj.gameObject.SetLayer(LayerMask.NameToLayer("TeamB"));
+            bullet.gameObject.SetLayer(LayerMask.NameToLayer("TeamB"));
         else
-            obj.gameObject.SetLayer(LayerMask.NameToLayer("TeamNone"));
+            bullet.gameObject.SetLayer(LayerMask.NameToLayer("TeamNone"));
 
         // Whole-degree spread about the world Z axis; Next's upper bound is exclusive, hence +1.
         // E.g. cone 10 gives -5 to 5.
-        Vector3 newFir = Quaternion.AngleAxis(rand.Next(-PlaneController.PlaneParameters.GunProjectileCone / 2, PlaneController.PlaneParameters.GunProjectileCone / 2 + 1), Vector3.forward) * GunsTransform.forward;
+        Vector3 shotDirection = Quaternion.AngleAxis(rand.Next(-PlaneController.PlaneParameters.GunProjectileCone / 2, PlaneController.PlaneParameters.GunProjectileCone / 2 + 1), Vector3.forward) * GunsTransform.forward;
         PlaneController.PlaneSoundController.playMachineGun();
-        projectile.Init(Mediator, PlaneController, newFir, PlaneController.PlaneParameters.HasEffect(UpgradeUniqueEffect.FlamingBullets));
+        projectile.Init(Mediator, PlaneController, shotDirection, PlaneController.PlaneParameters.HasEffect(UpgradeUniqueEffect.FlamingBullets));
     }
 
     protected override void AdditionalInit()

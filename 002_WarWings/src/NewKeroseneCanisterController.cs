@@ -154,8 +154,8 @@ public class NewKeroseneCanisterController : MonoBehaviour
     {
         if (hangar != null && hangar.gameObject != null)
         {
-            var hangarController = hangar.BuildingUniqueIndex;
-            PlaneController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.KeroseneBlow, distance);
+            var buildingUniqueIndex = hangar.BuildingUniqueIndex;
+            PlaneController.OnDamageBuildingEvent.Invoke(buildingUniqueIndex, WeaponClass.KeroseneBlow, distance);
         }
     }
 }

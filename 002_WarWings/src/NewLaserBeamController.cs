@@ -113,8 +113,7 @@ public class NewLaserBeamController : MonoBehaviour
     {
         var target = _hit.transform.gameObject;
 
-        Quaternion rotation = new Quaternion();
-        rotation = Quaternion.AngleAxis(-180f, target.transform.forward);
+        Quaternion rotation = Quaternion.AngleAxis(-180f, target.transform.forward);
 
         PoolManager.Get(_mediator.ResourceController.MachineGunHitPoolName, target.transform.position, rotation);
 
@@ -143,8 +142,8 @@ public class NewLaserBeamController : MonoBehaviour
                 _planeController.OnDamageEnemyEvent.Invoke(playerIndex, WeaponClass.MachineGun, 0);
                 break;
             case "hangar":
-                var hangarController = target.GetComponent<HangarController>().BuildingUniqueIndex;
-                _planeController.OnDamageBuildingEvent.Invoke(hangarController, WeaponClass.MachineGun, 0);
+                var buildingUniqueIndex = target.GetComponent<HangarController>().BuildingUniqueIndex;
+                _planeController.OnDamageBuildingEvent.Invoke(buildingUniqueIndex, WeaponClass.MachineGun, 0);
                 break;
         }
 

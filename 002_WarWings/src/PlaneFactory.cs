@@ -38,9 +38,9 @@ public class PlaneFactory : MonoBehaviour
     /// </summary>
     public GameObject InstantiatePlane(PlayerPlane plane, Transform spawnTransform, byte playerUniqueIndex, GameObject parent, Team team, bool isBot = false, bool isReflection = false, int botId = 0, bool isMyPlane = false, bool enableBoosters = false)
     {
-        PoolUnit polledPlanePart = TryGetPlaneFromPool(plane, spawnTransform);
+        PoolUnit pooledPlane = TryGetPlaneFromPool(plane, spawnTransform);
 
-        GameObject gameObjectPlane = polledPlanePart == null ? Instantiate(GetPlanePrefabFromResource(plane.PlaneId)) : polledPlanePart.gameObject;
+        GameObject gameObjectPlane = pooledPlane == null ? Instantiate(GetPlanePrefabFromResource(plane.PlaneId)) : pooledPlane.gameObject;
 
         gameObjectPlane.transform.position = spawnTransform.position;
         gameObjectPlane.transform.rotation = spawnTransform.rotation;
@@ -63,9 +63,9 @@ public class PlaneFactory : MonoBehaviour
 
         // Every controller below takes its references from PlaneSetupController, so the prefab
         // must carry one.
-        var _setupController = gameObjectPlane.GetComponent<PlaneSetupController>();
+        var setupController = gameObjectPlane.GetComponent<PlaneSetupController>();
 
-        if (_setupController == null)
+        if (setupController == null)
         {
             throw new Exception("Setup controller is not set");
         }
@@ -74,32 +74,32 @@ public class PlaneFactory : MonoBehaviour
         // Flash, sound and gun controllers are created first because PlaneController is handed
         // them below.
         var flashController = gameObjectPlane.AddComponent<NewFlashController>();
-        flashController.SetupController = _setupController;
+        flashController.SetupController = setupController;
         var soundController = gameObjectPlane.AddComponent<sound.NewPlaneSoundController>();
-        soundController.SetupController = _setupController;
+        soundController.SetupController = setupController;
         var gunController = gameObjectPlane.AddComponent<NewGunController>();
-        gunController.GunsTransform = _setupController.Gun.transform;
+        gunController.GunsTransform = setupController.Gun.transform;
         // Runs before the ability switch and before gunController.Init.
         plane.LoadGun();
         plane.LoadAbility();
 
         // ReSharper disable once InconsistentNaming
-        var animation = _setupController.AnimatedPart.AddComponent<PlaneAnimationTweens>();
+        var animation = setupController.AnimatedPart.AddComponent<PlaneAnimationTweens>();
 
-        animation._swayMaxAngle = _setupController.SwayMaxAngle;
-        animation._fullSwaySpeed = _setupController.FullSwaySpeed;
-        animation._oscillateAmplitude = _setupController.OscillateAmplitude;
-        animation._fullOscillateSpeed = _setupController.FullOscillateSpeed;
+        animation._swayMaxAngle = setupController.SwayMaxAngle;
+        animation._fullSwaySpeed = setupController.FullSwaySpeed;
+        animation._oscillateAmplitude = setupController.OscillateAmplitude;
+        animation._fullOscillateSpeed = setupController.FullOscillateSpeed;
 
         var flameController = gameObjectPlane.AddComponent<planeControllers.FlameController>();
 
         var trailController = gameObjectPlane.AddComponent<TrailController>();
-        trailController.NormalTrail = _setupController.NormalTrail;
-        trailController.SpeedTrail = _setupController.SpeedTrail;
-        trailController.SmokeTrail = _setupController.SmokeTrail;
+        trailController.NormalTrail = setupController.NormalTrail;
+        trailController.SpeedTrail = setupController.SpeedTrail;
+        trailController.SmokeTrail = setupController.SmokeTrail;
 
         ShieldController shieldController = gameObjectPlane.AddComponent<ShieldController>();
-        shieldController.Shield = _setupController.Shield;
+        shieldController.Shield = setupController.Shield;
 
         // PoolUnit is the type TryGetPlaneFromPool hands back.
         gameObjectPlane.AddComponent<PoolUnit>();
@@ -134,11 +134,11 @@ public class PlaneFactory : MonoBehaviour
 
         // The trail is parented to the point so it follows the plane. Without a point,
         // SpeedTrailRenderer stays unset.
-        if (_setupController.SpeedTrailPoint != null)
+        if (setupController.SpeedTrailPoint != null)
         {
             var trail = Instantiate(
                 (GameObject) Resources.Load("PlaneComponents/SpeedTrail", typeof(GameObject)),
-                _setupController.SpeedTrailPoint.transform
+                setupController.SpeedTrailPoint.transform
             );
             controller.SpeedTrailRenderer = trail.GetComponent<TrailRenderer>();
         }
@@ -155,56 +155,56 @@ public class PlaneFactory : MonoBehaviour
                 break;
             case AbilityType.Bombs:
                 var bombController = gameObjectPlane.AddComponent<NewBombController>();
-                bombController.BombDropperTransform = _setupController.BombDropper.transform;
+                bombController.BombDropperTransform = setupController.BombDropper.transform;
                 bombController.Init();
                 break;
             case AbilityType.Rocket:
                 var rocketController = gameObjectPlane.AddComponent<NewRocketController>();
-                rocketController.Gun = _setupController.Gun.transform;
+                rocketController.Gun = setupController.Gun.transform;
                 rocketController.Init();
                 break;
             case AbilityType.BarrelRoll:
                 var abilityController = gameObjectPlane.AddComponent<BarrelRollAbilityController>();
-                abilityController.AnimatedPart = _setupController.AnimatedPart.transform;
+                abilityController.AnimatedPart = setupController.AnimatedPart.transform;
                 abilityController.Animation = animation;
                 abilityController.Init();
                 break;
             case AbilityType.Flamethrower:
                 var flameThrowerController = gameObjectPlane.AddComponent<NewFlameThrowerController>();
                 // Fires from every container the setup lists.
-                flameThrowerController.GunTransforms.AddRange(_setupController.FlameContainers.Select(l => l.transform).ToList());
+                flameThrowerController.GunTransforms.AddRange(setupController.FlameContainers.Select(l => l.transform).ToList());
                 flameThrowerController.Init();
                 break;
             case AbilityType.Laser:
                 var laserController = gameObjectPlane.AddComponent<NewLaserController>();
-                laserController.GunTransforms.AddRange(_setupController.LaserContainers.Select(l => l.transform).ToList());
+                laserController.GunTransforms.AddRange(setupController.LaserContainers.Select(l => l.transform).ToList());
                 laserController.Init();
                 break;
             case AbilityType.KeroseneBlow:
                 var keroseneController = gameObjectPlane.AddComponent<NewKeroseneBlowController>();
-                keroseneController.BombTransform = _setupController.BombDropper.transform;
+                keroseneController.BombTransform = setupController.BombDropper.transform;
                 keroseneController.Init();
                 break;
             case AbilityType.AeroGrenades:
                 var aeroGrenadeController = gameObjectPlane.AddComponent<NewAeroGrenadeController>();
-                aeroGrenadeController.BombDropperTransform = _setupController.BombDropper.transform;
+                aeroGrenadeController.BombDropperTransform = setupController.BombDropper.transform;
                 aeroGrenadeController.Init();
                 break;
             case AbilityType.FireBuff:
                 var fireBuffAbilityController = gameObjectPlane.AddComponent<NewFireBuffAbilityController>();
-                fireBuffAbilityController.speedTrail = _setupController.WalrusSpeedTrail.GetComponent<TrailRenderer>();
-                fireBuffAbilityController.tubeFlames = _setupController.WalrusTubeFlames;
-                fireBuffAbilityController.tubeSmoke = _setupController.WalrusTubeSmoke;
+                fireBuffAbilityController.speedTrail = setupController.WalrusSpeedTrail.GetComponent<TrailRenderer>();
+                fireBuffAbilityController.tubeFlames = setupController.WalrusTubeFlames;
+                fireBuffAbilityController.tubeSmoke = setupController.WalrusTubeSmoke;
                 fireBuffAbilityController.Init();
                 break;
             case AbilityType.GuidedMissiles:
-                var rocketControllerTwo = gameObjectPlane.AddComponent<NewGuidedRocketController>();
-                rocketControllerTwo.Gun = _setupController.Gun.transform;
-                rocketControllerTwo.Init();
+                var guidedRocketController = gameObjectPlane.AddComponent<NewGuidedRocketController>();
+                guidedRocketController.Gun = setupController.Gun.transform;
+                guidedRocketController.Init();
                 break;
             case AbilityType.AeroMines:
                 var bombMineController = gameObjectPlane.AddComponent<NewMineController>();
-                bombMineController.BombTransform = _setupController.BombDropper.transform;
+                bombMineController.BombTransform = setupController.BombDropper.transform;
                 bombMineController.Init();
                 break;
             case AbilityType.StunCloud:
@@ -226,9 +226,9 @@ public class PlaneFactory : MonoBehaviour
                 gameObjectPlane.AddComponent<AudioSource>()
             );
             gameObjectPlane.AddComponent<ManualInputController>().Init();
-            var panelController = gameObjectPlane.AddComponent<PlaneGuiController>();
-            panelController.Init();
-            panelController.SetInitialValues(plane.GunClipSize, plane.AbilityClipSize);
+            var guiController = gameObjectPlane.AddComponent<PlaneGuiController>();
+            guiController.Init();
+            guiController.SetInitialValues(plane.GunClipSize, plane.AbilityClipSize);
             // Local planes and bots both get NetworkSender and StallingController; reflections get
             // NetworkInputController instead.
             gameObjectPlane.AddComponent<NetworkSender>().Init();
@@ -261,12 +261,12 @@ public class PlaneFactory : MonoBehaviour
         // data, but then left uninitialized.
         if (isBot || isReflection)
         {
-            var tempMediator = Mediator as GamePlayScreenMediator;
+            var gamePlayMediator = Mediator as GamePlayScreenMediator;
 
-            if (tempMediator != null)
+            if (gamePlayMediator != null)
             {
-                GameObject playerLabel = Instantiate(tempMediator.PlayerLabelPrefab, tempMediator.CanvasTransform, false);
-                GameObject planeTarget = Instantiate(tempMediator.PlaneTargetPrefab, tempMediator.CanvasTransform, false);
+                GameObject playerLabel = Instantiate(gamePlayMediator.PlayerLabelPrefab, gamePlayMediator.CanvasTransform, false);
+                GameObject planeTarget = Instantiate(gamePlayMediator.PlaneTargetPrefab, gamePlayMediator.CanvasTransform, false);
 
                 gameObjectPlane.GetPlaneController().PlayerLabel = playerLabel.GetComponent<PlayerLabel>();
                 gameObjectPlane.GetPlaneController().Marker = planeTarget.GetComponent<MarkerController>();
@@ -280,7 +280,7 @@ public class PlaneFactory : MonoBehaviour
 
                     // The label starts at full health, with current and maximum both plane.Health.
                     gameObjectPlane.GetPlaneController().PlayerLabel.Init(
-                        tempMediator,
+                        gamePlayMediator,
                         gameObjectPlane.GetPlaneController().NameTextPointer,
                         playerGameData.NickName,
                         plane.Health,
@@ -288,7 +288,7 @@ public class PlaneFactory : MonoBehaviour
                         isEnemy
                     );
                     gameObjectPlane.GetPlaneController().Marker.Init(
-                        tempMediator,
+                        gamePlayMediator,
                         gameObjectPlane.GetPlaneController().NameTextPointer,
                         "",
                         isEnemy, true

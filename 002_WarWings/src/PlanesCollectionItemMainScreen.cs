@@ -56,8 +56,8 @@ public class PlanesCollectionItemMainScreen : MonoBehaviour
         {
             // Looked up by plane id in the player's collection; a miss is logged and nothing
             // opens.
-            var pp = GameContext.Instance.Player.Planes.FirstOrDefault(p => p.PlaneId == _plane.Id);
-            if (pp == null)
+            var playerPlane = GameContext.Instance.Player.Planes.FirstOrDefault(p => p.PlaneId == _plane.Id);
+            if (playerPlane == null)
             {
                 WarWings.Helpers.MyLogger.LogError($"PlanesCollectionItemMainScreen.PlaneOnClick error: " +
                                           $"can not find plane {_plane.Id} " +
@@ -65,7 +65,7 @@ public class PlanesCollectionItemMainScreen : MonoBehaviour
                 return;
             }
             // Panel arguments: the player's plane, then true.
-            _mediator.PanelController.OpenPanel(MyPanelType.PlanePanel, new List<object>() { pp , true });
+            _mediator.PanelController.OpenPanel(MyPanelType.PlanePanel, new List<object>() { playerPlane , true });
         }
     }
 }

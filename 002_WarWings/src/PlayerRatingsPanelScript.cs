@@ -40,8 +40,8 @@ public class PlayerRatingsPanelScript : MyPanel
             {
                 Instantiate(Separator, Content.transform);
             }
-            var obj = Instantiate(PlayerRatingLine, Content.transform);
-            obj.GetComponent<PlayerRatingLine>().UpdatePanel(Mediator, resp.Players[j]);
+            var line = Instantiate(PlayerRatingLine, Content.transform);
+            line.GetComponent<PlayerRatingLine>().UpdatePanel(Mediator, resp.Players[j]);
         }
 
         foreach (var player in resp.Players)

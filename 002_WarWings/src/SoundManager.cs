@@ -107,16 +107,15 @@ public class SoundManager : MonoBehaviour
 
 	private void DestroyRedundantInstances()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("SoundManager");
-		if (array.Length > 1)
+		GameObject[] soundManagers = GameObject.FindGameObjectsWithTag("SoundManager");
+		if (soundManagers.Length > 1)
 		{
-			GameObject[] array2 = array;
-			foreach (GameObject gameObject in array2)
+			foreach (GameObject otherObject in soundManagers)
 			{
-				if (gameObject.GetHashCode() != base.gameObject.GetHashCode())
+				if (otherObject.GetHashCode() != base.gameObject.GetHashCode())
 				{
-					Debug.Log("OOps! Found another SoundManager. Trying destroy it. It name is: " + gameObject.GetHashCode());
-					UnityEngine.Object.DestroyImmediate(gameObject);
+					Debug.Log("OOps! Found another SoundManager. Trying destroy it. It name is: " + otherObject.GetHashCode());
+					UnityEngine.Object.DestroyImmediate(otherObject);
 				}
 			}
 		}
@@ -135,32 +134,32 @@ public class SoundManager : MonoBehaviour
 	/// </summary>
 	public void LoadBattleCameraListener()
 	{
-		GameObject gameObject = GameObject.Find("planeMainCamera");
-		if (gameObject == null)
+		GameObject cameraObject = GameObject.Find("planeMainCamera");
+		if (cameraObject == null)
 		{
 			throw new Exception("Battle camera was not found");
 		}
-		AudioListener component = gameObject.GetComponent<AudioListener>();
-		if (component == null)
+		AudioListener listener = cameraObject.GetComponent<AudioListener>();
+		if (listener == null)
 		{
 			throw new Exception("AudioListener component is missing on battle camera");
 		}
-		BattleCameraListener = component;
+		BattleCameraListener = listener;
 	}
 
 	public void LoadUIAudioListener()
 	{
-		GameObject gameObject = GameObject.Find("Main Camera");
-		if (gameObject == null)
+		GameObject cameraObject = GameObject.Find("Main Camera");
+		if (cameraObject == null)
 		{
 			throw new Exception("Main camera was not found");
 		}
-		AudioListener component = gameObject.GetComponent<AudioListener>();
-		if (component == null)
+		AudioListener listener = cameraObject.GetComponent<AudioListener>();
+		if (listener == null)
 		{
 			throw new Exception("AudioListener component is missing on main camera");
 		}
-		UiCameraListener = component;
+		UiCameraListener = listener;
 	}
 
 	public void SetPlayerPlaneAudioListener(AudioListener planeAudioListener, AudioSource planeAudioSource)
@@ -240,32 +239,32 @@ public class SoundManager : MonoBehaviour
 	private void LoadMusicAudioSource()
 	{
 		// If several objects carry the tag, the first one found is used.
-		GameObject gameObject = GameObject.FindGameObjectsWithTag("MusicAudioSource").First();
-		if (gameObject == null)
+		GameObject sourceObject = GameObject.FindGameObjectsWithTag("MusicAudioSource").First();
+		if (sourceObject == null)
 		{
 			throw new Exception("MusicAudioSource not found");
 		}
-		AudioSource component = gameObject.GetComponent<AudioSource>();
-		if (component == null)
+		AudioSource audioSource = sourceObject.GetComponent<AudioSource>();
+		if (audioSource == null)
 		{
 			throw new Exception("AudioSource component is missing");
 		}
-		MusicAudioSource = component;
+		MusicAudioSource = audioSource;
 	}
 
 	private void LoadUIAudioSource()
 	{
-		GameObject gameObject = GameObject.FindGameObjectsWithTag("UIAudioSource").First();
-		if (gameObject == null)
+		GameObject sourceObject = GameObject.FindGameObjectsWithTag("UIAudioSource").First();
+		if (sourceObject == null)
 		{
 			throw new Exception("MusicAudioSource not found");
 		}
-		AudioSource component = gameObject.GetComponent<AudioSource>();
-		if (component == null)
+		AudioSource audioSource = sourceObject.GetComponent<AudioSource>();
+		if (audioSource == null)
 		{
 			throw new Exception("AudioSource component is missing");
 		}
-		UIAudioSource = component;
+		UIAudioSource = audioSource;
 	}
 
 	public void SwitchToBattlePlaylist()
@@ -376,8 +375,7 @@ public class SoundManager : MonoBehaviour
 			{
 				audioSource = soundSource.audioSource;
 			}
-			AudioSource audioSource2 = audioSource;
-			TryPlayClip(audioSource2, soundSource);
+			TryPlayClip(audioSource, soundSource);
 		}
 	}
 

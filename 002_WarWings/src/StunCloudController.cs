@@ -111,11 +111,11 @@ public class StunCloudController : MonoBehaviour
             if (mediator.Controller == null)
                 return;
 
-            var plains = mediator.Controller.AllPlanes.Where(b => GameContext.Instance.MatchContext.IsEnemy(b.Team, _team));
+            var enemyPlanes = mediator.Controller.AllPlanes.Where(b => GameContext.Instance.MatchContext.IsEnemy(b.Team, _team));
 
             List<PlaneController> affectedPlanes = new List<PlaneController>();
 
-            foreach (var plane in plains.Where(e => e.PlayerUniqueIndex != _uniqueIndex))
+            foreach (var plane in enemyPlanes.Where(e => e.PlayerUniqueIndex != _uniqueIndex))
             {
                 if (plane == null)
                     continue;

@@ -59,16 +59,16 @@ public class UnlockPlanePanelScript : MyPanel
         UpdatePanel(playerPlaneId);
     }
 
-    private void UpdatePanel(int planeId)
+    private void UpdatePanel(int playerPlaneId)
     {
         PlayerPlane playerPlane =
             GameContext.Instance.Player.Planes.FirstOrDefault(
-                p => p.Id == planeId);
+                p => p.Id == playerPlaneId);
 
         if (playerPlane == null)
         {
             MyLogger.LogError(
-                $"NewPlaneUnlockedPanel: Plane {planeId} was not found in player collection");
+                $"NewPlaneUnlockedPanel: Plane {playerPlaneId} was not found in player collection");
             return;
         }
        

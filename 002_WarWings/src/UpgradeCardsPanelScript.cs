@@ -207,30 +207,30 @@ public class UpgradeCardsPanelScript : MyPanel
                 .FirstOrDefault(c => c.PlayerPlaneId == _plane.Id && c.Slot == slotNum);
             if (installedCard != null)
             {
-                var pr = Mediator.NetworkManager.Storage.GetRemoveCardPrice(GameContext.Instance.Player.Level, _plane.PlaneId, installedCard.Slot);
-                if (pr == null)
+                var price = Mediator.NetworkManager.Storage.GetRemoveCardPrice(GameContext.Instance.Player.Level, _plane.PlaneId, installedCard.Slot);
+                if (price == null)
                 {
                     throw new Exception($"Can not find slot price for slot {installedCard.Slot} and plane {_plane.PlaneId}");
                 }
-                RemoveButton.UpdatePanel(Mediator, pr.Currency, pr.Value, "", RemoveUpgrade, "");
+                RemoveButton.UpdatePanel(Mediator, price.Currency, price.Value, "", RemoveUpgrade, "");
                 RemoveButton.gameObject.SetActive(true);
                 InstallButton.gameObject.SetActive(false);
-                _currentPrice = pr.Value;
-                _currentCurrency = pr.Currency;
+                _currentPrice = price.Value;
+                _currentCurrency = price.Currency;
             }
             else if (card != null && slotNum > 0)
             {
                 // Slot numbers are sent as a byte.
-                var pr = Mediator.NetworkManager.Storage.GetInstallCardPrice(GameContext.Instance.Player.Level, _plane.PlaneId, (byte)slotNum);
-                if (pr == null)
+                var price = Mediator.NetworkManager.Storage.GetInstallCardPrice(GameContext.Instance.Player.Level, _plane.PlaneId, (byte)slotNum);
+                if (price == null)
                 {
                     throw new Exception($"Can not find slot price for slot {slotNum} and plane {_plane.PlaneId}");
                 }
-                InstallButton.UpdatePanel(Mediator, pr.Currency, pr.Value, "", InstallUpgrade, "");
+                InstallButton.UpdatePanel(Mediator, price.Currency, price.Value, "", InstallUpgrade, "");
                 InstallButton.gameObject.SetActive(true);
                 RemoveButton.gameObject.SetActive(false);
-                _currentPrice = pr.Value;
-                _currentCurrency = pr.Currency;
+                _currentPrice = price.Value;
+                _currentCurrency = price.Currency;
             }
         }
     }
@@ -341,8 +341,8 @@ public class UpgradeCardsPanelScript : MyPanel
         var currPlane = GameContext.Instance.Player.Planes.FirstOrDefault(p => p.Id == _plane.Id);
         if (currPlane.PlaneLevel < Mediator.NetworkManager.Storage.GetParameterValue<int>("MaxPlaneLevel"))
         {
-            var nextPLane = Mediator.NetworkManager.Storage.GetNextEvolution(currPlane.ModelId, currPlane.PlaneLevel);
-            var futurePlane = Mediator.NetworkManager.Storage.AssemblePlayerPlane(0, nextPLane.Id, false);
+            var nextPlane = Mediator.NetworkManager.Storage.GetNextEvolution(currPlane.ModelId, currPlane.PlaneLevel);
+            var futurePlane = Mediator.NetworkManager.Storage.AssemblePlayerPlane(0, nextPlane.Id, false);
             Specifications.UpdatePanel(Mediator,
                 currPlane.HealthPure, futurePlane.HealthPure - currPlane.HealthPure,
                 (float) Math.Round(currPlane.MaxSpeedPure, 1, MidpointRounding.AwayFromZero),

@@ -110,11 +110,11 @@ namespace WarWings.Context
                 ChangeProperty("locale", (Locales)Enum.Parse(typeof(Locales), localePref));
             else
             {
-                Locales locales = Locales.English;
-                foreach (var i in EnumExtensions.GetValues<Locales>())
-                    if (string.Equals(Application.systemLanguage.ToString(), i.ToString()))
-                        locales = i;
-                ChangeProperty("locale", locales);
+                Locales systemLocale = Locales.English;
+                foreach (var locale in EnumExtensions.GetValues<Locales>())
+                    if (string.Equals(Application.systemLanguage.ToString(), locale.ToString()))
+                        systemLocale = locale;
+                ChangeProperty("locale", systemLocale);
             }
 
             // sound and fx vars are inverted by design.
@@ -480,7 +480,7 @@ namespace WarWings.Context
             try
             {
                 if ((stat.Destination & StatDestination.UnityAnalitycs) == StatDestination.UnityAnalitycs)
-                    UnityEngine.Analytics.AnalyticsEvent.Custom(stat.Name, (Dictionary<string, object>) stat.Parameters);
+                    UnityEngine.Analytics.AnalyticsEvent.Custom(stat.Name, stat.Parameters);
             }
             catch (Exception e)
             {
@@ -497,9 +497,9 @@ namespace WarWings.Context
                     // gets nothing.
                     if (stat.Name == "BankPurchaseCompleted")
                     {
-                        var price = Convert.ToSingle(((Dictionary<string, object>) stat.Parameters)["price"]);
-                        var currency = ((Dictionary<string, object>) stat.Parameters)["currency"].ToString();
-                        var transactionId = ((Dictionary<string, object>) stat.Parameters)["transaction_id"].ToString();
+                        var price = Convert.ToSingle(stat.Parameters["price"]);
+                        var currency = stat.Parameters["currency"].ToString();
+                        var transactionId = stat.Parameters["transaction_id"].ToString();
                         ev.setRevenue(price, currency);
                         ev.setTransactionId(transactionId);
                     }
@@ -520,7 +520,7 @@ namespace WarWings.Context
 
                     // Parameters whose type is not listed below are left out of the devtodev
                     // event.
-                    foreach (KeyValuePair<string, object> kvp in (Dictionary<string, object>) stat.Parameters)
+                    foreach (KeyValuePair<string, object> kvp in stat.Parameters)
                         switch (stat.GetParameterType(kvp.Key))
                         {
                             case EventParameterType.String:
@@ -546,11 +546,11 @@ namespace WarWings.Context
 
                     if (stat.Name == "BankPurchaseCompleted")
                     {
-                        var id = ((Dictionary<string, object>) stat.Parameters)["iap_id"].ToString();
+                        var id = stat.Parameters["iap_id"].ToString();
                         // devtodev gets a whole-number price; Convert.ToInt32 rounds to the
                         // nearest integer, so 4.99 becomes 5.
-                        var price = Convert.ToInt32(((Dictionary<string, object>) stat.Parameters)["price"]);
-                        var currency = ((Dictionary<string, object>) stat.Parameters)["currency"].ToString();
+                        var price = Convert.ToInt32(stat.Parameters["price"]);
+                        var currency = stat.Parameters["currency"].ToString();
 
                         DevToDev.Analytics.InAppPurchase(id, "", 1, price, currency);
                     }
@@ -566,11 +566,11 @@ namespace WarWings.Context
                 if ((stat.Destination & StatDestination.Facebook) == StatDestination.Facebook)
                 {
                     Facebook.Unity.FB.LogAppEvent(stat.Name, null,
-                        (Dictionary<string, object>) stat.Parameters);
+                        stat.Parameters);
                     if (stat.Name == "BankPurchaseCompleted")
                     {
-                        var price = Convert.ToSingle(((Dictionary<string, object>) stat.Parameters)["price"]);
-                        var currency = ((Dictionary<string, object>) stat.Parameters)["currency"].ToString();
+                        var price = Convert.ToSingle(stat.Parameters["price"]);
+                        var currency = stat.Parameters["currency"].ToString();
 
                         Facebook.Unity.FB.LogPurchase(price, currency);
                     }

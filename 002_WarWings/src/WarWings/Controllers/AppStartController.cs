@@ -80,16 +80,16 @@ namespace WarWings.Controllers
         /// Compares byte by byte, and arrays of different length are never equal. Null arrays
         /// throw.
         /// </summary>
-        public bool Equality(byte[] a1, byte[] b1)
+        public bool Equality(byte[] first, byte[] second)
         {
-            if (a1.Length == b1.Length)
+            if (first.Length == second.Length)
             {
                 int i = 0;
-                while (i < a1.Length && (a1[i] == b1[i]))
+                while (i < first.Length && (first[i] == second[i]))
                 {
                     i++;
                 }
-                if (i == a1.Length)
+                if (i == first.Length)
                 {
                     return true;
                 }
@@ -110,8 +110,8 @@ namespace WarWings.Controllers
             try
             {
                 var bytes = File.ReadAllBytes(Application.persistentDataPath + "/" + DailyFileName);
-                var serialize = SerializeDailies(goals);
-                if (!Equality(bytes, serialize))
+                var currentBytes = SerializeDailies(goals);
+                if (!Equality(bytes, currentBytes))
                 {
                     return true;
                 }
@@ -128,11 +128,11 @@ namespace WarWings.Controllers
         {
         }
 
-        private void getOrCreatePlayerSuccess(MsOperationResponse obj)
+        private void getOrCreatePlayerSuccess(MsOperationResponse operationResponse)
         {
-            if (obj.Success)
+            if (operationResponse.Success)
             {
-                var response = (obj as InitializationResponse);
+                var response = (operationResponse as InitializationResponse);
                 GameContext.Instance.Player = response.Player;
                 GameContext.Instance.GameModeIncomes = response.GameModeIncomes;
                 // An empty or missing goal list leaves both the context goals and the saved file
@@ -140,7 +140,7 @@ namespace WarWings.Controllers
                 if (response.DailyGoals != null && response.DailyGoals.Count > 0)
                 {
                     GameContext.Instance.DailyGoals = response.DailyGoals;
-                    var hach = response.DailyGoals.GetSequenceHashCode();
+                    var hash = response.DailyGoals.GetSequenceHashCode();
                     if (IsDailyHashChanged(response.DailyGoals))
                     {
                         // The file is rewritten only when the goals change, so the next start
@@ -166,7 +166,7 @@ namespace WarWings.Controllers
             {
                 // A failed initialization throws with the server message and the startup flow
                 // stops here.
-                throw new Exception(obj.Message);
+                throw new Exception(operationResponse.Message);
             }
         }
 
@@ -203,9 +203,9 @@ namespace WarWings.Controllers
         /// <summary>
         /// A failed storage update ends the connection, and no scene is loaded.
         /// </summary>
-        private void operationFailed(MsOperationResponse obj)
+        private void operationFailed(MsOperationResponse response)
         {
-            MyLogger.LogError(string.Format("Operation {0} failed: {1}", obj.OperationSubCode, obj.Message));
+            MyLogger.LogError(string.Format("Operation {0} failed: {1}", response.OperationSubCode, response.Message));
             Mediator.NetworkManager.Disconnect();
         }
 

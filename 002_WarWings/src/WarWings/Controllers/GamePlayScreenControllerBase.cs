@@ -238,24 +238,24 @@ namespace WarWings.Controllers
 
         private void SpawnBot(byte[] data)
         {
-            var spawnBotRequest = SpawnBotEvent.Deserialize(data);
+            var spawnBotEvent = SpawnBotEvent.Deserialize(data);
             var botData = GameContext.Instance.MatchContext.GameParameters.Players
-                .FirstOrDefault(p => p.PlayerUniqueIndex == spawnBotRequest.PlayerUniqueIndex);
+                .FirstOrDefault(p => p.PlayerUniqueIndex == spawnBotEvent.PlayerUniqueIndex);
             if (botData == null)
             {
                 Debug.LogWarningFormat("Bot with index {0} was not found in game parameters",
-                    spawnBotRequest.PlayerUniqueIndex);
+                    spawnBotEvent.PlayerUniqueIndex);
                 return;
             }
 
             // A second spawn event for an index already in AllPlanes is ignored.
-            if (AllPlanes.FirstOrDefault(b => b.PlayerUniqueIndex == spawnBotRequest.PlayerUniqueIndex) != null)
+            if (AllPlanes.FirstOrDefault(b => b.PlayerUniqueIndex == spawnBotEvent.PlayerUniqueIndex) != null)
             {
-                MyLogger.LogWarning("Bot " + spawnBotRequest.PlayerUniqueIndex + " already spawned");
+                MyLogger.LogWarning("Bot " + spawnBotEvent.PlayerUniqueIndex + " already spawned");
                 return;
             }
         
-            var planeData = Mediator.NetworkManager.Storage.AssembleBotPlane(spawnBotRequest.PlaneId);
+            var planeData = Mediator.NetworkManager.Storage.AssembleBotPlane(spawnBotEvent.PlaneId);
             var startGo = Mediator.GetSpawnPointGO(botData.Team, botData.SpawnPoint);
             int botId;
             // PlayerGameId of a bot must parse as an int; otherwise spawning throws.
@@ -270,31 +270,31 @@ namespace WarWings.Controllers
         
             var controller = planeGo.GetPlaneController();
             AllPlanes.Add(controller);
-            controller.OnSpawnedEvent.Invoke(planeData.PlaneId, (byte)planeData.PlaneLevel);
+            controller.OnSpawnedEvent.Invoke(planeData.PlaneId, planeData.PlaneLevel);
         }
         
         private void OtherPlayerSpawned(byte[] data)
         {
-            var playerSpawnedRequest = SpawnedEvent.Deserialize(data);
+            var spawnedEvent = SpawnedEvent.Deserialize(data);
             var playerData = GameContext.Instance.MatchContext.GameParameters.Players
-                .FirstOrDefault(p => p.PlayerUniqueIndex == playerSpawnedRequest.PlayerUniqueIndex);
+                .FirstOrDefault(p => p.PlayerUniqueIndex == spawnedEvent.PlayerUniqueIndex);
             if (playerData == null)
             {
                 Debug.LogWarningFormat("Player with index {0} was not found in game parameters",
-                    playerSpawnedRequest.PlayerUniqueIndex);
+                    spawnedEvent.PlayerUniqueIndex);
                 return;
             }
 
             var startGo = Mediator.GetSpawnPointGO(playerData.Team, playerData.SpawnPoint);
-            Mediator.NetworkManager.Storage.SetPlaneParameters(playerSpawnedRequest.PlayerPlane);
+            Mediator.NetworkManager.Storage.SetPlaneParameters(spawnedEvent.PlayerPlane);
             var isSuperMode = GameContext.Instance.GameMode == GameMode.SuperMode;
-            var planeGo = Mediator.PlaneFactory.InstantiatePlane(playerSpawnedRequest.PlayerPlane, startGo.transform,
-                playerSpawnedRequest.PlayerUniqueIndex, Mediator.PlanesGroup, playerData.Team, false, true, 
+            var planeGo = Mediator.PlaneFactory.InstantiatePlane(spawnedEvent.PlayerPlane, startGo.transform,
+                spawnedEvent.PlayerUniqueIndex, Mediator.PlanesGroup, playerData.Team, false, true, 
                 enableBoosters: isSuperMode);
             
             var controller = planeGo.GetPlaneController();
             AllPlanes.Add(controller);
-            spawnedPlayers.Add(playerSpawnedRequest.PlayerUniqueIndex);
+            spawnedPlayers.Add(spawnedEvent.PlayerUniqueIndex);
         }
 
         protected virtual void RoomData(byte[] data)
@@ -356,15 +356,15 @@ namespace WarWings.Controllers
         private void RoundTimer(byte[] data)
         {
             var timerEvent = RoundTimerEvent.Deserialize(data);
-            // TimerValue holds total seconds, so "seconds" here is really minutes. For example,
+            // TimerValue holds total seconds, split into minutes and seconds. For example,
             // 125 gives 2 and 5 and shows "02:05".
-            int seconds = timerEvent.TimerValue / 60;
-            int secondsRem = timerEvent.TimerValue % 60;
+            int minutes = timerEvent.TimerValue / 60;
+            int seconds = timerEvent.TimerValue % 60;
 
-            Mediator.CountDownTimer.text = String.Format("{0}:{1}", seconds.ToString().PadLeft(2, '0'), secondsRem.ToString().PadLeft(2, '0'));
+            Mediator.CountDownTimer.text = String.Format("{0}:{1}", minutes.ToString().PadLeft(2, '0'), seconds.ToString().PadLeft(2, '0'));
 
             // Turns red only when TimerValue is 5 or less, i.e. in the final five seconds.
-            if (seconds == 0 && secondsRem <= 5)
+            if (minutes == 0 && seconds <= 5)
                 Mediator.CountDownTimer.color = Color.red;
 
             // Kept so the match-left analytics in OnLeftRoom can report how long the match ran.
@@ -408,26 +408,26 @@ namespace WarWings.Controllers
                         return;
                     }
 
-                    var getPlayerPlaneResposne = response as GetPlayerPlaneResponse;
+                    var getPlayerPlaneResponse = response as GetPlayerPlaneResponse;
 
                     // The response is wrapped in a SpawnedEvent and serialized so the plane goes
                     // through the same spawn path as a network PlayerSpawnedEvent.
-                    var spawnedevent = new SpawnedEvent(incomingPlaneData.PlayerUniqueIndex,
-                        getPlayerPlaneResposne.PlayerPlane.PlaneId, 0)
+                    var spawnedEvent = new SpawnedEvent(incomingPlaneData.PlayerUniqueIndex,
+                        getPlayerPlaneResponse.PlayerPlane.PlaneId, 0)
                     {
-                        PlayerPlane = getPlayerPlaneResposne.PlayerPlane
+                        PlayerPlane = getPlayerPlaneResponse.PlayerPlane
                     };
 
-                    OtherPlayerSpawned(spawnedevent.Serialize());
+                    OtherPlayerSpawned(spawnedEvent.Serialize());
 
                     var respawnedReflection =
                         AllPlanes.FirstOrDefault(r => r.PlayerUniqueIndex == incomingPlaneData.PlayerUniqueIndex);
                     // Moves the new plane to the server-reported position, if there is one,
                     // instead of leaving it at its team spawn point.
-                    if (getPlayerPlaneResposne.GetPosition() != null && respawnedReflection != null)
+                    if (getPlayerPlaneResponse.GetPosition() != null && respawnedReflection != null)
                     {
-                        respawnedReflection.transform.position = new Vector3(getPlayerPlaneResposne.GetPosition().X,
-                            getPlayerPlaneResposne.GetPosition().Y, getPlayerPlaneResposne.GetPosition().Z);
+                        respawnedReflection.transform.position = new Vector3(getPlayerPlaneResponse.GetPosition().X,
+                            getPlayerPlaneResponse.GetPosition().Y, getPlayerPlaneResponse.GetPosition().Z);
                     }
                 }, 
                 null);
@@ -464,13 +464,13 @@ namespace WarWings.Controllers
                     // Integer Random.Range excludes the upper bound, so the jitter is −2 to 1
                     // pixels.
                     var randomX = Random.Range(-2, 2);
-                    var p = PoolManager.Get(Mediator.ResourceController.FlyingNumbersPoolName,
+                    var flyingNumber = PoolManager.Get(Mediator.ResourceController.FlyingNumbersPoolName,
                         new Vector3(screenPos.x + randomX, screenPos.y, screenPos.z), true);
-                    p.gameObject.transform.SetParent(Mediator.CanvasTransform, true);
+                    flyingNumber.gameObject.transform.SetParent(Mediator.CanvasTransform, true);
                     if (!damageEvent.IsCrit)
-                        p.gameObject.GetComponent<FlyingNumber>().Init(Color.white, damageEvent.Damage.ToString());
+                        flyingNumber.gameObject.GetComponent<FlyingNumber>().Init(Color.white, damageEvent.Damage.ToString());
                     else
-                        p.gameObject.GetComponent<FlyingNumber>()
+                        flyingNumber.gameObject.GetComponent<FlyingNumber>()
                                     .Init(Color.yellow, damageEvent.Damage.ToString());
                 }
             }
@@ -569,7 +569,7 @@ namespace WarWings.Controllers
                 // that remain.
                 Mediator.Hangars.Remove(hangar);
                 
-               var planeExplosion = PoolManager.Get(Mediator.ResourceController.HangarExplosionPoolName,
+               var hangarExplosion = PoolManager.Get(Mediator.ResourceController.HangarExplosionPoolName,
                     hangar.gameObject.transform.position, true);
                
                hangar.HangarDestroyedEvent.Invoke(hangar.gameObject);
@@ -605,7 +605,7 @@ namespace WarWings.Controllers
                 return;
 
             // Cast to ushort, so a total above 65535 wraps around.
-            ushort myTeamHealth = (ushort) GetOpponentTotalHealth();
+            ushort opponentTotalHealth = (ushort) GetOpponentTotalHealth();
             var info = new LastMatchInfo()
             {
                 Event = deserializedFightRewardsEvent, EndReason = deserializedFightRewardsEvent.EndReason,
@@ -613,7 +613,7 @@ namespace WarWings.Controllers
                 TotalBuildingsHealth =
                     (int) (GameContext.Instance.MatchContext.GameParameters.HangarHealth *
                            GameContext.Instance.MatchContext.GameParameters.HangarsCount),
-                TotalPlanesHealth = myTeamHealth
+                TotalPlanesHealth = opponentTotalHealth
             };
 
             // Stored before the results panel opens; OnLeftRoom later uses it to decide whether to
@@ -706,7 +706,7 @@ namespace WarWings.Controllers
                 throw new Exception(string.Format("Bot config for bot {0} was not found", linkBotEvent.BotConfigId)) ;
             }
 
-            var params1 = Mediator.NetworkManager.Storage.AssembleBotPlane(linkBotEvent.PlaneId);
+            var botPlane = Mediator.NetworkManager.Storage.AssembleBotPlane(linkBotEvent.PlaneId);
             
             // A plane already marked as a bot only gets its config and starts its AI.
             if (planeController.IsBot)
@@ -716,7 +716,7 @@ namespace WarWings.Controllers
             }
             else if (planeController.IsReflection)
             {
-                planeController.PlaneParameters = params1;
+                planeController.PlaneParameters = botPlane;
                 planeController.IsReflection = false;
                 planeController.IsBot = true;
                 planeController.gameObject.AddComponent<BotController>();
@@ -766,7 +766,7 @@ namespace WarWings.Controllers
         {
         }
 
-        private GameObject InstantiateRandmHangar(Team team, byte index)
+        private GameObject InstantiateHangar(Team team, byte index)
         {
             // The index is reduced modulo HangarsCount, so both teams use the same prefab
             // sequence: B's index 3 maps back to prefab 0. HangarPrefabs needs at least
@@ -811,20 +811,20 @@ namespace WarWings.Controllers
         private void InitHangars()
         {
             var hangarsCount = GameContext.Instance.MatchContext.GameParameters.HangarsCount;
-            // Returning here also keeps InstantiateRandmHangar from taking a modulo by zero.
+            // Returning here also keeps InstantiateHangar from taking a modulo by zero.
             if (hangarsCount == 0)
                 return;
             
             for (byte i = 0; i < hangarsCount; i++)
             {
-                InstantiateRandmHangar(Team.TeamA, i);
+                InstantiateHangar(Team.TeamA, i);
             }
 
             // Team B continues the numbering where team A stopped. With 3 hangars, A gets indices
             // 0–2 and B gets 3–5, so BuildingUniqueIndex lookups never collide across teams.
             for (byte i = hangarsCount; i < hangarsCount * 2; i++)
             {
-                InstantiateRandmHangar(Team.TeamB, i);
+                InstantiateHangar(Team.TeamB, i);
             }
         }
         
@@ -1113,7 +1113,7 @@ namespace WarWings.Controllers
             {
                 fpsDeltaTime += (Time.deltaTime - fpsDeltaTime) * 0.1f;
                 Mediator.FpsCounter.text = string.Format("FPS: {0}", (int)fps);
-                Mediator.PingCounter.text = string.Format("Ping: {0}", (int)ping);
+                Mediator.PingCounter.text = string.Format("Ping: {0}", ping);
                 
                 lastCountersRefreshTime = Time.time;
             }

@@ -261,18 +261,18 @@ namespace WarWings.Controllers
 
                             foreach (var player in roomData.GameParameters.Players)
                             {
-                                var pl = Instantiate(Mediator.lobbyPlayerLine) as GameObject;
-                                pl.transform.SetParent(Mediator.AllPlayerPanel.transform, false);
-                                var playerPLine = pl.GetComponent<LobbyPlayerLine>();
+                                var lineObject = Instantiate(Mediator.lobbyPlayerLine);
+                                lineObject.transform.SetParent(Mediator.AllPlayerPanel.transform, false);
+                                var playerLine = lineObject.GetComponent<LobbyPlayerLine>();
                                 // The last SetInfo argument is false only for this client's own
                                 // line.
                                 if (player.PlayerGameId == me.PlayerGameId)
                                 {
-                                    playerPLine.SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, false);
+                                    playerLine.SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, false);
                                 }
                                 else
                                 {
-                                    playerPLine.SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, true);
+                                    playerLine.SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, true);
                                 }
                             }
                             break;
@@ -295,15 +295,15 @@ namespace WarWings.Controllers
 
                             foreach (var player in myTeam)
                             {
-                                var pl = Instantiate(Mediator.lobbyPlayerLine) as GameObject;
-                                pl.transform.SetParent(Mediator.MyTeamPanel.transform, false);
-                                pl.GetComponent<LobbyPlayerLine>().SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, false);
+                                var lineObject = Instantiate(Mediator.lobbyPlayerLine);
+                                lineObject.transform.SetParent(Mediator.MyTeamPanel.transform, false);
+                                lineObject.GetComponent<LobbyPlayerLine>().SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, false);
                             }
                             foreach (var player in otherTeam)
                             {
-                                var pl = Instantiate(Mediator.lobbyPlayerLine) as GameObject;
-                                pl.transform.SetParent(Mediator.TheirTeamPanel.transform, false);
-                                pl.GetComponent<LobbyPlayerLine>().SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, true);
+                                var lineObject = Instantiate(Mediator.lobbyPlayerLine);
+                                lineObject.transform.SetParent(Mediator.TheirTeamPanel.transform, false);
+                                lineObject.GetComponent<LobbyPlayerLine>().SetInfo(Mediator, player.NickName, player.Level, player.PlayerPlanesIds, true);
                             }
                             break;
                         default:
@@ -384,11 +384,11 @@ namespace WarWings.Controllers
 
         private void CountDownData(byte[] data)
         {
-            var cntDwn = MS.Data.DTO.Request.Events.CountdownEvent.Deserialize(data);
+            var countdown = MS.Data.DTO.Request.Events.CountdownEvent.Deserialize(data);
             // TimerValue is whole seconds, e.g. 125 gives "02:05". Values of 6000 or more give a
             // minute field wider than two digits.
-            var minutes = cntDwn.TimerValue / 60;
-            var seconds = cntDwn.TimerValue % 60;
+            var minutes = countdown.TimerValue / 60;
+            var seconds = countdown.TimerValue % 60;
             Mediator.CountdownTimer.text = $"{minutes.ToString().PadLeft(2, '0')}:{seconds.ToString().PadLeft(2, '0')}";
             Mediator.CountdownTimer.enabled = true;
         }

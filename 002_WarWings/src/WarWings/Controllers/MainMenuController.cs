@@ -214,7 +214,7 @@ namespace WarWings.Controllers
             // The B-rank count must equal the configured value exactly, not just reach it. Missing
             // PlayerPrefs keys read as 0, so a fresh install has a last rank of 0, which passes
             // the rank check.
-            if (ranksB == Mediator.RateBCountToShowRateUs && lastReceivedRank <= 3 && rateUsWasShown != 1 && GameContext.Instance.Player.Level >= levelToShowRateUs)
+            if (ranksB == Mediator.RateBCountToShowRateUs && lastReceivedRank <= (int)Rank.B && rateUsWasShown != 1 && GameContext.Instance.Player.Level >= levelToShowRateUs)
             {
                 Mediator.PanelController.OpenPanel(MyPanelType.RateUsPanel);
             }
@@ -286,11 +286,11 @@ namespace WarWings.Controllers
             {
                 var sprite = Mediator.GetPlaneImageFromResourceByPlaneId(Planes[i].PlaneId);
 
-                var obj = new GameObject();
-                var image = obj.AddComponent<Image>();
+                var itemObject = new GameObject();
+                var image = itemObject.AddComponent<Image>();
                 image.sprite = sprite;
 
-                var carouselItem = obj.AddComponent<CarouselItem>();
+                var carouselItem = itemObject.AddComponent<CarouselItem>();
                 carouselItem.index = i;
                 carouselItem.plane = Planes[i];
                 carouselItem.onSelect = ViewPlaneParameters;
@@ -301,7 +301,7 @@ namespace WarWings.Controllers
                     image.color = Color.black;
                 }
 
-                var toggle = obj.AddComponent<Toggle>();
+                var toggle = itemObject.AddComponent<Toggle>();
                 toggle.interactable = false;
 
                 toggle.group = Mediator.Carousel.GetComponent<ToggleGroup>();
@@ -323,11 +323,11 @@ namespace WarWings.Controllers
                     z = Mediator.StandartPlanePrefab.transform.position.z
                 };
 
-                obj.transform.SetParent(Mediator.PlaneUIContent.transform, false);
+                itemObject.transform.SetParent(Mediator.PlaneUIContent.transform, false);
 
-                obj.GetComponent<RectTransform>().anchoredPosition = pos;
+                itemObject.GetComponent<RectTransform>().anchoredPosition = pos;
 
-                obj.GetComponent<RectTransform>().sizeDelta = objectSize;
+                itemObject.GetComponent<RectTransform>().sizeDelta = objectSize;
 
                 startPositionX += sizeX;
             }
@@ -636,19 +636,19 @@ namespace WarWings.Controllers
 
         public void ShowOpenLargeChestPanel()
         {
-            var smallTokens = Mediator.NetworkManager.Storage.GetLargeBoxTokens();
+            var largeTokens = Mediator.NetworkManager.Storage.GetLargeBoxTokens();
 
-            var smallTokensCounter = GameContext.Instance.Player.Wallet.GetAvailableQuantity(smallTokens.Id);
+            var largeTokensCounter = GameContext.Instance.Player.Wallet.GetAvailableQuantity(largeTokens.Id);
 
-            var smallTokensToOpenBox = (uint)Mediator.NetworkManager.Storage.GetParameterValue<int>("LargeBoxTokensToOpenBox");
+            var largeTokensToOpenBox = (uint)Mediator.NetworkManager.Storage.GetParameterValue<int>("LargeBoxTokensToOpenBox");
 
-            if (smallTokensCounter >= smallTokensToOpenBox)
+            if (largeTokensCounter >= largeTokensToOpenBox)
             {
                 Mediator.PanelController.OpenPanel(MyPanelType.OpenChest, new List<object> { BoxType.Large });
             }
             else
             {
-                Mediator.EmptyBoxInfo.Show(Mediator.Localize("empty_large_box").Replace("{1}", $"{smallTokensCounter}").Replace("{2}", $"{smallTokensToOpenBox}"));
+                Mediator.EmptyBoxInfo.Show(Mediator.Localize("empty_large_box").Replace("{1}", $"{largeTokensCounter}").Replace("{2}", $"{largeTokensToOpenBox}"));
             }
         }
 

@@ -57,13 +57,13 @@ namespace WarWings.Controllers
 
 		private void AddPlaneToPlanesGrid(PlayerPlane plane)
 		{
-			GameObject prefab = Instantiate<GameObject>(this.Mediator.PlayerPlanesCollectionItem);
+			GameObject itemObject = Instantiate<GameObject>(this.Mediator.PlayerPlanesCollectionItem);
 			
-			prefab.GetComponent<PlanesCollectionItem>().PlaneImage.sprite = this.Mediator.GetPlaneImageFromResourceByPlaneId(plane.PlaneId);
+			itemObject.GetComponent<PlanesCollectionItem>().PlaneImage.sprite = this.Mediator.GetPlaneImageFromResourceByPlaneId(plane.PlaneId);
 			
-			prefab.transform.SetParent(this.Mediator.PlayerPlanesCollection.transform, false);
+			itemObject.transform.SetParent(this.Mediator.PlayerPlanesCollection.transform, false);
 			
-			PlanesCollectionItem item = prefab.GetComponent<PlanesCollectionItem>();
+			PlanesCollectionItem item = itemObject.GetComponent<PlanesCollectionItem>();
 			
 			item.SetPlane(null, plane);
 			
@@ -72,9 +72,9 @@ namespace WarWings.Controllers
 
 		private void EnablePlaneInCollection(PlayerPlane plane)
 		{
-			foreach (Transform transform in this.Mediator.PlayerPlanesCollection.transform)
+			foreach (Transform child in this.Mediator.PlayerPlanesCollection.transform)
 			{
-				PlanesCollectionItem item = transform.GetComponent<PlanesCollectionItem>();
+				PlanesCollectionItem item = child.GetComponent<PlanesCollectionItem>();
 				// Tiles are matched by the player's plane Id, so of two planes of one model only
 				// this one's tile changes.
 				if (item.GetSelectedPlane().Id == plane.Id)
@@ -142,9 +142,9 @@ namespace WarWings.Controllers
 		/// <returns></returns>
 		private bool IsDisabled(PlayerPlane plane)
 		{
-			foreach (Transform transform in this.Mediator.PlayerPlanesCollection.transform)
+			foreach (Transform child in this.Mediator.PlayerPlanesCollection.transform)
 			{
-				PlanesCollectionItem item = transform.GetComponent<PlanesCollectionItem>();
+				PlanesCollectionItem item = child.GetComponent<PlanesCollectionItem>();
 				if (item.GetSelectedPlane().Id == plane.Id)
 				{
 					return item.IsChecked;
@@ -161,9 +161,9 @@ namespace WarWings.Controllers
 		/// <param name="plane"></param>
 		private void DisablePlaneInCollection(PlayerPlane plane)
 		{
-			foreach (Transform transform in this.Mediator.PlayerPlanesCollection.transform)
+			foreach (Transform child in this.Mediator.PlayerPlanesCollection.transform)
 			{
-				PlanesCollectionItem item = transform.GetComponent<PlanesCollectionItem>();
+				PlanesCollectionItem item = child.GetComponent<PlanesCollectionItem>();
 				if (item.GetSelectedPlane().Id == plane.Id)
 				{
 					item.Disable();
@@ -179,9 +179,9 @@ namespace WarWings.Controllers
 		/// </summary>
 		private void RedrawSelectedPanel()
 		{
-			foreach (Transform transform in this.Mediator.SelectedPlanesCollection.transform)
+			foreach (Transform child in this.Mediator.SelectedPlanesCollection.transform)
 			{
-				Destroy(transform.gameObject);
+				Destroy(child.gameObject);
 			}
 						
 			foreach (PlayerPlane plane in SelectedPlanes)
@@ -298,12 +298,12 @@ namespace WarWings.Controllers
 				return;
 			}
 			
-			PlayerIsReadyToStartMatchRequest rd = new PlayerIsReadyToStartMatchRequest
+			PlayerIsReadyToStartMatchRequest request = new PlayerIsReadyToStartMatchRequest
 			{
 				UserId = this.Mediator.NetworkManager.PhotonUserId
 			};
 			
-			this.Mediator.NetworkManager.SendToServer(rd, true);
+			this.Mediator.NetworkManager.SendToServer(request, true);
 			
 			// This counts members not marked ready in the local Fireteam. The request just sent is
 			// reflected only when a server event replaces Fireteam.

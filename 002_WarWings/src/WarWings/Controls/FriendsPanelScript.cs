@@ -57,8 +57,8 @@ namespace WarWings.Controls
 
             foreach (var item in playerList)
             {
-                var tmp = Instantiate(FriendListLine, FriendListPanel.transform);
-                tmp.GetComponent<FriendListLineScript>().UpdatePanel(item);
+                var line = Instantiate(FriendListLine, FriendListPanel.transform);
+                line.GetComponent<FriendListLineScript>().UpdatePanel(item);
             }
         }
 

@@ -45,35 +45,35 @@ namespace WarWings.Controls
             {
                 // One step runs at most every 0.02 s of game time. With 0.01 taken off per step,
                 // about 100 steps pass before the line removes itself, so at least about 2 s.
-                Color cAction = Action.color;
+                Color actionColor = Action.color;
 
                 alphaAction -= 0.01f;
 
-                string preSt1;
+                string coloredName1;
                 if (IsEnemy1)
                 {
-                    preSt1 = $"<color=#F14141ff>{name1Str}</color>";
+                    coloredName1 = $"<color=#F14141ff>{name1Str}</color>";
                 }
                 else
                 {
-                    preSt1 = $"<color=#79E73Eff>{name1Str}</color>";
+                    coloredName1 = $"<color=#79E73Eff>{name1Str}</color>";
                 }
 
-                cAction = new Color(cAction.r, cAction.g, cAction.b, alphaAction);
+                actionColor = new Color(actionColor.r, actionColor.g, actionColor.b, alphaAction);
 
-                string preSt2;
+                string coloredName2;
                 // Enemy names are shown red and all others green. An empty second name always
                 // takes the green branch and gives an empty tag.
                 if (IsEnemy2 && !string.IsNullOrEmpty(name2Str))
                 {
-                    preSt2 = $"<color=#F14141ff>{name2Str}</color>";
+                    coloredName2 = $"<color=#F14141ff>{name2Str}</color>";
                 }
                 else
                 {
-                    preSt2 = $"<color=#79E73Eff>{name2Str}</color>";
+                    coloredName2 = $"<color=#79E73Eff>{name2Str}</color>";
                 }
 
-                Action.text = $"{preSt1} {actionStr} {preSt2}";
+                Action.text = $"{coloredName1} {actionStr} {coloredName2}";
 
                 if (alphaAction <= 0)
                     Destroy(gameObject);

@@ -40,7 +40,7 @@ namespace WarWings.Controls
             string action;
             string name2;
 
-            var isActive2 = false;
+            var isEnemy2 = false;
 
             var player1 = GameContext.Instance.MatchContext.GameParameters.GetPlayer(index1);
             if (player1 == null)
@@ -58,7 +58,7 @@ namespace WarWings.Controls
                     // key is missing, FirstOrDefault gives null and this throws.
                     name2 = Mediator.NetworkManager.Storage.Localizations.FirstOrDefault(m => m.Key.Equals("building")).Ru;
                     // The building is coloured as an enemy exactly when the destroyer is not one.
-                    isActive2 =!isEnemy1 ;
+                    isEnemy2 =!isEnemy1 ;
                 }
                 else
                     name2 = string.Empty;
@@ -68,7 +68,7 @@ namespace WarWings.Controls
                 var player2 = GameContext.Instance.MatchContext.GameParameters.GetPlayer(index2.Value);
                 if (player2 == null)
                     throw new Exception($"Player {index2} was not found");
-                isActive2 = player2.PlayerUniqueIndex != myId && GameContext.Instance.MatchContext.IsEnemy(player2.Team);
+                isEnemy2 = player2.PlayerUniqueIndex != myId && GameContext.Instance.MatchContext.IsEnemy(player2.Team);
                 name2 = player2.NickName;
             }
 
@@ -90,7 +90,7 @@ namespace WarWings.Controls
             }
 
             var notification = newNotif.GetComponent<KillNotification>();
-            notification.SetParameters(name1, isEnemy1, action, name2, isActive2);
+            notification.SetParameters(name1, isEnemy1, action, name2, isEnemy2);
         }
     }
 }

@@ -27,10 +27,10 @@ namespace WarWings.Controls
         {
             // Rows are instantiated without a mediator reference, so it is looked up by the
             // GameObject name "Mediator". It throws if the object or its component is missing.
-            GameObject med = GameObject.Find("Mediator");
-            if (med == null)
+            GameObject mediatorObject = GameObject.Find("Mediator");
+            if (mediatorObject == null)
                 throw new Exception("Mediator was not found!");
-            Mediator = med.GetComponent<MainMenuMediator>();
+            Mediator = mediatorObject.GetComponent<MainMenuMediator>();
             if (Mediator == null)
                 throw new Exception("Mediator component was not found on GO");
 

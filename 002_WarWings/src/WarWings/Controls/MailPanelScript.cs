@@ -49,8 +49,8 @@ namespace WarWings.Controls
             
             foreach (var item in messageList)
             {
-                var tmp = Instantiate(MailListLine, MailListPanel.transform);
-                tmp.GetComponent<MailListLineScript>().UpdatePanel(item);
+                var line = Instantiate(MailListLine, MailListPanel.transform);
+                line.GetComponent<MailListLineScript>().UpdatePanel(item);
             }
         }
 

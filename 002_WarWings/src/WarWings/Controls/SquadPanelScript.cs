@@ -60,7 +60,7 @@ namespace WarWings.Controls
             }
         }
 
-        private void CheckTutorialStep(PlayerPlane plane, PlanesCollectionItem planeCpPlaneCollectionItemScript)
+        private void CheckTutorialStep(PlayerPlane plane, PlanesCollectionItem item)
         {
             // Tutorial gating. Before UpgradeForSecondPlaneClick the first tutorial plane pulses.
             // After StationaryEnemy and before OpenSquadSecondPlaneClick the second one pulses,
@@ -68,54 +68,54 @@ namespace WarWings.Controls
             if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.UpgradeForSecondPlaneClick) && Mediator.PanelController.IsOpen(MyPanelType.SquadPanel) &&
                 plane.PlaneId ==  Mediator.NetworkManager.Storage.GetParameterValue<int>("TutorialFirstPlaneId"))
             {
-                planeCpPlaneCollectionItemScript.SetPulsingOn();
-                planeCpPlaneCollectionItemScript.Enable();
+                item.SetPulsingOn();
+                item.Enable();
             }
             else if(!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenSquadSecondPlaneClick) && Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.StationaryEnemy)
 			                                                                                                 && Mediator.PanelController.IsOpen(MyPanelType.SquadPanel) && plane.PlaneId == Mediator.NetworkManager.Storage.GetParameterValue<int>("TutorialSecondPlaneId"))
 			{
-                planeCpPlaneCollectionItemScript.SetPulsingOn();
-	            planeCpPlaneCollectionItemScript.Enable();
+                item.SetPulsingOn();
+	            item.Enable();
 			}
             else if (!Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.OpenSquadSecondPlaneClick) && Mediator.TutorialManager.IsTutorialStepCompleted(TutorialStep.StationaryEnemy) &&
                      Mediator.PanelController.IsOpen(MyPanelType.SquadPanel) && plane.PlaneId != Mediator.NetworkManager.Storage.GetParameterValue<int>("TutorialSecondPlaneId"))
             {
                 // This overrides the handler set in AddPlaneToPlanesGrid, so it must run after
                 // SetMethodToInvokeOnClick or the item would stay clickable.
-                planeCpPlaneCollectionItemScript.SetMethodToInvokeOnClick(p => { });
+                item.SetMethodToInvokeOnClick(p => { });
             }
         }
 
         private void AddPlaneToPlanesGrid(PlayerPlane plane)
         {
-            var planeCp = Instantiate(PlayerPlanesCollectionItem);
-            planeCp.GetComponent<PlanesCollectionItem>().PlaneImage.sprite = Mediator.GetPlaneImageFromResourceByPlaneId(plane.PlaneId);
-            planeCp.GetComponent<PlanesCollectionItem>().AbilityImage.sprite = Mediator.GetAbilitySprite(plane.AbilityType);
-            planeCp.transform.SetParent(PlayerPlanesCollection.transform, false);
-            var planeCpPlaneCollectionItemScript = planeCp.GetComponent<PlanesCollectionItem>();
+            var itemObject = Instantiate(PlayerPlanesCollectionItem);
+            itemObject.GetComponent<PlanesCollectionItem>().PlaneImage.sprite = Mediator.GetPlaneImageFromResourceByPlaneId(plane.PlaneId);
+            itemObject.GetComponent<PlanesCollectionItem>().AbilityImage.sprite = Mediator.GetAbilitySprite(plane.AbilityType);
+            itemObject.transform.SetParent(PlayerPlanesCollection.transform, false);
+            var item = itemObject.GetComponent<PlanesCollectionItem>();
 			// The grid is rebuilt on every UpdatePanel, so planes that are already selected have
 			// to be disabled again.
 			if (SelectedPlanes.Any(p => p.Id == plane.Id))
 			{
-				planeCpPlaneCollectionItemScript.Disable();
+				item.Disable();
 			}
-			planeCpPlaneCollectionItemScript.SetPlane(Mediator, plane);
-            planeCpPlaneCollectionItemScript.SetMethodToInvokeOnClick(OnPlaneCollectionItemClick);
+			item.SetPlane(Mediator, plane);
+            item.SetMethodToInvokeOnClick(OnPlaneCollectionItemClick);
             // This runs last so that the tutorial's Enable and click override win over the Disable
             // and the default handler above.
-            CheckTutorialStep(plane, planeCpPlaneCollectionItemScript);
+            CheckTutorialStep(plane, item);
         }
 
         private void EnablePlaneInCollection(PlayerPlane plane)
         {
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
-                var comp = collectionItem.GetComponent<PlanesCollectionItem>();
+                var item = collectionItem.GetComponent<PlanesCollectionItem>();
                 // Only the item of this player's plane is enabled, and the loop stops there.
-                if (comp.GetSelectedPlane().Id == plane.Id)
+                if (item.GetSelectedPlane().Id == plane.Id)
                 {
-                    comp.Enable();
-                    CheckTutorialStep(plane, comp);
+                    item.Enable();
+                    CheckTutorialStep(plane, item);
                     return;
                 }
             }
@@ -176,10 +176,10 @@ namespace WarWings.Controls
         {
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
-                var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (comp.GetSelectedPlane().Id == plane.Id)
+                var item = collectionItem.GetComponent<PlanesCollectionItem>();
+                if (item.GetSelectedPlane().Id == plane.Id)
                 {
-                    return comp.IsChecked;
+                    return item.IsChecked;
                 }
             }
             return false;
@@ -189,10 +189,10 @@ namespace WarWings.Controls
         {
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
-                var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (comp.GetSelectedPlane().Id == plane.Id)
+                var item = collectionItem.GetComponent<PlanesCollectionItem>();
+                if (item.GetSelectedPlane().Id == plane.Id)
                 {
-                    return comp.IsRepairing;
+                    return item.IsRepairing;
                 }
             }
             return false;
@@ -202,10 +202,10 @@ namespace WarWings.Controls
         {
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
-                var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (comp.GetSelectedPlane().Id == plane.Id)
+                var item = collectionItem.GetComponent<PlanesCollectionItem>();
+                if (item.GetSelectedPlane().Id == plane.Id)
                 {
-                    comp.Disable();
+                    item.Disable();
                     return;
                 }
             }
@@ -215,8 +215,8 @@ namespace WarWings.Controls
         {
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
-                var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                comp.Disable();
+                var item = collectionItem.GetComponent<PlanesCollectionItem>();
+                item.Disable();
             }
         }
 
@@ -224,10 +224,10 @@ namespace WarWings.Controls
         {
             foreach (Transform collectionItem in PlayerPlanesCollection.transform)
             {
-                var comp = collectionItem.GetComponent<PlanesCollectionItem>();
-                if (!SelectedPlanes.Any(p => p.Id == comp.GetSelectedPlane().Id))
+                var item = collectionItem.GetComponent<PlanesCollectionItem>();
+                if (!SelectedPlanes.Any(p => p.Id == item.GetSelectedPlane().Id))
                 {
-                    comp.Enable();
+                    item.Enable();
                 }
             }
         }
@@ -240,11 +240,11 @@ namespace WarWings.Controls
             }
             foreach (var selectedPlane in SelectedPlanes)
             {
-                var selectedPlaneCp = Instantiate(SelectedPlanesCollectionItem);
+                var selectedPlaneItem = Instantiate(SelectedPlanesCollectionItem);
                 var planeImg =
                     Mediator.GetPlaneImageFromResourceByPlaneId(selectedPlane.PlaneId);
-                selectedPlaneCp.transform.SetParent(SelectedPlanesCollection.transform, false);
-                selectedPlaneCp.GetComponent<SelectedPlanes>().ShowSelectedPlane(planeImg, selectedPlane.Plane.UiName, selectedPlane,
+                selectedPlaneItem.transform.SetParent(SelectedPlanesCollection.transform, false);
+                selectedPlaneItem.GetComponent<SelectedPlanes>().ShowSelectedPlane(planeImg, selectedPlane.Plane.UiName, selectedPlane,
                     OnDeselectingPlane);
             }
             FillEmptyPlanes();
@@ -257,8 +257,8 @@ namespace WarWings.Controls
             var needEmpty = _maxPlanesSelect - SelectedPlanes.Count;
             for (int i = 0; i < needEmpty; i++)
             {
-                var go = Instantiate(EmptyPlaneSlot);
-                go.transform.SetParent(SelectedPlanesCollection.transform, false);
+                var emptySlot = Instantiate(EmptyPlaneSlot);
+                emptySlot.transform.SetParent(SelectedPlanesCollection.transform, false);
             }
         }
 

@@ -12,11 +12,11 @@ namespace WarWings.Levels
     {
         /// <summary>
         /// Visited scenes, oldest first, with no duplicates. The current scene is held in
-        /// PrevScene, not in this list.
+        /// CurrentScene, not in this list.
         /// </summary>
         private static IList<string> UsedScenes = new List<string>();
 
-        private static string PrevScene = null;
+        private static string CurrentScene = null;
 
         /// <summary>
         /// Returned by GetPrevScene when the history is empty.
@@ -293,14 +293,14 @@ namespace WarWings.Levels
         /// </summary>
         private static void OnSceneChange(string currentScene)
         {
-            if (PrevScene != null)
+            if (CurrentScene != null)
             {
-                if (!currentScene.Equals(PrevScene))
+                if (!currentScene.Equals(CurrentScene))
                 {
-                    UsedScenes.Add(PrevScene);
+                    UsedScenes.Add(CurrentScene);
                 }
             }
-            PrevScene = currentScene;
+            CurrentScene = currentScene;
             // Example: reading Main, Lobby, Main, Squad gives [Main, Lobby, Main], which is
             // reduced to [Lobby, Main]. Going back then returns Main.
             DeleteDuplicates();
@@ -314,7 +314,7 @@ namespace WarWings.Levels
 
         /// <summary>
         /// Pops the newest entry and makes it current. With an empty history it returns
-        /// DefaultScene and leaves PrevScene unchanged.
+        /// DefaultScene and leaves CurrentScene unchanged.
         /// </summary>
         public static string GetPrevScene()
         {
@@ -323,7 +323,7 @@ namespace WarWings.Levels
             {
                 // The scene being left is not pushed, so going back leaves no forward entry
                 // behind.
-                PrevScene = lastScene;
+                CurrentScene = lastScene;
                 UsedScenes.Remove(lastScene);
             }
             else
